@@ -1,0 +1,28 @@
+using UnityEngine;
+using Witches;
+using System.IO;
+
+public class BotanicalGardenTileStruct : IslandTileStruct {
+    /// <summary>
+    /// At 5, the tile upgrades and the progress resets to 0 again.
+    /// </summary>
+    public int upgradeProgress;
+
+    public BotanicalGardenTileStruct() : base() {
+
+    }
+
+    public BotanicalGardenTileStruct (string _buildingType, int _buildingLevel, int _islandId) : base(_buildingType, _buildingLevel, _islandId, 0) {
+        upgradeProgress = 0;
+    }
+
+    public override void Load (BinaryReader reader, int saveVer) {
+        base.Load(reader, saveVer);
+        upgradeProgress = reader.ReadInt32();
+    }
+
+    public override void Save (BinaryWriter writer) {
+        base.Save(writer);
+        writer.Write(upgradeProgress);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class XBoxManager : MonoBehaviour
+{
+    public ToastPanel xboxToastPanel;
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using DG.Tweening;
+
+namespace NorviVan.LevelScripts
+{
+    public class BoatEnable : MonoBehaviour
+    {
+        public GameObject boat;
+        public Interactable dockInteractable;
+
+        public string quest;
+        public string step;
+
+        /// <summary>
+        /// The dock is only locked while the flag is 0 or below. If the step is already done at
+        /// load time, no listener is added, and the boat keeps its scene position.
+        /// </summary>
+        void Start()
+        {
+            if (QuestRunner.current.States.GetFlag(quest, step) <= 0) {
+                dockInteractable.enabled = false;
+                SingletonTemplate<ObserverEngine>.instance.AddListener<QuestStepFinished>(OnQuestStepFinished);
+            }
+        }
+
+        void OnQuestStepFinished(object o, QuestStepFinished ev)
+        {
+            if (ev.quest.id == quest && ev.step.stepId == step)
+            {
+                dockInteractable.enabled = true;
+                // Slides the boat along X to this object's X over 0.8 seconds, so the boat comes
+                // in when the step finishes.
+                boat.transform.DOMoveX(transform.position.x, 0.8f);
+                // Unsubscribes after the first match, so the boat moves only once.
+                SingletonTemplate<ObserverEngine>.instance.RemoveListener<QuestStepFinished>(OnQuestStepFinished);
+            }
+        }
+    }
+}
