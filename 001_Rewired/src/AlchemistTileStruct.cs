@@ -5,6 +5,7 @@ using UnityEngine;
 /// Alchemist, but with the new class just in case.
 /// </summary>
 public class AlchemistTileStruct : ProductionTileStruct {
+    public new const string buildingType = ALCHEMIST_IDENTIFICATOR;
     /// <summary>
     /// Both recipes are on by default. Load overwrites them from the save.
     /// </summary>

@@ -1,10 +1,10 @@
 using UnityEngine;
-using Witches;
 
 /// <summary>
 /// Apple gatherer, but with the new class just in case.
 /// </summary>
 public class AppleGathererTileStruct : ProductionTileStruct {
+    public new const string buildingType = APPLE_GATHERER_IDENTIFICATOR;
     public AppleGathererTileStruct() : base() {
     }
 

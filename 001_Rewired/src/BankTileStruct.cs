@@ -1,11 +1,11 @@
 using System.IO;
 using UnityEngine;
-using Witches;
 
 /// <summary>
 /// Bank tile struct.
 /// </summary>
 public class BankTileStruct : IslandTileStruct {
+    public new const string buildingType = BANK_IDENTIFICATOR;
     /// <summary>
     /// Kept within ±MAX_INVESTMENT every day.
     /// </summary>

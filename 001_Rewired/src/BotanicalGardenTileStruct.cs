@@ -1,8 +1,8 @@
 using UnityEngine;
-using Witches;
 using System.IO;
 
 public class BotanicalGardenTileStruct : IslandTileStruct {
+    public new const string buildingType = BOTANICAL_GARDEN_IDENTIFICATOR;
     /// <summary>
     /// At 5, the tile upgrades and the progress resets to 0 again.
     /// </summary>

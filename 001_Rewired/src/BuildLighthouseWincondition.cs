@@ -12,7 +12,9 @@ public class BuildLighthouseWincondition : Wincondition
     public const string LIGHTHOUSE_CHANNEL = "lighthouse";
     public const string BUILD_PROGRESS_KEY = "buildprogress";
 
-    public BuildLighthouseWincondition(int maxBuildSteps, bool _revealed) : base(ConditionType.BUILD_A_LIGHTHOUSE, maxBuildSteps, _revealed) { }
+    public BuildLighthouseWincondition() : this(MAX_LIGHTHOUSE_STEP_PROGRESS, false) { }
+
+    public BuildLighthouseWincondition(int maxBuildSteps, bool remember) : base(ConditionType.BUILD_A_LIGHTHOUSE, maxBuildSteps, remember) { }
 
     public override string getProgress(GameSession session)
     {

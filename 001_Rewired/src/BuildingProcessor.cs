@@ -93,15 +93,15 @@ public class BuildingProcessor
 
         public HoverCallback hoverCallback;
 
-        public BuildingOption(ICON_TYPE _icon, string _name, Callback _clickCallback, HoverCallback _hoverCallback,
-            bool _blankText = false, bool _resourceSlider = false)
+        public BuildingOption(ICON_TYPE _icon, string _name, Callback _clickCallback = null, HoverCallback _hoverCallback = null,
+            bool optionDisabled = false, bool overridesProductionIconPosition = false)
         {
             name = _name;
             icon = _icon;
             clickCallback = _clickCallback;
             hoverCallback = _hoverCallback;
-            blankText = _blankText;
-            resourceSlider = _resourceSlider;
+            blankText = optionDisabled;
+            resourceSlider = overridesProductionIconPosition;
         }
     }
 
@@ -134,7 +134,7 @@ public class BuildingProcessor
     /// and the first failure adds one refusal entry and returns false. An empty addons array throws
     /// at addons[0], because hasAnyAddon stays false.
     /// </summary>
-    public bool gatheringValiditypassed(BuildingOptionList options, string resourceName, ShipData.SHIP_ADDON[] addons)
+    public bool gatheringValiditypassed(BuildingOptionList options, string resourceName, params ShipData.SHIP_ADDON[] addons)
     {
         var hasAnyAddon = false;
         // The loop does not break early, so hasAnyAddon is true if any addon in the array is

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class CarrotTileStruct : IslandTileStruct {
+    public new const string buildingType = CARROT_IDENTIFICATOR;
     /// <summary>
     /// Number of days left before carrots are growing again. Has no effect on level 1 and level 2 carrot patches.
     /// </summary>

@@ -20,6 +20,14 @@ public class Fader : SingletonTemplate<Fader>
         faderImage.color = color;
     }
 
+    /// <summary>
+    /// One-second fade; fadeIn blocks clicks while the fader comes in.
+    /// </summary>
+    public void FadeNormalCallback(RectTransform parent, float initialAlpha, float finalAlpha, bool fadeIn, Fader.OnFadeDone FadeDone)
+    {
+        FadeNormalCallback(parent, initialAlpha, finalAlpha, 1f, fadeIn, FadeDone);
+    }
+
     public void FadeNormalCallback(RectTransform parent, float initialAlpha, float finalAlpha, float time, bool blockClicks, Fader.OnFadeDone onFadeDone)
     {
         UnityEvent evt = new UnityEvent();

@@ -9,7 +9,10 @@ public class FeedTheMonsterCondition : Wincondition
     /// </summary>
     public const int APPLE_AMOUNT = 0;
 
-    public FeedTheMonsterCondition(int targetAmount, bool _revealed) : base(ConditionType.FEED_THE_MONSTER, targetAmount, _revealed) { }
+    // Apples to feed per game length; the campaign asks for 800.
+    public FeedTheMonsterCondition() : base(ConditionType.FEED_THE_MONSTER, 400, 800, 1200, 1600) { }
+
+    public FeedTheMonsterCondition(int targetAmount, bool remember) : base(ConditionType.FEED_THE_MONSTER, targetAmount, remember) { }
 
     public override string getProgress(GameSession session)
     {

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class FishGodTileStruct : IslandTileStruct {
+    public new const string buildingType = HUGE_FISH_IDENTIFICATOR;
     /// <summary>
     /// Saved, but not moved by NewDay. On load it decides whether the god moves.
     /// </summary>

@@ -59,7 +59,7 @@ public class FlyUpText : MonoBehaviour {
 		}
 	}
 
-	public void Init (string value, Sprite image, bool fixedSpeed, OnComplete _onComplete){
+	public void Init (string value, Sprite image, bool fixedSpeed = false, OnComplete _onComplete = null){
 		onComplete = _onComplete;
 
 		resourceImage.sprite = image;

@@ -5,6 +5,7 @@ using UnityEngine;
 /// Forge, but with the new class just in case.
 /// </summary>
 public class ForgeTileStruct : ProductionTileStruct {
+    public new const string buildingType = FORGE_IDENTIFICATOR;
     /// <summary>
     /// Both recipes are on by default. Load overwrites them.
     /// </summary>

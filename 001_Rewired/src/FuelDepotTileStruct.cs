@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class FuelDepotTileStruct : IslandTileStruct {
+    public new const string buildingType = FUEL_DEPOT_IDENTIFICATOR;
     /// <summary>
     /// How much 1 Fuel is worth in terms of money.
     /// </summary>

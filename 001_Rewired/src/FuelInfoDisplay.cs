@@ -1,4 +1,4 @@
-using ObserverEngine;
+using static ObserverEngine;
 using DG.Tweening;
 using UnityEngine;
 using TMPro;
@@ -51,8 +51,8 @@ public class FuelInfoDisplay : MonoBehaviour, ObserverListener
 
     void Awake()
     {
-        SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("fuel", this);
-        SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("IN_GAME_DAY_TIMER", this);
+        SingletonTemplate<ObserverEngine>.instance.AddListener("fuel", this);
+        SingletonTemplate<ObserverEngine>.instance.AddListener("IN_GAME_DAY_TIMER", this);
         displayText.text = ((int)Profile.getInstance().activeSession.ships[0].currentFuel).ToString();
         weekImage.sprite = weekImages[Profile.getInstance().activeSession.timer.week % weekImages.Length];
         // The initial state comes from the first ship in the active session.

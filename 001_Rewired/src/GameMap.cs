@@ -1,5 +1,4 @@
-using FogOfWar;
-using ObserverEngine;
+using static ObserverEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -30,6 +30,8 @@ public class GameSession
         TASK_SELL_WAITING,
         TASK_SELL_DONE,
         TUTORIAL_OVER_COMPLETELY,
+        GET_LETTER_DELIVERY = GET_GUILD_TASK,
+        GET_LUMBER_DELIVERY = TASK_SELL,
     }
     public TUTORIAL_STEP tutorialStep { get; private set; }
     /// <summary>
@@ -745,7 +747,7 @@ public class GameSession
     /// If unique is true and a letter with the same key is already in the chosen list, nothing is
     /// added and no message is sent.
     /// </summary>
-    public void ReceiveMail(Mail mail, bool unique, bool isNote)
+    public void ReceiveMail(Mail mail, bool unique = true, bool isNote = false)
     {
         List<Mail> mailList = playerMail;
         if (isNote)
@@ -826,7 +828,7 @@ public class GameSession
         /// <summary>
         /// The multiplier defaults to 1 so that costs are not scaled.
         /// </summary>
-        public SessionSettings(ShipData.SHIP_TYPE _startingShipType, int _startingGold, bool _stablePrices, int _maintenanceCostMultiplier = 1, bool _freeFF = false)
+        public SessionSettings(ShipData.SHIP_TYPE _startingShipType, int _startingGold = 150, bool _stablePrices = true, int _maintenanceCostMultiplier = 1, bool _freeFF = false)
         {
             startingShip = _startingShipType;
             stablePrices = _stablePrices;

@@ -2,7 +2,10 @@ using UnityEngine;
 
 public class GatherGoldWincondition : Wincondition
 {
-    public GatherGoldWincondition(int targetAmount, bool _revealed) : base(ConditionType.GET_RICH, targetAmount, _revealed) { }
+    // Gold to gather per game length; the campaign asks for 15000.
+    public GatherGoldWincondition() : base(ConditionType.GET_RICH, 7500, 15000, 22500, 30000) { }
+
+    public GatherGoldWincondition(int targetAmount, bool remember) : base(ConditionType.GET_RICH, targetAmount, remember) { }
 
     public override string getProgress(GameSession session)
     {

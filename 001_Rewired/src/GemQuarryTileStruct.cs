@@ -5,6 +5,7 @@ using UnityEngine;
 /// Gem quarry, but with the new class just in case.
 /// </summary>
 public class GemQuarryTileStruct : ProductionTileStruct {
+    public new const string buildingType = GEM_QUARRY_IDENTIFICATOR;
     public GemQuarryTileStruct() : base() {
 
     }

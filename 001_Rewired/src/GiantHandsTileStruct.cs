@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class GiantHandsTileStruct : IslandTileStruct {
+    public new const string buildingType = GIANT_HAND_IDENTIFICATOR;
     /// <summary>
     /// Number of days left before the tile is ready again.
     /// </summary>

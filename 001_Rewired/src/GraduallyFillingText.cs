@@ -23,7 +23,7 @@ public class GraduallyFillingText : MonoBehaviour {
 
 	public GraduallyFillingText opposingText;
 
-	public void Init(string _plannedText, bool _disableOnDone, OnDone _onDone, float _charDelay = 0.0625f) {
+	public void Init(string _plannedText, bool _disableOnDone = false, OnDone _onDone = null, float _charDelay = 0.0625f) {
 		activeSymbol = 0;
 		plannedText = _plannedText;
 		SetText("");

@@ -201,7 +201,7 @@ public class HouseProcessor :  BuildingProcessor, BuildingProcessor.BuildingInte
         // it was made for.
         if (canHaveQuest(proposedQuest, questTracker))
         {
-            Map thisMap = Profile.getInstance().activeSession.currentMap;
+            GameMap thisMap = Profile.getInstance().activeSession.currentMap;
             questTracker.lastProposedIslandId = Profile.getInstance().activeSession.islandId;
             questTracker.lastSession = Profile.getInstance().activeSession;
             proposedQuest = QuestGenerator.GenerateTravelQuest(relatedStruct.islandId, relatedStruct.tileId, Profile.getInstance().activeSession);

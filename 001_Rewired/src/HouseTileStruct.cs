@@ -1,8 +1,7 @@
 using UnityEngine;
-using Witches;
-using Witches.Dialogue;
 
 public class HouseTileStruct : IslandTileStruct {
+    public new const string buildingType = HOUSE_IDENTIFICATOR;
     /// <summary>
     /// The cost to hire. Zero means they're for free.
     /// </summary>

@@ -1,6 +1,4 @@
 using System;
-using Ixnenex;
-using ObserverEngine;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

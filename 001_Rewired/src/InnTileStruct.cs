@@ -1,11 +1,11 @@
 using UnityEngine;
-using Witches;
 
 /// <summary>
 /// Awesome inn! It's so good! 
 /// Wow!
 /// </summary>
 public class InnTileStruct : IslandTileStruct {
+    public new const string buildingType = INN_IDENTIFICATOR;
     public int breadStored;
     public int juiceStored;
 

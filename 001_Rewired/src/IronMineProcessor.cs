@@ -1,6 +1,4 @@
 using System;
-using Ixnenex;
-using ObserverEngine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Assertions;

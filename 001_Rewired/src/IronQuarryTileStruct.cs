@@ -1,7 +1,7 @@
 using UnityEngine;
-using Witches;
 
 public class IronQuarryTileStruct : ProductionTileStruct {
+	public new const string buildingType = IRON_QUARRY_IDENTIFICATOR;
 	/// <summary>
 	/// Also used for the production limit lookup, so the key stays consistent.
 	/// </summary>

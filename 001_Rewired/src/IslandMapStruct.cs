@@ -47,7 +47,9 @@ public class IslandMapStruct
         Purchasable,
         ByPlayer,
         ByAiNonPurchasable,
-        ByAiPurchasable
+        ByAiPurchasable,
+        None,
+        Nobody = None
     }
     public Ownership ownership;
     public IslandMapStruct(Vector2 _mapPos, int _islandId, IslandType _islandType, Ownership _islandOwnership)

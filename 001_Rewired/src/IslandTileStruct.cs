@@ -226,7 +226,13 @@ public class IslandTileStruct
         SingletonTemplate<ObserverEngine>.instance.SendGameMessage(IslandTileStruct.ISLAND_CHANNEL, message);
     }
 
-    public void ProduceResource(string key, int amount, int limit, bool addToStorage)
+    // Display only: the goods were already moved elsewhere, e.g. by a caravan.
+    public void ProduceResource(string key, int amount)
+    {
+        ProduceResource(key, amount, 0, false);
+    }
+
+    public void ProduceResource(string key, int amount, int limit, bool addToStorage = true)
     {
         if (addToStorage)
         {
@@ -256,7 +262,7 @@ public class IslandTileStruct
         }
     }
 
-    public void MakeMoney(int amount, bool addToBalance)
+    public void MakeMoney(int amount, bool addToBalance = false)
     {
         // Reuses the resource keys: the amount goes under RESOURCE_AMOUNT_KEY and addToBalance
         // under RESOURCE_ADD_TO_STORAGE_KEY. No resource name is sent.
@@ -329,7 +335,7 @@ public class IslandTileStruct
     {
         if (MerchantCraftingRecipes.CRAFTING_ITEMS.ContainsKey(recipeKey))
         {
-            List<ResourceContainer.StoredItem> results = MerchantCraftingRecipes.CRAFTING_ITEMS[recipeKey].results;
+            ResourceContainer.StoredItem[] results = MerchantCraftingRecipes.CRAFTING_ITEMS[recipeKey].results;
 
             foreach (ResourceContainer.StoredItem item in results)
             {

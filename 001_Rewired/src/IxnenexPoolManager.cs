@@ -45,6 +45,10 @@ public class IxnenexPoolManager : SingletonTemplate<IxnenexPoolManager>
         }
         return t;
     }
+    public static GameObject Create(GameObject prefab)
+    {
+        return Create(prefab, Vector3.zero, Quaternion.identity);
+    }
     public static GameObject Create(GameObject prefab, Vector3 position, Quaternion rotation)
     {
         if (!activePool.turnedOn)

@@ -1,5 +1,3 @@
-using Ixnenex;
-using ObserverEngine;
 using TMPro;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
-using Ixnenex;
-using ObserverEngine;
+using static ObserverEngine;
 using TMPro;
 using UnityEngine;
 
@@ -109,7 +108,7 @@ public class LighthouseProcessor : BuildingProcessor, BuildingProcessor.Building
                     // whoever listens on "lighthouse".
                     m.data[0] = (condition.progress + 1);
 
-                    SingletonTemplate<ObserverEngine.ObserverEngine>.instance.SendGameMessage("lighthouse", m);
+                    SingletonTemplate<ObserverEngine>.instance.SendGameMessage("lighthouse", m);
 
                 }
                 else

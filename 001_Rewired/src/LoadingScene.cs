@@ -106,7 +106,7 @@ public class LoadingScene : MonoBehaviour {
                 if (anyButtonPanel.gameObject.activeInHierarchy)
                 {
                     // 0: Keyboard, 1: Gamepad
-                    if (SingletonTemplate<ControllerEngine>.instance.activeControllerType[0] != ControllerEngine.CONTROLLER_TYPE.INTRUE_KEYBOARD && this.buttonPressed)
+                    if (SingletonTemplate<ControllerEngine>.instance.activeControllerType[0] != ControllerEngine.CONTROL_TYPE.UNDETERMINED && this.buttonPressed)
                     {
                         anyButtonPanel.gameObject.SetActive(false);
                         if (!this.languageSelected() && !languageChoiceMenu.gameObject.activeInHierarchy)

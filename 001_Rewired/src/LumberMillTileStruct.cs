@@ -4,6 +4,7 @@ using UnityEngine;
 /// Lumber Mill, but with the new class just in case.
 /// </summary>
 public class LumberMillTileStruct : ProductionTileStruct {
+    public new const string buildingType = LUMBERMILL_IDENTIFICATOR;
     public bool lumberProductionTurnedOn = true;
 
     public LumberMillTileStruct() : base() {

@@ -4,6 +4,7 @@ using UnityEngine;
 /// Lumberjack, but with the new class just in case.
 /// </summary>
 public class LumberjackTileStruct : ProductionTileStruct {
+    public new const string buildingType = LUMBERJACK_IDENTIFICATOR;
     public const string RES_PRODUCED = "res_wood";
 
     public LumberjackTileStruct() : base() {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Rewired;
-using ObserverEngine;
+using static ObserverEngine;
 
 public class MailChecker : MonoBehaviour, ObserverListener {
 
@@ -36,7 +36,7 @@ public class MailChecker : MonoBehaviour, ObserverListener {
 
 	void Start(){
 		// Subscribes under "mail", but Receive reacts only to the "read" key.
-		SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener ("mail", this);
+		SingletonTemplate<ObserverEngine>.instance.AddListener ("mail", this);
 		CheckEnableMail ();
 	}
 

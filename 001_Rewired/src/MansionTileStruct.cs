@@ -5,6 +5,7 @@ using UnityEngine;
 /// Mansion tile struct. :O
 /// </summary>
 public class MansionTileStruct : IslandTileStruct {
+    public new const string buildingType = MANSION_IDENTIFICATOR;
     /// <summary>
     /// Mini-storage for the mansion
     /// </summary>

@@ -671,12 +671,12 @@ public static class MapGenerator
     /// Step order: paint the zones, plan the cells, register the factions, then build one island
     /// per cell in x-major order. The capital is built first when its cell comes up.
     /// </summary>
-    public static GameMap Generate(int width, int height, GameMap.MapSettings gameSettings) {
+    public static GameMap Generate(int width, int height, GameMap.MapSettings settings) {
 
         int W = width;
         int H = height;
         Debug.Log("Generating map with W:" + W + " and H:" + H);
-        GameMap currentMap = new GameMap(W, H, gameSettings);
+        GameMap currentMap = new GameMap(W, H, settings);
         // Zones must be painted before GetPreGeneratedTiles, because getBiome reads these codes.
         FillRedArea(currentMap, W, H);
         FillYellowArea(currentMap, W, H);
@@ -684,7 +684,7 @@ public static class MapGenerator
         int nameGenLoopCount = 0;
         List<string> POSSIBLE_NAMES = GeneratePossibleIslandNameList();
         Debug.Log("Adding pre-generated tiles");
-        List<PredefinedTile> preGeneratedTiles = GetPreGeneratedTiles(W, H, currentMap, gameSettings);
+        List<PredefinedTile> preGeneratedTiles = GetPreGeneratedTiles(W, H, currentMap, settings);
         Debug.Log("Done");
         // The integer division cancels, because W equals width. Each cell ends up exactly TILE_W ×
         // TILE_H pixels.
@@ -1008,7 +1008,7 @@ public static class MapGenerator
                 currentMap.AddIsland(island);
             }
         }
-        if (gameSettings.GetCondition(Wincondition.ConditionType.STORY_CAMPAIGN_MULTIPLE) != null) {
+        if (settings.GetCondition(Wincondition.ConditionType.STORY_CAMPAIGN_MULTIPLE) != null) {
             // The wisemen island sits on an ellipse around the centre. Its radii are a third of
             // the map in pixels, and its angle comes from the tile. The hidden musician statue
             // goes near the bottom, just right of the middle column.

@@ -2169,7 +2169,7 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 	/// derived back from it. The result is clamped to the borders computed in FillTiles. Without
 	/// instant, Update glides toward targetCameraFocus.
 	/// </summary>
-	public void FocusMap(Vector2 point, bool centerOnPoint, bool instant, float focusTime = 0f, float scale = 1f)
+	public void FocusMap(Vector2 point, bool centerOnPoint = true, bool instant = false, float focusTime = 0f, float scale = 1f)
 	{
 		// Any refocus drops the gamepad hover choice. ScrollCameraBy then re-detects it from
 		// rawFocusPos.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class MarketTileStruct : IslandTileStruct {
+    public new const string buildingType = MARKET_IDENTIFICATOR;
     /// <summary>
     /// Crowd indicator per day.
     /// Used to make prices move around! Promote hunting and selling.

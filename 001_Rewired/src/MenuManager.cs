@@ -108,7 +108,7 @@ public class MenuManager : MonoBehaviour {
         return activeMenus.Count;
     }
 
-    public static void OpenWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 startPos, OnActionCallback openCallback) {
+    public static void OpenWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 startPos, OnActionCallback openCallback = null) {
         OpenWithOverlay(menuOverlay, menuContainer, activeMenu, startPos, openCallback, Vector2.zero);
     }
 
@@ -140,7 +140,7 @@ public class MenuManager : MonoBehaviour {
         activeMenu.SetInteractable(false);
     }
 
-    public static void CloseWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 finalPos, OnActionCallback closeCallback, float closeTime = 0.33f, bool fadeBg = true, bool enableSound = true) {
+    public static void CloseWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 finalPos, OnActionCallback closeCallback = null, float closeTime = 0.33f, bool fadeBg = true, bool enableSound = true) {
         if (fadeBg) {
             FadeUtil.FadeOutBg(menuOverlay, closeTime * 0.75f, 0.0f, 0.5f, null);
         }

@@ -18,6 +18,8 @@ public class MultipleConditions : Wincondition
     public List<Wincondition> allConditions;
     public int currentlySelectedConditionIndex;
 
+    public MultipleConditions() : this(4) { }
+
     /// <summary>
     /// The duration argument becomes targetProgress in the base class.
     /// </summary>

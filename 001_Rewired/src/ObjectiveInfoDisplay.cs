@@ -1,4 +1,4 @@
-using ObserverEngine;
+using static ObserverEngine;
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
@@ -42,24 +42,24 @@ public class ObjectiveInfoDisplay : MonoBehaviour, ObserverListener
             return;
         }
 
-        SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener(OBJECTIVE_CHANNEL, this);
+        SingletonTemplate<ObserverEngine>.instance.AddListener(OBJECTIVE_CHANNEL, this);
         if(profile.activeSession.GetMajorGoal(Wincondition.ConditionType.GET_RICH) != null)
         {
-            SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("resources", this);
+            SingletonTemplate<ObserverEngine>.instance.AddListener("resources", this);
             // Gold progress is set once at start so the first display matches the current balance.
             profile.activeSession.GetMajorGoal(Wincondition.ConditionType.GET_RICH).SetProgress(Profile.getInstance().activeSession.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
         }
         if(profile.activeSession.GetMajorGoal(Wincondition.ConditionType.FEED_THE_MONSTER) != null)
         {
-            SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("monster", this);
+            SingletonTemplate<ObserverEngine>.instance.AddListener("monster", this);
         }
         if(profile.activeSession.GetMajorGoal(Wincondition.ConditionType.BUILD_A_LIGHTHOUSE) != null)
         {
-            SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("lighthouse", this);
+            SingletonTemplate<ObserverEngine>.instance.AddListener("lighthouse", this);
         }
         if(profile.activeSession.GetMajorGoal(Wincondition.ConditionType.PLANT_PLANTS) != null)
         {
-            SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("botanical", this);
+            SingletonTemplate<ObserverEngine>.instance.AddListener("botanical", this);
         }
         if(profile.activeSession.GetMajorGoal(Wincondition.ConditionType.SUPPLY_INNS) != null)
         {

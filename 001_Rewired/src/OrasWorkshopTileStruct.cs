@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 
 public class OrasWorkshopTileStruct : IslandTileStruct {
+	public new const string buildingType = ORA_WORKSHOP_IDENTIFICATOR;
 	/// <summary>
 	/// False on creation. It is persisted as a single bool.
 	/// </summary>

@@ -5,6 +5,7 @@ using UnityEngine;
     MakeReadonly = true)]
 public class OvenTileStruct : ProductionTileStruct
 {
+    public new const string buildingType = OVEN_IDENTIFICATOR;
     [Save_SI(Ignore = true)] public bool brickProductionOn = true;
 
     [Save_SI(Ignore = true)] public bool breadProductionOn = true;

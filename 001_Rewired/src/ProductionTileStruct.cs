@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
-using Witches;
 
 /// <summary>
 /// Island tile struct, but with properties that keep track of production limits and production-critical properties.

@@ -159,7 +159,9 @@ public class QuestGenerator {
                 BUILD_BUILDING = 5,
                 RESOURCE_DELIVERY = 6,
                 MAILBOX_BUILDING = 7,
-                BUILD_ORA_WORKSHOP = 8
+                BUILD_ORA_WORKSHOP = 8,
+                CHARLINE = 9,
+                COST = 10
             }
             public string name;
             public int targetTile;

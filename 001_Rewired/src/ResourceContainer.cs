@@ -332,7 +332,7 @@ public class ResourceContainer
 	/// Strict mode removes nothing unless the full amount exists. Otherwise it removes as much as
 	/// it can and returns the count.
 	/// </summary>
-	public int RemoveItem(string key, int amountNeeded, bool strict)
+	public int RemoveItem(string key, int amountNeeded, bool strict = false)
 	{
 		int num = 0;
 		if (strict && !this.hasAmount(key, amountNeeded))

@@ -85,7 +85,7 @@ public class ResourceGatherEvent : MapRandomEvent {
                 // Every piece, repaired or stored, wears the needed module by
                 // module_wearoff_per_piece.
                 if (necessaryAddon != ShipData.SHIP_ADDON.NONE) {
-                    WearOffModuleResult wearResult = ship.takeModuleDurability((ShipData.SHIP_ADDON)necessaryAddon, module_wearoff_per_piece);
+                    ShipData.ModuleUseResponse wearResult = ship.takeModuleDurability((ShipData.SHIP_ADDON)necessaryAddon, module_wearoff_per_piece);
                     if (wearResult.brokenModule != ShipData.SHIP_ADDON.NONE) {
                         ToastPanel.activeToastPanel.Show(string.Format(TranslationHandler.Translate("module_broke"), TranslationHandler.Translate(ShipData.MODULE_PURCHASE_REQUIREMENTS[necessaryAddon].name)));
                         interacting = false;

@@ -4,6 +4,7 @@ using UnityEngine;
     MakeReadonly = true)]
 public class SandMineTileStruct : ProductionTileStruct
 {
+    public new const string buildingType = SAND_MINE_IDENTIFICATOR;
     public const string RES_PRODUCED = "res_sand";
 
     public SandMineTileStruct()

@@ -3,6 +3,7 @@ using System.IO;
 [Save_SI(StructureStoruageClass = "BuildingCollection", StructureStorageArray = "mapTileSet", MakeReadonly = true)]
 public class ShipVendorTileStruct : IslandTileStruct
 {
+    public new const string buildingType = SHIP_SHOP_IDENTIFICATOR;
     [Save_SI(Ignore = true)] public ShipData[] availableShipList;
 
     public bool abandoned;

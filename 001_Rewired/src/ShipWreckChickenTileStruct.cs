@@ -4,19 +4,23 @@ using System.IO;
     MakeReadonly = true)]
 public class ShipWreckChickenTileStruct : IslandTileStruct
 {
+    public new const string buildingType = SHIPWRECK_IDENTIFICATOR;
     public enum ISLAND_STATUS : short
     {
         NORMAL,
         SHIPWRECKED,
         WAITING_FOR_CHICKEN,
-        CHICKEN
+        CHICKEN,
+        DEFAULT = NORMAL
     }
 
     public enum CHICKEN_STAGE : short
     {
         NEEDS_WHEAT,
         NEEDS_EGG,
-        GROWING
+        GROWING,
+        EMPTY = NEEDS_WHEAT,
+        CHICK = GROWING
     }
 
     public ISLAND_STATUS status;

@@ -5,6 +5,7 @@ using System.IO;
     MakeReadonly = true)]
 public class ShippingOfficeTileStruct : IslandTileStruct
 {
+    public new const string buildingType = CARAVAN_OFFICE_IDENTIFICATOR;
     [Save_SI(Ignore = true)] public List<ShipData> availableShipList;
 
     private const int SHIPS_PER_LEVEL = 2;

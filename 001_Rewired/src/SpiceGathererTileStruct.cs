@@ -4,6 +4,7 @@ using UnityEngine;
     MakeReadonly = true)]
 public class SpiceGathererTileStruct : ProductionTileStruct
 {
+    public new const string buildingType = SPICE_GATHERER_IDENTIFICATOR;
     public const string RES_PRODUCED = "res_spices";
 
     public SpiceGathererTileStruct()

@@ -4,6 +4,11 @@ using System.IO;
     MakeReadonly = true)]
 public class StatueTileStruct : IslandTileStruct
 {
+    public const string buildingType_hub = TRADE_HUB_STATUE_IDENTIFICATOR;
+    public const string buildingType_explorer = GRIETTE_STATUE_EXPLORER_IDENTIFICATOR;
+    public const string buildingType_builder = GRIETTE_STATUE_BUILDER_IDENTIFICATOR;
+    public const string buildingType_merchant = GRIETTE_STATUE_MERCHANT_IDENTIFICATOR;
+    public const string buildingType_musician = GRIETTE_STATUE_MUSICIAN_IDENTIFICATOR;
 
     public const int RELOAD_TIME = 14;
 

@@ -4,6 +4,7 @@ using UnityEngine;
     MakeReadonly = true)]
 public class StoneQuarryTileStruct : ProductionTileStruct
 {
+    public new const string buildingType = STONE_QUARRY_IDENTIFICATOR;
     public const string RES_PRODUCED = "res_stone";
 
     public StoneQuarryTileStruct()

@@ -3,6 +3,7 @@ using System.IO;
 [Save_SI(StructureStoruageClass = "BuildingCollection", StructureStorageArray = "mapTileSet", MakeReadonly = true)]
 public class StorageTileStruct : IslandTileStruct
 {
+    public new const string buildingType = STORAGE_IDENTIFICATOR;
     [Save_SI(Ignore = true)] public ResourceContainer inventory;
 
     public StorageTileStruct()

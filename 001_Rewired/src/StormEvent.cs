@@ -56,7 +56,7 @@ public class StormEvent : MapRandomEvent {
 
                 Profile.getInstance().activeSession.getPlayerShip().mainShipContainer.Add("res_battery", 1, ResourceLoader.GetMaxStackSize("res_battery"));
                 if (necessaryAddon != ShipData.SHIP_ADDON.NONE) {
-                    WearOffModuleResult wearResult = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability((ShipData.SHIP_ADDON)necessaryAddon, module_wearoff_per_piece);
+                    ShipData.ModuleUseResponse wearResult = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability((ShipData.SHIP_ADDON)necessaryAddon, module_wearoff_per_piece);
                     if (wearResult.brokenModule != ShipData.SHIP_ADDON.NONE) {
                         ToastPanel.activeToastPanel.Show(string.Format(TranslationHandler.Translate("module_broke"), TranslationHandler.Translate(ShipData.MODULE_PURCHASE_REQUIREMENTS[necessaryAddon].name)));
                         interacting = false;

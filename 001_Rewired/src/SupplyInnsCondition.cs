@@ -4,7 +4,10 @@ public class SupplyInnsCondition : Wincondition
 {
     public const string SUPPLY_INNS_KEY = "INNS_SUPPLIED";
 
-    public SupplyInnsCondition(int targetAmount, bool _revealed) : base(ConditionType.SUPPLY_INNS, targetAmount, _revealed) { }
+    // Inns to supply per game length; the campaign asks for 4.
+    public SupplyInnsCondition() : base(ConditionType.SUPPLY_INNS, 2, 4, 6, 8) { }
+
+    public SupplyInnsCondition(int targetAmount, bool remember) : base(ConditionType.SUPPLY_INNS, targetAmount, remember) { }
 
     public override string getProgress(GameSession session)
     {

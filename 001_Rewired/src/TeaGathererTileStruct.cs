@@ -4,6 +4,7 @@ using UnityEngine;
     MakeReadonly = true)]
 public class TeaGathererTileStruct : ProductionTileStruct
 {
+    public new const string buildingType = TEA_GATHERER_IDENTIFICATOR;
     public const string RES_PRODUCED = "res_tea";
 
     public TeaGathererTileStruct()

@@ -71,7 +71,7 @@ public class ToastPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         }
     }
 
-    public void Show(string _text, bool isPositive, bool block = false)
+    public void Show(string _text, bool isGood = false, bool block = false)
     {
         closing = false;
         gameObject.SetActive(true);

@@ -5,6 +5,7 @@ using UnityEngine;
     MakeReadonly = true)]
 public class ToolWorkshopTileStruct : ProductionTileStruct
 {
+    public new const string buildingType = TOOL_WORKSHOP_IDENTIFICATOR;
     [Save_SI(Ignore = true)] public bool bottleProductionOn = true;
 
     [Save_SI(Ignore = true)] public bool gearProductionOn = true;

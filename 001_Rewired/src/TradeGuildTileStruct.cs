@@ -3,6 +3,7 @@ using System.IO;
 [Save_SI(StructureStoruageClass = "BuildingCollection", StructureStorageArray = "mapTileSet", MakeReadonly = true)]
 public class TradeGuildTileStruct : IslandTileStruct
 {
+    public new const string buildingType = GUILD_IDENTIFICATOR;
     public bool hasMailbox;
 
     public TradeGuildTileStruct()

@@ -5,6 +5,7 @@ using UnityEngine;
 [Save_SI(StructureStoruageClass = "BuildingCollection", StructureStorageArray = "mapTileSet", MakeReadonly = true)]
 public class TradePostTileStruct : IslandTileStruct
 {
+    public new const string buildingType = TRADEPOST_IDENTIFICATOR;
     public struct ItemSaleRecord
     {
         [Save_SI] public string key;

@@ -2,6 +2,7 @@ using System.IO;
 
 public class WaterTowerTileStruct : IslandTileStruct
 {
+	public new const string buildingType = WATER_TOWER_IDENTIFICATOR;
 	private bool functional = false;
 
 	public int waterLeft = 0;

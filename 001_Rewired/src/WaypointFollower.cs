@@ -156,7 +156,7 @@ public class WaypointFollower : MonoBehaviour
     /// <summary>
     /// Halts the object in question for a set amount of time.
     /// </summary>
-    public void HoldUp(float _holdUpTime, OnLastWaypointCallback _holdupCallback)
+    public void HoldUp(float _holdUpTime, OnLastWaypointCallback _holdupCallback = null)
     {
         // A new HoldUp replaces any pending time and callback instead of adding to them.
         holdupCallback = _holdupCallback;

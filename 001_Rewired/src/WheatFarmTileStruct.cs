@@ -1,8 +1,8 @@
-using AQP;
 using UnityEngine;
 
 public class WheatFarmTileStruct : ProductionTileStruct
 {
+	public new const string buildingType = WHEAT_FARM_IDENTIFICATOR;
 	public const string RES_PRODUCED = "res_wheat";
 	public WheatFarmTileStruct() : base()
 	{

@@ -20,7 +20,8 @@ public class Wincondition
 		OWN_6_ISLANDS,
 		REVEAL_WHOLE_MAP,
 		SUPPLY_INNS,
-		STORY_CAMPAIGN_MULTIPLE
+		STORY_CAMPAIGN_MULTIPLE,
+		GO_TO_SECTOR
 	}		
 
 	public const int VICTORY_MSG_OBJ_TYPE_KEY = 0;
@@ -74,9 +75,22 @@ public class Wincondition
 		conditionTypes = possibleConditions;
 	}
 
-	public Wincondition(ConditionType _conditionType, int _targetProgress, bool _revealed)
+	/// <summary>
+	/// A choosable goal with its amount for each game length (SHORT, MEDIUM, LONG, VERY_LONG).
+	/// </summary>
+	protected Wincondition(ConditionType _conditionType, int shortGoal, int mediumGoal, int longGoal, int veryLongGoal)
+		: this(_conditionType, new List<KeyValuePair<ConditionLength, int>>{
+			new KeyValuePair<ConditionLength, int>(ConditionLength.SHORT, shortGoal),
+			new KeyValuePair<ConditionLength, int>(ConditionLength.MEDIUM, mediumGoal),
+			new KeyValuePair<ConditionLength, int>(ConditionLength.LONG, longGoal),
+			new KeyValuePair<ConditionLength, int>(ConditionLength.VERY_LONG, veryLongGoal)
+		})
 	{
-		revealed = _revealed;
+	}
+
+	public Wincondition(ConditionType _conditionType, int _targetProgress, bool remember)
+	{
+		revealed = remember;
 		conditionType = _conditionType;
 		progress = 0;
 		targetProgress = _targetProgress;

@@ -1,9 +1,9 @@
-using AQP;
 using System.IO;
 using UnityEngine;
 
 public class WindmillTileStruct : ProductionTileStruct
 {
+	public new const string buildingType = WINDMILL_IDENTIFICATOR;
 	public bool flourProductionTurnedOn = true;
 	public bool dyeProductionTurnedOn = true;
 

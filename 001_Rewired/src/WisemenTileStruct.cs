@@ -1,4 +1,3 @@
-using AST;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -9,6 +8,7 @@ using UnityEngine;
 /// </summary>
 public class WisemenTileStruct : IslandTileStruct
 {
+	public new const string buildingType = WISEMEN_IDENTIFICATOR;
 	public ResourceContainer ownedItems;
 	public int refreshDay;
 

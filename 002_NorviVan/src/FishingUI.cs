@@ -106,7 +106,7 @@ public class FishingUI : MonoBehaviour
 				// independent of time scale.
 				if (Time.realtimeSinceStartup - lastSound > SOUND_INTERVAL)
 				{
-					MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.fishCatchable, distanceFactor: 0.1f);
+					MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.fishCatchable, fadeTime: 0.1f);
 					lastSound = Time.realtimeSinceStartup;
 				}
 

@@ -8,6 +8,8 @@ public class ItemDescription
     {
         Other,
         Fish,
+        // Matches every item type.
+        Any,
     }
 
     public string id;

@@ -98,9 +98,8 @@ public class LoadingScene : MonoBehaviour
 				
 				if (anyButtonPanel.gameObject.activeInHierarchy)
 				{
-					// With a mouse as the active controller the panel stays up even after a press,
-					// so mouse clicks alone never dismiss it.
-					if (SingletonTemplate<ControllerEngine>.instance.activeControllerType[0] != Controller.Type.Mouse && buttonPressed)
+					// A press counts once the controller engine knows the active controller type.
+					if (SingletonTemplate<ControllerEngine>.instance.activeControllerType[0] != ControllerEngine.CONTROL_TYPE.UNDETERMINED && buttonPressed)
 					{
 						anyButtonPanel.gameObject.SetActive(false);	
 						

@@ -187,7 +187,7 @@ public class SceneControls : MonoBehaviour
     }
 	public void OnFishingEvent(object sender, FishingIO.Event ev)
 	{
-		if(ev.type == FishingIO.EventType.Closed) {
+		if(ev.type == FishingIO.Event.Type.Finished) {
             // After fishing ends the camera goes back to the boat, regardless of the current
             // control target.
             Camera.main.GetComponent<CameraControl>().SetTarget(boat.gameObject, true);

@@ -1,5 +1,3 @@
-using Ixnenex.Pickups;
-using Ixnenex.World;
 using NorviVan;
 using NorviVan.UI;
 using Rewired;

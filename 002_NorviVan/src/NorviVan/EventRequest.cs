@@ -29,6 +29,12 @@ namespace NorviVan {
         public Quest quest;
     }
 
+    /// <summary>
+    /// Sent before a scene switch and on quit, while scene objects still exist.
+    /// </summary>
+    public struct EarlyCleanupEvent {
+    }
+
     public struct QuestStepFinished {
         public Quest quest;
         public QuestStep step;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
 using UnityEngine;
-using static Unity.VisualScripting.Member;
 
 namespace NorviVan
 {
@@ -69,7 +68,7 @@ namespace NorviVan
             for (var iterations = 20; targetBuilding == null && iterations > 0; iterations--)
             {
                 targetBuilding = buildings.RandomElement();
-                if(!targetBuilding.GetComponent<Interactable>().mask.HasFlag(Controller.HELP))
+                if((targetBuilding.GetComponent<Interactable>().mask & InteractableConstants.WATER_HELPER) == 0)
                     targetBuilding = null;
             }
             if (targetBuilding == null)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ixnenex;
 using NorviVan.UI;
 
 namespace NorviVan

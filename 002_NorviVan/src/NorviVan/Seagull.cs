@@ -9,6 +9,9 @@ public class Seagull : MonoBehaviour {
 		Water
 	}
 
+	// The state the AI compares with: from it the bird lands, from the others it takes off.
+	public const State STATE_LANDED = State.Flying;
+
 	public bool directionRight = false;
 
 	public Vector2 maxSpeed = new (70, 60);

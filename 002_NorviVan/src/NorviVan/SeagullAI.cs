@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Rewired;
-using Ixnenex;
 
 
 namespace NorviVan

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Rewired;
-using Ixnenex;
 
 
 namespace NorviVan

@@ -132,7 +132,7 @@ namespace NorviVan.UI
                             AddOutput("Item '" + args[1] + "' not recognized");
                         } else {
                             var inventory = SceneControls.current.boat.GetComponent<Inventory>();
-                            var remained = inventory.items.AddAsMuchAsPossible(args[1], value);
+                            var remained = inventory.items.AddAsMuchAsPossible(LevelData.current.items.GetItem(args[1]), value);
                             // AddAsMuchAsPossible returns how many items remain. The full event
                             // fires when that count is below the requested count, as the code
                             // stands.

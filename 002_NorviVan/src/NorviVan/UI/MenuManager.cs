@@ -15,6 +15,7 @@ namespace NorviVan.UI {
         public enum Type
         {
             Opened,
+            Open = Opened,
             Closed
         }
 
@@ -102,7 +103,7 @@ namespace NorviVan.UI {
 
                 activeMenus.Add(newActiveMenu);
                 SendMenuEvent(newActiveMenu, MenuEvent.Type.Opened);
-                newActiveMenu.OnOpen();
+                newActiveMenu.OnOpen.Invoke();
             }
         }
 
@@ -115,7 +116,7 @@ namespace NorviVan.UI {
                 activeMenu.SetVisible(false);
 
                 InputFocusManager.currentManager.Remove(activeMenu);
-                activeMenu.OnClose();
+                activeMenu.OnClose.Invoke();
             }
         }
 

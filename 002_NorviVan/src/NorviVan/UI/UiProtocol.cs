@@ -19,6 +19,8 @@ namespace NorviVan.UI {
         Check,
         Count,
         None,
+        OnlyCheckMark = Check,
+        Progress = Count,
     }
     public struct ProfileDisplayData {
         public int index;

@@ -1,0 +1,57 @@
+// Stand-in for UnityEngine.Events (engine not available): UnityEvent with runtime listeners, plus the
+// persistent (inspector-set) listeners a host wires through EngineHost.AddPersistentListener.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        List<Delegate> m_Persistent = new List<Delegate>();
+        List<Delegate> m_Calls = new List<Delegate>();
+
+        public int GetPersistentEventCount() => m_Persistent.Count;
+        // Persistent listeners stay, as in Unity.
+        public void RemoveAllListeners() => m_Calls.Clear();
+        internal void AddPersistent(Delegate call) => m_Persistent.Add(call);
+        protected void Add(Delegate call) => m_Calls.Add(call);
+        protected void Remove(Delegate call) => m_Calls.RemoveAll(d => d.Equals(call));
+        // Listeners added or removed during an Invoke take effect from the next Invoke.
+        protected Delegate[] Calls()
+        {
+            var all = new List<Delegate>(m_Persistent);
+            all.AddRange(m_Calls);
+            return all.ToArray();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
+        public void Invoke() { foreach (UnityAction a in Calls()) a(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls()) a(arg0); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls()) a(arg0, arg1); }
+    }
+}
