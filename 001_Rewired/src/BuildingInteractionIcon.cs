@@ -32,8 +32,8 @@ public class BuildingInteractionIcon : MonoBehaviour
 
     public void OnMouseDown()
     {
-        // Ignored while a menu is open or the scene has its controls disabled (house designer).
-        if (MenuManager.currentManager.hasMenuOpen() || LocalMapScene.instance.sceneControls.disableControls)
+        // Ignored while the scene has its controls disabled (house designer).
+        if (LocalMapScene.instance.sceneControls.disableControls)
         {
             return;
         }
@@ -43,8 +43,12 @@ public class BuildingInteractionIcon : MonoBehaviour
             return;
         }
         MusicHolder.instance.PlayButtonConfirm();
-        SetSprite(pressedSprite);
-        DOTween.Sequence().AppendInterval(PRESS_TIME).AppendCallback(() => SetSprite(unpressedSprite));
+        // Icons without pressed art keep their sprite.
+        if (pressedSprite != null)
+        {
+            SetSprite(pressedSprite);
+            DOTween.Sequence().AppendInterval(PRESS_TIME).AppendCallback(() => SetSprite(unpressedSprite));
+        }
         BuildingInteractionMenu.activeMenu.Init(processor.getBuildingOptions());
     }
 

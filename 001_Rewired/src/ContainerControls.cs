@@ -17,6 +17,7 @@ public class ContainerControls : MonoBehaviour
     public RectTransform[] panels = new RectTransform[2];
     public TextMeshProUGUI[] headers = new TextMeshProUGUI[2];
     public GameObject slotPrefab;
+    public Button closeButton;
 
     private ResourceContainer[] shown = new ResourceContainer[2];
     private MoveRule moveRule;
@@ -77,6 +78,8 @@ public class ContainerControls : MonoBehaviour
                 menu.Add(button, i / SLOTS_PER_ROW);
             }
         }
+        // Close goes on its own row below the slots.
+        menu.Add(closeButton, menu.rows.Length);
     }
 
     void Move(int side, int slot)

@@ -95,6 +95,10 @@ public class GamepadMultiRowMenu : MonoBehaviour, MenuManager.Menu
     /// </summary>
     internal void Select(int newX, int newY)
     {
+        if (rows.Length == 0)
+        {
+            return;
+        }
         int step = newY < y ? -1 : 1;
         newY = Mathf.Clamp(newY, 0, rows.Length - 1);
         while (rows[newY].elements.Count == 0 && newY + step >= 0 && newY + step < rows.Length)

@@ -65,7 +65,8 @@ namespace DG.Tweening
             Tweener tw = t.DOMove(Vector3.zero, duration).SetRelative().SetEase(Ease.Linear);
             tw.path = (s, e, k) =>
             {
-                float seg = Math.Min(k * n, n - 1e-4f);
+                if (k >= 1f) return s;
+                float seg = k * n;
                 int i = (int)seg;
                 Vector3 o = Vector3.Lerp(i == 0 ? Vector3.zero : points[i - 1], points[i], seg - i);
                 return new[] { s[0] + o.x, s[1] + o.y, s[2] + o.z };

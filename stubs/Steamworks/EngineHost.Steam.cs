@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static partial class EngineHost
     {
-        // Whether a Steam client runs beside the game (SteamAPI.Init fails when not).
-        public static bool SteamClientRunning { get; set; } = true;
+        // Whether a Steam client runs beside the game (SteamAPI.Init fails when not); true again after Reset.
+        public static bool SteamClientRunning { get => Steamworks.LocalSteamClient.running; set => Steamworks.LocalSteamClient.running = value; }
     }
 }

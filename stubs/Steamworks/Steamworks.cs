@@ -7,7 +7,7 @@ namespace Steamworks
 {
     internal static class LocalSteamClient
     {
-        internal static bool initialized, statsReceived;
+        internal static bool initialized, statsReceived, running = true;
         internal static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
         internal static readonly HashSet<string> achievements = new HashSet<string>();
         internal static readonly List<Action> pending = new List<Action>();
@@ -16,7 +16,7 @@ namespace Steamworks
         static LocalSteamClient()
         {
             EngineHost.FrameEnded += RunCallbacks;
-            EngineHost.Resetting += () => { initialized = statsReceived = false; stats.Clear(); achievements.Clear(); pending.Clear(); Cleared?.Invoke(); };
+            EngineHost.Resetting += () => { running = true; initialized = statsReceived = false; stats.Clear(); achievements.Clear(); pending.Clear(); Cleared?.Invoke(); };
         }
 
         // Answers queued requests (the real client answers a frame or so later).
@@ -30,7 +30,7 @@ namespace Steamworks
 
     public static class SteamAPI
     {
-        public static bool Init() => LocalSteamClient.initialized = EngineHost.SteamClientRunning;
+        public static bool Init() => LocalSteamClient.initialized = LocalSteamClient.running;
     }
 
     public static class SteamUserStats

@@ -48,7 +48,7 @@ namespace NorviVan
         }
         bool IsPlayer(GameObject obj)
         {
-            return obj == SceneControls.current.boat || obj == SceneControls.current.playerOnTheGround;
+            return obj == SceneControls.current.boat.gameObject || obj == SceneControls.current.playerOnTheGround.gameObject;
         }
         public void OnInteract(InteractionEvent eventData)
         {

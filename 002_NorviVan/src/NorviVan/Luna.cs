@@ -37,7 +37,7 @@ namespace NorviVan
                 }
             }
             // Items are cleared even with no active session.
-            items.currentItems.Clear();
+            items.Clear();
         }
 
         public void GetDialogActions(string character, DialogActions result)

@@ -14,7 +14,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         List<Delegate> m_Persistent = new List<Delegate>();
-        List<Delegate> m_Calls = new List<Delegate>();
+        [NonSerialized] List<Delegate> m_Calls = new List<Delegate>();
 
         public int GetPersistentEventCount() => m_Persistent.Count;
         // Persistent listeners stay, as in Unity.

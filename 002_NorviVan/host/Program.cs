@@ -1,0 +1,125 @@
+// Starts the fishing game: plays the engine's part (data folder, scenes, frame loop, input).
+using System;
+using System.IO;
+using NorviVan.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace NorviVan.Host
+{
+    public static class Program
+    {
+        public const string BootScene = "Boot";
+        // Game time that runs after each input line.
+        const int FramesPerLine = 120;
+
+        /// <summary>
+        /// Argument: the data folder (default: a folder under the user's local app data). Each line
+        /// of standard input is a key (KeyCode name) or an action name pressed for one frame; an
+        /// empty line only lets time run.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            Start(args.Length > 0 ? args[0]
+                : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NorviVan"));
+            var scene = "";
+            while (true)
+            {
+                EngineHost.RunFrames(FramesPerLine);
+                if (SceneManager.GetActiveScene().name != scene)
+                {
+                    scene = SceneManager.GetActiveScene().name;
+                    Console.WriteLine("[scene " + scene + "]");
+                }
+                if (EngineHost.QuitRequested)
+                    break;
+                var line = Console.ReadLine();
+                if (line == null)
+                    break;
+                Press(line.Trim());
+            }
+        }
+
+        /// <summary>
+        /// A clean engine with the game's scenes, loading the boot scene on the next frame.
+        /// </summary>
+        public static void Start(string dataPath)
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = dataPath;
+            foreach (var field in typeof(RewiredConsts.Action).GetFields())
+                EngineHost.DefineAction((int)field.GetValue(null), field.Name);
+            EngineHost.RegisterScene(BootScene, () => BuildBootScene());
+            EngineHost.RegisterScene("MainMenu", () => BuildMainMenuScene());
+            EngineHost.RegisterScene(GameLevel.Name, () => GameLevel.Build());
+            SceneManager.LoadScene(BootScene);
+        }
+
+        public static void Press(string input)
+        {
+            KeyCode key;
+            if (input.Length == 0)
+                return;
+            if (Enum.TryParse(input, true, out key))
+                EngineHost.PressKey(key);
+            else
+                EngineHost.Press(input);
+        }
+
+        /// <summary>
+        /// The boot scene: a canvas with the loading bar and the hidden "press any button" panel.
+        /// </summary>
+        public static LoadingScene BuildBootScene()
+        {
+            var canvas = Node("Canvas", null, typeof(Canvas));
+            canvas.SetActive(false);
+            var loadingPanel = Node("Loading", canvas.transform);
+            var anyButtonPanel = Node("PressAnyButton", canvas.transform);
+            anyButtonPanel.SetActive(false);
+            var loading = canvas.AddComponent<LoadingScene>();
+            loading.progressBarFront = Node("ProgressBarFront", loadingPanel.transform, typeof(Image)).GetComponent<Image>();
+            loading.loadingPanel = loadingPanel;
+            loading.anyButtonPanel = anyButtonPanel;
+            loading.mainCanvas = canvas.GetComponent<Canvas>();
+            canvas.SetActive(true);
+            return loading;
+        }
+
+        /// <summary>
+        /// The main menu scene: music, event system, and a canvas whose menu manager opens the main
+        /// menu with its start/continue and load buttons.
+        /// </summary>
+        public static MainMenu BuildMainMenuScene()
+        {
+            GameLevel.Music();
+
+            new GameObject("EventSystem", typeof(EventSystem));
+
+            var canvas = Node("Canvas", null, typeof(Canvas), typeof(NorviVan.InputFocusManager), typeof(MenuManager));
+            canvas.SetActive(false);
+            var menuObject = Node("MainMenu", canvas.transform, typeof(SimpleMenu), typeof(SelectedChildTracker));
+            var startContinue = Node("StartContinue", menuObject.transform, typeof(Button));
+            Node("Text", startContinue.transform, typeof(TextMeshProUGUI));
+            var mainMenu = menuObject.AddComponent<MainMenu>();
+            mainMenu.startContinueButton = startContinue;
+            mainMenu.loadButton = Node("Load", menuObject.transform, typeof(Button));
+            menuObject.GetComponent<SimpleMenu>().firstSelected = startContinue;
+            canvas.GetComponent<MenuManager>().initialMenu = menuObject;
+            canvas.SetActive(true);
+            return mainMenu;
+        }
+
+        static GameObject Node(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            if (parent != null)
+                go.transform.SetParent(parent, false);
+            foreach (var type in components)
+                go.AddComponent(type);
+            return go;
+        }
+    }
+}

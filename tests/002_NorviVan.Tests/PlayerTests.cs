@@ -1,0 +1,235 @@
+using System.Linq;
+using NorviVan;
+using NorviVan.Host;
+using NorviVan.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// Walking, sailing, interacting and boarding in the game scene the host builds: ground from x -200
+/// to 200, the player at x 0, the dock's reach over x 50..70, the boat at (100, -60).
+/// </summary>
+public class PlayerTests
+{
+    const int Interact = (int)InputIds.Buttons.Interact;
+
+    static SceneControls Level()
+    {
+        TestScene.Begin();
+        var controls = GameLevel.Build();
+        EngineHost.RunFrames(2);
+        return controls;
+    }
+
+    static Interactor Reach(Component who) => who.GetComponent<Interactor>();
+
+    static TestTree Tree(Vector3 position, int priority)
+    {
+        var tree = TestScene.Inactive("Tree");
+        tree.transform.position = position;
+        var area = tree.AddComponent<BoxCollider2D>();
+        area.isTrigger = true;
+        area.size = new Vector2(20, 40);
+        tree.AddComponent<Interactable>().priority = priority;
+        var consumer = tree.AddComponent<TestTree>();
+        consumer.flag = new GameObject("Flag");
+        tree.SetActive(true);
+        return consumer;
+    }
+
+    [Fact]
+    public void PlayerWalksWithStepsAndRespawnsOnSafeGroundAfterFallingIntoTheWater()
+    {
+        var player = Level().playerOnTheGround;
+        EngineHost.SetAxis(0, 1);
+        EngineHost.RunFrames(30);
+        Assert.InRange(player.transform.position.x, 19f, 21f);
+        Assert.True(player.spriteRenderer.flipX);
+        Assert.True(player.walkAnim.enabled && !player.idleAnim.enabled);
+        var steps = MusicHandler.currentHandler.sfxSource.Single(s => s.clip == MusicHolder.instance.walkSound[0]);
+        Assert.True(steps.isPlaying);
+
+        EngineHost.SetAxis(0, -0.5f);
+        EngineHost.RunFrames(30);
+        Assert.InRange(player.transform.position.x, 9f, 11f);
+        Assert.False(player.spriteRenderer.flipX);
+
+        // Stopping goes back to idle and cuts the footsteps.
+        EngineHost.SetAxis(0, 0);
+        EngineHost.RunFrames(5);
+        Assert.True(player.idleAnim.enabled && !player.walkAnim.enabled);
+        Assert.False(steps.isPlaying);
+        Assert.Equal(0f, player.rigidbody.velocity.x);
+
+        // Falling past the shore into the water: no point of the fall becomes the respawn point.
+        var safe = player.transform.position;
+        player.transform.position = new Vector3(250, 0);
+        player.rigidbody.velocity = new Vector2(0, -100);
+        Assert.True(EngineHost.RunUntil(() => player.transform.position.x < 200, 60));
+        Assert.Equal(safe + new Vector3(0, 5), player.transform.position);
+        Assert.Equal(Vector2.zero, player.rigidbody.velocity);
+    }
+
+    [Fact]
+    public void BoatThrustsUpToItsTopSpeedFacesItsCourseDriftsToAStopAndBobsWithItsLoad()
+    {
+        var controls = Level();
+        controls.CurrentControlTarget = SceneControls.ControlTarget.Boat;
+        var boat = controls.boat;
+        var body = boat.GetComponent<Rigidbody2D>();
+        EngineHost.RunFrame();
+        Assert.Equal(1f, boat.floatingComponent.weight);
+
+        EngineHost.SetAxis(0, 1);
+        EngineHost.RunFrames(90);
+        // Thrust stops counting past maxSpeed (100), so the speed stays within one step of it.
+        Assert.InRange(body.velocity.x, 100f, 104.01f);
+        Assert.True(boat.DirectionRight);
+        Assert.Equal(-1f, boat.transform.localScale.x);
+        Assert.Equal(body.velocity.x, boat.GetComponent<Animator>().GetFloat("BoatSpeed"));
+
+        // Without steering the boat brakes down to its minimum speed and keeps facing right.
+        EngineHost.SetAxis(0, 0);
+        EngineHost.RunFrames(120);
+        Assert.InRange(body.velocity.x, 0f, 10f);
+        Assert.True(boat.DirectionRight);
+
+        // Cargo makes it heavier: 1 + 0.5 aboard + 2 of stone.
+        boat.Items.Add(new ItemDescription { id = "stone", weight = 2 }, 1);
+        EngineHost.RunFrame();
+        Assert.Equal(3.5f, boat.floatingComponent.weight);
+        Assert.InRange(boat.floatingComponent.transform.localPosition.y, -4f, 0f);
+    }
+
+    [Fact]
+    public void NearestInteractableInReachShowsItsHintAndTheInteractButtonOrTheHintButtonUsesIt()
+    {
+        var controls = Level();
+        var player = controls.playerOnTheGround;
+        var tree = Tree(new Vector3(60, 10), 2000);
+        var unreachable = Tree(new Vector3(60, 10), 3000);
+        unreachable.GetComponent<Interactable>().mask = 0;
+        var reach = Reach(player);
+
+        EngineHost.SetAxis(0, 1);
+        Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable != null, 120));
+        EngineHost.SetAxis(0, 0);
+        EngineHost.RunFrames(3);
+        // The tree outranks the dock; the other tree's mask does not match.
+        Assert.Same(tree.GetComponent<Interactable>(), reach.CurrentInteractable);
+        Assert.True(reach.hint.gameObject.activeSelf);
+        Assert.Equal("interaction.interact", reach.hint.text.text);
+        Assert.Same(UIFlyingEffects.instance.screenSpaceInteractionPlacement, reach.hint.transform.parent);
+
+        EngineHost.Press(Interact);
+        EngineHost.RunFrames(2);
+        Assert.True(tree.Flag);
+        Assert.Equal(SceneControls.ControlTarget.GroundPlayer, controls.CurrentControlTarget);
+        Assert.False(reach.holdingInteract);
+
+        // The hint's own button holds the interaction while it is pressed.
+        var press = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(reach.hint.gameObject, press, ExecuteEvents.pointerDownHandler);
+        EngineHost.RunFrames(2);
+        Assert.False(tree.Flag);
+        Assert.True(reach.holdingInteract);
+        ExecuteEvents.Execute(reach.hint.gameObject, press, ExecuteEvents.pointerUpHandler);
+        EngineHost.RunFrames(2);
+        Assert.False(reach.holdingInteract);
+
+        // Leaving the reach hides the hint.
+        EngineHost.SetAxis(0, -1);
+        Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable == null, 120));
+        EngineHost.RunFrame();
+        Assert.False(reach.hint.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void HeldInteractionKeepsItsTargetAndAnInteractableSwitchedOffIsDropped()
+    {
+        var reach = Reach(Level().playerOnTheGround);
+        var first = Tree(new Vector3(-30, 10), 500).GetComponent<Interactable>();
+        EngineHost.SetAxis(0, -1);
+        Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable == first, 120));
+        EngineHost.SetAxis(0, 0);
+        EngineHost.Hold(Interact);
+        EngineHost.RunFrames(2);
+        Assert.True(reach.holdingInteract);
+
+        var better = Tree(new Vector3(-30, 10), 2000).GetComponent<Interactable>();
+        EngineHost.RunFrames(3);
+        Assert.Same(first, reach.CurrentInteractable);
+        EngineHost.Release(Interact);
+        EngineHost.RunFrames(3);
+        Assert.Same(better, reach.CurrentInteractable);
+
+        better.enabled = false;
+        EngineHost.RunFrame();
+        Assert.NotSame(better, reach.CurrentInteractable);
+    }
+
+    [Fact]
+    public void PlayerBoardsAtTheDockSailsBackAndGoesAshore()
+    {
+        var controls = Level();
+        var player = controls.playerOnTheGround;
+        var boat = controls.boat;
+        var camera = Camera.main.GetComponent<CameraControl>();
+        EngineHost.SetAxis(0, 1);
+        Assert.True(EngineHost.RunUntil(() => Reach(player).CurrentInteractable != null, 120));
+        EngineHost.SetAxis(0, 0);
+        EngineHost.Press(Interact);
+        EngineHost.RunFrames(2);
+
+        // The boat is near: control passes at once.
+        Assert.Equal(SceneControls.ControlTarget.Boat, controls.CurrentControlTarget);
+        Assert.False(player.gameObject.activeSelf);
+        Assert.False(boat.Empty);
+        Assert.True(boat.GetComponent<Animator>().GetBool("InBoat"));
+        Assert.Same(boat.gameObject, camera.target);
+        Assert.True(boat.GetComponent<BoatPlayerInput>().enabled);
+        Assert.False(player.GetComponent<GroundPlayerInput>().enabled);
+
+        // Sailing back into the dock's reach and interacting puts the player ashore above the dock.
+        EngineHost.SetAxis(0, -1);
+        Assert.True(EngineHost.RunUntil(() => Reach(boat).CurrentInteractable != null, 120));
+        EngineHost.SetAxis(0, 0);
+        EngineHost.Press(Interact);
+        EngineHost.RunFrames(2);
+        Assert.Equal(SceneControls.ControlTarget.GroundPlayer, controls.CurrentControlTarget);
+        Assert.True(player.gameObject.activeSelf);
+        Assert.Equal(60f, player.transform.position.x);
+        Assert.InRange(player.transform.position.y, 29f, 30f);
+        Assert.True(boat.Empty);
+        Assert.Equal(Vector2.zero, boat.GetComponent<Rigidbody2D>().velocity);
+        Assert.Same(player.gameObject, camera.target);
+        Assert.False(boat.GetComponent<BoatPlayerInput>().enabled);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void FarBoatGlidesToThePlayerWhoWaitsForItBeforeBoarding()
+    {
+        var controls = Level();
+        var player = controls.playerOnTheGround;
+        var boat = controls.boat;
+        boat.transform.position = new Vector3(400, -60);
+        player.transform.position = new Vector3(60, 10);
+        EngineHost.RunFrames(3);
+        EngineHost.Press(Interact);
+        EngineHost.RunFrame();
+
+        // It starts 100 units from the player and control stays ashore, with walking locked.
+        Assert.Equal(160f, boat.transform.position.x, 3);
+        Assert.Equal(SceneControls.ControlTarget.GroundPlayer, controls.CurrentControlTarget);
+        EngineHost.SetAxis(0, 1);
+        EngineHost.RunFrames(20);
+        Assert.Equal(60f, player.transform.position.x);
+        Assert.InRange(boat.transform.position.x, 60.5f, 159f);
+
+        Assert.True(EngineHost.RunUntil(() => controls.CurrentControlTarget == SceneControls.ControlTarget.Boat, 60));
+        Assert.Equal(60f, boat.transform.position.x, 3);
+        Assert.False(player.GetComponent<GroundPlayerInput>().LimitInteraction);
+    }
+}
