@@ -4,7 +4,8 @@ using UnityEngine.UI;
 /// <summary>
 /// Language picker: one button per language code, one per row. The choice is stored in
 /// Profile.preliminaryLanguage, where the loading scene waits for it and the profile load and the
-/// main menu apply it.
+/// main menu apply it. It is silent: in the loading scene no settings are loaded yet, so the music
+/// handler is not connected.
 /// </summary>
 public class LanguageChoiceMenu : MonoBehaviour
 {
@@ -33,19 +34,19 @@ public class LanguageChoiceMenu : MonoBehaviour
         MenuManager.OpenWithOverlay(gameObject, menu.gameObject, menu, new Vector2(0f, -1500f), delegate
         {
             menu.RefreshIndicator();
-        });
+        }, Vector2.zero, true, false);
     }
 
     public void Choose(int languageIdx)
     {
-        MusicHolder.instance.PlayButtonConfirm();
         Profile.preliminaryLanguage = languageCodes[languageIdx];
+        TranslationHandler.getInstance().SetLanguage(Profile.preliminaryLanguage);
         MenuManager.CloseWithOverlay(gameObject, menu.gameObject, menu, new Vector2(0f, -1500f), delegate
         {
             if (onClosed != null)
             {
                 onClosed();
             }
-        });
+        }, 0.33f, true, false);
     }
 }

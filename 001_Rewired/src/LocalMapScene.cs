@@ -111,13 +111,11 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
     }
 
     /// <summary>
-    /// Gathering uses up the day's action and marks the tile as gathered, so it cannot be scouted.
+    /// Gathering uses up the day's action.
     /// </summary>
     ResourceGatheringPoint StartGatheringAt(int tileId)
     {
-        GameSession session = Profile.getInstance().activeSession;
-        session.dailyActionTaken = true;
-        session.currentMap.islands[session.islandId].tiles[tileId].buildingFlags.Add(IslandTileStruct.GATHERING_HAPPENED_FLAG);
+        Profile.getInstance().activeSession.dailyActionTaken = true;
         return islandRenderer.islandList[tileId].GetComponent<ResourceGatheringPoint>();
     }
 
@@ -145,9 +143,15 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         StartGatheringAt(tileId).StartGathering(ship.mainShipContainer, ship.crew, crewRenderer, PathToBuildingAndBack(tileId), resKey, amount, min, max, GatheringDone);
     }
 
+    /// <summary>
+    /// The scouted stash is taken once: the tile is marked as gathered, so it offers its module
+    /// work from then on.
+    /// </summary>
     public void GatherResourcesExploreIsland(int tileId, int icon, ResourceContainer scouted)
     {
-        ShipData ship = Profile.getInstance().activeSession.getPlayerShip();
+        GameSession session = Profile.getInstance().activeSession;
+        session.currentMap.islands[session.islandId].tiles[tileId].buildingFlags.Add(IslandTileStruct.GATHERING_HAPPENED_FLAG);
+        ShipData ship = session.getPlayerShip();
         StartGatheringAt(tileId).StartGathering(ship.mainShipContainer, scouted, ship.crew, crewRenderer, PathToBuildingAndBack(tileId), GatheringDone);
     }
 

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -7,9 +6,7 @@ using UnityEngine;
 /// </summary>
 public class QuestOfferWindow : MonoBehaviour
 {
-    public TextMeshProUGUI header;
-    public TextMeshProUGUI description;
-    public TextMeshProUGUI rewards;
+    public QuestDataDisplay questData;
     public GamepadMultiRowMenu menu;
 
     private QuestGenerator.Quest offeredQuest;
@@ -18,9 +15,7 @@ public class QuestOfferWindow : MonoBehaviour
     public void Show(QuestGenerator.Quest quest)
     {
         offeredQuest = quest;
-        header.text = quest.GetName();
-        description.text = quest.GetDescription();
-        rewards.text = string.Format(TranslationHandler.Translate("quest_rewards"), quest.goldReward, quest.ticketReward, quest.expReward);
+        questData.Init(quest.GetName(), quest.GetDescription(), quest.goldReward, quest.ticketReward);
         MenuManager.OpenWithOverlay(gameObject, menu.gameObject, menu, HiddenPos, () => {
             menu.RefreshIndicator();
         });
@@ -29,7 +24,7 @@ public class QuestOfferWindow : MonoBehaviour
     public void Accept()
     {
         GameSession session = Profile.getInstance().activeSession;
-        if (session.CanAddQuest() && session.AddQuest(offeredQuest))
+        if (session.AddQuest(offeredQuest))
         {
             MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.questStart);
             // A story quest may already meet its first steps.
@@ -37,7 +32,7 @@ public class QuestOfferWindow : MonoBehaviour
         }
         else
         {
-            ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("quest_log_full"), false);
+            ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("complete_quest_first"), false);
         }
         Close();
     }

@@ -83,7 +83,7 @@ public class ResourceGatheringSceneControls : MonoBehaviour
             return;
         }
         ResourceCostHint.ResourceCostRecord[] price = { new ResourceCostHint.ResourceCostRecord(ISLAND_PRICE, ResourceCostHint.ResourceCostRecord.resType.resource, "gold") };
-        ModalMenu.currentMenu.Show(string.Format(TranslationHandler.Translate("confirm_purchase_island"), ISLAND_PRICE), TranslationHandler.Translate("confirm_purchase"), TranslationHandler.Translate("cancel_purchase"), () => {
+        ModalMenu.currentMenu.Show(string.Format(TranslationHandler.Translate("purchase_island_desc"), ISLAND_PRICE), TranslationHandler.Translate("confirm_purchase"), TranslationHandler.Translate("cancel_purchase"), () => {
             if (ResourceCostHint.CanAfford(price, session.resources, session.getPlayerShip().mainShipContainer))
             {
                 ResourceCostHint.Purchase(price, session.resources, session.getPlayerShip().mainShipContainer);
@@ -94,7 +94,7 @@ public class ResourceGatheringSceneControls : MonoBehaviour
             }
             else
             {
-                ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("cant_afford_island"), false);
+                ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("no_gold"), false);
             }
         }, null, true);
     }

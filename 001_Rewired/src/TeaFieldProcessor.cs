@@ -23,7 +23,7 @@ public class TeaFieldProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
         }
         else if (craftingValidityPassed(rval, "res_tea", ShipData.SHIP_ADDON.SCYTHES))
         {
-            rval.options.Add(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.TRADE, TranslationHandler.Translate("start_harvesting_tea"), StartHarvesting, null, false, false));
+            rval.options.Add(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.TRADE, TranslationHandler.Translate("start_harvesting"), StartHarvesting, null, false, false));
         }
         return rval;
     }

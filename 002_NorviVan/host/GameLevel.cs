@@ -32,6 +32,7 @@ namespace NorviVan.Host
             var dock = Node("Dock", new Vector3(60, -20), typeof(BoxCollider2D), typeof(Interactable), typeof(BoatSwitcher));
             dock.GetComponent<BoxCollider2D>().size = new Vector2(20, 100);
             dock.GetComponent<BoxCollider2D>().isTrigger = true;
+            dock.GetComponent<Interactable>().message = "";
 
             var ui = Node("UI", Vector3.zero, typeof(RectTransform), typeof(Canvas), typeof(UIFlyingEffects));
             var effects = ui.GetComponent<UIFlyingEffects>();
@@ -95,6 +96,8 @@ namespace NorviVan.Host
             level.fishes = itemDB.fishDB;
             level.upgades = upgrades;
 
+            Menus.Pause(ui.transform, controls);
+            Harbour.Build(ui.transform, controls);
             foreach (var go in new[] { camera, engine, ui, player, boatObject, dock, shore })
                 go.SetActive(true);
             return controls;

@@ -108,6 +108,7 @@ namespace NorviVan.Host
             mainMenu.loadButton = Node("Load", menuObject.transform, typeof(Button));
             menuObject.GetComponent<SimpleMenu>().firstSelected = startContinue;
             canvas.GetComponent<MenuManager>().initialMenu = menuObject;
+            Menus.FillMainMenu(mainMenu, canvas.transform);
             canvas.SetActive(true);
             return mainMenu;
         }

@@ -171,8 +171,9 @@ public class Profile {
         try {
             if (hasSaveFile()) {
                 Debug.Log("Has save file, trying to read it");
-                BinaryReader reader = new BinaryReader(new FileStream(GetFileSavePath(), FileMode.Open));
-                return LoadData(reader);
+                using (BinaryReader reader = new BinaryReader(new FileStream(GetFileSavePath(), FileMode.Open))) {
+                    return LoadData(reader);
+                }
             }
         } catch (Exception e) {
             Debug.Log("Game loading error!" + e.Message + "\n" + e.StackTrace);

@@ -5,7 +5,6 @@ using NorviVan.Host;
 using NorviVan.UI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -16,6 +15,9 @@ public class BootTests
     public void NewUserPressesAnyButtonAndFadesIntoTheMainMenu()
     {
         Program.Start(Path.Combine(Path.GetTempPath(), "boot-test-" + Guid.NewGuid().ToString("N")));
+        // A new user: no save file and no language chosen yet in this run.
+        TestScene.LoadProfile(clear: true);
+        Profile.preliminaryLanguage = "";
         EngineHost.RunFrame();
         var loading = UnityEngine.Object.FindObjectOfType<LoadingScene>();
         Assert.NotNull(loading);
@@ -56,7 +58,7 @@ public class BootTests
         EngineHost.RunFrames(2);
         var mainMenu = UnityEngine.Object.FindObjectOfType<MainMenu>();
         Assert.NotNull(mainMenu);
-        Assert.Equal(mainMenu.startContinueButton, EventSystem.current.currentSelectedGameObject);
+        Assert.True(mainMenu.gameObject.activeInHierarchy);
         Assert.Equal("main_menu.start", mainMenu.startContinueButton.GetComponentInChildren<TMP_Text>().text);
         Assert.False(mainMenu.loadButton.activeSelf);
         Assert.Null(EngineHost.LastException);

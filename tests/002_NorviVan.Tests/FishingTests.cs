@@ -91,19 +91,16 @@ public class FishingTests
         Spot(20);
         EngineHost.RunFrames(5);
         EngineHost.Press("Interact");
-        EngineHost.RunFrame();
-        System.Console.WriteLine(string.Join("|", Object.FindObjectsOfType<TextMeshProUGUI>().Select(t => t.text)) + EngineHost.LastException);
+        EngineHost.RunFrames(2);
         Assert.True(Shown("find_fishing_rod"));
         Assert.False(g.effects.fishingModeMenu.gameObject.activeSelf);
 
         TestScene.Upgrade(UPGRADE_IDS.FISHING_ENABLED);
         Profile.GetSession().fishTutorialState = GameSession.FishInteractionProgress.SelectionShowed;
-        ObserverEngine.instance.AddListener<FishingIO.Event>((o, e) => System.Console.WriteLine("EV " + e.type));
         for (var i = 0; i < 20; i++)
             g.boat.Items.Add("wood", 1, 1);
         EngineHost.Press("Interact");
         EngineHost.RunFrame();
-        System.Console.WriteLine(string.Join("|", Object.FindObjectsOfType<TextMeshProUGUI>().Select(t => t.text)) + EngineHost.LastException + g.boat.Items.currentItems.Count + " " + g.boat.Items.maxStackCount);
         Assert.True(Shown("inventory_full"));
         Assert.False(g.fishing.originalUi.gameObject.activeSelf);
         Assert.True(g.boat.GetComponent<BoatPlayerInput>().enabled);

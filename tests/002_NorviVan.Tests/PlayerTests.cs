@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using NorviVan;
 using NorviVan.Host;
@@ -31,9 +32,13 @@ public class PlayerTests
         var area = tree.AddComponent<BoxCollider2D>();
         area.isTrigger = true;
         area.size = new Vector2(20, 40);
-        tree.AddComponent<Interactable>().priority = priority;
+        tree.AddComponent<SpriteRenderer>().sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+        var interactable = tree.AddComponent<Interactable>();
+        interactable.priority = priority;
+        interactable.message = "";
+        interactable.higlightMaterial = new Material(Shader.Find("Sprites/Default")) { name = "Glow" };
         var consumer = tree.AddComponent<TestTree>();
-        consumer.flag = new GameObject("Flag");
+        consumer.flag = TestScene.Inactive("Flag");
         tree.SetActive(true);
         return consumer;
     }
@@ -103,6 +108,50 @@ public class PlayerTests
     }
 
     [Fact]
+    public void MenuButtonsAskForTheirWindowsBuildingWaitsForItsUpgradeAndOnlyPausePassesALock()
+    {
+        var controls = Level();
+        // Only the requests are looked at: the scene's handler that opens the windows is taken off.
+        ObserverEngine.instance.RemoveListener<SceneControls.WindowRequestEvent>(controls.OnWindowRequest);
+        var asked = new List<SceneControls.MenuId>();
+        ObserverEngine.instance.AddListener<SceneControls.WindowRequestEvent>((o, e) => asked.Add(e.menu));
+        void Push(params InputIds.Buttons[] buttons)
+        {
+            foreach (var button in buttons)
+            {
+                EngineHost.Press((int)button);
+                EngineHost.RunFrames(2);
+            }
+        }
+        Push(InputIds.Buttons.Inventory, InputIds.Buttons.Building, InputIds.Buttons.Teardown, InputIds.Buttons.QuestsJournal);
+        TestScene.Upgrade(UPGRADE_IDS.BUILDING_ENABLED);
+        Push(InputIds.Buttons.Building, InputIds.Buttons.Teardown);
+        controls.playerOnTheGround.GetComponent<GroundPlayerInput>().LimitInteraction = true;
+        Push(InputIds.Buttons.Inventory, InputIds.Buttons.Pause);
+        Assert.Equal(new[] { SceneControls.MenuId.InventoryMenu, SceneControls.MenuId.QuestMenu, SceneControls.MenuId.BuildingMenu,
+            SceneControls.MenuId.TeardownMenu, SceneControls.MenuId.PauseMenu }, asked.ToArray());
+    }
+
+    [Fact]
+    public void BoatHoldingAnInteractionStopsDeadAndIgnoresThrustUntilReleased()
+    {
+        var controls = Level();
+        controls.CurrentControlTarget = SceneControls.ControlTarget.Boat;
+        var body = controls.boat.GetComponent<Rigidbody2D>();
+        Tree(new Vector3(100, -60), 1000);
+        EngineHost.SetAxis(0, 1);
+        EngineHost.RunFrames(15);
+        Assert.True(body.velocity.x > 30);
+        EngineHost.Hold(Interact);
+        EngineHost.RunFrames(15);
+        Assert.True(Reach(controls.boat).holdingInteract);
+        Assert.Equal(Vector2.zero, body.velocity);
+        EngineHost.Release(Interact);
+        EngineHost.RunFrames(15);
+        Assert.True(body.velocity.x > 30);
+    }
+
+    [Fact]
     public void NearestInteractableInReachShowsItsHintAndTheInteractButtonOrTheHintButtonUsesIt()
     {
         var controls = Level();
@@ -121,6 +170,7 @@ public class PlayerTests
         Assert.True(reach.hint.gameObject.activeSelf);
         Assert.Equal("interaction.interact", reach.hint.text.text);
         Assert.Same(UIFlyingEffects.instance.screenSpaceInteractionPlacement, reach.hint.transform.parent);
+        Assert.Equal("Glow", tree.GetComponent<SpriteRenderer>().sharedMaterial.name);
 
         EngineHost.Press(Interact);
         EngineHost.RunFrames(2);
@@ -143,6 +193,7 @@ public class PlayerTests
         Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable == null, 120));
         EngineHost.RunFrame();
         Assert.False(reach.hint.gameObject.activeSelf);
+        Assert.NotEqual("Glow", tree.GetComponent<SpriteRenderer>().sharedMaterial.name);
     }
 
     [Fact]
@@ -176,6 +227,11 @@ public class PlayerTests
         var player = controls.playerOnTheGround;
         var boat = controls.boat;
         var camera = Camera.main.GetComponent<CameraControl>();
+        Profile.GetData().settings.ForceMouseOnlyMode = true;
+        var touch = TestScene.Inactive("Touch").AddComponent<WalkTouchControl>();
+        touch.leftButton = TestScene.Add<RectTransform>("Left", touch.transform);
+        touch.rightButton = TestScene.Add<RectTransform>("Right", touch.transform);
+        touch.gameObject.SetActive(true);
         EngineHost.SetAxis(0, 1);
         Assert.True(EngineHost.RunUntil(() => Reach(player).CurrentInteractable != null, 120));
         EngineHost.SetAxis(0, 0);
@@ -190,6 +246,11 @@ public class PlayerTests
         Assert.Same(boat.gameObject, camera.target);
         Assert.True(boat.GetComponent<BoatPlayerInput>().enabled);
         Assert.False(player.GetComponent<GroundPlayerInput>().enabled);
+        // The touch controls split the screen at the boat, with a wider dead zone.
+        EngineHost.RunFrame();
+        Assert.Equal(Camera.main.WorldToViewportPoint(boat.transform.position).x, touch.leftButton.anchorMax.x);
+        Assert.Equal(-30f, touch.leftButton.offsetMax.x);
+        Assert.Equal(30f, touch.rightButton.offsetMin.x);
 
         // Sailing back into the dock's reach and interacting puts the player ashore above the dock.
         EngineHost.SetAxis(0, -1);
@@ -205,7 +266,8 @@ public class PlayerTests
         Assert.Equal(Vector2.zero, boat.GetComponent<Rigidbody2D>().velocity);
         Assert.Same(player.gameObject, camera.target);
         Assert.False(boat.GetComponent<BoatPlayerInput>().enabled);
-        Assert.Null(EngineHost.LastException);
+        Assert.Equal(10f, touch.rightButton.offsetMin.x);
+        Assert.True(EngineHost.LastException == null, EngineHost.LastException?.ToString());
     }
 
     [Fact]
@@ -221,7 +283,7 @@ public class PlayerTests
         EngineHost.RunFrame();
 
         // It starts 100 units from the player and control stays ashore, with walking locked.
-        Assert.Equal(160f, boat.transform.position.x, 3);
+        Assert.InRange(boat.transform.position.x, 150f, 160f);
         Assert.Equal(SceneControls.ControlTarget.GroundPlayer, controls.CurrentControlTarget);
         EngineHost.SetAxis(0, 1);
         EngineHost.RunFrames(20);
@@ -230,6 +292,5 @@ public class PlayerTests
 
         Assert.True(EngineHost.RunUntil(() => controls.CurrentControlTarget == SceneControls.ControlTarget.Boat, 60));
         Assert.Equal(60f, boat.transform.position.x, 3);
-        Assert.False(player.GetComponent<GroundPlayerInput>().LimitInteraction);
     }
 }

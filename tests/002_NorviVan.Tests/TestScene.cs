@@ -1,7 +1,9 @@
 // Shared setup of the tests: a clean engine, input and profile, and the objects a game scene holds.
 using System;
 using System.IO;
+using System.Reflection;
 using NorviVan;
+using NorviVan.Host;
 using NorviVan.UI;
 using TMPro;
 using UnityEngine;
@@ -68,10 +70,7 @@ public static class TestScene
     /// <summary>
     /// Art of w×h pixels, one unit per pixel, pivot at the bottom centre.
     /// </summary>
-    public static Sprite Sprite(int w, int h)
-    {
-        return UnityEngine.Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0), 1);
-    }
+    public static Sprite Sprite(int w, int h) => Harbour.Sprite(w, h);
 
     public static void Upgrade(string id, int level = 1)
     {
@@ -81,28 +80,32 @@ public static class TestScene
     }
 
     /// <summary>
-    /// The game scene with its data: items "perch" (a fish worth 10) and "wood" (worth 3); the
-    /// player sits in the boat at x = 0, the camera on it.
+    /// The profile read afresh from its save file, as when the game starts; with clear, from no file.
+    /// </summary>
+    public static Profile LoadProfile(bool clear = false)
+    {
+        if (clear)
+            foreach (var file in Directory.GetFiles(Path.GetDirectoryName(Profile.GetFileSavePath()), Profile.SAVE_FILE_NAME + ".sav*"))
+                File.Delete(file);
+        typeof(Profile).GetField("profileInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        return Profile.getInstance();
+    }
+
+    /// <summary>
+    /// What the event system's input module sends the selected object for the submit and cancel actions.
+    /// </summary>
+    public static void Submit() => ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+    public static void Cancel() => ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);
+
+    /// <summary>
+    /// The game scene with the harbour's data, HUD, fishing, inventory and building menus (as the
+    /// host builds them); the player sits in the boat at x = 0, the camera on it.
     /// </summary>
     public static GameScene Game()
     {
         var g = new GameScene();
-        var clip = Resources.Load<AudioClip>("sound");
-        var music = Inactive("Music");
-        var soundPlayer = Node("SoundPlayer", music.transform);
-        for (var i = 0; i < 4; i++)
-            Node("Channel" + i, soundPlayer.transform, typeof(AudioSource));
-        music.AddComponent<MusicHandler>().musicSource = music.AddComponent<AudioSource>();
-        var holder = music.AddComponent<MusicHolder>();
-        foreach (var f in typeof(MusicHolder).GetFields())
-            if (f.FieldType == typeof(AudioClip))
-                f.SetValue(holder, clip);
-            else if (f.FieldType == typeof(AudioClip[]))
-                f.SetValue(holder, new[] { clip });
-        music.SetActive(true);
+        GameLevel.Music();
         Node("EventSystem", null, typeof(EventSystem));
-        EngineHost.AddAnimatorTransition("StartFishing", "FishingIdle");
-
         var boat = Inactive("Boat");
         var camera = Inactive("Camera");
         camera.tag = "MainCamera";
@@ -111,46 +114,15 @@ public static class TestScene
         camera.AddComponent<CameraControl>().target = boat;
         camera.SetActive(true);
 
-        var fishes = ScriptableObject.CreateInstance<FishDB>();
-        fishes.fishes = new[] { new FishDescription { id = "perch", sprite = Sprite(40, 10), minigameConf = new FishingProcess.FishConfig { moveSpeedMultiplier = 0.25f } } };
-        g.items = ScriptableObject.CreateInstance<ItemDB>();
-        g.items.fishDB = fishes;
-        g.items.items = new[] {
-            new ItemDescription { id = "perch", weight = 1, itemType = ItemDescription.Type.Fish, baseValue = 10 },
-            new ItemDescription { id = "wood", weight = 1, baseValue = 3 },
-        };
-
         var canvas = Inactive("Canvas");
         g.canvas = canvas.transform;
         canvas.AddComponent<Canvas>();
         canvas.AddComponent<MenuManager>();
-        g.mainUI = Add<MainUI>("MainUI", g.canvas, typeof(RectTransform), typeof(CanvasGroup));
-        g.mainUI.canvasGroup = g.mainUI.GetComponent<CanvasGroup>();
-        g.mainUI.hidableElements = Add<CanvasGroup>("Hidable", g.canvas);
-        g.mainUI.buildingButton = Add<Image>("Build", g.canvas, typeof(RectTransform));
-        g.mainUI.inventoryButton = Add<Button>("Inventory", g.canvas, typeof(RectTransform), typeof(Image));
-        g.mainUI.inventoryButton.transform.position = new Vector3(300, 150, 0);
-        g.mainUI.moneyIndicator = Add<AnimatedTextIncrease>("Money", g.canvas, typeof(RectTransform));
-        g.mainUI.moneyIndicator.text = Add<TextMeshProUGUI>("Text", g.mainUI.moneyIndicator.transform, typeof(RectTransform));
-
-        g.effects = Add<UIFlyingEffects>("Effects", g.canvas, typeof(RectTransform));
-        var obtained = EngineHost.NewPrefab("ItemObtained", typeof(RectTransform), typeof(Image), typeof(TextMeshProUGUI), typeof(ItemObtained)).GetComponent<ItemObtained>();
-        obtained.itemIcon = obtained.frame = obtained.GetComponent<Image>();
-        obtained.text = obtained.GetComponent<TextMeshProUGUI>();
-        obtained.movingPart = Node("Moving", obtained.transform, typeof(RectTransform));
-        g.effects.obtainedItemPrefab = obtained;
-        g.effects.errorMessagePrefab = EngineHost.NewPrefab("Error", typeof(RectTransform), typeof(TextMeshProUGUI));
-        g.effects.inventoryButton = (RectTransform)g.mainUI.inventoryButton.transform;
-        g.effects.screenEffectLayer = (RectTransform)Node("Layer", g.canvas, typeof(RectTransform)).transform;
-        g.effects.progressBar = Add<ProgressBar>("Progress", g.canvas, typeof(RectTransform));
-        g.effects.progressBar.filler = g.effects.progressBar.gameObject.AddComponent<Image>();
-        g.effects.fishingModeMenu = Add<SimpleMenu>("FishingMode", g.canvas, typeof(RectTransform), typeof(SelectedChildTracker));
-        g.effects.fishingModeMenu.gameObject.SetActive(false);
-        var mode = g.effects.fishingModeMenu.gameObject.AddComponent<FishingModeSelection>();
-        mode.selectionTracker = mode.GetComponent<SelectedChildTracker>();
-        mode.challengingMode = Add<Button>("Challenging", mode.transform, typeof(RectTransform), typeof(SelectionReporter));
-        mode.simpleMode = Add<Button>("Simple", mode.transform, typeof(RectTransform), typeof(SelectionReporter));
-        canvas.SetActive(true);
+        g.effects = canvas.AddComponent<UIFlyingEffects>();
+        g.mainUI = Harbour.Hud(g.effects);
+        g.items = ScriptableObject.CreateInstance<ItemDB>();
+        g.items.fishDB = ScriptableObject.CreateInstance<FishDB>();
+        Harbour.Data(g.items);
 
         boat.AddComponent<Rigidbody2D>().gravityScale = 0;
         var collider = boat.AddComponent<BoxCollider2D>();
@@ -164,48 +136,22 @@ public static class TestScene
         g.boat.floatingComponent = Add<BigFloatingObject>("Hull", boat.transform);
         g.boat.itemDb = g.items;
         boat.AddComponent<BoatPlayerInput>();
-        boat.SetActive(true);
 
         var engine = Inactive("GameEngine");
         g.controls = engine.AddComponent<SceneControls>();
         engine.AddComponent<NorviVan.InputFocusManager>();
         g.fishing = engine.AddComponent<FishingIO>();
         g.controls.engine = engine.AddComponent<GameEngine>();
-        g.controls.engine.soundtrack = clip;
         g.controls.playerOnTheGround = Inactive("Player").AddComponent<GroundPlayer>();
         g.controls.boat = g.boat;
-        g.controls.itemDB = g.items;
-        g.fishing.ui = g.fishing.originalUi = FishingUi(g.canvas);
-        g.fishing.firstTimeBanner = Add<FishBanner>("Banner", g.canvas);
-        g.fishing.firstTimeBanner.gameObject.SetActive(false);
-        g.fishing.firstTimeBanner.fish = Add<SpriteRenderer>("Fish", g.fishing.firstTimeBanner.transform);
-        g.fishing.firstTimeBanner.textContainer = (RectTransform)Node("Label", g.fishing.firstTimeBanner.transform, typeof(RectTransform)).transform;
-        g.fishing.firstTimeBanner.text = g.fishing.firstTimeBanner.textContainer.gameObject.AddComponent<TextMeshProUGUI>();
-        g.fishing.fishPrefab = EngineHost.NewPrefab("FlyingFish", typeof(SpriteRenderer));
-        g.fishing.fishDB = fishes;
-        g.fishing.itemDB = g.items;
-        g.fishing.upgrades = ScriptableObject.CreateInstance<FishingUpgrades>();
-        g.fishing.upgrades.upgrades = new FishUpgrade[0];
+        g.controls.itemDB = g.fishing.itemDB = g.items;
+        Harbour.Fishing(g.fishing, g.canvas);
+        g.controls.inventoryWindow = Harbour.Inventory(g.canvas);
+        Harbour.Buildings(g.canvas, g.controls);
+        canvas.SetActive(true);
+        boat.SetActive(true);
         engine.SetActive(true);
         g.controls.CurrentControlTarget = SceneControls.ControlTarget.Boat;
         return g;
-    }
-
-    /// <summary>
-    /// The reeling display: a 200 px column holding the fish and the player's bar.
-    /// </summary>
-    static FishingUI FishingUi(Transform canvas)
-    {
-        var go = Node("FishingUI", canvas, typeof(RectTransform));
-        go.SetActive(false);
-        var ui = go.AddComponent<FishingUI>();
-        ui.gradient = new Gradient();
-        ui.progressBarImage = Add<Image>("ProgressBar", ui.transform, typeof(RectTransform));
-        var column = (RectTransform)Node("Column", ui.transform, typeof(RectTransform)).transform;
-        column.sizeDelta = new Vector2(20, 200);
-        ui.fishImage = (RectTransform)Node("Fish", column, typeof(RectTransform)).transform;
-        ui.fishBar = Node("Bar", column, typeof(RectTransform));
-        ui.fishBarImage = (RectTransform)Node("BarImage", column, typeof(RectTransform)).transform;
-        return ui;
     }
 }

@@ -52,7 +52,10 @@ namespace NorviVan
         {
             // Saved flags may already finish parents that were not updated when they were saved.
             foreach (var quest in quests)
-                UpdateQuest(quest, States.GetOrAddQuestState(quest));
+            {
+                var state = States.GetOrAddQuestState(quest);
+                UpdateQuest(quest, state, FinishedSteps(quest, state));
+            }
             SyncActivities(false);
         }
 
@@ -82,8 +85,9 @@ namespace NorviVan
         public void SetFlag(Quest q, string stepId, long value)
         {
             var state = States.GetOrAddQuestState(q);
+            var wasFinished = FinishedSteps(q, state);
             state.SetFlag(stepId, value);
-            UpdateQuest(q, state);
+            UpdateQuest(q, state, wasFinished);
             SyncActivities(true);
         }
 
@@ -93,16 +97,20 @@ namespace NorviVan
             ObserverEngine.SendEventG(this, new QuestFlagsUdated() { quest = q });
         }
 
+        private HashSet<QuestStep> FinishedSteps(Quest quest, QuestState state)
+        {
+            var finished = new HashSet<QuestStep>();
+            quest.steps.Traverse(step => { if (step.IsFinished(state)) finished.Add(step); });
+            return finished;
+        }
+
         /// <summary>
         /// Recomputes nested progress, sends QuestStepFinished for every step that is finished now
         /// but was not before, and finishes the quest when its root step is done.
         /// </summary>
-        private void UpdateQuest(Quest quest, QuestState state)
+        private void UpdateQuest(Quest quest, QuestState state, HashSet<QuestStep> wasFinished)
         {
-            var wasFinished = new HashSet<QuestStep>();
-            quest.steps.Traverse(step => { if (step.IsFinished(state)) wasFinished.Add(step); });
             var finishedNow = new List<QuestStep>();
-            // Leaf flags are already set, so only the nested steps can change here.
             quest.steps.UpdateNestedProgress(state);
             quest.steps.Traverse(step => { if (!wasFinished.Contains(step) && step.IsFinished(state)) finishedNow.Add(step); });
 
@@ -116,8 +124,9 @@ namespace NorviVan
                     States.GetOrAddQuestState(next).progress = QuestState.State.Unlocked;
             }
 
-            foreach (var step in finishedNow)
-                ObserverEngine.SendEventG(this, new QuestStepFinished() { quest = quest, step = step });
+            // Backwards through the pre-order, so a step is announced before its parents.
+            for (var i = finishedNow.Count - 1; i >= 0; i--)
+                ObserverEngine.SendEventG(this, new QuestStepFinished() { quest = quest, step = finishedNow[i] });
             ObserverEngine.SendEventG(this, new QuestFlagsUdated() { quest = quest });
         }
 

@@ -205,7 +205,10 @@ namespace UnityEngine
         {
             if (v == null) return null;
             Type t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string) return v;
+            // A persistent listener aimed at an object inside the copy is aimed at its copy, as in Unity.
+            object target;
+            if (v is Delegate d) return d.Target is Object && map.TryGetValue(d.Target, out target) ? Delegate.CreateDelegate(t, target, d.Method) : v;
             if (v is Object o)
             {
                 object mapped;

@@ -1,0 +1,220 @@
+// Starts the sky-trading game: plays the engine's part (data folder, scenes, frame loop, input).
+using System;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static partial class Program
+{
+    // Game time that runs after each input line.
+    const int FramesPerLine = 120;
+
+    // The trade goods of the scenes' resource loader: name, stack size, base price in bronze coins.
+    static readonly object[] Goods = {
+        "res_wood", 20, 10, "res_stone", 20, 12, "res_apple", 20, 8, "res_wheat", 20, 8, "res_sand", 20, 10,
+        "res_iron", 20, 18, "res_gem", 10, 40, "res_dyes", 20, 22, "res_spices", 20, 24, "res_tea", 20, 20,
+        "res_lumber", 20, 25, "res_brick", 20, 28, "res_glass", 20, 30, "res_iron_ingot", 20, 40, "res_flour", 20, 18,
+        "res_bread", 20, 30, "res_apple_juice", 20, 24, "res_bottle", 20, 20, "res_medicine", 10, 60, "res_gear", 10, 70,
+        "res_battery", 10, 50, "res_golden_egg", 5, 200, "res_scrap", 20, 5,
+    };
+
+    /// <summary>
+    /// Argument: the data folder (default: a folder under the user's local app data). Each line of
+    /// standard input is an action name (e.g. Submit, Cancel, Start, Horizontal, -Vertical) pressed
+    /// for one frame; an empty line only lets time run.
+    /// </summary>
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0]
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SkyTrading"));
+        string shown = "";
+        while (true)
+        {
+            EngineHost.RunFrames(FramesPerLine);
+            string now = "[scene " + SceneManager.GetActiveScene().name + (GameObject.Find("PressAnyButton") != null ? ", press any button" : "")
+                + (MenuManager.currentManager != null && MenuManager.currentManager.getCurrentMenu() != null ? ", menu " + MenuManager.currentManager.getCurrentMenu().GetId() : "") + "]";
+            if (now != shown)
+                Console.WriteLine(shown = now);
+            if (EngineHost.QuitRequested)
+                break;
+            string line = Console.ReadLine();
+            if (line == null)
+                break;
+            Press(line.Trim());
+        }
+    }
+
+    // A clean engine with the game's scenes, loading the first scene on the next frame.
+    public static void Start(string dataPath)
+    {
+        Setup(dataPath);
+        SceneManager.LoadScene("LoadingScene");
+    }
+
+    public static void Setup(string dataPath)
+    {
+        EngineHost.Reset();
+        EngineHost.DataPath = dataPath;
+        EngineHost.RegisterScene("LoadingScene", () => BuildLoadingScene());
+        EngineHost.RegisterScene("MainMenuScene", () => BuildMainMenuScene());
+    }
+
+    // An action pressed for one frame; Horizontal/Vertical push the axis for one frame, "-" first the negative way.
+    public static void Press(string action)
+    {
+        string axis = action.TrimStart('-');
+        if (axis == "Horizontal" || axis == "Vertical")
+        {
+            EngineHost.SetAxis(axis, axis == action ? 1f : -1f);
+            EngineHost.RunFrame();
+            EngineHost.SetAxis(axis, 0f);
+        }
+        else if (action.Length > 0)
+            EngineHost.Press(action);
+    }
+
+    /// <summary>
+    /// What every scene holds: the main camera, event system, menu stack, UI lookups, sound clips,
+    /// the music handler (kept across scenes) and the resource table.
+    /// </summary>
+    public static void Common()
+    {
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("EventSystem", typeof(EventSystem));
+        new GameObject("MenuManager", typeof(MenuManager));
+        new GameObject("UILookup").AddComponent<UILookup>().customMouseCursor = new Texture2D(32, 32);
+        var holder = new GameObject("MusicHolder");
+        holder.SetActive(false);
+        var clips = holder.AddComponent<MusicHolder>();
+        foreach (var field in typeof(MusicHolder).GetFields())
+            if (field.FieldType == typeof(AudioClip))
+                field.SetValue(clips, Resources.Load<AudioClip>("sounds/" + field.Name));
+            else if (field.FieldType == typeof(AudioClip[]))
+                field.SetValue(clips, new[] { Resources.Load<AudioClip>("sounds/" + field.Name) });
+        holder.SetActive(true);
+        var music = new GameObject("MusicHandler");
+        music.SetActive(false);
+        Node("SoundPlayer", music.transform, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
+        music.AddComponent<MusicHandler>().musicSource = music.AddComponent<AudioSource>();
+        music.SetActive(true);
+        var loader = new GameObject("ResourceLoader");
+        loader.SetActive(false);
+        var goods = new ResourceLoader.Resource[Goods.Length / 3];
+        for (int i = 0; i < goods.Length; i++)
+            goods[i] = new ResourceLoader.Resource { resourceName = (string)Goods[3 * i], resourceIconPath = ((string)Goods[3 * i]).Substring(4),
+                maxStackSize = (int)Goods[3 * i + 1], basePriceBronzeCoins = (int)Goods[3 * i + 2] };
+        loader.AddComponent<ResourceLoader>().defaultResources = goods;
+        loader.SetActive(true);
+    }
+
+    /// <summary>
+    /// The first scene: loading bar, the hidden "press any button" panel and the language menu.
+    /// </summary>
+    public static LoadingScene BuildLoadingScene()
+    {
+        Common();
+        var canvas = Node("Canvas", null, typeof(Canvas));
+        canvas.SetActive(false);
+        var loadingPanel = Node("Loading", canvas.transform);
+        var anyButtonPanel = Node("PressAnyButton", canvas.transform);
+        anyButtonPanel.SetActive(false);
+        var loading = canvas.AddComponent<LoadingScene>();
+        loading.progressBarFront = Node("ProgressBarFront", loadingPanel.transform, typeof(Image)).GetComponent<Image>();
+        loading.anyButtonPanel = anyButtonPanel;
+        loading.mainCanvas = canvas.GetComponent<Canvas>();
+        loading.referencePixel = Node("ReferencePixel", canvas.transform).transform as RectTransform;
+        loading.gameCursor = new Texture2D(32, 32);
+        loading.languageChoiceMenu = LanguageMenu(canvas.transform);
+        loading.backgrounds = new ParallaxBackground[0];
+        loading.cloudLayers = new ParallaxBackground[0];
+        canvas.SetActive(true);
+        return loading;
+    }
+
+    // A hidden overlay whose container holds the menu rows; the first language is English.
+    static LanguageChoiceMenu LanguageMenu(Transform parent)
+    {
+        var overlay = Node("LanguageMenu", parent, typeof(Image));
+        overlay.SetActive(false);
+        var languages = overlay.AddComponent<LanguageChoiceMenu>();
+        languages.menu = Rows(Node("Languages", overlay.transform), null);
+        languages.languageButtons = new[] { Node("English", languages.menu.transform, typeof(Button)).GetComponent<Button>() };
+        languages.languageCodes = new[] { "en" };
+        return languages;
+    }
+
+    /// <summary>
+    /// The main menu scene: its menu (new/continue, settings, language, credits, exit), the
+    /// language menu, the crash-backup prompt, the credits and the pages in MainMenu.cs.
+    /// </summary>
+    public static MainMenuScene BuildMainMenuScene()
+    {
+        Common();
+        var canvas = Node("Canvas", null, typeof(Canvas));
+        canvas.SetActive(false);
+        var scene = canvas.AddComponent<MainMenuScene>();
+        scene.mainCanvas = canvas.GetComponent<Canvas>();
+        scene.languageText = Node("LanguageText", canvas.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        scene.verticalAdjustableElements = new SamePositionRandomFloat[3];
+        for (int i = 0; i < 3; i++)
+            scene.verticalAdjustableElements[i] = Node("Decor" + i, canvas.transform, typeof(SamePositionRandomFloat)).GetComponent<SamePositionRandomFloat>();
+        scene.languageMenu = LanguageMenu(canvas.transform);
+
+        var modal = Node("ModalMenu", canvas.transform, typeof(Image));
+        var modalMenu = modal.AddComponent<ModalMenu>();
+        modalMenu.menu = Rows(Node("Dialog", modal.transform), null, modalMenu.PressLeft, modalMenu.PressRight);
+        modalMenu.message = Node("Message", modal.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        modalMenu.leftLabel = modalMenu.menu.GetButtonObject(0, 0).AddComponent<TextMeshProUGUI>();
+        modalMenu.rightLabel = modalMenu.menu.GetButtonObject(0, 1).AddComponent<TextMeshProUGUI>();
+
+        var credits = Node("Credits", canvas.transform, typeof(Image));
+        credits.SetActive(false);
+        var creditsMenu = credits.AddComponent<CreditsMenu>();
+        creditsMenu.creditMenu = Rows(Node("CreditsList", credits.transform), null, creditsMenu.Close);
+        creditsMenu.creditsText = Node("CreditsText", creditsMenu.creditMenu.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+
+        var mainMenu = Node("MainMenu", canvas.transform, typeof(Image));
+        mainMenu.SetActive(false);
+        scene.mainMenu = Rows(mainMenu, Node("Buttons", mainMenu.transform).transform,
+            scene.SelectSession, scene.OpenSettings, scene.ChooseLanguage, creditsMenu.Open, scene.ExitGame);
+        MainMenuPages(canvas.transform, scene);
+        canvas.SetActive(true);
+        return scene;
+    }
+
+    /// <summary>
+    /// A GamepadMultiRowMenu on `menu` with its selection indicator and one button per row under
+    /// `buttons` (default: the menu itself), each clicking the given scene call.
+    /// </summary>
+    public static GamepadMultiRowMenu Rows(GameObject menu, Transform buttons, params UnityAction[] clicks)
+    {
+        var rows = menu.AddComponent<GamepadMultiRowMenu>();
+        rows.selectionIndicator = Node("SelectionIndicator", menu.transform).transform as RectTransform;
+        foreach (var click in clicks)
+            AddButton(rows, rows.rows.Length, buttons ?? menu.transform, click);
+        return rows;
+    }
+
+    // A button at the end of a row of the menu, clicking the given scene call.
+    public static Button AddButton(GamepadMultiRowMenu rows, int row, Transform parent, UnityAction click)
+    {
+        var button = Node(click.Method.Name, parent, typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
+        EngineHost.AddPersistentListener(button.onClick, click);
+        rows.Add(button, row);
+        return button;
+    }
+
+    public static GameObject Node(string name, Transform parent, params Type[] components)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        if (parent != null)
+            go.transform.SetParent(parent, false);
+        foreach (var type in components)
+            go.AddComponent(type);
+        return go;
+    }
+}

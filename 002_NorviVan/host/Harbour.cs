@@ -1,0 +1,246 @@
+// The harbour part of the game scene: item and fish data, the HUD, fishing, inventory and building
+// menus, and on the water a fishing spot, debris, a tree and a helper stop.
+using System;
+using NorviVan.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace NorviVan.Host
+{
+    public static class Harbour
+    {
+        /// <summary>
+        /// Fills the level whose UI root (holding UIFlyingEffects) and engine are still inactive.
+        /// </summary>
+        public static void Build(Transform ui, SceneControls controls)
+        {
+            Data(controls.itemDB);
+            Hud(ui.GetComponent<UIFlyingEffects>());
+            Fishing(controls.GetComponent<FishingIO>(), ui);
+            controls.inventoryWindow = Inventory(ui);
+            Buildings(ui, controls);
+
+            Part("Helpers", null, typeof(HelperScheduler));
+            Thing("FishingSpot", 260, typeof(FishingSpot)).GetComponent<FishingSpot>().allowedFish = new[] { "perch" };
+            var debris = Thing("Debris", 180, typeof(SpriteRenderer), typeof(Debris)).GetComponent<Debris>();
+            debris.GetComponent<UniqueId>().id = "harbour.debris";
+            debris.itemId = "wood";
+            debris.debrisDeathEffect = EngineHost.NewPrefab("Splinters", typeof(SpriteRenderer));
+            debris.possibleDebrisClearSounds = new[] { Resources.Load<AudioClip>("sound/debris") };
+            // Interaction masks: 2 the player's boat, 4 the helper boats.
+            var tree = Thing("Tree", 340, typeof(HarvestableBuilding));
+            tree.GetComponent<Interactable>().mask = 2 | 4;
+            tree.GetComponent<HarvestableBuilding>().itemId = "wood";
+            tree.GetComponent<HarvestableBuilding>().addTime = 10;
+            HelperStop(new Vector3(500, -60));
+        }
+
+        /// <summary>
+        /// A stop at "at" keeping one helper boat (holding two items) afloat beside it.
+        /// </summary>
+        public static HelperStop HelperStop(Vector3 at)
+        {
+            var stop = Part("HelperStop", null, typeof(HelperStop)).GetComponent<HelperStop>();
+            stop.transform.position = at;
+            stop.position = new Vector3(0, at.y);
+            stop.helperPrefab = EngineHost.NewPrefab("Helper", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animator),
+                typeof(Gondolier), typeof(NorviVan.Inventory), typeof(Interactor), typeof(HelperBoat));
+            stop.helperPrefab.GetComponent<Rigidbody2D>().gravityScale = 0;
+            stop.helperPrefab.GetComponent<BoxCollider2D>().isTrigger = true;
+            stop.helperPrefab.GetComponent<NorviVan.Inventory>().maxItemCount = 2;
+            var helper = stop.helperPrefab.GetComponent<HelperBoat>();
+            helper.gondolierAnimator = helper.harvesterAnimator = helper.GetComponent<Animator>();
+            helper.gondolier = helper.GetComponent<Gondolier>();
+            return stop;
+        }
+
+        /// <summary>
+        /// The items: "perch", a fish worth 10, and "wood", worth 3.
+        /// </summary>
+        public static void Data(ItemDB items)
+        {
+            items.fishDB.fishes = new[] { new FishDescription { id = "perch", sprite = Sprite(40, 10),
+                minigameConf = new FishingProcess.FishConfig { moveSpeedMultiplier = 0.25f } } };
+            items.items = new[] {
+                new ItemDescription { id = "perch", weight = 1, itemType = ItemDescription.Type.Fish, baseValue = 10 },
+                new ItemDescription { id = "wood", weight = 1, baseValue = 3 },
+            };
+        }
+
+        /// <summary>
+        /// The money and button bar, and what the effects layer shows: gained items, error
+        /// messages, the hold progress bar and the fishing mode choice.
+        /// </summary>
+        public static MainUI Hud(UIFlyingEffects effects)
+        {
+            var ui = effects.transform;
+            var main = Part("MainUI", ui, typeof(CanvasGroup), typeof(MainUI)).GetComponent<MainUI>();
+            main.canvasGroup = main.GetComponent<CanvasGroup>();
+            main.hidableElements = Part("Buttons", main.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+            main.buildingButton = Part("Build", main.hidableElements.transform, typeof(Image)).GetComponent<Image>();
+            main.inventoryButton = Part("Inventory", main.hidableElements.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+            main.inventoryButton.transform.position = new Vector3(300, 150);
+            main.moneyIndicator = Part("Money", main.transform, typeof(AnimatedTextIncrease)).GetComponent<AnimatedTextIncrease>();
+            main.moneyIndicator.text = Part("Text", main.moneyIndicator.transform, typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+
+            var obtained = EngineHost.NewPrefab("ItemObtained", typeof(RectTransform), typeof(Image), typeof(TextMeshProUGUI), typeof(ItemObtained)).GetComponent<ItemObtained>();
+            obtained.itemIcon = obtained.frame = obtained.GetComponent<Image>();
+            obtained.text = obtained.GetComponent<TextMeshProUGUI>();
+            obtained.movingPart = Part("Moving", obtained.transform);
+            effects.obtainedItemPrefab = obtained;
+            effects.errorMessagePrefab = EngineHost.NewPrefab("Error", typeof(RectTransform), typeof(TextMeshProUGUI));
+            effects.inventoryButton = (RectTransform)main.inventoryButton.transform;
+            effects.screenEffectLayer = (RectTransform)Part("Effects", ui).transform;
+            effects.progressBar = Part("ProgressBar", ui, typeof(Image), typeof(ProgressBar)).GetComponent<ProgressBar>();
+            effects.progressBar.filler = effects.progressBar.GetComponent<Image>();
+            effects.progressBar.gameObject.SetActive(false);
+            effects.fishingModeMenu = Hidden("FishingMode", ui, typeof(SimpleMenu), typeof(SelectedChildTracker), typeof(FishingModeSelection)).GetComponent<SimpleMenu>();
+            var mode = effects.fishingModeMenu.GetComponent<FishingModeSelection>();
+            mode.selectionTracker = mode.GetComponent<SelectedChildTracker>();
+            mode.challengingMode = Part("Challenging", mode.transform, typeof(Button), typeof(SelectionReporter)).GetComponent<Button>();
+            mode.simpleMode = Part("Simple", mode.transform, typeof(Button), typeof(SelectionReporter)).GetComponent<Button>();
+            effects.fishingModeMenu.firstSelected = mode.challengingMode.gameObject;
+            return main;
+        }
+
+        /// <summary>
+        /// The reeling display (a 200 px column with the fish and the player's bar), the first-catch
+        /// banner, the jumping fish and the rules, for the engine's FishingIO and its item data.
+        /// </summary>
+        public static void Fishing(FishingIO fishing, Transform ui)
+        {
+            var display = Hidden("FishingUI", ui).AddComponent<FishingUI>();
+            display.gradient = new Gradient();
+            display.progressBarImage = Part("ProgressBar", display.transform, typeof(Image)).GetComponent<Image>();
+            var column = (RectTransform)Part("Column", display.transform).transform;
+            column.sizeDelta = new Vector2(20, 200);
+            display.fishImage = (RectTransform)Part("Fish", column).transform;
+            display.fishBar = Part("Bar", column);
+            display.fishBarImage = (RectTransform)Part("BarImage", column).transform;
+            fishing.ui = fishing.originalUi = fishing.alternativeUi = display;
+
+            var banner = fishing.firstTimeBanner = Hidden("FishBanner", ui, typeof(FishBanner)).GetComponent<FishBanner>();
+            banner.fish = Part("Fish", banner.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            banner.textContainer = (RectTransform)Part("Label", banner.transform).transform;
+            banner.text = banner.textContainer.gameObject.AddComponent<TextMeshProUGUI>();
+            fishing.fishPrefab = EngineHost.NewPrefab("FlyingFish", typeof(SpriteRenderer));
+            fishing.fishDB = fishing.itemDB.fishDB;
+            fishing.upgrades = ScriptableObject.CreateInstance<FishingUpgrades>();
+            fishing.upgrades.upgrades = new FishUpgrade[0];
+            EngineHost.AddAnimatorTransition("StartFishing", "FishingIdle");
+        }
+
+        /// <summary>
+        /// The hold's window: a row per stack, the capacity and the chosen item's description.
+        /// </summary>
+        public static InventoryWindow Inventory(Transform ui)
+        {
+            var window = Hidden("InventoryWindow", ui, typeof(SimpleMenu), typeof(InventoryWindow)).GetComponent<InventoryWindow>();
+            window.itemContainer = Part("Items", window.transform, typeof(SelectedChildTracker), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
+            window.container = window.itemContainer.SelectionTracker;
+            window.container.lastSelectedChanged.AddListener(window.OnItemChanged);
+            var row = EngineHost.NewPrefab("Item", typeof(RectTransform), typeof(Image), typeof(SelectionReporter), typeof(InventoryItem)).GetComponent<InventoryItem>();
+            row.icon = row.GetComponent<Image>();
+            row.number = Part("Count", row.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            window.itemContainer.itemPrefab = row.gameObject;
+            window.descriptionBlock = Part("Description", window.transform);
+            window.description = window.descriptionBlock.AddComponent<TextMeshProUGUI>();
+            window.capacityText = Part("Capacity", window.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            return window;
+        }
+
+        /// <summary>
+        /// Building on the water at y -60 on 16 px columns, with one building (a 40 px hut costing
+        /// 50), the building menu (tabs water and misc), the placing overlay and the teardown overlay.
+        /// </summary>
+        public static BuildingSystem Buildings(Transform ui, SceneControls controls)
+        {
+            var system = Part("Buildings", null, typeof(BuildingSystem)).GetComponent<BuildingSystem>();
+            system.transform.position = new Vector3(0, -60);
+            system.layers = new[] { new BuildingSystem.LayerConfig { layer = BuildingLayer.Water, root = system.transform, gridSize = 16 } };
+            var prefab = EngineHost.NewPrefab("Hut", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Building));
+            prefab.GetComponent<SpriteRenderer>().sprite = Sprite(40, 30);
+            prefab.GetComponent<BoxCollider2D>().size = new Vector2(40, 30);
+            prefab.GetComponent<BoxCollider2D>().offset = new Vector2(0, 15);
+            var hut = ScriptableObject.CreateInstance<BuildingDescription>();
+            hut.id = "hut";
+            hut.prefab = prefab.GetComponent<Building>();
+            hut.cost = 50;
+            system.buildings = ScriptableObject.CreateInstance<BuildingDB>();
+            system.buildings.items = new[] { hut };
+
+            var overlay = Hidden("BuildingOverlay", ui, typeof(SimpleMenu), typeof(BuildingOverlay)).GetComponent<BuildingOverlay>();
+            overlay.buildingSystem = system;
+            overlay.previewPrefab = EngineHost.NewPrefab("Preview", typeof(SpriteRenderer));
+            overlay.cameraConfig = ScriptableObject.CreateInstance<CameraConfigScr>();
+            overlay.cameraConfig.value = new CameraConfig { EXPECTED_CAM_DISTANCE = 100, cameraSpeedPerSecond = 180, cameraFreezeTime = 0.5f, softWindow = new Rect(0.2f, 0, 0.6f, 1) };
+            overlay.confirmButton = Part("Confirm", overlay.transform, typeof(Button)).GetComponent<Button>();
+
+            var menu = controls.buildingMenu = Hidden("BuildingMenu", ui, typeof(SimpleMenu), typeof(BuildingMenu)).GetComponent<BuildingMenu>();
+            menu.buildingSystem = system;
+            menu.buildingOverlay = overlay;
+            menu.itemContainer = Part("List", menu.transform, typeof(SelectedChildTracker), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
+            var row = EngineHost.NewPrefab("Row", typeof(RectTransform), typeof(Image), typeof(TextMeshProUGUI), typeof(SelectionReporter), typeof(BuildingMenuItem)).GetComponent<BuildingMenuItem>();
+            row.image = row.GetComponent<Image>();
+            row.priceLabel = row.GetComponent<TextMeshProUGUI>();
+            menu.itemContainer.itemPrefab = row.gameObject;
+            menu.tabList = Part("Tabs", menu.transform, typeof(NonfocusableMenu), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
+            var tab = EngineHost.NewPrefab("Tab", typeof(RectTransform), typeof(Image), typeof(NonfocusableButton), typeof(BuildingTab)).GetComponent<BuildingTab>();
+            tab.icon = tab.GetComponent<Image>();
+            menu.tabList.itemPrefab = tab.gameObject;
+            menu.tabs = new[] { new BuildingTabDescription(), new BuildingTabDescription { category = BuildingDescription.Category.Misc } };
+            menu.submitButton = Part("Submit", menu.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+            EngineHost.AddPersistentListener(menu.submitButton.onClick, menu.OnSubmit);
+
+            var teardown = controls.teardownMenu = Hidden("TeardownOverlay", ui, typeof(SimpleMenu), typeof(TeardownOverlay)).GetComponent<TeardownOverlay>();
+            teardown.buildingSystem = system;
+            teardown.previewPrefab = overlay.previewPrefab;
+            return system;
+        }
+
+        /// <summary>
+        /// Art of w×h pixels, one unit per pixel, pivot at the bottom centre.
+        /// </summary>
+        public static Sprite Sprite(int w, int h)
+        {
+            return UnityEngine.Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0), 1);
+        }
+
+        /// <summary>
+        /// Something on the water in reach of a boat passing at x.
+        /// </summary>
+        static GameObject Thing(string name, float x, params Type[] components)
+        {
+            var go = Part(name, null, typeof(BoxCollider2D), typeof(Interactable));
+            go.transform.position = new Vector3(x, -60);
+            go.GetComponent<BoxCollider2D>().isTrigger = true;
+            go.GetComponent<BoxCollider2D>().size = new Vector2(40, 40);
+            foreach (var type in components)
+                go.AddComponent(type);
+            return go;
+        }
+
+        static GameObject Hidden(string name, Transform parent, params Type[] components)
+        {
+            var go = Part(name, parent);
+            go.SetActive(false);
+            foreach (var type in components)
+                go.AddComponent(type);
+            return go;
+        }
+
+        static GameObject Part(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name);
+            if (parent != null)
+            {
+                go.transform.SetParent(parent, false);
+                go.AddComponent<RectTransform>();
+            }
+            foreach (var type in components)
+                go.AddComponent(type);
+            return go;
+        }
+    }
+}
