@@ -25,7 +25,7 @@ public class ScratchTests
         var scene = Menu();
         scene.mainMenu.GetButtonObject(0, 0).GetComponent<Button>().onClick.Invoke();
         bool ok = EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene", 600);
-        output.WriteLine("" + EngineHost.LastException);
+        output.WriteLine("" + EngineHost.LastException + SceneManager.GetActiveScene().name + Profile.getInstance().startedFirstGame + Profile.getInstance().activeSession);
         Assert.True(ok);
         var s = Profile.getInstance().activeSession;
         output.WriteLine(s.currentMap.gamemodeSettings.wincondition.GetType() + " " + s.currentMap.islands.Count);

@@ -1,3 +1,4 @@
+using System.Linq;
 using NorviVan;
 using TMPro;
 using UnityEngine;

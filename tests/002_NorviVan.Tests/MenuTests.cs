@@ -117,7 +117,7 @@ public class MenuTests
         TestScene.Submit();
         var load = main.loadMenu.GetComponent<LoadMenu>();
         var window = (RectTransform)main.loadMenu.window.transform;
-        Assert.True(EngineHost.RunUntil(() => Top == main.loadMenu && window.anchoredPosition == Vector2.zero, 60));
+        Assert.True(EngineHost.RunUntil(() => ReferenceEquals(Top, main.loadMenu) && window.anchoredPosition == Vector2.zero, 60));
         var rows = load.sessionItems.GetComponentsInChildren<LoadProfileItem>();
         Assert.Equal(new[] { "Profile 1", "Empty profile", "Profile 3" }, rows.Select(r => r.label.text));
         Assert.Equal("30", rows[2].moneyLabel.text);

@@ -2,8 +2,6 @@ using NorviVan;
 using NorviVan.UI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 public class TradeTests
