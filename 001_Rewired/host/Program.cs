@@ -61,6 +61,7 @@ public static partial class Program
         EngineHost.DataPath = dataPath;
         EngineHost.RegisterScene("LoadingScene", () => BuildLoadingScene());
         EngineHost.RegisterScene("MainMenuScene", () => BuildMainMenuScene());
+        EngineHost.RegisterScene("MapScene", () => IslandScene.Build());
     }
 
     // An action pressed for one frame; Horizontal/Vertical push the axis for one frame, "-" first the negative way.

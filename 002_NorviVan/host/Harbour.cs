@@ -216,6 +216,7 @@ namespace NorviVan.Host
             go.transform.position = new Vector3(x, -60);
             go.GetComponent<BoxCollider2D>().isTrigger = true;
             go.GetComponent<BoxCollider2D>().size = new Vector2(40, 40);
+            go.GetComponent<Interactable>().message = "";
             foreach (var type in components)
                 go.AddComponent(type);
             return go;

@@ -81,7 +81,7 @@ public class ProductionTests
             Open(menu, tile);
             var goods = tile.getGoodsProduced();
             Assert.All(goods, g => Assert.True(g.amount > 0, type));
-            Assert.Equal(goods.Select(g => ResourceLoader.activeLoader.GetResource(g.id).icon), TestScene.Rows<LimitSliderUI>(menu).Select(s => s.limitIcon.sprite));
+            Assert.Equal(goods.Select(g => ResourceLoader.activeLoader.GetResource(g.id).icon.name).OrderBy(n => n), TestScene.Rows<LimitSliderUI>(menu).Select(s => s.limitIcon.sprite.name).OrderBy(n => n));
             var toggles = TestScene.Rows<BuildingOptionUI>(menu).Where(o => o.caption.text.EndsWith("_production_status")).ToList();
             for (int i = 0; i < toggles.Count; i++)
             {

@@ -23,7 +23,10 @@ public class ScratchTests
     public void FirstGame()
     {
         var scene = Menu();
+        output.WriteLine("before " + Profile.getInstance().startedFirstGame + Profile.SAVE_FILE_PATH + System.IO.File.Exists(Profile.SAVE_FILE_PATH));
         scene.mainMenu.GetButtonObject(0, 0).GetComponent<Button>().onClick.Invoke();
+        EngineHost.RunFrames(60);
+        output.WriteLine("after " + Profile.getInstance().startedFirstGame + EngineHost.LastException);
         bool ok = EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene", 600);
         output.WriteLine("" + EngineHost.LastException + SceneManager.GetActiveScene().name + Profile.getInstance().startedFirstGame + Profile.getInstance().activeSession);
         Assert.True(ok);

@@ -5,10 +5,8 @@ using System.Reflection;
 using NorviVan;
 using NorviVan.Host;
 using NorviVan.UI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 /// <summary>
 /// What the game scene holds for the tests: "GameEngine" (SceneControls, InputFocusManager,

@@ -2,6 +2,7 @@ using NorviVan;
 using NorviVan.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class TradeTests
