@@ -52,6 +52,7 @@ public static class IslandScene
         scene.islandRenderer.mainCanvas = canvas.GetComponent<Canvas>();
         scene.islandRenderer.buildingMaterial = new Material((Shader)null);
         scene.islandRenderer.normalMaterial = new Material((Shader)null);
+        scene.islandRenderer.islandList = new List<GameObject>();
         scene.islandRenderer.waypointConnector = scene.islandRenderer.gameObject.AddComponent<MultipathConnector>();
         scene.islandRenderer.bridgeVariations = new GameObject[4];
         for (int i = 0; i < 4; i++)

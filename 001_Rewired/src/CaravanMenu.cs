@@ -1,11 +1,14 @@
+using System;
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
 /// <summary>
 /// Route editor of a caravan on the world map. It lists the route's stops; "next stop" lets the
-/// player pick an island on the map (or in the price table), which becomes a stop doing what that
-/// island allows: store the cargo at a storage or mansion, supply an inn or the chicken, sell at a
-/// market, take water at a lake or deliver it to a water tower.
+/// player pick an island on the map (or in the price table), which becomes a stop doing the first
+/// thing that island allows. The last stop's action can then be switched among what its island
+/// allows, and its detail changed: the good of a trade stop (one hold stack of it) or the weekday
+/// a wait stop waits for.
 /// </summary>
 public class CaravanMenu : MonoBehaviour
 {
@@ -19,7 +22,8 @@ public class CaravanMenu : MonoBehaviour
     private Util.VoidCallback onClose;
 
     /// <summary>
-    /// reset returns the map from island picking to the route overview.
+    /// reset returns the map from island picking to the route overview. The map stays the open
+    /// menu; this menu's buttons take the gamepad while no island is being picked.
     /// </summary>
     public void Show(ShipData _caravan, Util.VoidCallback _onClose, MapWindow _window, bool reset)
     {
@@ -34,32 +38,60 @@ public class CaravanMenu : MonoBehaviour
         {
             window.SetMapMode(MapWindow.MapMode.CaravanOverview);
         }
+        menu.SetInteractable(window.GetMapMode() != MapWindow.MapMode.CaravanIslandChoice);
         RefreshRoute();
     }
 
     public void ChooseNextStop()
     {
         MusicHolder.instance.PlayButtonConfirm();
+        menu.SetInteractable(false);
         window.SetMapMode(MapWindow.MapMode.CaravanIslandChoice);
     }
 
     /// <summary>
-    /// Adds the island as the route's next stop; an island where a caravan can do nothing is
-    /// refused.
+    /// Adds the island as the route's next stop, doing the first action the island allows.
     /// </summary>
     public void SetActiveIsland(int islandIdx)
     {
-        IslandMapStruct island = Profile.getInstance().activeSession.currentMap.islands[islandIdx];
-        ShipRoute.PointType stopType;
-        if (!GetStopType(island, out stopType))
-        {
-            MusicHolder.instance.PlayButtonCancel();
-            return;
-        }
         MusicHolder.instance.PlayButtonConfirm();
-        caravan.activeCaravanRoute.routePoints.Add(new ShipRoute.RoutePoint(islandIdx, stopType));
+        caravan.activeCaravanRoute.routePoints.Add(NewStop(islandIdx, GetStopTypes(islandIdx)[0], 0));
         RouteChanged();
         window.SetMapMode(MapWindow.MapMode.CaravanOverview);
+        menu.SetInteractable(true);
+    }
+
+    public void NextAction()
+    {
+        List<ShipRoute.RoutePoint> points = caravan.activeCaravanRoute.routePoints;
+        if (points.Count > 0)
+        {
+            ShipRoute.RoutePoint last = points[points.Count - 1];
+            List<ShipRoute.PointType> types = GetStopTypes(last.targetIslandId);
+            points[points.Count - 1] = NewStop(last.targetIslandId, types[(types.IndexOf(last.pointType) + 1) % types.Count], 0);
+            RefreshRoute();
+        }
+    }
+
+    public void NextDetail()
+    {
+        List<ShipRoute.RoutePoint> points = caravan.activeCaravanRoute.routePoints;
+        if (points.Count == 0)
+        {
+            return;
+        }
+        ShipRoute.RoutePoint last = points[points.Count - 1];
+        if (last is ShipRoute.WaitPoint)
+        {
+            ShipRoute.WaitPoint wait = (ShipRoute.WaitPoint)last;
+            wait.waitDay = (wait.waitDay + 1) % InGameTimer.DAYS_IN_A_WEEK;
+        }
+        else if (last is ShipRoute.TradeRoutePoint)
+        {
+            string good = ((ShipRoute.TradeRoutePoint)last).resourcesInvolved.currentItems[0].key;
+            points[points.Count - 1] = NewStop(last.targetIslandId, last.pointType, Array.FindIndex(ResourceLoader.activeLoader.defaultResources, r => r.resourceName == good) + 1);
+        }
+        RefreshRoute();
     }
 
     public void RemoveLastStop()
@@ -82,6 +114,8 @@ public class CaravanMenu : MonoBehaviour
     public void Close()
     {
         MusicHolder.instance.PlayButtonConfirm();
+        menu.SetInteractable(false);
+        gameObject.SetActive(false);
         onClose();
     }
 
@@ -99,31 +133,67 @@ public class CaravanMenu : MonoBehaviour
         for (int i = 0; i < caravan.activeCaravanRoute.routePoints.Count; i++)
         {
             ShipRoute.RoutePoint point = caravan.activeCaravanRoute.routePoints[i];
-            text += (i + 1) + ") " + map.islands[point.targetIslandId].name + ": " + TranslationHandler.Translate("route_" + point.pointType.ToString().ToLower()) + "\n";
+            text += (i + 1) + ") " + map.islands[point.targetIslandId].name + ": " + TranslationHandler.Translate("route_" + point.pointType.ToString().ToLower());
+            if (point is ShipRoute.WaitPoint)
+                text += " " + InGameTimer.GetDayName(((ShipRoute.WaitPoint)point).waitDay);
+            else if (point is ShipRoute.TradeRoutePoint)
+                text += " " + ((ShipRoute.TradeRoutePoint)point).resourcesInvolved.currentItems[0].amount + " " + TranslationHandler.Translate(((ShipRoute.TradeRoutePoint)point).resourcesInvolved.currentItems[0].key);
+            text += "\n";
         }
         routeText.text = text;
         GameSettingsMenu.SetOnOffText(repeatText, "route_repeat", caravan.activeCaravanRoute.repeating);
     }
 
-    private static bool GetStopType(IslandMapStruct island, out ShipRoute.PointType stopType)
+    /// <summary>
+    /// A stop of this type; trade stops carry one hold stack of the goodIdx-th good (wrapping), a
+    /// wait stop waits for the week's first day.
+    /// </summary>
+    private static ShipRoute.RoutePoint NewStop(int islandIdx, ShipRoute.PointType type, int goodIdx)
     {
-        if (island.HasTile(IslandTileStruct.STORAGE_IDENTIFICATOR) || island.HasTile(IslandTileStruct.MANSION_IDENTIFICATOR))
-            stopType = ShipRoute.PointType.UNLOAD;
-        else if (island.HasTile(IslandTileStruct.INN_IDENTIFICATOR))
-            stopType = ShipRoute.PointType.UNLOAD_BREAD_AND_JUICE;
-        else if (island.HasTile(IslandTileStruct.MARKET_IDENTIFICATOR))
-            stopType = ShipRoute.PointType.BAZAAR_SELL;
-        else if (island.HasTile(IslandTileStruct.SHIPWRECK_IDENTIFICATOR))
-            stopType = ShipRoute.PointType.UNLOAD_WHEAT;
-        else if (island.HasTile(IslandTileStruct.LAKE_FISH_IDENTIFICATOR))
-            stopType = ShipRoute.PointType.TAKE_WATER;
-        else if (island.HasTile(IslandTileStruct.WATER_TOWER_IDENTIFICATOR))
-            stopType = ShipRoute.PointType.DELIVER_WATER;
-        else
+        switch (type)
         {
-            stopType = ShipRoute.PointType.WAIT;
-            return false;
+            case ShipRoute.PointType.WAIT:
+                return new ShipRoute.WaitPoint(islandIdx, 0);
+            case ShipRoute.PointType.BUY:
+            case ShipRoute.PointType.BUY_UP_TO:
+            case ShipRoute.PointType.SELL:
+            case ShipRoute.PointType.SELL_DONT_WAIT:
+            case ShipRoute.PointType.LOAD:
+            case ShipRoute.PointType.LOAD_WAIT_FOR_X:
+            case ShipRoute.PointType.UNLOAD_SPECIFIC:
+                ResourceLoader.Resource good = ResourceLoader.activeLoader.defaultResources[goodIdx % ResourceLoader.activeLoader.defaultResources.Length];
+                ResourceContainer goods = new ResourceContainer(1);
+                goods.Add(good.resourceName, good.maxStackSize, good.maxStackSize);
+                return new ShipRoute.TradeRoutePoint(islandIdx, type, goods);
+            default:
+                return new ShipRoute.RoutePoint(islandIdx, type);
         }
-        return true;
+    }
+
+    /// <summary>
+    /// What a caravan can do at the island, by its buildings; waiting is possible anywhere.
+    /// </summary>
+    private static List<ShipRoute.PointType> GetStopTypes(int islandIdx)
+    {
+        IslandMapStruct island = Profile.getInstance().activeSession.currentMap.islands[islandIdx];
+        List<ShipRoute.PointType> types = new List<ShipRoute.PointType>();
+        if (island.HasTile(IslandTileStruct.TRADEPOST_IDENTIFICATOR))
+            types.AddRange(new[] { ShipRoute.PointType.BUY, ShipRoute.PointType.BUY_UP_TO, ShipRoute.PointType.SELL, ShipRoute.PointType.SELL_DONT_WAIT });
+        if (island.HasTile(IslandTileStruct.STORAGE_IDENTIFICATOR))
+            types.AddRange(new[] { ShipRoute.PointType.LOAD, ShipRoute.PointType.LOAD_WAIT_FOR_X });
+        if (island.HasTile(IslandTileStruct.STORAGE_IDENTIFICATOR) || island.HasTile(IslandTileStruct.MANSION_IDENTIFICATOR))
+            types.AddRange(new[] { ShipRoute.PointType.UNLOAD, ShipRoute.PointType.UNLOAD_SPECIFIC });
+        if (island.HasTile(IslandTileStruct.INN_IDENTIFICATOR))
+            types.Add(ShipRoute.PointType.UNLOAD_BREAD_AND_JUICE);
+        if (island.HasTile(IslandTileStruct.MARKET_IDENTIFICATOR))
+            types.Add(ShipRoute.PointType.BAZAAR_SELL);
+        if (island.HasTile(IslandTileStruct.SHIPWRECK_IDENTIFICATOR))
+            types.Add(ShipRoute.PointType.UNLOAD_WHEAT);
+        if (island.HasTile(IslandTileStruct.LAKE_FISH_IDENTIFICATOR) || island.HasTile(IslandTileStruct.WATER_TOWER_IDENTIFICATOR))
+            types.Add(ShipRoute.PointType.TAKE_WATER);
+        if (island.HasTile(IslandTileStruct.WATER_TOWER_IDENTIFICATOR))
+            types.Add(ShipRoute.PointType.DELIVER_WATER);
+        types.Add(ShipRoute.PointType.WAIT);
+        return types;
     }
 }

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Quick-navigation popup of the world map: the visited islands nearest to a map position, nearest
-/// first, plus a final cancel button. Picking an island acts as a click on it (sail there, or add
-/// it to the caravan route being edited).
+/// first, plus a final cancel button. Picking an island sails there, or adds it to the caravan
+/// route being edited.
 /// </summary>
 public class MapQuickNavMenu : MonoBehaviour
 {
@@ -87,7 +87,19 @@ public class MapQuickNavMenu : MonoBehaviour
 				navBtn.SetActive(true);
 				if (y < islandIds.Count)
 				{
-					window.OnIslandClick(islandIds[y]);
+					// As a pick in the price table: the island becomes the caravan's next stop, or
+					// the ship sails to its right edge.
+					RectTransform rt = window.islands[islandIds[y]].transform as RectTransform;
+					window.FocusMap(rt.anchoredPosition);
+					if (window.GetMapMode() == MapWindow.MapMode.CaravanIslandChoice)
+					{
+						window.MarkIsland(islandIds[y]);
+						window.caravanMenu.SetActiveIsland(islandIds[y]);
+					}
+					else if (window.selectedCaravan == null && Profile.getInstance().activeSession.getPlayerShip().hasFuel())
+					{
+						window.MoveTowardsWithRouteDrawn(new Vector2(rt.anchoredPosition.x + rt.sizeDelta.x, rt.anchoredPosition.y));
+					}
 				}
 			}, y < islandIds.Count ? 0.15f : 0.33f);
 		}

@@ -98,6 +98,8 @@ namespace NorviVan.Host
 
             Menus.Pause(ui.transform, controls);
             Harbour.Build(ui.transform, controls);
+            Story.Build(ui.transform, controls, engine.GetComponent<QuestRunner>(), Story.Quests);
+            Story.End(ui.transform, "Harbour", "wood");
             foreach (var go in new[] { camera, engine, ui, player, boatObject, dock, shore })
                 go.SetActive(true);
             return controls;

@@ -97,7 +97,7 @@ namespace NorviVan.Host
         /// <summary>
         /// A hidden menu with its window and the background overlay its slide-in fades.
         /// </summary>
-        static SimpleMenu Menu(string name, Transform canvas, params Type[] components)
+        internal static SimpleMenu Menu(string name, Transform canvas, params Type[] components)
         {
             var go = Part(name, canvas, typeof(SimpleMenu));
             go.SetActive(false);
@@ -109,7 +109,7 @@ namespace NorviVan.Host
             return menu;
         }
 
-        static SimpleMenu Message(string name, Transform canvas, Type window)
+        internal static SimpleMenu Message(string name, Transform canvas, Type window)
         {
             var menu = Menu(name, canvas);
             Part("Label", menu.window.transform, typeof(TextMeshProUGUI));
@@ -128,7 +128,7 @@ namespace NorviVan.Host
         /// <summary>
         /// The menu cursor: a looping idle fish and a confirm animation that hides itself when done.
         /// </summary>
-        static FishCursor Cursor(Transform parent)
+        internal static FishCursor Cursor(Transform parent)
         {
             var cursor = Part("FishCursor", parent, typeof(FishCursor)).GetComponent<FishCursor>();
             cursor.idleAnimation = Animation("Idle", cursor.transform, 2);
@@ -163,7 +163,7 @@ namespace NorviVan.Host
             return go;
         }
 
-        static GameObject Click(GameObject button, UnityAction action)
+        internal static GameObject Click(GameObject button, UnityAction action)
         {
             button.AddComponent<SelectionReporter>();
             EngineHost.AddPersistentListener(button.GetComponent<Button>().onClick, action);
@@ -177,7 +177,7 @@ namespace NorviVan.Host
             return toggle;
         }
 
-        static GameObject Part(string name, Transform parent, params Type[] components)
+        internal static GameObject Part(string name, Transform parent, params Type[] components)
         {
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent, false);

@@ -67,6 +67,12 @@ namespace NorviVan.Host
                 EngineHost.PressKey(key);
             else
                 EngineHost.Press(input);
+            // The event system's input module: submit and cancel go to the selected object.
+            var selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+            if (input == "UISubmit")
+                ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            else if (input == "UICancel")
+                ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);
         }
 
         /// <summary>

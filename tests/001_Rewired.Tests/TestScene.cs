@@ -1,13 +1,14 @@
 // Shared setup of the tests: a clean engine and profile with the game's scenes (built by the host).
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class TestScene
 {
-    // One data folder per run: the profile fixes its save path when it is first touched.
+    // One data folder per run.
     public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "skytrading-test-" + Guid.NewGuid().ToString("N"));
 
     /// <summary>
@@ -19,6 +20,9 @@ public static class TestScene
         if (Directory.Exists(DataPath))
             Directory.Delete(DataPath, true);
         Program.Setup(DataPath);
+        // The profile's paths are fixed when its type is initialised, which may come before this.
+        typeof(Profile).GetField("SAVE_FILE_PATH").SetValue(null, Application.persistentDataPath + "/session.sav");
+        typeof(Profile).GetField("EXPERIMENTAL_TRANSLATION_PATH").SetValue(null, Application.persistentDataPath + "/experimental.xml");
         typeof(Profile).GetField("profileInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Profile.preliminaryLanguage = "";
         MainMenuScene.firstLaunch = true;
@@ -67,53 +71,34 @@ public static class TestScene
     }
 
     /// <summary>
-    /// The island scene's building menu (option rows, text rows and limit sliders from small
-    /// prefabs; the goods-per-day card), with the effects layer, confirmation dialog and toast it uses.
+    /// Lands on the island as the world map does: the island scene is loaded through the host.
     /// </summary>
-    public static BuildingInteractionMenu BuildingMenu()
+    public static LocalMapScene Visit(GameSession session, IslandMapStruct island)
     {
-        var canvas = Program.Node("Canvas", null, typeof(Canvas)).transform;
-        var effects = Program.Node("Effects", canvas).AddComponent<EffectDirector>();
-        effects.errorHintPrefab = effects.resourceCostHintPrefab = EngineHost.NewPrefab("Hint", typeof(RectTransform));
-        effects.uiGoldPanel = Program.Node("GoldPanel", canvas);
-        var modal = Program.Node("ModalMenu", canvas, typeof(Image)).AddComponent<ModalMenu>();
-        modal.menu = Program.Rows(Program.Node("Dialog", modal.transform), null, modal.PressLeft, modal.PressRight);
-        modal.message = Text("Message", modal.transform);
-        modal.leftLabel = Text("Left", modal.transform);
-        modal.rightLabel = Text("Right", modal.transform);
-        var toast = Inactive<ToastPanel>("Toast", canvas, typeof(Image));
-        toast.toastText = Text("Text", toast.transform);
-        toast.img = toast.GetComponent<Image>();
-        toast.gameObject.SetActive(true);
+        session.islandId = island.islandId;
+        island.visited = true;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MapScene");
+        EngineHost.RunFrames(30);
+        return LocalMapScene.instance;
+    }
 
-        var menu = Program.Node("BuildingMenu", canvas, typeof(Image)).AddComponent<BuildingInteractionMenu>();
-        var container = Program.Node("Container", menu.transform);
-        menu.menuContainer = container.transform;
-        menu.menu = Program.Rows(container, null);
-        menu.header = Text("Header", container.transform);
-        menu.leftBorder = (RectTransform)Program.Node("LeftBorder", menu.transform, typeof(RawImage)).transform;
-        menu.rightBorder = (RectTransform)Program.Node("RightBorder", menu.transform, typeof(RawImage)).transform;
-        menu.characterPortrait = Program.Node("Portrait", menu.transform).AddComponent<CharacterPortrait>();
-        menu.producedGoods = Program.Node("Goods", Program.Node("GoodsCard", menu.transform).transform).AddComponent<ProductionBuildingDisplay>();
-        menu.producedGoods.header = Text("Title", menu.producedGoods.transform);
-        var good = EngineHost.NewPrefab("Good", typeof(RectTransform), typeof(Image), typeof(InfoDayDisplay)).GetComponent<InfoDayDisplay>();
-        good.resourceImage = good.GetComponent<Image>();
-        Text("Amount", good.transform);
-        menu.producedGoods.resourceDescPrefab = good.gameObject;
-        var option = EngineHost.NewPrefab("Option", typeof(RectTransform), typeof(Button), typeof(BuildingOptionUI)).GetComponent<BuildingOptionUI>();
-        option.caption = Text("Caption", option.transform);
-        option.iconImage = Program.Node("Icon", option.transform, typeof(Image)).GetComponent<Image>();
-        option.possibleIcons = new BuildingOptionUI.IconRecord[0];
-        menu.optionPrefab = option.gameObject;
-        menu.blankTextPrefab = EngineHost.NewPrefab("TextRow", typeof(RectTransform));
-        Text("Text", menu.blankTextPrefab.transform);
-        var limit = EngineHost.NewPrefab("LimitSlider", typeof(RectTransform), typeof(Slider), typeof(LimitSliderUI)).GetComponent<LimitSliderUI>();
-        limit.limitSlider = limit.GetComponent<Slider>();
-        limit.limitSlider.maxValue = 5;
-        limit.limitIcon = Program.Node("Icon", limit.transform, typeof(Image)).GetComponent<Image>();
-        limit.limitTextValue = Text("Value", limit.transform);
-        menu.resourceSliderPrefab = limit.gameObject;
-        return menu;
+    /// <summary>
+    /// Clicks the icon of the island's building of this type and lets the menu slide in.
+    /// </summary>
+    public static BuildingInteractionMenu Open(string type)
+    {
+        LocalMapScene.instance.islandRenderer.getTileWithType(type).GetComponentInChildren<BuildingInteractionIcon>().OnMouseDown();
+        EngineHost.RunFrames(30);
+        return BuildingInteractionMenu.activeMenu;
+    }
+
+    /// <summary>
+    /// Presses the building menu's option with this caption and lets the menu react.
+    /// </summary>
+    public static void Choose(string caption)
+    {
+        Rows<BuildingOptionUI>(BuildingInteractionMenu.activeMenu).First(o => o.caption.text == caption).GetComponent<Button>().onClick.Invoke();
+        EngineHost.RunFrames(30);
     }
 
     /// <summary>

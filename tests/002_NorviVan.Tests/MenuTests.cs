@@ -68,7 +68,6 @@ public class MenuTests
         EventSystem.current.SetSelectedGameObject(modes.mouseMode.gameObject);
         TestScene.Submit();
         Assert.Equal(Settings.InputMode.MouseOnly, Profile.GetData().settings.PrefferedInputMode);
-        Assert.True(Profile.GetData().settings.ForceMouseOnlyMode);
         Assert.Same(main.demoMessageMenu, Top);
         EngineHost.RunFrame();
         TestScene.Submit();

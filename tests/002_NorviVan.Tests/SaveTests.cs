@@ -120,16 +120,13 @@ public class SaveTests
                 w.Write(GameLevel.Name);
                 foreach (var f in new[] { 1f, 2f, 3f, 4f })
                     w.Write(f);
-                w.Write(int.MaxValue);
-                w.Write(0f);
-                w.Write(0);
-                w.Write(0);
-                w.Write(5);
+                // Boat items (no stack limit, weight 0, none), no upgrades, an unknown control target.
+                foreach (var n in new[] { int.MaxValue, 0, 0, 0, 5 })
+                    w.Write(n);
                 w.Write(99L);
-                w.Write(0);
-                w.Write(0);
-                w.Write(0);
-                w.Write(2);
+                // No buildings, items collected or quests; two removed debris; an unknown tutorial state.
+                foreach (var n in new[] { 0, 0, 0, 2 })
+                    w.Write(n);
                 w.Write("rock-0");
                 w.Write("tree");
                 w.Write(7);
@@ -159,7 +156,11 @@ public class SaveTests
         s.boatPos = new Vector2(120, -60);
         s.activeControl = GameSession.ActiveControl.Boat;
         s.boatItems.Add("wood", 2, 1f);
-        s.buildings = new[] { new BuildingState { buildingId = "tree", objectId = "tree-1", position = new Vector3(30, 0, 0) } };
+        s.buildings = new[] {
+            new BuildingState { buildingId = "tree", objectId = "tree-1", position = new Vector3(30, 0, 0) },
+            new BuildingState { dynamic = true, buildingId = "hut", position = new Vector3(48, -60, 0) },
+            new BuildingState { dynamic = true, buildingId = "castle" },
+        };
         s.buildings[0].data.SetIntValue("flag", 1);
         TestTree tree = null;
         EngineHost.RegisterScene(GameLevel.Name, () =>
@@ -184,6 +185,9 @@ public class SaveTests
         Assert.Equal(2, controls.boat.Items.AmountAvailable("wood"));
         Assert.True(tree.Flag);
         Assert.Equal(new Vector3(30, 0, 0), tree.transform.position);
+        // Built ones come back from the building list; unknown ones are left out.
+        var hut = UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.dynamic);
+        Assert.Equal(("hut", new Vector3(48, -60, 0)), (hut.description.id, hut.transform.position));
 
         tree.Flag = false;
         controls.boat.transform.position = new Vector3(150, -60, 0);
@@ -195,6 +199,7 @@ public class SaveTests
         Assert.Equal(3, s.boatItems.AmountAvailable("wood"));
         Assert.Equal(GameSession.ActiveControl.Boat, s.activeControl);
         Assert.Equal(0, s.buildings.Single(b => b.objectId == "tree-1").data.GetValue("flag", 1));
+        Assert.Equal("hut", s.buildings.Single(b => b.dynamic).buildingId);
     }
 
     [Fact]

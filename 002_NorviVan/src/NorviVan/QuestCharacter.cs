@@ -13,10 +13,6 @@ namespace NorviVan
     public class QuestCharacter : MonoBehaviour, IInteractableConsumer
     {
         public string character;
-        /// <summary>
-        /// Translation key of the text shown above the choices.
-        /// </summary>
-        public string greeting;
 
         public void OnInteract(InteractionEvent eventData)
         {
@@ -37,8 +33,8 @@ namespace NorviVan
                 return;
             }
             UIFlyingEffects.instance.ShowChoice(character,
-                TranslationHandler.Translate("character.header." + character),
-                TranslationHandler.Translate(greeting), actions, (int choice) => {
+                "<b><color=orange>" + TranslationHandler.Translate("character.header." + character) + "</color></b> ",
+                TranslationHandler.Translate("character.greeting." + character), actions, (int choice) => {
                     // -1 when the choice was cancelled.
                     if (choice >= 0)
                         RunAction(actions.menuActions[choice], null);

@@ -10,8 +10,8 @@ namespace NorviVan
     /// <summary>
     /// Runs the level's quests (a QuestList XML asset) against the session's quest states: keeps
     /// flags and nested progress up to date, announces finished steps, and keeps one activity per
-    /// active step of every started quest. Quests go Locked, Unlocked (the quest before them of the
-    /// same character is finished), Started (the player talked to the character), Finished.
+    /// active step of every started quest. A quest starts at its defaultState; an unlocked one is
+    /// started when the player talks to its character, and any quest is finished with its steps.
     /// </summary>
     public class QuestRunner : MonoBehaviour, DialogActionProvider
     {
@@ -114,15 +114,8 @@ namespace NorviVan
             quest.steps.UpdateNestedProgress(state);
             quest.steps.Traverse(step => { if (!wasFinished.Contains(step) && step.IsFinished(state)) finishedNow.Add(step); });
 
-            if (quest.steps.IsFinished(state) && state.progress != QuestState.State.Finished)
-            {
+            if (quest.steps.IsFinished(state))
                 state.progress = QuestState.State.Finished;
-                // The next locked quest of the same character becomes available.
-                var next = quests.SkipWhile(q => q != quest).Skip(1)
-                    .FirstOrDefault(q => q.character == quest.character && States.GetOrAddQuestState(q).progress == QuestState.State.Locked);
-                if (next != null)
-                    States.GetOrAddQuestState(next).progress = QuestState.State.Unlocked;
-            }
 
             // Backwards through the pre-order, so a step is announced before its parents.
             for (var i = finishedNow.Count - 1; i >= 0; i--)

@@ -1,0 +1,164 @@
+// Job 16: trade posts' stock, price tiers, tax and drift; price knowledge and the price comparer.
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class TradeTests
+{
+    static List<TradePostTileStruct> Posts(GameSession session)
+    {
+        return session.currentMap.islands.Select(i => i.GetFirstTileWithType("ixnenex_tradepost") as TradePostTileStruct).Where(p => p != null).ToList();
+    }
+
+    static int Base(string key) { return ResourceLoader.activeLoader.GetResource(key).basePriceBronzeCoins; }
+
+    [Fact]
+    public void TradePostsSellTheirGoodsByPriceTierRestockOnTheirDayAndDriftMonthly()
+    {
+        var session = TestScene.Session();
+        var posts = Posts(session);
+        // The capital sells wood at half price and stocks nothing else.
+        var capital = (TradePostTileStruct)session.currentMap.capitalIsland.GetFirstTileWithType("ixnenex_tradepost");
+        Assert.Equal("res_wood", capital.tradeableItems[0].key);
+        Assert.Equal(Mathf.Round(Base("res_wood") * 0.5f), capital.getPrice("res_wood"));
+        Assert.True(capital.tileItems.CountAmount("res_wood") >= 2 + 3);
+        Assert.All(capital.tradeableItems.Skip(1), t => Assert.Equal(0, capital.tileItems.CountAmount(t.key)));
+        foreach (var post in posts)
+        {
+            Assert.InRange(post.tradeableItems.Length, 3, 5);
+            Assert.Equal(post.tradeableItems.Length, post.tradeableItems.Select(t => t.key).Distinct().Count());
+            Assert.InRange(post.incomeTax, 15, 24);
+            Assert.All(post.tradeableItems, t => Assert.Equal(Mathf.Round(Base(t.key) * TradePostTileStruct.POSSIBLE_PRICE_RATIOS[t.priceIndex]), post.getPrice(t.key)));
+            Assert.Equal(-1, post.getPrice("res_scrap"));
+        }
+
+        // Sold out, a town's post restocks on its own weekday.
+        var town = posts.First(p => p != capital);
+        foreach (var t in town.tradeableItems)
+            town.tileItems.RemoveItem(t.key, 999);
+        session.currentMap.ConnectToTimeEvents();
+        session.timer.Advance(0.5f + 10 * (town.refreshDay == 0 ? 5 : town.refreshDay) - 10);
+        Assert.Equal(0, town.tileItems.CountAmount(town.tradeableItems[0].key));
+        session.timer.Advance(10);
+        Assert.All(town.tradeableItems, t => Assert.True(town.tileItems.CountAmount(t.key) >= 2));
+        Assert.InRange(town.moneyleft, 450, 550);
+
+        // A month on, each price moved at most one tier from where the post started.
+        var before = posts.Where(p => p != capital).SelectMany(p => p.tradeableItems).Select(t => t.priceIndex).ToList();
+        session.timer.Advance(10 * 20);
+        var after = posts.Where(p => p != capital).SelectMany(p => p.tradeableItems).Select(t => t.priceIndex).ToList();
+        Assert.All(before.Zip(after, (b, a) => a - b), d => Assert.InRange(d, -1, 1));
+        Assert.NotEqual(before, after);
+    }
+
+    static Sprite Art(string name)
+    {
+        var sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+        sprite.name = name;
+        return sprite;
+    }
+
+    static GameObject Prefab(string name, params System.Type[] components)
+    {
+        return EngineHost.NewPrefab(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+    }
+
+    /// <summary>
+    /// The navigation scene's price table (hidden until shown) and the map window's parts a row
+    /// click reaches: one marker per island at its map position, the ship and its route line.
+    /// </summary>
+    static PriceComparer Comparer(GameSession session, out MapWindow map)
+    {
+        map = TestScene.Inactive<MapWindow>("MapWindow");
+        map.shipImage = Program.Node("Ship", map.transform, typeof(Image)).GetComponent<Image>();
+        map.shipImage.rectTransform.anchoredPosition = session.getPlayerShip().mapPosition;
+        map.playerPathRenderer = TestScene.Inactive<AnimatedLineRenderer>("Route", map.transform);
+        map.playerPathRenderer.uiLinePrefab = Prefab("Line", typeof(RawImage));
+        map.playerPathRenderer.uiLinePrefab.GetComponent<RawImage>().texture = new Texture2D(16, 4);
+        map.playerPathRenderer.pointObjectList = new List<GameObject>();
+        map.playerPathRenderer.lineObjectList = new List<GameObject>();
+        foreach (var island in session.currentMap.islands)
+        {
+            var marker = Program.Node(island.name, map.transform);
+            ((RectTransform)marker.transform).anchoredPosition = island.mapPos;
+            ((RectTransform)marker.transform).sizeDelta = new Vector2(64, 48);
+            map.islands.Add(marker);
+        }
+
+        var comparer = TestScene.Inactive<PriceComparer>("PriceComparer", null, typeof(Image));
+        comparer.menu = Program.Rows(Program.Node("Table", comparer.transform), null);
+        comparer.cityNamePrefab = Prefab("CityName", typeof(Image), typeof(Button), typeof(EventTrigger));
+        Program.Node("Name", comparer.cityNamePrefab.transform, typeof(TextMeshProUGUI));
+        comparer.cityDistancePrefab = Prefab("Distance", typeof(TextMeshProUGUI));
+        comparer.resourceIconPrefab = Prefab("ResourceIcon", typeof(Image), typeof(Button));
+        Program.Node("Icon", comparer.resourceIconPrefab.transform, typeof(Image));
+        comparer.priceInfoPrefab = Prefab("Price", typeof(Image));
+        comparer.dayInfoPrefab = Prefab("Day", typeof(Image));
+        comparer.missingResourceIconPrefab = comparer.activeCityMarkerPrefab = comparer.darkBackgroundPrefab = comparer.overlayRowPrefab = Prefab("Decor", typeof(Image));
+        comparer.lineBackgroundPrefab = Prefab("Line");
+        foreach (var part in new[] { "rightPanel", "bottomPanel", "iconRow", "overlay" })
+            typeof(PriceComparer).GetField(part).SetValue(comparer, Program.Node(part, comparer.transform).transform);
+        comparer.scrollableRect = Program.Node("Scroll", comparer.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+        comparer.daySprites = Enumerable.Range(0, 5).Select(i => Art("day" + i)).ToArray();
+        comparer.priceSprites = Enumerable.Range(0, 5).Select(i => Art("price" + i)).ToArray();
+        comparer.itemNotAvailableSprite = Art("none");
+        comparer.sortButtons = new List<Button>();
+        comparer.sortByDistanceButton = Program.Node("ByDistance", comparer.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+        EngineHost.AddPersistentListener(comparer.sortByDistanceButton.onClick, comparer.sortByDistance);
+        return comparer;
+    }
+
+    [Fact]
+    public void ThePriceComparerListsVisitedTownsByKnownPriceSortsThemAndARowClickSailsThere()
+    {
+        var session = TestScene.Session();
+        var posts = Posts(session).Take(3).ToList();
+        // The trade posts the player has traded at.
+        foreach (var post in posts)
+            session.priceDiscovery.Discover(post);
+        var comparer = Comparer(session, out MapWindow map);
+        comparer.Show(session.getPlayerShip().mapPosition, map);
+        EngineHost.RunFrames(30);
+        Assert.True(comparer.gameObject.activeSelf);
+
+        var rows = comparer.overlay.Cast<Transform>().Where(t => t.name.StartsWith("Line")).ToList();
+        Assert.Equal(posts.Count, rows.Count);
+        var goods = session.priceDiscovery.discoveredPrices.Keys.ToList();
+        for (int i = 0; i < rows.Count; i++)
+        {
+            var island = session.currentMap.islands[posts[i].islandId];
+            Assert.Equal(island.name, rows[i].GetComponentInChildren<TextMeshProUGUI>().text);
+            int distance = Mathf.RoundToInt(Vector2.Distance(session.getPlayerShip().mapPosition, island.mapPos));
+            Assert.Equal(distance / 4 + " km", rows[i].GetComponentsInChildren<TextMeshProUGUI>()[1].text);
+            // Each good's cell shows the tier as far as the player knows it, or that it is not sold.
+            var cells = rows[i].GetComponentsInChildren<Image>().Where(c => c.name.StartsWith("Price")).Select(c => c.sprite.name);
+            Assert.Equal(goods.Select(g => posts[i].GetPriceIndex(g) < 0 ? "none" : "price" + session.priceDiscovery.GetPerceivedPriceIndex(g, posts[i].GetPriceIndex(g))), cells);
+        }
+
+        // Nearest first, then the dearest first for a good.
+        System.Func<System.Func<int, float>, List<float>> inRowOrder = value => rows.OrderByDescending(r => ((RectTransform)r).anchoredPosition.y).Select(r => value(rows.IndexOf(r))).ToList();
+        comparer.sortByDistanceButton.onClick.Invoke();
+        var distances = inRowOrder(i => Vector2.Distance(session.getPlayerShip().mapPosition, session.currentMap.islands[posts[i].islandId].mapPos));
+        Assert.Equal(distances.OrderBy(d => d), distances);
+        comparer.sortByDistanceButton.onClick.Invoke();
+        Assert.Equal(distances.OrderByDescending(d => d), inRowOrder(i => Vector2.Distance(session.getPlayerShip().mapPosition, session.currentMap.islands[posts[i].islandId].mapPos)));
+        comparer.sortButtons[1].onClick.Invoke();
+        var prices = inRowOrder(i => posts[i].GetPriceIndex(goods[0]));
+        Assert.Equal(prices.OrderByDescending(p => p), prices);
+
+        // A town's name sets the ship's course to its island once the table has closed (with fuel
+        // in the tank: a new ship has none).
+        session.getPlayerShip().AddFuel(10);
+        rows[2].GetComponentInChildren<Button>().onClick.Invoke();
+        EngineHost.RunFrames(30);
+        Assert.Null(EngineHost.LastException);
+        Assert.False(comparer.gameObject.activeSelf);
+        var target = (RectTransform)map.islands[posts[2].islandId].transform;
+        Assert.Equal(new List<Vector2> { session.getPlayerShip().mapPosition, target.anchoredPosition + new Vector2(64, 0) }, map.playerPathRenderer.points);
+        Assert.True(map.playerPathRenderer.gameObject.activeSelf);
+    }
+}
