@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-public static class IslandScene
+public static partial class IslandScene
 {
     // Buildings where crew gather raw goods at a waypoint.
     static readonly string[] GatheringSites = { "ixnenex_forest", "ixnenex_gems", "ixnenex_stone", "ixnenex_iron", "ixnenex_sandpit",
@@ -98,13 +98,14 @@ public static class IslandScene
         controls.pauseMenu = pause;
         controls.buildTileMenu = BuildMenu(ui);
         var bar = controls.bottomActionMenu = Inactive<BottomActionMenu>("BottomBar", ui);
-        bar.bottomMenu = Program.Rows(Program.Node("Buttons", bar.transform), null);
+        bar.bottomMenu = Program.Rows(Program.Node("BottomMenu", bar.transform), null);
         foreach (var field in typeof(BottomActionMenu).GetFields())
             if (field.FieldType == typeof(Button))
                 field.SetValue(bar, Program.Node(field.Name, bar.bottomMenu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>());
         EngineHost.AddPersistentListener(bar.manageIslandButton.onClick, controls.OpenIslandManagement);
         EngineHost.AddPersistentListener(bar.travelButton.onClick, controls.Travel);
         EngineHost.AddPersistentListener(bar.pauseButton.onClick, pause.Show);
+        controls.characterPerkWindow = Progress.Captain(ui, bar.characterPerkButton);
         bar.gameObject.SetActive(true);
 
         var menu = Inactive<BuildingInteractionMenu>("BuildingMenu", ui, typeof(Image));
@@ -140,6 +141,10 @@ public static class IslandScene
         var quest = scene.questWindow = Inactive<QuestOfferWindow>("QuestOffer", ui, typeof(Image));
         quest.questData = Fill(Program.Node("Quest", quest.transform, typeof(QuestDataDisplay)).GetComponent<QuestDataDisplay>());
         quest.menu = Program.Rows(Program.Node("QuestButtons", quest.transform), null, quest.Accept, quest.Close);
+        var item = scene.itemMenu = Fill(Inactive<ItemReceivedMenu>("ItemReceived", ui, typeof(Image)));
+        item.menu = Program.Rows(Program.Node("ItemButtons", item.transform), null, item.Close);
+        Progress.Goals(canvas.GetComponent<Canvas>());
+        Landmarks(scene, ui);
 
         controls.gameObject.SetActive(true);
         scene.islandRenderer.gameObject.SetActive(true);
@@ -225,6 +230,14 @@ public static class IslandScene
             mansion.tilePrefab = Art(EngineHost.NewPrefab("MansionTile"), 16, 16);
             mansion.cursor = Art(Program.Node("Cursor", building.transform, typeof(SpriteRenderer)), 16, 16).GetComponent<SpriteRenderer>();
         }
+        else if (type == "ixnenex_tradeguild" || type == "ixnenex_postoffice")
+        {
+            // The new-mail marker; a guild shows it only once its mailbox is built.
+            building.AddComponent<BuildingCoordinateAdjuster>();
+            building.AddComponent<MailChecker>().newMailSprite = Art(Program.Node("NewMail", building.transform, typeof(SpriteRenderer)), 8, 8).GetComponent<SpriteRenderer>();
+            if (type == "ixnenex_tradeguild")
+                building.AddComponent<TradeGuild>().mailbox = Art(Program.Node("Mailbox", building.transform), 8, 8);
+        }
         else if (type == "ixnenex_lighthouse")
         {
             var tower = building.AddComponent<OldTower>();
@@ -233,6 +246,7 @@ public static class IslandScene
                 tower.upgradeLevels[i] = Sprite(96, 64 + 16 * i);
             tower.upgradeAnimations = new BasicAnimation[0];
         }
+        Landmark(building, type);
         return new IslandRenderer.IslandDisplay { buildingType = type, buildingDisplay = new[] { building } };
     }
 

@@ -62,6 +62,8 @@ public static partial class Program
         EngineHost.RegisterScene("LoadingScene", () => BuildLoadingScene());
         EngineHost.RegisterScene("MainMenuScene", () => BuildMainMenuScene());
         EngineHost.RegisterScene("MapScene", () => IslandScene.Build());
+        EngineHost.RegisterScene("NavigationScene", () => NavigationScene.Build());
+        EngineHost.RegisterScene("EventScene", () => NavigationScene.BuildEvent());
     }
 
     // An action pressed for one frame; Horizontal/Vertical push the axis for one frame, "-" first the negative way.

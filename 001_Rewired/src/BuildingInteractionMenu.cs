@@ -217,6 +217,7 @@ public class BuildingInteractionMenu : MonoBehaviour
         {
             IxnenexPoolManager.Return(otherElements[i].gameObject);
         }
+        otherElements.Clear();
 
         // Refresh dereferences _options.tile here without a null check, so a tile is required even
         // though CanOperate and the upgrade block test it for null.

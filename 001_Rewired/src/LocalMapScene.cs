@@ -46,6 +46,8 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         instance = this;
         GameSession session = Profile.getInstance().activeSession;
         session.currentScreen = GameSession.CURRENT_SCREEN.ISLAND;
+        // Letters whose story conditions are met arrive on landing, before the mailboxes look for new mail.
+        Mail.CheckReceiveMail(session);
         LoadingIndicator.Hide();
         for (int i = 0; i < possibleDockingShips.Length; i++)
         {
@@ -330,12 +332,14 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
     }
 
     /// <summary>
-    /// Like the wise men's ship sale: the old ship goes to an office with a free slot through the
-    /// purchased-ship panel, or is sold for 40% and replaced at once.
+    /// Like the wise men's ship sale: the ship is built after the listed one with half its fuel and
+    /// the crew that fits; the old ship goes to an office with a free slot through the
+    /// purchased-ship panel, or is sold for 40% and replaced at once, its modules moving over.
     /// </summary>
-    void BuyShip(ShipData newShip)
+    void BuyShip(ShipData listed)
     {
         GameSession session = Profile.getInstance().activeSession;
+        ShipData newShip = new ShipData(listed.shipType, listed.mainShipContainer.storageCapacity, Mathf.Min(session.getPlayerShip().crew, listed.maxCrew), listed.optimalCrew, listed.maxCrew, listed.maintenanceCost, listed.maxFuel / 2f, listed.maxFuel, listed.getBaseConsumptionPerSecond(), listed.addonSlotAmount, listed.shipPrice, listed.shipSpeed);
         if (!session.resources.HasMoney(newShip.shipPrice))
         {
             ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("cant_afford_ship"), false);
@@ -358,6 +362,10 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         if (shippingOffice == null)
         {
             session.SetPlayerShip(newShip, true);
+            for (int i = 0; i < Mathf.Min(oldShip.addonSlots.Length, newShip.addonSlots.Length); i++)
+            {
+                newShip.addonSlots[i] = new ShipData.ShipAddonSlot(oldShip.addonSlots[i].addon, oldShip.addonSlots[i].durability);
+            }
             session.resources.ChangeMoneyBy(Mathf.RoundToInt(oldShip.shipPrice * 0.4f));
             ShipPurchaseMenu.ReloadOnNewShipPurchase(worldSpaceCanvas);
         }
@@ -466,7 +474,8 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
 
     /// <summary>
     /// The melodies the scrolls reveal and the note-playing asks for; each note is a button of the
-    /// note minigame.
+    /// note minigame. The second scroll's sheet holds the first three statues' melodies, a line of
+    /// six notes each.
     /// </summary>
     public static int[] GetNoteSequence(NOTE_SEQUENCE_TYPE type)
     {
@@ -475,11 +484,9 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
             case NOTE_SEQUENCE_TYPE.HANDS:
                 return new int[] { 0, 2, 1, 3, 2, 0, 1, 3 };
             case NOTE_SEQUENCE_TYPE.STATUE_ONE:
-                return new int[] { 1, 0, 2, 2, 3, 1 };
             case NOTE_SEQUENCE_TYPE.STATUE_TWO:
-                return new int[] { 3, 1, 0, 2, 1, 3 };
             case NOTE_SEQUENCE_TYPE.STATUE_THREE:
-                return new int[] { 2, 3, 1, 0, 0, 2 };
+                return new int[] { 1, 0, 2, 2, 3, 1, 3, 1, 0, 2, 1, 3, 2, 3, 1, 0, 0, 2 };
             case NOTE_SEQUENCE_TYPE.STATUE_LAST:
                 return new int[] { 0, 1, 3, 2, 3, 1, 0, 2, 1, 3, 2, 0 };
             default:
@@ -497,8 +504,15 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         float yGap = 12f;
         int notesPerLine = 6;
         string header = "";
+        int firstNote = -1;
         switch (type)
         {
+            case NOTE_SEQUENCE_TYPE.STATUE_ONE:
+            case NOTE_SEQUENCE_TYPE.STATUE_TWO:
+            case NOTE_SEQUENCE_TYPE.STATUE_THREE:
+                // Each of these statues asks only for its own line of the shared sheet.
+                firstNote = (type - NOTE_SEQUENCE_TYPE.STATUE_ONE) * notesPerLine;
+                break;
             case NOTE_SEQUENCE_TYPE.HANDS:
                 sheetSprite = UILookup.instance.sheetSpriteGiants;
                 startPivot = sheet.DEFAULT_NOTE_POSITIONS;
@@ -519,7 +533,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
                 header = TranslationHandler.Translate("scroll_c_header");
                 break;
         }
-        spellPlayMenu.StartPlaying(GetNoteSequence(type), sheetSprite, onSuccess, sheet.Hide, startPivot, yGap, -1, -1, notesPerLine, header, onGapNote);
+        spellPlayMenu.StartPlaying(GetNoteSequence(type), sheetSprite, onSuccess, sheet.Hide, startPivot, yGap, firstNote, firstNote == -1 ? -1 : firstNote + notesPerLine - 1, notesPerLine, header, onGapNote);
     }
 
     public void StartSpellPlay(NOTE_SEQUENCE_TYPE type, Util.VoidCallback onSuccess)

@@ -14,6 +14,7 @@ public class MajorGameEvents : MonoBehaviour, ObserverEngine.ObserverListener
     public const string GAME_DEFEAT_MESSAGE = "GAME_DEFEAT";
     public GamepadMultiRowMenu victoryMenu;
     public DefeatMenu defeatMenu;
+    public CampaignVictoryMenu campaignVictoryMenu;
 
 
     public void Awake()
@@ -72,6 +73,11 @@ public class MajorGameEvents : MonoBehaviour, ObserverEngine.ObserverListener
                          victoryMenu.selectionIndicator.gameObject.SetActive(false);
                         }
                     );
+                }
+                else
+                {
+                    // The story campaign ends with its slideshow.
+                    campaignVictoryMenu.Show();
                 }
 
             }

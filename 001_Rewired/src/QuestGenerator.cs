@@ -160,8 +160,9 @@ public class QuestGenerator {
                 RESOURCE_DELIVERY = 6,
                 MAILBOX_BUILDING = 7,
                 BUILD_ORA_WORKSHOP = 8,
-                CHARLINE = 9,
-                COST = 10
+                // The steps naming in charLine a building the player must own: buy its island, build it.
+                CHARLINE = BUY_ISLAND,
+                COST = BUILD_BUILDING
             }
             public string name;
             public int targetTile;

@@ -27,6 +27,7 @@ public class QuestOfferWindow : MonoBehaviour
         if (session.AddQuest(offeredQuest))
         {
             MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.questStart);
+            QuestAnimator.OnQuestAccepted(offeredQuest);
             // A story quest may already meet its first steps.
             session.CheckPlotQuests("");
         }

@@ -42,6 +42,7 @@ namespace NorviVan.Host
             luna.AddComponent<BoxCollider2D>().size = new Vector2(20, 20);
             luna.GetComponent<BoxCollider2D>().isTrigger = true;
             luna.AddComponent<Interactable>().mask = 1;
+            luna.GetComponent<Interactable>().message = "interaction.talk";
             luna.AddComponent<QuestCharacter>().character = "Luna";
             luna.AddComponent<Luna>();
             luna.SetActive(true);
@@ -60,18 +61,20 @@ namespace NorviVan.Host
 
         /// <summary>
         /// The dialog window: typed message, portrait and a list of answers, each passing its
-        /// submit on to the box.
+        /// submit and cancel on to the box, which alone decides when it closes.
         /// </summary>
         public static DialogRunner Dialog(Transform ui, CharacterDescriptions characters)
         {
             var menu = Menus.Menu("Dialog", ui, typeof(DialogBox), typeof(DialogRunner));
+            menu.closeOnCancel = false;
             var box = menu.GetComponent<DialogBox>();
             box.message = Menus.Part("Message", menu.window.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             box.portrait = Menus.Part("Portrait", menu.window.transform, typeof(Image)).GetComponent<Image>();
             box.responseList = Menus.Part("Answers", menu.window.transform, typeof(SelectedChildTracker), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
-            var row = EngineHost.NewPrefab("Answer", typeof(RectTransform), typeof(TextMeshProUGUI), typeof(SelectionReporter), typeof(AcceptHandler), typeof(DialogResponseItem));
+            var row = EngineHost.NewPrefab("Answer", typeof(RectTransform), typeof(TextMeshProUGUI), typeof(SelectionReporter), typeof(AcceptHandler), typeof(CancelHandler), typeof(DialogResponseItem));
             row.GetComponent<DialogResponseItem>().text = row.GetComponent<TextMeshProUGUI>();
             row.GetComponent<AcceptHandler>().onSubmit = new UnityEvent();
+            row.GetComponent<CancelHandler>().onCancel = new UnityEvent();
             box.responseList.itemPrefab = row;
             menu.GetComponent<DialogRunner>().characters = characters;
             return menu.GetComponent<DialogRunner>();

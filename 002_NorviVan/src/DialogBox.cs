@@ -105,6 +105,7 @@ public class DialogBox : MonoBehaviour, ISubmitHandler, ICancelHandler, IPointer
 		if (character != null)
 		{
 			portrait.sprite = character.portrait;
+			talkSounds = character.talkSounds;
 		}
 
 		responseList.Clear();
@@ -267,6 +268,8 @@ public class DialogBox : MonoBehaviour, ISubmitHandler, ICancelHandler, IPointer
 
 		if (!actionTaken)
 		{
+			// A cancel answers nothing, even after a submit that only sped the text up.
+			result = -1;
 			Close();
 		}
 	}

@@ -1,5 +1,5 @@
 using System.Linq;
-using System.Reflection;
+using UnityEngine.SceneManagement;
 using UnityEngine;
 using Xunit;
 
@@ -7,24 +7,12 @@ public class DayTests
 {
     static int Gold(GameSession s) { return s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD); }
 
-    /// <summary>
-    /// The navigation scene's controls with the weekly summary; woken as the scene wakes them would
-    /// need the whole map, so their time events are connected as their Start does.
-    /// </summary>
-    static NavigationSceneControls Navigation(GameSession session)
+    // The world map, entered from an island: its start settles a day spent there.
+    static NavigationSceneControls Navigation()
     {
-        var controls = TestScene.Inactive<NavigationSceneControls>("NavigationScene");
-        controls.mapWindow = TestScene.Inactive<MapWindow>("MapWindow");
-        var week = controls.newWeekDisplay = TestScene.Inactive<NewWeekDisplay>("NewWeekDisplay", null, typeof(UnityEngine.UI.Image));
-        week.menu = Program.Rows(Program.Node("Menu", week.transform), null, week.Close);
-        week.crewSalaries = TestScene.Text("Crew", week.menu.transform);
-        week.maintenanceFees = TestScene.Text("Ship", week.menu.transform);
-        week.baseMaintenanceFees = TestScene.Text("Islands", week.menu.transform);
-        week.caravanMaintenanceFees = TestScene.Text("Caravans", week.menu.transform);
-        week.totalExpenses = TestScene.Text("Total", week.menu.transform);
-        week.remainingBalance = TestScene.Text("Balance", week.menu.transform);
-        typeof(NavigationSceneControls).GetMethod("ConnectToEvents", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controls, null);
-        return controls;
+        SceneManager.LoadScene("NavigationScene");
+        EngineHost.RunFrames(60);
+        return NavigationSceneControls.instance;
     }
 
     [Fact]
@@ -45,7 +33,7 @@ public class DayTests
         // Half a day sailed, then a day spent on an island: the scene settles it on its start.
         session.timer.Advance(5f);
         session.dailyActionTaken = true;
-        var controls = Navigation(session);
+        var controls = Navigation();
         Assert.False(session.dailyActionTaken);
         Assert.Equal(1, session.timer.day);
         // The woodcutter's log went into storage and the mill sawed it into two planks; the inn
@@ -57,7 +45,9 @@ public class DayTests
 
         // Sailing on to the week's end: the summary lists the upkeep, pauses time once open and
         // charges it when closed.
-        session.timer.Advance(40f);
+        session.getPlayerShip().TotalRefill();
+        controls.mapWindow.MoveTowardsWithRouteDrawn(new Vector2(session.currentMap.GetMapW(), session.currentMap.GetMapH()));
+        Assert.True(EngineHost.RunUntil(() => controls.newWeekDisplay.gameObject.activeSelf, 3000));
         Assert.Equal(0, session.timer.day);
         Assert.Equal(1, session.timer.week);
         var week = controls.newWeekDisplay;
@@ -116,7 +106,7 @@ public class DayTests
         events.defeatMenu.defeatMessage = TestScene.Text("Message", events.defeatMenu.transform);
         events.gameObject.SetActive(true);
         var bank = (BankTileStruct)session.currentMap.getIslandsWithBuilding("ixnenex_bank")[0].tiles[0];
-        var controls = Navigation(session);
+        var controls = Navigation();
         session.resources.ChangeMoneyBy(10 - Gold(session));
 
         session.timer.Advance(50.5f);

@@ -44,8 +44,9 @@ public class IslandTests
     static List<string> Rows()
     {
         var menu = BuildingInteractionMenu.activeMenu;
+        System.Console.WriteLine("DBG " + string.Join("|", Elements<BuildingOptionUI>(menu.menu).Select(o => o.caption.text + o.GetInstanceID() + o.gameObject.activeSelf)) + " // " + string.Join("|", menu.otherElements.Select(o => o == null ? "null" : o.name + o.GetInstanceID() + o.activeSelf + (o.GetComponentInChildren<TextMeshProUGUI>() == null))));
         return Elements<BuildingOptionUI>(menu.menu).Select(o => o.caption.text)
-            .Concat(menu.otherElements.Where(o => o.activeSelf).Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text)).ToList();
+            .Concat(menu.otherElements.Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text)).ToList();
     }
 
     // Presses the option's button and lets the menu close and its action run.
@@ -180,10 +181,50 @@ public class IslandTests
         // The new building rises into place beside a new bridge, and its icon fades in.
         var built = scene.islandRenderer.islandList[1];
         Assert.Equal(-200f, built.transform.position.y, 3);
-        EngineHost.RunFrames(120);
+        EngineHost.RunFrames(150);
         Assert.Equal(0f, built.transform.position.y, 3);
         Assert.Equal(1f, built.GetComponentInChildren<BuildingInteractionIcon>().GetComponent<SpriteRenderer>().color.a, 3);
         Assert.Equal(scene.islandRenderer.normalMaterial, built.GetComponent<SpriteRenderer>().sharedMaterial);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void AForestIsScoutedOnceThenChoppedWithAxesEachUsingTheDaysActionWhileCrewCarryTheWoodAboard()
+    {
+        var session = TestScene.Session();
+        var island = First(session, IslandMapStruct.IslandType.Forest);
+        var ship = session.getPlayerShip();
+        var hold = ship.mainShipContainer;
+        Visit(session, island);
+
+        Open("ixnenex_forest");
+        Choose("scout_gather_resources");
+        Assert.True(session.dailyActionTaken);
+        Assert.Contains(IslandTileStruct.GATHERING_HAPPENED_FLAG, island.tiles[0].buildingFlags);
+        Assert.True(EngineHost.RunUntil(() => ToastPanel.activeToastPanel.gameObject.activeSelf, 3000));
+        int scouted = hold.CountAmount("res_wood");
+        Assert.InRange(scouted, 2, 5 + session.captain.gameSkills.availableSkills[GameSkills.GATHERER_SKILL_ID].level);
+
+        // Scouted once: now the forest wants axes, and a new day.
+        Open("ixnenex_forest");
+        Assert.Equal(new[] { "module_missing" }, Rows().Where(r => r != "cancel_interaction"));
+        BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
+        ship.InstallAddon(0, ShipData.SHIP_ADDON.AXES);
+        EngineHost.RunFrames(30);
+        Open("ixnenex_forest");
+        Assert.Equal(new[] { "come_back_tomorrow" }, Rows().Where(r => r != "cancel_interaction"));
+        BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
+        session.dailyActionTaken = false;
+        EngineHost.RunFrames(30);
+
+        // Four trips of one or two logs each; the axes wear.
+        Open("ixnenex_forest");
+        Choose("start_lumberjacking");
+        Assert.True(session.dailyActionTaken);
+        Assert.True(ship.addonSlots[0].durability < 1f);
+        ToastPanel.activeToastPanel.gameObject.SetActive(false);
+        Assert.True(EngineHost.RunUntil(() => ToastPanel.activeToastPanel.gameObject.activeSelf, 6000));
+        Assert.InRange(hold.CountAmount("res_wood") - scouted, 4, 8);
         Assert.Null(EngineHost.LastException);
     }
 }

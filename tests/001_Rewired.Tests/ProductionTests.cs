@@ -13,13 +13,6 @@ public class ProductionTests
         return island;
     }
 
-    // Opened as a click on the building's icon opens it.
-    static void Open(BuildingInteractionMenu menu, IslandTileStruct tile)
-    {
-        menu.Init(BuildingProcessorFactory.GetTileProcessor(tile).getBuildingOptions());
-        EngineHost.RunFrames(30);
-    }
-
     static string[] Card(BuildingInteractionMenu menu)
     {
         return menu.producedGoods.GetComponentsInChildren<InfoDayDisplay>().Select(d => d.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
@@ -34,17 +27,17 @@ public class ProductionTests
         var workshop = TestScene.Build<ToolWorkshopTileStruct>(island, "ixnenex_tool_workshop");
         storage.inventory.Add("res_glass", 5, 20);
         storage.inventory.Add("res_iron_ingot", 2, 20);
-        session.currentMap.ConnectToTimeEvents();
-        var menu = TestScene.BuildingMenu();
-        Open(menu, workshop);
+        TestScene.Visit(island);
+        TestScene.Open("ixnenex_tool_workshop");
+        var menu = BuildingInteractionMenu.activeMenu;
         Assert.Equal(new[] { "per_day_counter", "per_day_counter" }, Card(menu));
 
         // The bottle toggle: the card shows bottles off.
-        TestScene.Rows<BuildingOptionUI>(menu).First(o => o.caption.text == "bottle_production_status").OnClick();
+        TestScene.Choose("bottle_production_status");
         Assert.False(workshop.bottleProductionOn);
         Assert.Equal(new[] { "off", "per_day_counter" }, Card(menu));
 
-        // The gear slider down to no stack at all: the limit is 0 gears.
+        // The gear slider down to no stack at all (as the slider's event reports): a limit of 0.
         var sliders = TestScene.Rows<LimitSliderUI>(menu);
         Assert.Equal(2, sliders.Count);
         Assert.Equal("production_limit_max", sliders[1].limitTextValue.text);
@@ -52,6 +45,8 @@ public class ProductionTests
         sliders[1].OnValueChanged();
         Assert.Equal(0, workshop.getProductionLimit("res_gear"));
         Assert.Equal("0", sliders[1].limitTextValue.text);
+        // Days pass (at sea, where the map hears the timer).
+        session.currentMap.ConnectToTimeEvents();
         session.timer.Advance(10.5f);
         Assert.Equal(5, storage.inventory.CountAmount("res_glass"));
         Assert.Equal(2, storage.inventory.CountAmount("res_iron_ingot"));
@@ -65,6 +60,7 @@ public class ProductionTests
         Assert.Equal(1, storage.inventory.CountAmount("res_iron_ingot"));
         Assert.Equal(3, storage.inventory.CountAmount("res_gear"));
         Assert.Equal(0, storage.inventory.CountAmount("res_bottle"));
+        Assert.Null(EngineHost.LastException);
     }
 
     [Fact]
@@ -72,22 +68,28 @@ public class ProductionTests
     {
         var session = TestScene.Session();
         var island = OwnIsland(session);
-        var menu = TestScene.BuildingMenu();
-        foreach (var type in new[] { "ixnenex_forge", "ixnenex_lumbermill", "ixnenex_lumberjack", "ixnenex_iron_quarry", "ixnenex_stone_quarry",
+        var types = new[] { "ixnenex_forge", "ixnenex_lumbermill", "ixnenex_lumberjack", "ixnenex_iron_quarry", "ixnenex_stone_quarry",
             "ixnenex_gem_quarry", "ixnenex_sand_digging", "ixnenex_oven", "ixnenex_windmill", "ixnenex_alchemist", "ixnenex_spice_gatherer",
-            "ixnenex_wheat_farm", "ixnenex_apple_garden", "ixnenex_tea_gatherer", "ixnenex_tool_workshop" })
+            "ixnenex_wheat_farm", "ixnenex_apple_garden", "ixnenex_tea_gatherer", "ixnenex_tool_workshop" };
+        foreach (var type in types)
+            TestScene.Build<ProductionTileStruct>(island, type);
+        TestScene.Visit(island);
+        foreach (var tile in island.tiles.OfType<ProductionTileStruct>())
         {
-            var tile = TestScene.Build<ProductionTileStruct>(island, type);
-            Open(menu, tile);
+            TestScene.Open(tile.buildingType);
+            var menu = BuildingInteractionMenu.activeMenu;
             var goods = tile.getGoodsProduced();
-            Assert.All(goods, g => Assert.True(g.amount > 0, type));
+            Assert.All(goods, g => Assert.True(g.amount > 0, tile.buildingType));
             Assert.Equal(goods.Select(g => ResourceLoader.activeLoader.GetResource(g.id).icon.name).OrderBy(n => n), TestScene.Rows<LimitSliderUI>(menu).Select(s => s.limitIcon.sprite.name).OrderBy(n => n));
-            var toggles = TestScene.Rows<BuildingOptionUI>(menu).Where(o => o.caption.text.EndsWith("_production_status")).ToList();
+            var toggles = TestScene.Rows<BuildingOptionUI>(menu).Select(o => o.caption.text).Where(c => c.EndsWith("_production_status")).ToList();
             for (int i = 0; i < toggles.Count; i++)
             {
-                TestScene.Rows<BuildingOptionUI>(menu).First(o => o.caption.text == toggles[i].caption.text).OnClick();
+                TestScene.Choose(toggles[i]);
                 Assert.Equal(i + 1, Card(menu).Count(t => t == "off"));
             }
+            menu.CloseMenuNoCallback();
+            EngineHost.RunFrames(30);
         }
+        Assert.Null(EngineHost.LastException);
     }
 }

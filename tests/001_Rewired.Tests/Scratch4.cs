@@ -168,7 +168,7 @@ public class Scratch8
             try {
                 var map = MapGenerator.Generate(size, size, ms);
                 var types = map.islands.SelectMany(i => i.tiles).GroupBy(t => t.buildingType).ToDictionary(g => g.Key, g => g.Count());
-                if (rep == 0) output.WriteLine(size + " m" + m + " islands " + map.islands.Count + " inns " + (types.ContainsKey("ixnenex_inn") ? types["ixnenex_inn"] : 0) + " target " + ms.wincondition.targetProgress + " lh " + types.ContainsKey("ixnenex_lighthouse") + " fish " + types.ContainsKey("ixnenex_hugefish") + " wreck " + types.ContainsKey("ixnenex_shipwreck") + " wise " + types.ContainsKey("ixnenex_wisemen") + " factions " + map.factions.Count);
+                if (rep == 0) output.WriteLine(size + " m" + m + " islands " + map.islands.Count + " inns " + (types.ContainsKey("ixnenex_inn") ? types["ixnenex_inn"] : 0) + " target " + ms.wincondition.targetProgress + " lh " + types.ContainsKey("ixnenex_lighthouse") + " fish " + types.ContainsKey("ixnenex_hugefish") + " wreck " + types.ContainsKey("ixnenex_shipwreck") + " wise " + types.ContainsKey("ixnenex_wisemen"));
             } catch (System.Exception e) { output.WriteLine(size + " m" + m + " " + e.GetType().Name + " " + e.Message + e.StackTrace.Split('\n')[0]); }
         }
     }

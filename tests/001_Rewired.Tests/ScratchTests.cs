@@ -9,14 +9,13 @@ public class ScratchTests
     public void Scratch()
     {
         var session = TestScene.Session();
-        SceneManager.LoadScene("MapScene");
-        EngineHost.RunFrames(300);
-        System.Console.WriteLine("exc " + EngineHost.LastException);
-        System.Console.WriteLine("menu " + (BuildingInteractionMenu.activeMenu != null) + " " + (LocalMapScene.instance != null) + " " + MenuManager.currentManager.CountOpen());
-        var tile = session.currentMap.islands[session.islandId].GetFirstTileWithType("ixnenex_tradepost");
-        BuildingInteractionMenu.activeMenu.Init(BuildingProcessorFactory.GetTileProcessor(tile).getBuildingOptions());
-        EngineHost.RunFrames(30);
-        System.Console.WriteLine("exc " + EngineHost.LastException);
-        foreach (var o in TestScene.Rows<BuildingOptionUI>(BuildingInteractionMenu.activeMenu)) System.Console.WriteLine(o.caption.text);
+        SceneManager.LoadScene("NavigationScene");
+        EngineHost.RunFrames(120);
+        var c = NavigationSceneControls.instance;
+        System.Console.WriteLine("DBG " + (c != null) + " " + EngineHost.LastException);
+        System.Console.WriteLine("DBG menu " + MenuManager.currentManager.getCurrentMenu()?.GetId() + " islands " + c.mapWindow.islands.Count + " " + ((RectTransform)c.mapWindow.islands[3].transform).anchoredPosition + " " + session.currentMap.islands[3].mapPos);
+        session.timer.Advance(50.5f);
+        EngineHost.RunFrames(60);
+        System.Console.WriteLine("DBG week " + c.newWeekDisplay.gameObject.activeSelf + " " + Time.timeScale + " " + EngineHost.LastException);
     }
 }

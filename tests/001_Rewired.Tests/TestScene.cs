@@ -45,6 +45,57 @@ public static class TestScene
     }
 
     /// <summary>
+    /// Session, then a generated 10×10 story campaign map assigned to it, as a new campaign game does.
+    /// </summary>
+    public static GameSession Campaign()
+    {
+        var session = Session();
+        session.AssignMap(MapGenerator.Generate(10, 10, new GameMap.MapSettings { wincondition = new MultipleConditions(4) }));
+        return session;
+    }
+
+    /// <summary>
+    /// Lands on the island as the world map does: the island scene is loaded through the host.
+    /// </summary>
+    public static LocalMapScene Visit(IslandMapStruct island)
+    {
+        Profile.getInstance().activeSession.islandId = island.islandId;
+        island.visited = true;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MapScene");
+        EngineHost.RunFrames(30);
+        return LocalMapScene.instance;
+    }
+
+    /// <summary>
+    /// Clicks the icon of the island's building of this type and lets its menu slide in.
+    /// </summary>
+    public static void Open(string type)
+    {
+        LocalMapScene.instance.islandRenderer.getTileWithType(type).GetComponentInChildren<BuildingInteractionIcon>().OnMouseDown();
+        EngineHost.RunFrames(30);
+    }
+
+    /// <summary>
+    /// The captions of the open building menu's options.
+    /// </summary>
+    public static System.Collections.Generic.List<string> Options()
+    {
+        var captions = new System.Collections.Generic.List<string>();
+        foreach (var option in Rows<BuildingOptionUI>(BuildingInteractionMenu.activeMenu))
+            captions.Add(option.caption.text);
+        return captions;
+    }
+
+    /// <summary>
+    /// Presses the open menu's option with this caption and lets the menu close and its action run.
+    /// </summary>
+    public static void Choose(string caption)
+    {
+        Rows<BuildingOptionUI>(BuildingInteractionMenu.activeMenu).Find(o => o.caption.text == caption).GetComponent<Button>().onClick.Invoke();
+        EngineHost.RunFrames(30);
+    }
+
+    /// <summary>
     /// A building of this type put on the island as the island's build menu does, fully staffed.
     /// </summary>
     public static T Build<T>(IslandMapStruct island, string type) where T : IslandTileStruct
@@ -68,37 +119,6 @@ public static class TestScene
     public static TMPro.TextMeshProUGUI Text(string name, Transform parent)
     {
         return Program.Node(name, parent, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
-    }
-
-    /// <summary>
-    /// Lands on the island as the world map does: the island scene is loaded through the host.
-    /// </summary>
-    public static LocalMapScene Visit(GameSession session, IslandMapStruct island)
-    {
-        session.islandId = island.islandId;
-        island.visited = true;
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MapScene");
-        EngineHost.RunFrames(30);
-        return LocalMapScene.instance;
-    }
-
-    /// <summary>
-    /// Clicks the icon of the island's building of this type and lets the menu slide in.
-    /// </summary>
-    public static BuildingInteractionMenu Open(string type)
-    {
-        LocalMapScene.instance.islandRenderer.getTileWithType(type).GetComponentInChildren<BuildingInteractionIcon>().OnMouseDown();
-        EngineHost.RunFrames(30);
-        return BuildingInteractionMenu.activeMenu;
-    }
-
-    /// <summary>
-    /// Presses the building menu's option with this caption and lets the menu react.
-    /// </summary>
-    public static void Choose(string caption)
-    {
-        Rows<BuildingOptionUI>(BuildingInteractionMenu.activeMenu).First(o => o.caption.text == caption).GetComponent<Button>().onClick.Invoke();
-        EngineHost.RunFrames(30);
     }
 
     /// <summary>

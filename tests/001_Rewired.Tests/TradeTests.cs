@@ -161,4 +161,39 @@ public class TradeTests
         Assert.Equal(new List<Vector2> { session.getPlayerShip().mapPosition, target.anchoredPosition + new Vector2(64, 0) }, map.playerPathRenderer.points);
         Assert.True(map.playerPathRenderer.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void GuildTicketsCutATradePostsTaxTwiceByFifteenPercent()
+    {
+        var session = TestScene.Session();
+        var post = (TradePostTileStruct)session.currentMap.capitalIsland.GetFirstTileWithType("ixnenex_tradepost");
+        TestScene.Visit(session.currentMap.capitalIsland);
+        TestScene.Open("ixnenex_tradepost");
+        var menu = BuildingInteractionMenu.activeMenu;
+        var modal = ModalMenu.currentMenu;
+
+        // Without tickets the confirmed cut is refused.
+        TestScene.Choose("reduce_trade_post_tax");
+        Assert.Equal("confirm_reduce_tax_rate", modal.message.text);
+        modal.PressLeft();
+        EngineHost.RunFrames(30);
+        Assert.Equal(0, post.discountLevel);
+        Assert.Equal("cant_afford_trade_post_upgrade", ToastPanel.activeToastPanel.toastText.text);
+
+        // 3 tickets buy the first cut, 6 the second; then it is no longer offered.
+        session.resources.ChangeResourceBy(ResourceHolder.RESOURCE_TYPE.GUILD_TICKET, 10);
+        for (int level = 1; level <= 2; level++)
+        {
+            TestScene.Open("ixnenex_tradepost");
+            TestScene.Choose("reduce_trade_post_tax");
+            modal.PressLeft();
+            EngineHost.RunFrames(30);
+            Assert.Equal(level, post.discountLevel);
+        }
+        Assert.Equal(1, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GUILD_TICKET));
+        Assert.Equal(post.incomeTax / 100f * (1 - 0.30f), post.getTaxRatio(session), 5);
+        TestScene.Open("ixnenex_tradepost");
+        Assert.DoesNotContain("reduce_trade_post_tax", TestScene.Rows<BuildingOptionUI>(menu).Select(o => o.caption.text));
+        Assert.Null(EngineHost.LastException);
+    }
 }

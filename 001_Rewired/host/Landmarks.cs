@@ -1,0 +1,149 @@
+// Builds what the island scene holds for the landmarks: the note sheet, its player and note buttons,
+// the ship purchase panels, and the scene parts of the carrot, fish, garden, hands, statues,
+// shipwreck and Ora's workshop.
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class IslandScene
+{
+    // One colour per note of the note minigame.
+    static readonly Color[] NoteColors = { Color.red, Color.green, Color.blue, Color.yellow };
+
+    static void Landmarks(LocalMapScene scene, Transform ui)
+    {
+        foreach (var field in typeof(UILookup).GetFields())
+            if (field.Name.StartsWith("sheet"))
+                field.SetValue(UILookup.instance, Sprite(160, 120));
+        var sheet = scene.sheet = Fill(Inactive<SoundSheet>("Sheet", ui, typeof(Image)));
+        sheet.noteOutlines = Array.ConvertAll(NoteColors, c => Sprite(8, 12));
+        sheet.noteVariations = Array.ConvertAll(NoteColors, c => Sprite(6, 10));
+        sheet.encryptionVariations = new[] { Sprite(8, 12), Sprite(8, 12) };
+        sheet.noteImagePrefab = EngineHost.NewPrefab("SheetNote", typeof(RectTransform), typeof(Image));
+        Program.Node("Inner", sheet.noteImagePrefab.transform, typeof(Image));
+        sheet.encryptedImagePrefab = EngineHost.NewPrefab("SheetGlyph", typeof(RectTransform), typeof(Image));
+        sheet.noteCursor = Program.Node("Cursor", sheet.transform);
+        sheet.fakeMenu = Program.Rows(Program.Node("SheetMenu", sheet.transform), null);
+
+        var notes = Inactive<CarrotMinigameMenu>("NoteButtons", ui, typeof(Image));
+        notes.choiceMenu = Program.Rows(Program.Node("Notes", notes.transform), null);
+        notes.buttons = new Button[NoteColors.Length];
+        notes.noteSprites = new Image[NoteColors.Length];
+        for (int i = 0; i < NoteColors.Length; i++)
+        {
+            int note = i;
+            notes.buttons[i] = Program.AddButton(notes.choiceMenu, 0, notes.choiceMenu.transform, () => notes.ButtonPress(note));
+            notes.buttons[i].image = notes.buttons[i].gameObject.AddComponent<Image>();
+            notes.noteSprites[i] = Program.Node("Note", notes.buttons[i].transform, typeof(Image)).GetComponent<Image>();
+        }
+        notes.gameObject.SetActive(true);
+        var spell = scene.spellPlayMenu = Dress(Inactive<SpellPlaying>("SpellPlaying", ui), null);
+        spell.sheet = sheet;
+        spell.gameObject.SetActive(true);
+
+        var bought = Fill(Inactive<ShipPurchasedMenu>("ShipPurchased", ui, typeof(Image)));
+        bought.menu = Program.Rows(bought.menuContainer.gameObject, null, bought.SellOldShip, bought.CaravanNewShip, bought.CaravanOldShip);
+        var purchase = Program.Node("ShipPurchase", ui).AddComponent<ShipPurchaseMenu>();
+        purchase.canvas = ui.GetComponent<Canvas>();
+        Program.Node("Panels", null).AddComponent<SingletonPanelManager>().singletonPanelList = new SingletonPanel[] { purchase, bought };
+    }
+
+    // The landmark's scene component on its building, joined to the building's icon.
+    static void Landmark(GameObject building, string type)
+    {
+        var icon = building.GetComponentInChildren<BuildingInteractionIcon>();
+        if (type == "ixnenex_carrot")
+        {
+            var carrot = Dress(building.AddComponent<SingingCarrot>(), icon);
+            EngineHost.AddPersistentListener(carrot.appearAnimation.onAnimationDone, carrot.CarrotAppeared);
+            EngineHost.AddPersistentListener(carrot.miniCarrotsAppear.onAnimationDone, carrot.LoopMiniCarrots);
+        }
+        else if (type == "ixnenex_hugefish")
+            Dress(building.AddComponent<FishGod>(), icon);
+        else if (type == "ixnenex_hands")
+        {
+            var arms = Dress(building.AddComponent<GiantArms>(), icon);
+            EngineHost.AddPersistentListener(arms.buildingAnimation.onAnimationDone, arms.OnBuildingAnimationDone);
+        }
+        else if (type.StartsWith("ixnenex_griette_"))
+        {
+            var statue = Dress(building.AddComponent<GrietteStatue>(), icon);
+            statue.RESTORATION_FLAG_CHECK = "G" + (Array.IndexOf(new[] { "explorer", "merchant", "builder", "musician" }, type.Substring(16)) + 1);
+            EngineHost.AddPersistentListener(statue.restorationAnimation.onAnimationDone, statue.OnBuildingAnimationDone);
+        }
+        else if (type == "ixnenex_botanical")
+        {
+            var garden = building.AddComponent<BotanicalDisplay>();
+            garden.levelAnimations = new[] { Animation("Ruins", building.transform), Animation("Rebuilt", building.transform), Animation("Replanted", building.transform) };
+            garden.highlighterAnimations = new[] { Animation("Highlight1", building.transform), Animation("Highlight2", building.transform) };
+            garden.trees = new BotanicalTree[3];
+            for (int i = 0; i < 3; i++)
+            {
+                garden.trees[i] = Dress(Program.Node("Tree", building.transform, typeof(SpriteRenderer)).AddComponent<BotanicalTree>(), icon);
+                garden.trees[i].revealAnimation.disableGameObjectOnFinish = true;
+            }
+            Dress(garden, icon).finalText.messageOnSprite = garden.finalText.gameObject.AddComponent<TextMeshPro>();
+        }
+        else if (type == "ixnenex_shipwreck")
+        {
+            var wreck = Dress(building.AddComponent<ShipwreckChicken>(), icon);
+            wreck.chickenPrefabVariants = new GameObject[4];
+            for (int i = 0; i < 4; i++)
+                wreck.chickenPrefabVariants[i] = Dress(Art(EngineHost.NewPrefab("Chicken" + i), 8, 8).AddComponent<ChickenCharacter>(), icon).gameObject;
+        }
+        else if (type == "ixnenex_ora_workshop")
+            Dress(building.AddComponent<OraWorkshop>(), icon);
+    }
+
+    // Fills c's empty scene fields: the building's icon and own sprite, child objects and prefabs,
+    // animations, blank art, the sounds of the same name and the note colours.
+    static T Dress<T>(T c, BuildingInteractionIcon icon) where T : Component
+    {
+        foreach (var field in c.GetType().GetFields())
+        {
+            Type type = field.FieldType;
+            object value = null;
+            if (field.GetValue(c) != null)
+                continue;
+            if (type == typeof(BuildingInteractionIcon))
+                value = icon;
+            else if (type == typeof(BasicAnimation))
+                value = Animation(field.Name, c.transform);
+            else if (type == typeof(SpriteRenderer))
+                value = field.Name == "sr" || field.Name == "mainSr" ? c.GetComponent<SpriteRenderer>() : Art(Program.Node(field.Name, c.transform), 16, 16).GetComponent<SpriteRenderer>();
+            else if (type == typeof(GraduallyFillingText))
+                value = Program.Node(field.Name, c.transform).AddComponent<GraduallyFillingText>();
+            else if (field.Name == "notePrefab")
+                value = Dress(Art(EngineHost.NewPrefab("FlyingNote"), 8, 8).AddComponent<FlyingNote>(), icon).gameObject;
+            else if (field.Name == "rewardPrefab")
+                value = Art(Prefab<FeedingApple>("Reward").gameObject, 8, 8);
+            else if (type == typeof(GameObject))
+                value = field.Name.EndsWith("Prefab") ? Art(EngineHost.NewPrefab(field.Name), 8, 8) : Program.Node(field.Name, c.transform);
+            else if (type == typeof(Sprite))
+                value = Sprite(16, 16);
+            else if (type == typeof(Sprite[]))
+                value = Array.ConvertAll(NoteColors, color => Sprite(8, 8));
+            else if (type == typeof(AudioClip))
+                value = Resources.Load<AudioClip>("sounds/" + field.Name);
+            else if (type == typeof(AudioClip[]))
+                value = Array.ConvertAll(NoteColors, color => Resources.Load<AudioClip>("sounds/" + field.Name));
+            else if (type == typeof(Color[]))
+                value = NoteColors;
+            field.SetValue(c, value);
+        }
+        return c;
+    }
+
+    // A switched-off animation of four frames that stops, and calls back, at its end.
+    static BasicAnimation Animation(string name, Transform parent)
+    {
+        var animation = Art(Program.Node(name, parent), 16, 16).AddComponent<BasicAnimation>();
+        animation.enabled = false;
+        animation.animTime = 0.1f;
+        animation.loop = animation.returnOnFinish = false;
+        animation.disableComponentOnFinish = true;
+        animation.animationParts = new[] { Sprite(16, 16), Sprite(16, 16), Sprite(16, 16), Sprite(16, 16) };
+        return animation;
+    }
+}

@@ -1,0 +1,343 @@
+// Builds what the world-map scene ("NavigationScene") and the octopus scene ("EventScene") hold.
+using System;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class NavigationScene
+{
+    // Descriptor cards of the island info panel ("buildinginfo/<name>") and the display each carries.
+    static readonly object[] Cards = {
+        "bank", typeof(BankInfoDisplay), "chicken", typeof(ChickenInfoDisplay), "companyOffice", typeof(CompanyOfficeDisplay),
+        "inn", typeof(InnInfoDisplay), "lighthouse", typeof(LighthouseInfoDisplay), "market", typeof(MarketInfoDisplay),
+        "fuelDepot", typeof(RefuelStationInfoDisplay), "storage", typeof(StorageInfoDisplay), "mansion", typeof(StorageInfoDisplay),
+        "tradePost", typeof(TradePostInfoDisplay), "waterTower", typeof(WaterTowerInfoDisplay),
+        "genericProductionBuildingDisplay", typeof(ProductionBuildingDisplay), "botanical", typeof(LighthouseInfoDisplay),
+        "abandonedTradePost", null, "hands", null, "wisemen", null, "appleGarden", null, "carrot", null, "forest", null, "gemMine", null,
+        "giants", null, "house", null, "hubStatue", null, "hugeFish", null, "ironMine", null, "lake", null, "postOffice", null,
+        "sandPit", null, "shipShop", null, "shipWorkshop", null, "shipwreck", null, "spiceField", null, "stoneMine", null,
+        "teaField", null, "tradeguild", null, "wheatField", null,
+    };
+
+    /// <summary>
+    /// The world map with the ship, the bottom bar, pause menu, weekly summary and ship info.
+    /// </summary>
+    public static NavigationSceneControls Build()
+    {
+        var canvas = Canvas();
+        var ui = canvas.transform;
+        var controls = Inactive<NavigationSceneControls>("NavigationScene", ui);
+        controls.mainCanvas = canvas;
+        controls.mapWindow = Map(ui, canvas);
+
+        var week = controls.newWeekDisplay = Inactive<NewWeekDisplay>("NewWeekDisplay", ui, typeof(Image));
+        week.menu = Program.Rows(Program.Node("Menu", week.transform), null, week.Close);
+        Fill(week);
+        var pause = controls.pauseMenu = Inactive<PauseMenu>("PauseMenu", ui, typeof(Image));
+        pause.canvas = canvas;
+        pause.menu = Program.Rows(Program.Node("PauseButtons", pause.transform), null, pause.Continue, pause.Quit);
+        pause.settingsMenu = Program.BuildSettingsMenu(ui);
+        var info = controls.shipInfoMenu = Fill(Inactive<ShipInfoMenu>("ShipInfo", ui, typeof(Image)));
+        info.menu = Program.Rows(info.menuContainer.gameObject, null, info.Close);
+        info.statsDisplay = Fill(Program.Node("Stats", info.menuContainer, typeof(ShipStatsDisplay)).GetComponent<ShipStatsDisplay>());
+
+        var bar = controls.bottomActionMenu = Inactive<BottomActionMenu>("BottomBar", ui);
+        bar.bottomMenu = Program.Rows(Program.Node("BottomMenu", bar.transform), null);
+        foreach (var field in typeof(BottomActionMenu).GetFields())
+            if (field.FieldType == typeof(Button))
+                field.SetValue(bar, Program.Node(field.Name, bar.bottomMenu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>());
+        EngineHost.AddPersistentListener(bar.pauseButton.onClick, pause.Show);
+        EngineHost.AddPersistentListener(bar.addCaravanButton.onClick, controls.mapWindow.StartUnusedCaravan);
+        EngineHost.AddPersistentListener(bar.priceTableButton.onClick, controls.OpenPriceComparer);
+        Fill(bar);
+        foreach (var panel in new Component[] { pause, info, bar, controls })
+            panel.gameObject.SetActive(true);
+        controls.mapWindow.gameObject.SetActive(true);
+        canvas.gameObject.SetActive(true);
+        return controls;
+    }
+
+    /// <summary>
+    /// The octopus ambush: the docking ship by type, the octopus, the dialog box and the fight panel.
+    /// </summary>
+    public static EventScene BuildEvent()
+    {
+        var canvas = Canvas();
+        var scene = Inactive<EventScene>("EventScene", null);
+        var shipTypes = (ShipData.SHIP_TYPE[])Enum.GetValues(typeof(ShipData.SHIP_TYPE));
+        scene.possibleDockingShips = Array.ConvertAll(shipTypes, type => new EventScene.DockingShipSelector { dockingShipType = type,
+            dockingShipPrefab = EngineHost.NewPrefab("Ship" + type, typeof(SpriteRenderer), typeof(ParticleSystem), typeof(Docking)) });
+        foreach (var selector in scene.possibleDockingShips)
+        {
+            selector.dockingShipPrefab.GetComponent<SpriteRenderer>().sprite = Sprite();
+            selector.dockingShipPrefab.GetComponent<Docking>().ps = selector.dockingShipPrefab.GetComponent<ParticleSystem>();
+            selector.dockingShipPrefab.GetComponent<Docking>().flightTime = 2f;
+        }
+        scene.backgrounds = scene.cloudLayers = new ParallaxBackground[0];
+        scene.giantCloudLayers = Program.Node("GiantClouds", null);
+        scene.staticBackground = Program.Node("Background", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        Fill(scene);
+
+        var dialog = scene.tutorialIntroMenu = Fill(Inactive<IntroDialogMenu>("IntroDialog", canvas.transform, typeof(Image)));
+        dialog.choiceMenu = Program.Rows(Program.Node("Choice", dialog.transform), null, dialog.Close);
+        dialog.closeButton = dialog.choiceMenu.GetButtonObject(0, 0);
+        dialog.charPortrait = Fill(Program.Node("Portrait", dialog.transform, typeof(CharacterPortrait)).GetComponent<CharacterPortrait>());
+
+        var battle = scene.octoBattle = Fill(Inactive<OctoBattle>("OctoBattle", canvas.transform));
+        battle.battlePanel = Program.Node("BattlePanel", battle.transform);
+        battle.attackButton = Program.Node("Attack", battle.battlePanel.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+        EngineHost.AddPersistentListener(battle.attackButton.onClick, battle.PlayerAttack);
+        var octopus = battle.octopus = Program.Node("Octopus", null, typeof(SpriteRenderer)).AddComponent<Octopus>();
+        foreach (var field in typeof(Octopus).GetFields())
+            field.SetValue(octopus, field.FieldType == typeof(GameObject) ? Program.Node(field.Name, octopus.transform)
+                : (object)Animation(Program.Node(field.Name, octopus.transform, typeof(SpriteRenderer)).AddComponent<BasicAnimation>()));
+        octopus.defeatedEyes.SetActive(false);
+        foreach (var part in new Component[] { dialog, battle, scene })
+            part.gameObject.SetActive(true);
+        canvas.gameObject.SetActive(true);
+        return scene;
+    }
+
+    /// <summary>
+    /// The world map window: tiles, island icons and markers, fog, the ship, random events, the
+    /// island info panel, the caravan route editor and the quick-navigation popup.
+    /// </summary>
+    public static MapWindow Map(Transform ui, Canvas canvas)
+    {
+        var window = Inactive<MapWindow>("MapWindow", ui, typeof(Image));
+        window.mainCanvas = canvas;
+        ((RectTransform)window.transform).anchorMin = Vector2.zero;
+        ((RectTransform)window.transform).anchorMax = Vector2.one;
+        ((RectTransform)window.transform).sizeDelta = Vector2.zero;
+        window.mapWindow = (RectTransform)Program.Node("Window", window.transform).transform;
+        var plane = window.mapDisplay = (RectTransform)Program.Node("Map", window.mapWindow).transform;
+        window.tileContainer = (RectTransform)Program.Node("Tiles", plane).transform;
+        window.fogOfWar = Program.Node("Fog", plane).AddComponent<FogOfWar>();
+        window.mapPointContainer = Program.Node("Islands", Program.Node("Scaler", plane).transform);
+        foreach (var field in typeof(MapWindow).GetFields())
+            if (field.FieldType == typeof(RectTransform) && field.GetValue(window) == null)
+                field.SetValue(window, Program.Node(field.Name, plane).transform);
+            else if (field.FieldType == typeof(GameObject) && field.GetValue(window) == null)
+                field.SetValue(window, field.Name.EndsWith("Prefab") || field.Name.EndsWith("Appearance") || field.Name == "mapPoint"
+                    ? EngineHost.NewPrefab(field.Name, typeof(RectTransform), typeof(Image)) : Program.Node(field.Name, plane, typeof(Image), typeof(Button)));
+            else if ((field.FieldType == typeof(Image) || field.FieldType == typeof(Button)) && field.GetValue(window) == null)
+                field.SetValue(window, Program.Node(field.Name, plane, typeof(Image), field.FieldType == typeof(Button) ? typeof(Button) : typeof(RectTransform))
+                    .GetComponent(field.FieldType));
+        window.visitButton.targetGraphic = window.visitButton.GetComponent<Image>();
+        EngineHost.AddPersistentListener(window.quickNavButton.GetComponent<Button>().onClick, window.ShowQuickNavMenu);
+        window.starMarkPrefabFollowing.AddComponent<ObjectFollower>();
+        window.caravanShipPrefab.AddComponent<CaravanMapShip>();
+        var icon = window.mapPoint.AddComponent<MapIcon>();
+        icon.icon = window.mapPoint.GetComponent<Image>();
+        icon.nameText = Program.Text("Name", window.mapPoint.transform);
+        var area = window.mapPoint.AddComponent<BoxCollider2D>();
+        area.isTrigger = true;
+        area.size = new Vector2(96, 96);
+        var pointer = window.objectivePointerPrefab.AddComponent<ObjectivePointer>();
+        pointer.returnHint = Program.Node("ReturnHint", pointer.transform);
+        window.caravanPointPrefab.AddComponent<ScalePing>();
+        Line(window.caravanLineRendererPrefab, window.caravanPointPrefab);
+        window.playerPathRenderer = Line(Program.Node("PlayerPath", plane), null);
+        window.islandIcons = Array.ConvertAll((IslandMapStruct.IslandType[])Enum.GetValues(typeof(IslandMapStruct.IslandType)),
+            type => new MapWindow.MapPointImage { islandType = type, uiIcon = Sprite() });
+        window.tilePrefabs = new GameObject[12];
+        for (int i = 0; i < 12; i++)
+        {
+            var tile = EngineHost.NewPrefab("Tile" + i, typeof(RectTransform), typeof(Image), typeof(UIMapTile)).GetComponent<UIMapTile>();
+            tile.target = tile.GetComponent<Image>();
+            tile.possibleSprites = new[] { new UIMapTile.TileSpriteRow { sprites = new[] { Sprite() } } };
+            window.tilePrefabs[i] = tile.gameObject;
+        }
+
+        // The ship carries the revealer of the fog and the body whose contact with an island's area
+        // offers a visit.
+        window.shipImage.gameObject.AddComponent<Revealer>();
+        window.shipImage.gameObject.AddComponent<ShipIcon>().spriteVariations = new[] { Sprite() };
+        window.shipImage.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(8, 8);
+        window.shipImage.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        window.shipImage.transform.SetAsLastSibling();
+        window.visitText = Program.Text("Text", window.visitButton.transform);
+        EngineHost.AddPersistentListener(window.visitButton.onClick, window.ConfirmVisit);
+        window.towButtonText = Program.Text("Text", window.towButton.transform);
+        EngineHost.AddPersistentListener(window.towButton.onClick, window.TowToPort);
+        var pressed = window.eventInteractButton.gameObject.AddComponent<EventInteractionButton>();
+        pressed.progressBar = Program.Node("Progress", pressed.transform);
+        pressed.progressBarFill = Program.Node("Fill", pressed.progressBar.transform, typeof(Image)).GetComponent<Image>();
+        window.eventFactory = Events(plane, window);
+
+        var card = window.islandInfoDisplay = Fill(Program.Node("IslandInfo", ui, typeof(Image)).AddComponent<IslandDescriptor>());
+        card.hiddenIndicator = Program.Node("Hidden", card.transform);
+        var costs = Fill(EngineHost.NewPrefab("UpgradeCost", typeof(RectTransform)).AddComponent<ResourceCostDisplays>());
+        costs.resourceDescPrefab = Good();
+        card.resourceCostPrefab = costs.gameObject;
+        card.questDisplayPrefab = Fill(EngineHost.NewPrefab("Quest", typeof(RectTransform)).AddComponent<QuestDataDisplay>()).gameObject;
+        for (int i = 0; i < Cards.Length; i += 2)
+            EngineHost.RegisterResource("buildinginfo/" + Cards[i], Card((string)Cards[i], (Type)Cards[i + 1]));
+
+        var route = window.caravanMenu = Fill(Inactive<CaravanMenu>("CaravanMenu", ui, typeof(Image)));
+        route.menu = Program.Rows(Program.Node("RouteButtons", route.transform), null, route.ChooseNextStop, route.NextAction, route.NextDetail,
+            route.RemoveLastStop, route.ToggleRepeat, route.Close);
+        var nav = window.mapNavMenu = Inactive<MapQuickNavMenu>("QuickNav", ui, typeof(Image));
+        nav.targetParent = (RectTransform)Program.Node("List", nav.transform).transform;
+        nav.menu = Program.Rows(nav.targetParent.gameObject, null);
+        nav.navigationPrefab = EngineHost.NewPrefab("NavigationEntry", typeof(RectTransform), typeof(Image), typeof(Button), typeof(MultirowMenuButton));
+        Program.Text("Label", nav.navigationPrefab.transform);
+        foreach (var part in new Component[] { route, nav })
+            part.gameObject.SetActive(true);
+        return window;
+    }
+
+    // The canvas with what every world scene holds besides the host's common objects: effects,
+    // toasts, ambient sounds and the caravan colours.
+    static Canvas Canvas()
+    {
+        Program.Common();
+        var lookup = UnityEngine.Object.FindObjectOfType<UILookup>();
+        lookup.caravanColors = new[] { Color.red, Color.green, Color.blue, Color.yellow, Color.cyan, Color.magenta };
+        lookup.caravanSprites = Array.ConvertAll(lookup.caravanColors, c => Sprite());
+        lookup.goldCoinResource = lookup.ticketResource = Sprite();
+        var canvas = Program.Node("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
+        canvas.SetActive(false);
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        var effects = Program.Node("Effects", canvas.transform).AddComponent<EffectDirector>();
+        foreach (var field in typeof(EffectDirector).GetFields())
+            if (field.FieldType == typeof(GameObject))
+                field.SetValue(effects, field.Name.StartsWith("ui") ? Program.Node(field.Name, canvas.transform)
+                    : EngineHost.NewPrefab(field.Name, typeof(RectTransform), typeof(Image)));
+        effects.uiEffectHolder = (RectTransform)Program.Node("EffectHolder", canvas.transform).transform;
+        Fill(effects.flyingTextPrefab.AddComponent<FlyUpText>());
+        Fill(effects);
+        var toast = Inactive<ToastPanel>("Toast", canvas.transform, typeof(Image));
+        toast.img = toast.GetComponent<Image>();
+        Fill(toast).gameObject.SetActive(true);
+        var ambient = Inactive<AmbientPlayer>("Ambient", null, typeof(DictionaryHolder));
+        ambient.GetComponent<DictionaryHolder>().AMBIENT_LOOPS = Array.ConvertAll((IslandMapStruct.IslandType[])Enum.GetValues(typeof(IslandMapStruct.IslandType)),
+            t => new DictionaryHolder.LoopType { island = t, clips = new[] { Resources.Load<AudioClip>("sounds/ambient") } });
+        ambient.gameObject.SetActive(true);
+        return canvas.GetComponent<Canvas>();
+    }
+
+    // Random events: a storm, a wind gust, a goods crate and a scrap crate; the crate and storm
+    // need no module, the scrap repairs one.
+    static EventFactory Events(Transform plane, MapWindow window)
+    {
+        var factory = Program.Node("Events", plane).AddComponent<EventFactory>();
+        var storm = Event<StormEvent>("Storm");
+        storm.minCharge = 2;
+        storm.maxCharge = 4;
+        storm.necessaryAddon = ShipData.SHIP_ADDON.LIGHTNING_CATCHER;
+        storm.module_wearoff_per_piece = 0.05f;
+        factory.stormEventPrefab = storm.gameObject;
+        var wind = Event<WindEvent>("Wind");
+        wind.minBoost = 0.5f;
+        wind.maxBoost = 1f;
+        factory.windEventPrefabs = new[] { wind.gameObject };
+        var crate = Event<ResourceGatherEvent>("Crate");
+        crate.minCharge = 2;
+        crate.maxCharge = 5;
+        crate.res_key = "res_wood";
+        factory.resourceEventPrefabs = new[] { crate.gameObject };
+        var scrap = Event<ResourceGatherEvent>("Scrap");
+        scrap.minCharge = scrap.maxCharge = 3;
+        scrap.res_key = "res_scrap";
+        factory.scrapEventPrefabs = new[] { scrap.gameObject };
+        return factory;
+    }
+
+    static T Event<T>(string name) where T : MapRandomEvent
+    {
+        var prefab = EngineHost.NewPrefab(name, typeof(RectTransform), typeof(Image));
+        var e = prefab.AddComponent<T>();
+        e.icon = prefab.GetComponent<Image>();
+        return e;
+    }
+
+    // A descriptor card: a prefab with the display (its texts and rows filled) or a plain text.
+    static GameObject Card(string name, Type display)
+    {
+        var card = EngineHost.NewPrefab(name, typeof(RectTransform), typeof(Image));
+        if (display == null)
+        {
+            Program.Text("Text", card.transform);
+            return card;
+        }
+        var c = Fill((Component)card.AddComponent(display));
+        foreach (var field in display.GetFields())
+            if (field.FieldType == typeof(GameObject))
+                field.SetValue(c, field.Name.EndsWith("Prefab") ? Good() : Program.Node(field.Name, card.transform));
+            else if (field.FieldType == typeof(GameObject[]))
+                field.SetValue(c, Array.ConvertAll(new int[InGameTimer.DAYS_IN_A_WEEK], i => Program.Node(field.Name, card.transform)));
+            else if (field.FieldType == typeof(ResourceCostDisplays))
+            {
+                var rc = Fill(Program.Node("Costs", card.transform).AddComponent<ResourceCostDisplays>());
+                rc.resourceDescPrefab = Good();
+                field.SetValue(c, rc);
+            }
+        return card;
+    }
+
+    // A good's icon with its amount, as the cards and cost lists show them.
+    static GameObject Good()
+    {
+        var good = EngineHost.NewPrefab("Good", typeof(RectTransform), typeof(Image), typeof(InfoDayDisplay));
+        good.GetComponent<InfoDayDisplay>().resourceImage = good.GetComponent<Image>();
+        Program.Text("Amount", good.transform);
+        return good;
+    }
+
+    // A line renderer drawing segments with a blank texture, and markers when pointPrefab is given.
+    static AnimatedLineRenderer Line(GameObject go, GameObject pointPrefab)
+    {
+        var line = go.AddComponent<AnimatedLineRenderer>();
+        line.uiLinePrefab = EngineHost.NewPrefab("Segment", typeof(RectTransform), typeof(RawImage));
+        line.uiLinePrefab.GetComponent<RawImage>().texture = new Texture2D(32, 8);
+        line.pointPrefab = pointPrefab;
+        line.points = new List<Vector2>();
+        line.pointObjectList = new List<GameObject>();
+        line.lineObjectList = new List<GameObject>();
+        return line;
+    }
+
+    static BasicAnimation Animation(BasicAnimation animation)
+    {
+        animation.animTime = 0.2f;
+        animation.animationParts = new[] { Sprite() };
+        animation.enabled = false;
+        return animation;
+    }
+
+    static Sprite Sprite()
+    {
+        return UnityEngine.Sprite.Create(new Texture2D(32, 32), new Rect(0, 0, 32, 32), new Vector2(0.5f, 0.5f));
+    }
+
+    static T Inactive<T>(string name, Transform parent, params Type[] more) where T : Component
+    {
+        var go = Program.Node(name, parent, more);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    // Gives each empty text, image, rect, sprite or sprite list field of c a child or blank art, as
+    // the scene's hierarchy does.
+    static T Fill<T>(T c) where T : Component
+    {
+        foreach (var field in c.GetType().GetFields())
+        {
+            Type type = field.FieldType;
+            if (field.IsStatic || field.GetValue(c) != null)
+                continue;
+            if (type == typeof(TextMeshProUGUI) || type == typeof(Image) || type == typeof(RawImage))
+                field.SetValue(c, Program.Node(field.Name, c.transform, type).GetComponent(type));
+            else if (type == typeof(RectTransform) || type == typeof(Transform))
+                field.SetValue(c, Program.Node(field.Name, c.transform).transform);
+            else if (type == typeof(Sprite))
+                field.SetValue(c, Sprite());
+            else if (type == typeof(Sprite[]))
+                field.SetValue(c, new[] { Sprite() });
+        }
+        return c;
+    }
+}

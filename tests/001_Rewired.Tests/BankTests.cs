@@ -1,0 +1,76 @@
+// Job 18: the bank: invest, daily interest, withdraw, repay a debt; the bailout is in DayTests.
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class BankTests
+{
+    static int Gold(GameSession s) { return s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD); }
+
+    static System.Collections.Generic.List<string> Rows(BuildingInteractionMenu menu)
+    {
+        return TestScene.Rows<BuildingOptionUI>(menu).Select(o => o.caption.text)
+            .Concat(menu.otherElements.Where(o => o.activeSelf).Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text)).ToList();
+    }
+
+    [Fact]
+    public void HalfTheGoldInvestedEarnsAFifthOfTheRateADayAndIsWithdrawnInFull()
+    {
+        var session = TestScene.Session();
+        var island = session.currentMap.getIslandsWithBuilding("ixnenex_bank")[0];
+        var bank = (BankTileStruct)island.GetFirstTileWithType("ixnenex_bank");
+        session.resources.ChangeMoneyBy(1001 - Gold(session));
+        TestScene.Visit(island);
+        TestScene.Open("ixnenex_bank");
+        TestScene.Choose("invest_fifty_percent");
+        Assert.Equal(501, Gold(session));
+        Assert.Equal(500, bank.investment);
+
+        // A day at sea: interest at a fifth of the bank's rate (rolled anew each week).
+        session.currentMap.ConnectToTimeEvents();
+        Assert.InRange(bank.interestRate, BankTileStruct.MIN_RATE, BankTileStruct.MAX_RATE);
+        double expected = 500 * (1 + (bank.interestRate - 1) / 5);
+        session.timer.Advance(10.5f);
+        Assert.Equal(expected, bank.investment, 3);
+
+        TestScene.Visit(island);
+        TestScene.Open("ixnenex_bank");
+        var menu = BuildingInteractionMenu.activeMenu;
+        Assert.Equal(new[] { "invest_ten_percent", "invest_fifty_percent", "withdraw_all", "cancel_interaction", "current_investment" }, Rows(menu));
+        TestScene.Choose("withdraw_all");
+        Assert.Equal(501 + Mathf.FloorToInt((float)expected), Gold(session));
+        Assert.InRange(bank.investment, 0, 1);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void ADebtIsRepaidInFullOnlyWithAFifthMoreGoldElseByAFifthOfTheGoldAndNothingIsOfferedWhenBroke()
+    {
+        var session = TestScene.Session();
+        var island = session.currentMap.getIslandsWithBuilding("ixnenex_bank")[0];
+        var bank = (BankTileStruct)island.GetFirstTileWithType("ixnenex_bank");
+        bank.investment = -100;
+        TestScene.Visit(island);
+
+        // 150 gold, more than 120: the full repayment first, then a fifth of the gold.
+        TestScene.Open("ixnenex_bank");
+        var menu = BuildingInteractionMenu.activeMenu;
+        Assert.Equal(new[] { "repay_part", "repay_part", "cancel_interaction", "current_money_owed" }, Rows(menu));
+        TestScene.Rows<BuildingOptionUI>(menu)[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        EngineHost.RunFrames(30);
+        Assert.Equal(-70, bank.investment);
+        Assert.Equal(120, Gold(session));
+        // 120 gold is not more than 1.2 × 70 = 84? It is: the full repayment is offered again.
+        TestScene.Open("ixnenex_bank");
+        TestScene.Rows<BuildingOptionUI>(menu)[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        EngineHost.RunFrames(30);
+        Assert.Equal(0, bank.investment);
+        Assert.Equal(50, Gold(session));
+
+        session.resources.ChangeMoneyBy(10 - Gold(session));
+        TestScene.Open("ixnenex_bank");
+        Assert.Equal(new[] { "cancel_interaction", "need_more_gold" }, Rows(menu));
+        Assert.Null(EngineHost.LastException);
+    }
+}
