@@ -6,6 +6,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class IslandScene
@@ -40,7 +41,11 @@ public static partial class IslandScene
         Fill(Program.Node("FactionPanel", ui, typeof(Image), typeof(FactionPanel)).GetComponent<FactionPanel>());
         Fill(Program.Node("Objective", ui, typeof(ObjectiveInfoDisplay)).GetComponent<ObjectiveInfoDisplay>());
         Fill(Program.Node("FuelGauge", ui, typeof(FuelInfoDisplay)).GetComponent<FuelInfoDisplay>()).weekImages = new[] { Sprite(16, 16) };
-        Program.Node("MansionTiles", null, typeof(CommandTerminal.Terminal), typeof(MansionTileLoader)).GetComponent<MansionTileLoader>().preloadtiles = new MansionTileLoader.PredefinedTile[0];
+        // The house designer's tiles: walls of wood or stone, and a lamp in the garden.
+        Program.Node("MansionTiles", null, typeof(CommandTerminal.Terminal), typeof(MansionTileLoader)).GetComponent<MansionTileLoader>().preloadtiles = new[] {
+            HouseTile("wall_wood", MansionTileStruct.MansionLayer.STRUCTURE_BASICS, 2, "res_wood"),
+            HouseTile("wall_stone", MansionTileStruct.MansionLayer.STRUCTURE_BASICS, 2, "res_stone"),
+            HouseTile("lamp", MansionTileStruct.MansionLayer.GROUND_DECOR, 1, "res_iron") };
         var modal = Program.Node("ModalMenu", ui, typeof(Image), typeof(ModalMenu)).GetComponent<ModalMenu>();
         modal.menu = Program.Rows(Program.Node("Dialog", modal.transform), null, modal.PressLeft, modal.PressRight);
         modal.message = Program.Node("Message", modal.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
@@ -125,6 +130,9 @@ public static partial class IslandScene
         Program.Node("Text", menu.blankTextPrefab.transform, typeof(TextMeshProUGUI));
         menu.resourceSliderPrefab = Prefab<LimitSliderUI>("LimitSlider", typeof(Slider)).gameObject;
         menu.resourceSliderPrefab.GetComponent<LimitSliderUI>().limitSlider = menu.resourceSliderPrefab.GetComponent<Slider>();
+        // Limits of up to ten stacks; the top position means no limit.
+        menu.resourceSliderPrefab.GetComponent<Slider>().maxValue = 10;
+        EngineHost.AddPersistentListener(menu.resourceSliderPrefab.GetComponent<Slider>().onValueChanged, menu.resourceSliderPrefab.GetComponent<LimitSliderUI>().OnValueChanged);
         menu.gameObject.SetActive(true);
 
         var nav = Inactive<NavigationMenu>("NavigationMenu", ui, typeof(Image));
@@ -145,6 +153,7 @@ public static partial class IslandScene
         item.menu = Program.Rows(Program.Node("ItemButtons", item.transform), null, item.Close);
         Progress.Goals(canvas.GetComponent<Canvas>());
         Landmarks(scene, ui);
+        scene.mansionTileSelector = HouseDesigner(ui, costHint.resourceDescPrefab);
 
         controls.gameObject.SetActive(true);
         scene.islandRenderer.gameObject.SetActive(true);
@@ -178,6 +187,34 @@ public static partial class IslandScene
         dialog.closeButton = dialog.choiceMenu.GetButtonObject(0, 0);
         dialog.charPortrait = Fill(Program.Node("Portrait", dialog.transform, typeof(CharacterPortrait)).GetComponent<CharacterPortrait>());
         return dialog;
+    }
+
+    static MansionTileLoader.PredefinedTile HouseTile(string name, MansionTileStruct.MansionLayer layer, int amount, string good)
+    {
+        return new MansionTileLoader.PredefinedTile { name = name, icon = Sprite(16, 16), tileStage = layer, groupIdx = "tab_structure",
+            costs = new[] { new ResourceCostHint.ResourceCostRecord(amount, ResourceCostHint.ResourceCostRecord.resType.item, good) } };
+    }
+
+    // The house designer: a tab per layer listing its tiles, the eraser, and the running costs.
+    static MansionTileSelector HouseDesigner(Transform ui, GameObject costRow)
+    {
+        var designer = Fill(Inactive<MansionTileSelector>("HouseDesigner", ui, typeof(Image)));
+        designer.menu = Program.Rows(Program.Node("TileMenu", designer.transform), null);
+        designer.scrollableRect = Program.Node("Scroll", designer.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+        designer.eraserButton = Program.AddButton(designer.menu, 0, designer.transform, designer.EnableDeleteMode);
+        designer.eraserButton.image = designer.eraserButton.gameObject.AddComponent<Image>();
+        UnityEngine.Events.UnityAction[] tabs = { designer.SwitchToStructureSelection, designer.SwitchToStairColumnSelection, designer.SwitchToFacadeSelection,
+            designer.SwitchToStructureDecorSelection, designer.SwitchToGroundDecorSelection };
+        designer.modeButtons = Array.ConvertAll(tabs, tab => Program.AddButton(designer.menu, 0, designer.transform, tab));
+        designer.sampleImages = Array.ConvertAll(tabs, tab => Sprite(32, 32));
+        designer.tileButtonPrefab = EngineHost.NewPrefab("HouseTile", typeof(RectTransform), typeof(Image), typeof(Button), typeof(EventTrigger));
+        designer.sectionPrefab = EngineHost.NewPrefab("HouseSection", typeof(RectTransform));
+        Program.Node("Title", designer.sectionPrefab.transform, typeof(TextMeshProUGUI));
+        designer.blockPriceHint = Fill(Program.Node("BlockPrice", designer.transform, typeof(ResourceCostDisplays)).GetComponent<ResourceCostDisplays>());
+        designer.blockPriceHint.resourceDescPrefab = costRow;
+        designer.mansionCostWindow = Fill(Program.Node("HouseCosts", ui, typeof(MansionCostsWindow)).GetComponent<MansionCostsWindow>());
+        designer.mansionCostWindow.resourceDescPrefab = costRow;
+        return designer;
     }
 
     // The building picker: a grid of pooled buttons, each asking to build its building when pressed.
@@ -215,6 +252,7 @@ public static partial class IslandScene
         {
             var stall = building.AddComponent<CrateStorage>();
             stall.cratesPerRow = 4;
+            stall.crates = new List<GameObject>();
             stall.activeWaypoint = path.pathWaypoints[1];
             var holder = building.GetComponent<WaypointPathHolder>();
             holder.possiblePaths = new WaypointPathHolder.WaypointPaths[2];
@@ -293,7 +331,15 @@ public static partial class IslandScene
         sr.sprite = Sprite(width, height);
         var bridge = go.GetComponent<Bridge>();
         if (bridge != null)
+        {
+            // A new bridge is drawn in by its build animation.
             bridge.sr = sr;
+            bridge.buildAnimation = go.AddComponent<BasicAnimation>();
+            bridge.buildAnimation.enabled = bridge.buildAnimation.loop = bridge.buildAnimation.returnOnFinish = false;
+            bridge.buildAnimation.disableComponentOnFinish = true;
+            bridge.buildAnimation.animTime = 0.1f;
+            bridge.buildAnimation.animationParts = new[] { sr.sprite };
+        }
         return go;
     }
 

@@ -52,7 +52,7 @@ public static partial class IslandScene
     // The landmark's scene component on its building, joined to the building's icon.
     static void Landmark(GameObject building, string type)
     {
-        var icon = building.GetComponentInChildren<BuildingInteractionIcon>();
+        var icon = building.GetComponentInChildren<BuildingInteractionIcon>(true);
         if (type == "ixnenex_carrot")
         {
             var carrot = Dress(building.AddComponent<SingingCarrot>(), icon);
@@ -135,14 +135,17 @@ public static partial class IslandScene
         return c;
     }
 
-    // A switched-off animation of four frames that stops, and calls back, at its end.
+    // A switched-off animation of four frames; idle ones loop, the others stop and call back at
+    // their end.
     static BasicAnimation Animation(string name, Transform parent)
     {
         var animation = Art(Program.Node(name, parent), 16, 16).AddComponent<BasicAnimation>();
         animation.enabled = false;
         animation.animTime = 0.1f;
-        animation.loop = animation.returnOnFinish = false;
+        animation.loop = name.Contains("dle") || name.Contains("Loop");
+        animation.returnOnFinish = false;
         animation.disableComponentOnFinish = true;
+        animation.onAnimationDone = new UnityEngine.Events.UnityEvent();
         animation.animationParts = new[] { Sprite(16, 16), Sprite(16, 16), Sprite(16, 16), Sprite(16, 16) };
         return animation;
     }

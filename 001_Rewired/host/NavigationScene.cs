@@ -43,6 +43,7 @@ public static class NavigationScene
         info.menu = Program.Rows(info.menuContainer.gameObject, null, info.Close);
         info.statsDisplay = Fill(Program.Node("Stats", info.menuContainer, typeof(ShipStatsDisplay)).GetComponent<ShipStatsDisplay>());
 
+        controls.priceComparer = PriceTable.Build(ui);
         var bar = controls.bottomActionMenu = Inactive<BottomActionMenu>("BottomBar", ui);
         bar.bottomMenu = Program.Rows(Program.Node("BottomMenu", bar.transform), null);
         foreach (var field in typeof(BottomActionMenu).GetFields())
@@ -52,6 +53,8 @@ public static class NavigationScene
         EngineHost.AddPersistentListener(bar.addCaravanButton.onClick, controls.mapWindow.StartUnusedCaravan);
         EngineHost.AddPersistentListener(bar.priceTableButton.onClick, controls.OpenPriceComparer);
         Fill(bar);
+        // A week's upkeep can leave the player broke here: the defeat (or the bank's bailout) shows.
+        Progress.Goals(canvas);
         foreach (var panel in new Component[] { pause, info, bar, controls })
             panel.gameObject.SetActive(true);
         controls.mapWindow.gameObject.SetActive(true);
@@ -87,8 +90,7 @@ public static class NavigationScene
 
         var battle = scene.octoBattle = Fill(Inactive<OctoBattle>("OctoBattle", canvas.transform));
         battle.battlePanel = Program.Node("BattlePanel", battle.transform);
-        battle.attackButton = Program.Node("Attack", battle.battlePanel.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
-        EngineHost.AddPersistentListener(battle.attackButton.onClick, battle.PlayerAttack);
+        battle.attackButton = Button(battle.battlePanel.transform, battle.PlayerAttack);
         var octopus = battle.octopus = Program.Node("Octopus", null, typeof(SpriteRenderer)).AddComponent<Octopus>();
         foreach (var field in typeof(Octopus).GetFields())
             field.SetValue(octopus, field.FieldType == typeof(GameObject) ? Program.Node(field.Name, octopus.transform)
@@ -189,9 +191,30 @@ public static class NavigationScene
         return window;
     }
 
-    // The canvas with what every world scene holds besides the host's common objects: effects,
-    // toasts, ambient sounds and the caravan colours.
-    static Canvas Canvas()
+    /// <summary>
+    /// A caravan office's fleet list (plot a route, sell, view the hold per ship) and the map its
+    /// route buttons open, as the island scene holds them.
+    /// </summary>
+    public static ShipFleetMenu Fleet(Transform ui, Canvas canvas)
+    {
+        var fleet = Fill(Inactive<ShipFleetMenu>("ShipFleet", ui, typeof(Image)));
+        fleet.menu = Program.Rows(fleet.menuContainer.gameObject, null);
+        fleet.closeButton = Button(fleet.menuContainer, fleet.Close).gameObject;
+        var entry = Fill(EngineHost.NewPrefab("FleetShip", typeof(RectTransform)).AddComponent<ShipFleetMenuButton>());
+        entry.plotRouteButton = Button(entry.transform, entry.OnClickSetRoutes);
+        entry.sellButton = Button(entry.transform, entry.OnClickSell);
+        entry.seeStorageButton = Button(entry.transform, entry.OnClickStorage);
+        fleet.shiphandlingButtonPrefab = entry.gameObject;
+        fleet.map = Map(ui, canvas);
+        fleet.gameObject.SetActive(true);
+        return fleet;
+    }
+
+    /// <summary>
+    /// The canvas (inactive) with what every world scene holds besides the host's common objects:
+    /// effects, toasts, ambient sounds and the caravan colours.
+    /// </summary>
+    public static Canvas Canvas()
     {
         Program.Common();
         var lookup = UnityEngine.Object.FindObjectOfType<UILookup>();
@@ -298,6 +321,13 @@ public static class NavigationScene
         line.pointObjectList = new List<GameObject>();
         line.lineObjectList = new List<GameObject>();
         return line;
+    }
+
+    static Button Button(Transform parent, UnityEngine.Events.UnityAction click)
+    {
+        var button = Program.Node(click.Method.Name, parent, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
+        EngineHost.AddPersistentListener(button.onClick, click);
+        return button;
     }
 
     static BasicAnimation Animation(BasicAnimation animation)

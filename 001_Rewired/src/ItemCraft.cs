@@ -108,6 +108,8 @@ public class ItemCraft
       placeOrderResult.craftStatus = CRAFT_STATUS.LIMIT_REACHED;
     }
 
+    // What each result's trial add really put in, which the undo below takes out again.
+    List<int> trialAdded = new List<int>();
     if (amount > 0)
     {
       for (int i = 0; i < recipe.requirements.Length; i++)
@@ -122,6 +124,7 @@ public class ItemCraft
 
         // Adds for real to learn how much fits, reading notAdded.
         ResourceContainer.AddRecord record = activeContainer.Add(recipe.results[i].key, count, activeLoader.GetStackSize(recipe.results[i].key));
+        trialAdded.Add(count - record.notAdded);
 
         // not all has met the inventory
 
@@ -149,10 +152,10 @@ public class ItemCraft
       }
     }
 
-    for (int i = 0; i < placeOrderResult.producedItems.Count; i++)
+    for (int i = 0; i < trialAdded.Count; i++)
     {
       // Undoes the trial adds.
-      activeContainer.RemoveItem(placeOrderResult.producedItems[i].key, placeOrderResult.producedItems[i].amount);
+      activeContainer.RemoveItem(recipe.results[i].key, trialAdded[i]);
     }
 
     for (int i = 0; i < placeOrderResult.takenItems.Count; i++)

@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static NorviVan.Host.Menus;
 
 namespace NorviVan.Host
 {
@@ -19,13 +20,7 @@ namespace NorviVan.Host
         public static SceneControls Build()
         {
             Music();
-            new GameObject("EventSystem", typeof(EventSystem));
-            var itemDB = ScriptableObject.CreateInstance<ItemDB>();
-            itemDB.items = new ItemDescription[0];
-            itemDB.fishDB = ScriptableObject.CreateInstance<FishDB>();
-            itemDB.fishDB.fishes = new FishDescription[0];
-            var upgrades = ScriptableObject.CreateInstance<UpgradeDescriptions>();
-            upgrades.items = new UpgradeDescription[0];
+            var itemDB = Harbour.Data();
 
             var shore = Node("Ground", new Vector3(0, -10), typeof(BoxCollider2D));
             shore.GetComponent<BoxCollider2D>().size = new Vector2(400, 20);
@@ -34,18 +29,15 @@ namespace NorviVan.Host
             dock.GetComponent<BoxCollider2D>().isTrigger = true;
             dock.GetComponent<Interactable>().message = "";
 
-            var ui = Node("UI", Vector3.zero, typeof(RectTransform), typeof(Canvas), typeof(UIFlyingEffects));
-            var effects = ui.GetComponent<UIFlyingEffects>();
-            effects.interactionPlacementTop = UiNode("HintAbove", ui.transform).GetComponent<RectTransform>();
-            effects.screenSpaceInteractionPlacement = UiNode("HintBottom", ui.transform).GetComponent<RectTransform>();
-            var hint = UiNode("InteractionHint", ui.transform, typeof(Image), typeof(InteractionButton), typeof(InteractionHint)).GetComponent<InteractionHint>();
-            hint.text = UiNode("Text", hint.transform, typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
-            hint.thinBackground = UiNode("ThinBackground", hint.transform, typeof(Image));
-            var console = UiNode("DebugConsole", ui.transform, typeof(DebugConsoleUI)).GetComponent<DebugConsoleUI>();
-            console.uiRoot = UiNode("Panel", console.transform, typeof(ScrollRect)).GetComponent<RectTransform>();
+            var ui = Ui().transform;
+            var hint = Part("InteractionHint", ui, typeof(Image), typeof(InteractionButton), typeof(InteractionHint)).GetComponent<InteractionHint>();
+            hint.text = Part("Text", hint.transform, typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+            hint.thinBackground = Part("ThinBackground", hint.transform, typeof(Image));
+            var console = Part("DebugConsole", ui, typeof(DebugConsoleUI)).GetComponent<DebugConsoleUI>();
+            console.uiRoot = Part("Panel", console.transform, typeof(ScrollRect)).GetComponent<RectTransform>();
             console.scrollView = console.uiRoot.GetComponent<ScrollRect>();
-            console.text = UiNode("Log", console.uiRoot, typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
-            console.input = UiNode("Input", console.uiRoot, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+            console.text = Part("Log", console.uiRoot, typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
+            console.input = Part("Input", console.uiRoot, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
             console.uiRoot.gameObject.SetActive(false);
 
             var player = Node("Player", new Vector3(0, 10), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer),
@@ -61,29 +53,74 @@ namespace NorviVan.Host
             ground.spriteRenderer = player.GetComponent<SpriteRenderer>();
             player.GetComponent<Interactor>().hint = hint;
 
-            var boatObject = Node("Boat", new Vector3(100, -60), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animator),
-                typeof(NorviVan.Inventory), typeof(Interactor), typeof(BoatPlayer), typeof(BoatPlayerInput));
-            boatObject.GetComponent<Rigidbody2D>().gravityScale = 0;
-            boatObject.GetComponent<BoxCollider2D>().size = new Vector2(40, 10);
-            var boat = boatObject.GetComponent<BoatPlayer>();
-            boat.itemDb = itemDB;
-            boat.boatSprite = Node("BoatSprite", Vector3.zero, typeof(SpriteRenderer), typeof(BigFloatingObject));
-            boat.boatSprite.transform.SetParent(boatObject.transform, false);
-            boat.floatingComponent = boat.boatSprite.GetComponent<BigFloatingObject>();
-            boat.bobber = Node("Bobber", Vector3.zero, typeof(SpriteRenderer), typeof(Animator)).GetComponent<SpriteRenderer>();
-            boat.bobber.transform.SetParent(boatObject.transform, false);
-            boat.cassie = Node("Cassie", Vector3.zero, typeof(SpriteRenderer));
-            boat.cassie.transform.SetParent(boatObject.transform, false);
-            boatObject.GetComponent<Interactor>().hint = hint;
+            var boat = Boat(new Vector3(100, -60), itemDB);
+            boat.GetComponent<Interactor>().hint = hint;
             // The boat's input and reach wake only when the player boards.
-            boatObject.GetComponent<Interactor>().enabled = false;
-            boatObject.GetComponent<BoatPlayerInput>().enabled = false;
+            boat.GetComponent<Interactor>().enabled = false;
+            boat.GetComponent<BoatPlayerInput>().enabled = false;
 
+            var camera = MainCamera(player);
+            var controls = Engine(ground, boat);
+
+            Menus.Pause(ui, controls);
+            Harbour.Build(ui, controls);
+            Story.Build(ui, controls, Story.Quests);
+            Story.End(ui, "Harbour", "wood");
+            foreach (var go in new[] { camera, controls.gameObject, ui.gameObject, player, boat.gameObject, dock, shore })
+                go.SetActive(true);
+            return controls;
+        }
+
+        /// <summary>
+        /// The event system and the UI root (inactive) with its menu manager, the effects layer and the
+        /// places of the interaction hint.
+        /// </summary>
+        public static UIFlyingEffects Ui()
+        {
+            new GameObject("EventSystem", typeof(EventSystem));
+            var ui = Node("UI", Vector3.zero, typeof(RectTransform), typeof(Canvas), typeof(MenuManager), typeof(UIFlyingEffects));
+            var effects = ui.GetComponent<UIFlyingEffects>();
+            effects.interactionPlacementTop = Part("HintAbove", ui.transform).GetComponent<RectTransform>();
+            effects.screenSpaceInteractionPlacement = Part("HintBottom", ui.transform).GetComponent<RectTransform>();
+            return effects;
+        }
+
+        /// <summary>
+        /// The boat at "at" (inactive), carrying items of itemDB, with its floating hull, bobber and Cassie.
+        /// </summary>
+        public static BoatPlayer Boat(Vector3 at, ItemDB itemDB)
+        {
+            var boat = Node("Boat", at, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animator),
+                typeof(NorviVan.Inventory), typeof(Interactor), typeof(BoatPlayer), typeof(BoatPlayerInput)).GetComponent<BoatPlayer>();
+            boat.GetComponent<Rigidbody2D>().gravityScale = 0;
+            boat.GetComponent<BoxCollider2D>().size = new Vector2(40, 10);
+            boat.itemDb = itemDB;
+            boat.boatSprite = Part("BoatSprite", boat.transform, typeof(SpriteRenderer), typeof(BigFloatingObject));
+            boat.floatingComponent = boat.boatSprite.GetComponent<BigFloatingObject>();
+            boat.bobber = Part("Bobber", boat.transform, typeof(SpriteRenderer), typeof(Animator)).GetComponent<SpriteRenderer>();
+            boat.cassie = Part("Cassie", boat.transform, typeof(SpriteRenderer));
+            return boat;
+        }
+
+        /// <summary>
+        /// The main camera (inactive) following target, 320 units across.
+        /// </summary>
+        public static GameObject MainCamera(GameObject target)
+        {
             var camera = Node("Main Camera", new Vector3(0, 0, -10), typeof(Camera), typeof(CameraControl));
             camera.tag = "MainCamera";
             camera.GetComponent<Camera>().orthographicSize = 90;
-            camera.GetComponent<CameraControl>().target = player;
+            camera.GetComponent<CameraControl>().target = target;
+            return camera;
+        }
 
+        /// <summary>
+        /// "GameEngine" (inactive): the scene's controls, input focus, fishing, the level's data (the items
+        /// the boat knows, no upgrades yet) and the quest runner.
+        /// </summary>
+        public static SceneControls Engine(GroundPlayer ground, BoatPlayer boat)
+        {
+            var itemDB = boat.itemDb;
             var engine = Node("GameEngine", Vector3.zero, typeof(GameEngine), typeof(SceneControls), typeof(InputFocusManager), typeof(FishingIO), typeof(LevelData), typeof(QuestRunner));
             var controls = engine.GetComponent<SceneControls>();
             controls.playerOnTheGround = ground;
@@ -94,14 +131,8 @@ namespace NorviVan.Host
             var level = engine.GetComponent<LevelData>();
             level.items = itemDB;
             level.fishes = itemDB.fishDB;
-            level.upgades = upgrades;
-
-            Menus.Pause(ui.transform, controls);
-            Harbour.Build(ui.transform, controls);
-            Story.Build(ui.transform, controls, engine.GetComponent<QuestRunner>(), Story.Quests);
-            Story.End(ui.transform, "Harbour", "wood");
-            foreach (var go in new[] { camera, engine, ui, player, boatObject, dock, shore })
-                go.SetActive(true);
+            level.upgades = ScriptableObject.CreateInstance<UpgradeDescriptions>();
+            level.upgades.items = new UpgradeDescription[0];
             return controls;
         }
 
@@ -139,20 +170,8 @@ namespace NorviVan.Host
 
         static GameObject Node(string name, Vector3 position, params Type[] components)
         {
-            var go = new GameObject(name);
-            go.SetActive(false);
+            var go = Hidden(name, null, components);
             go.transform.position = position;
-            foreach (var type in components)
-                go.AddComponent(type);
-            return go;
-        }
-
-        static GameObject UiNode(string name, Transform parent, params Type[] components)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            foreach (var type in components)
-                go.AddComponent(type);
             return go;
         }
     }

@@ -5,6 +5,7 @@ using NorviVan.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static NorviVan.Host.Menus;
 
 namespace NorviVan.Host
 {
@@ -15,12 +16,7 @@ namespace NorviVan.Host
         /// </summary>
         public static void Build(Transform ui, SceneControls controls)
         {
-            Data(controls.itemDB);
-            Hud(ui.GetComponent<UIFlyingEffects>());
-            Fishing(controls.GetComponent<FishingIO>(), ui);
-            controls.inventoryWindow = Inventory(ui);
-            Buildings(ui, controls);
-
+            Windows(ui, controls);
             Part("Helpers", null, typeof(HelperScheduler));
             Thing("FishingSpot", 260, typeof(FishingSpot)).GetComponent<FishingSpot>().allowedFish = new[] { "perch" };
             var debris = Thing("Debris", 180, typeof(SpriteRenderer), typeof(Debris)).GetComponent<Debris>();
@@ -34,6 +30,17 @@ namespace NorviVan.Host
             tree.GetComponent<HarvestableBuilding>().itemId = "wood";
             tree.GetComponent<HarvestableBuilding>().addTime = 10;
             HelperStop(new Vector3(500, -60));
+        }
+
+        /// <summary>
+        /// The HUD, the fishing display, the inventory and the building menus, on ui (holding UIFlyingEffects).
+        /// </summary>
+        public static void Windows(Transform ui, SceneControls controls)
+        {
+            Hud(ui.GetComponent<UIFlyingEffects>());
+            Fishing(controls.GetComponent<FishingIO>(), ui);
+            controls.inventoryWindow = Inventory(ui);
+            Buildings(ui, controls);
         }
 
         /// <summary>
@@ -58,21 +65,24 @@ namespace NorviVan.Host
         /// <summary>
         /// The items: "perch", a fish worth 10, and "wood", worth 3.
         /// </summary>
-        public static void Data(ItemDB items)
+        public static ItemDB Data()
         {
+            var items = ScriptableObject.CreateInstance<ItemDB>();
+            items.fishDB = ScriptableObject.CreateInstance<FishDB>();
             items.fishDB.fishes = new[] { new FishDescription { id = "perch", sprite = Sprite(40, 10),
                 minigameConf = new FishingProcess.FishConfig { moveSpeedMultiplier = 0.25f } } };
             items.items = new[] {
                 new ItemDescription { id = "perch", weight = 1, itemType = ItemDescription.Type.Fish, baseValue = 10 },
                 new ItemDescription { id = "wood", weight = 1, baseValue = 3 },
             };
+            return items;
         }
 
         /// <summary>
         /// The money and button bar, and what the effects layer shows: gained items, error
         /// messages, the hold progress bar and the fishing mode choice.
         /// </summary>
-        public static MainUI Hud(UIFlyingEffects effects)
+        static void Hud(UIFlyingEffects effects)
         {
             var ui = effects.transform;
             var main = Part("MainUI", ui, typeof(CanvasGroup), typeof(MainUI)).GetComponent<MainUI>();
@@ -101,14 +111,13 @@ namespace NorviVan.Host
             mode.challengingMode = Part("Challenging", mode.transform, typeof(Button), typeof(SelectionReporter)).GetComponent<Button>();
             mode.simpleMode = Part("Simple", mode.transform, typeof(Button), typeof(SelectionReporter)).GetComponent<Button>();
             effects.fishingModeMenu.firstSelected = mode.challengingMode.gameObject;
-            return main;
         }
 
         /// <summary>
         /// The reeling display (a 200 px column with the fish and the player's bar), the first-catch
         /// banner, the jumping fish and the rules, for the engine's FishingIO and its item data.
         /// </summary>
-        public static void Fishing(FishingIO fishing, Transform ui)
+        static void Fishing(FishingIO fishing, Transform ui)
         {
             var display = Hidden("FishingUI", ui).AddComponent<FishingUI>();
             display.gradient = new Gradient();
@@ -134,7 +143,7 @@ namespace NorviVan.Host
         /// <summary>
         /// The hold's window: a row per stack, the capacity and the chosen item's description.
         /// </summary>
-        public static InventoryWindow Inventory(Transform ui)
+        static InventoryWindow Inventory(Transform ui)
         {
             var window = Hidden("InventoryWindow", ui, typeof(SimpleMenu), typeof(InventoryWindow)).GetComponent<InventoryWindow>();
             window.itemContainer = Part("Items", window.transform, typeof(SelectedChildTracker), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
@@ -154,7 +163,7 @@ namespace NorviVan.Host
         /// Building on the water at y -60 on 16 px columns, with one building (a 40 px hut costing
         /// 50), the building menu (tabs water and misc), the placing overlay and the teardown overlay.
         /// </summary>
-        public static BuildingSystem Buildings(Transform ui, SceneControls controls)
+        static void Buildings(Transform ui, SceneControls controls)
         {
             var system = Part("Buildings", null, typeof(BuildingSystem)).GetComponent<BuildingSystem>();
             system.transform.position = new Vector3(0, -60);
@@ -196,7 +205,6 @@ namespace NorviVan.Host
             var teardown = controls.teardownMenu = Hidden("TeardownOverlay", ui, typeof(SimpleMenu), typeof(TeardownOverlay)).GetComponent<TeardownOverlay>();
             teardown.buildingSystem = system;
             teardown.previewPrefab = overlay.previewPrefab;
-            return system;
         }
 
         /// <summary>
@@ -210,35 +218,13 @@ namespace NorviVan.Host
         /// <summary>
         /// Something on the water in reach of a boat passing at x.
         /// </summary>
-        static GameObject Thing(string name, float x, params Type[] components)
+        public static GameObject Thing(string name, float x, params Type[] components)
         {
             var go = Part(name, null, typeof(BoxCollider2D), typeof(Interactable));
             go.transform.position = new Vector3(x, -60);
             go.GetComponent<BoxCollider2D>().isTrigger = true;
             go.GetComponent<BoxCollider2D>().size = new Vector2(40, 40);
             go.GetComponent<Interactable>().message = "";
-            foreach (var type in components)
-                go.AddComponent(type);
-            return go;
-        }
-
-        static GameObject Hidden(string name, Transform parent, params Type[] components)
-        {
-            var go = Part(name, parent);
-            go.SetActive(false);
-            foreach (var type in components)
-                go.AddComponent(type);
-            return go;
-        }
-
-        static GameObject Part(string name, Transform parent, params Type[] components)
-        {
-            var go = new GameObject(name);
-            if (parent != null)
-            {
-                go.transform.SetParent(parent, false);
-                go.AddComponent<RectTransform>();
-            }
             foreach (var type in components)
                 go.AddComponent(type);
             return go;

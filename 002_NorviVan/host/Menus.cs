@@ -54,14 +54,12 @@ namespace NorviVan.Host
         }
 
         /// <summary>
-        /// The game scene's pause menu (resume, options, main menu, quit) on canvas, the menu manager
-        /// and the session loader on the engine object.
+        /// The game scene's pause menu (resume, options, main menu, quit) on canvas, and the session
+        /// loader on the engine object.
         /// </summary>
         public static PauseMenu Pause(Transform canvas, SceneControls controls)
         {
             controls.gameObject.AddComponent<GameSessionLoader>();
-            if (!canvas.GetComponent<MenuManager>())
-                canvas.gameObject.AddComponent<MenuManager>();
             var menu = Menu("PauseMenu", canvas, typeof(PauseMenu));
             var pause = menu.GetComponent<PauseMenu>();
             pause.activeMenu = menu;
@@ -97,10 +95,9 @@ namespace NorviVan.Host
         /// <summary>
         /// A hidden menu with its window and the background overlay its slide-in fades.
         /// </summary>
-        internal static SimpleMenu Menu(string name, Transform canvas, params Type[] components)
+        public static SimpleMenu Menu(string name, Transform canvas, params Type[] components)
         {
-            var go = Part(name, canvas, typeof(SimpleMenu));
-            go.SetActive(false);
+            var go = Hidden(name, canvas, typeof(SimpleMenu));
             var menu = go.GetComponent<SimpleMenu>();
             menu.overlay = Part("Overlay", go.transform, typeof(Image));
             menu.window = Part("Window", go.transform);
@@ -177,10 +174,29 @@ namespace NorviVan.Host
             return toggle;
         }
 
-        internal static GameObject Part(string name, Transform parent, params Type[] components)
+        /// <summary>
+        /// A child of parent, laid out on it (a world object when parent is null), with these components.
+        /// </summary>
+        public static GameObject Part(string name, Transform parent, params Type[] components)
         {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
+            var go = new GameObject(name);
+            if (parent != null)
+            {
+                go.transform.SetParent(parent, false);
+                go.AddComponent<RectTransform>();
+            }
+            foreach (var type in components)
+                go.AddComponent(type);
+            return go;
+        }
+
+        /// <summary>
+        /// Like Part, but inactive before its components are added, so none wakes until it is activated.
+        /// </summary>
+        public static GameObject Hidden(string name, Transform parent, params Type[] components)
+        {
+            var go = Part(name, parent);
+            go.SetActive(false);
             foreach (var type in components)
                 go.AddComponent(type);
             return go;

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static NorviVan.Host.Menus;
 
 namespace NorviVan.Host
 {
@@ -48,14 +49,22 @@ namespace NorviVan.Host
         /// </summary>
         public static void Start(string dataPath)
         {
-            EngineHost.Reset();
-            EngineHost.DataPath = dataPath;
-            foreach (var field in typeof(RewiredConsts.Action).GetFields())
-                EngineHost.DefineAction((int)field.GetValue(null), field.Name);
+            Reset(dataPath);
             EngineHost.RegisterScene(BootScene, () => BuildBootScene());
             EngineHost.RegisterScene("MainMenu", () => BuildMainMenuScene());
             EngineHost.RegisterScene(GameLevel.Name, () => GameLevel.Build());
             SceneManager.LoadScene(BootScene);
+        }
+
+        /// <summary>
+        /// A clean engine with no scenes, this data folder and the game's input actions.
+        /// </summary>
+        public static void Reset(string dataPath)
+        {
+            EngineHost.Reset();
+            EngineHost.DataPath = dataPath;
+            foreach (var field in typeof(RewiredConsts.Action).GetFields())
+                EngineHost.DefineAction((int)field.GetValue(null), field.Name);
         }
 
         public static void Press(string input)
@@ -80,13 +89,11 @@ namespace NorviVan.Host
         /// </summary>
         public static LoadingScene BuildBootScene()
         {
-            var canvas = Node("Canvas", null, typeof(Canvas));
-            canvas.SetActive(false);
-            var loadingPanel = Node("Loading", canvas.transform);
-            var anyButtonPanel = Node("PressAnyButton", canvas.transform);
-            anyButtonPanel.SetActive(false);
+            var canvas = Hidden("Canvas", null, typeof(RectTransform), typeof(Canvas));
+            var loadingPanel = Part("Loading", canvas.transform);
+            var anyButtonPanel = Hidden("PressAnyButton", canvas.transform);
             var loading = canvas.AddComponent<LoadingScene>();
-            loading.progressBarFront = Node("ProgressBarFront", loadingPanel.transform, typeof(Image)).GetComponent<Image>();
+            loading.progressBarFront = Part("ProgressBarFront", loadingPanel.transform, typeof(Image)).GetComponent<Image>();
             loading.loadingPanel = loadingPanel;
             loading.anyButtonPanel = anyButtonPanel;
             loading.mainCanvas = canvas.GetComponent<Canvas>();
@@ -104,29 +111,18 @@ namespace NorviVan.Host
 
             new GameObject("EventSystem", typeof(EventSystem));
 
-            var canvas = Node("Canvas", null, typeof(Canvas), typeof(NorviVan.InputFocusManager), typeof(MenuManager));
-            canvas.SetActive(false);
-            var menuObject = Node("MainMenu", canvas.transform, typeof(SimpleMenu), typeof(SelectedChildTracker));
-            var startContinue = Node("StartContinue", menuObject.transform, typeof(Button));
-            Node("Text", startContinue.transform, typeof(TextMeshProUGUI));
+            var canvas = Hidden("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(NorviVan.InputFocusManager), typeof(MenuManager));
+            var menuObject = Part("MainMenu", canvas.transform, typeof(SimpleMenu), typeof(SelectedChildTracker));
+            var startContinue = Part("StartContinue", menuObject.transform, typeof(Button));
+            Part("Text", startContinue.transform, typeof(TextMeshProUGUI));
             var mainMenu = menuObject.AddComponent<MainMenu>();
             mainMenu.startContinueButton = startContinue;
-            mainMenu.loadButton = Node("Load", menuObject.transform, typeof(Button));
+            mainMenu.loadButton = Part("Load", menuObject.transform, typeof(Button));
             menuObject.GetComponent<SimpleMenu>().firstSelected = startContinue;
             canvas.GetComponent<MenuManager>().initialMenu = menuObject;
             Menus.FillMainMenu(mainMenu, canvas.transform);
             canvas.SetActive(true);
             return mainMenu;
-        }
-
-        static GameObject Node(string name, Transform parent, params Type[] components)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            if (parent != null)
-                go.transform.SetParent(parent, false);
-            foreach (var type in components)
-                go.AddComponent(type);
-            return go;
         }
     }
 }

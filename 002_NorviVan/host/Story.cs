@@ -25,38 +25,29 @@ namespace NorviVan.Host
             + "</ChildSteps></steps></Quest></quests></QuestList>";
 
         /// <summary>
-        /// Fills the level whose UI root (holding UIFlyingEffects) and quest runner are still
-        /// inactive, and puts Luna on the shore at x -40.
+        /// Fills the level whose UI root (holding UIFlyingEffects) and engine (with the quest runner) are
+        /// still inactive, and puts Luna on the shore at x -40.
         /// </summary>
-        public static QuestCharacter Build(Transform ui, SceneControls controls, QuestRunner runner, string quests)
+        public static QuestCharacter Build(Transform ui, SceneControls controls, string quests)
         {
+            var runner = controls.GetComponent<QuestRunner>();
             runner.questData = new TextAsset(quests);
             var effects = ui.GetComponent<UIFlyingEffects>();
-            runner.characterDescriptions = effects.characters = Characters("Luna");
+            runner.characterDescriptions = effects.characters = ScriptableObject.CreateInstance<CharacterDescriptions>();
+            effects.characters.items = new[] { new CharacterDescription { id = "Luna", portrait = Harbour.Sprite(32, 32),
+                talkSounds = new[] { Resources.Load<AudioClip>("sound/talk_Luna") } } };
             effects.messageWindow = Dialog(ui, effects.characters);
             effects.itemGainedWindow = Banner(ui);
             controls.questMenu = Journal(ui);
-            var luna = new GameObject("Luna");
-            luna.SetActive(false);
+            var luna = Menus.Hidden("Luna", null, typeof(BoxCollider2D), typeof(Interactable), typeof(QuestCharacter), typeof(Luna));
             luna.transform.position = new Vector3(-40, 10);
-            luna.AddComponent<BoxCollider2D>().size = new Vector2(20, 20);
+            luna.GetComponent<BoxCollider2D>().size = new Vector2(20, 20);
             luna.GetComponent<BoxCollider2D>().isTrigger = true;
-            luna.AddComponent<Interactable>().mask = 1;
+            luna.GetComponent<Interactable>().mask = 1;
             luna.GetComponent<Interactable>().message = "interaction.talk";
-            luna.AddComponent<QuestCharacter>().character = "Luna";
-            luna.AddComponent<Luna>();
+            luna.GetComponent<QuestCharacter>().character = "Luna";
             luna.SetActive(true);
             return luna.GetComponent<QuestCharacter>();
-        }
-
-        public static CharacterDescriptions Characters(params string[] ids)
-        {
-            var characters = ScriptableObject.CreateInstance<CharacterDescriptions>();
-            characters.items = new CharacterDescription[ids.Length];
-            for (var i = 0; i < ids.Length; i++)
-                characters.items[i] = new CharacterDescription { id = ids[i], portrait = Harbour.Sprite(32, 32),
-                    talkSounds = new[] { Resources.Load<AudioClip>("sound/talk_" + ids[i]) } };
-            return characters;
         }
 
         /// <summary>

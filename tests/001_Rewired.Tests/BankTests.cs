@@ -27,12 +27,17 @@ public class BankTests
         Assert.Equal(501, Gold(session));
         Assert.Equal(500, bank.investment);
 
-        // A day at sea: interest at a fifth of the bank's rate (rolled anew each week).
-        session.currentMap.ConnectToTimeEvents();
+        // A day at sea: interest at a fifth of the bank's rate (rolled anew each week); the bank's
+        // card on the world map shows the balance.
+        UnityEngine.SceneManagement.SceneManager.LoadScene("NavigationScene");
+        EngineHost.RunFrames(60);
+        var map = NavigationSceneControls.instance.mapWindow;
         Assert.InRange(bank.interestRate, BankTileStruct.MIN_RATE, BankTileStruct.MAX_RATE);
         double expected = 500 * (1 + (bank.interestRate - 1) / 5);
-        session.timer.Advance(10.5f);
+        map.AdvanceMoveTime(10.5f);
         Assert.Equal(expected, bank.investment, 3);
+        map.DisplayIslandInfo(island.islandId, true, true);
+        Assert.Equal(((int)expected).ToString(), map.islandInfoDisplay.GetComponentInChildren<BankInfoDisplay>().goldValue.text);
 
         TestScene.Visit(island);
         TestScene.Open("ixnenex_bank");
@@ -61,7 +66,7 @@ public class BankTests
         EngineHost.RunFrames(30);
         Assert.Equal(-70, bank.investment);
         Assert.Equal(120, Gold(session));
-        // 120 gold is not more than 1.2 × 70 = 84? It is: the full repayment is offered again.
+        // 120 gold is more than 1.2 × 70: now the full repayment.
         TestScene.Open("ixnenex_bank");
         TestScene.Rows<BuildingOptionUI>(menu)[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         EngineHost.RunFrames(30);

@@ -1,6 +1,8 @@
+// Job 6: days and weeks pass: production, crafting, inns, houses, cooldowns, the wandering
+// islands, the weekly upkeep and the bazaar's demand.
 using System.Linq;
-using UnityEngine.SceneManagement;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class DayTests
@@ -27,6 +29,9 @@ public class DayTests
         var inn = (InnTileStruct)session.currentMap.islands.SelectMany(i => i.tiles).First(t => t is InnTileStruct);
         inn.breadStored = 4;
         inn.juiceStored = 2;
+        var carrot = (CarrotTileStruct)session.currentMap.islands.SelectMany(i => i.tiles).First(t => t is CarrotTileStruct);
+        carrot.daysLeft = 3;
+        var house = (HouseTileStruct)session.currentMap.islands.SelectMany(i => i.tiles).First(t => t is HouseTileStruct);
         session.economy.IncreaseSupply("res_wood", 30);
         int supply = session.economy.bazaarSupply["res_wood"];
 
@@ -45,11 +50,12 @@ public class DayTests
 
         // Sailing on to the week's end: the summary lists the upkeep, pauses time once open and
         // charges it when closed.
-        session.getPlayerShip().TotalRefill();
-        controls.mapWindow.MoveTowardsWithRouteDrawn(new Vector2(session.currentMap.GetMapW(), session.currentMap.GetMapH()));
-        Assert.True(EngineHost.RunUntil(() => controls.newWeekDisplay.gameObject.activeSelf, 3000));
+        controls.mapWindow.AdvanceMoveTime(40f);
         Assert.Equal(0, session.timer.day);
         Assert.Equal(1, session.timer.week);
+        // Each weekday passed once: the carrot's cooldown ran out, the houses grew on their day.
+        Assert.Equal(0, carrot.daysLeft);
+        Assert.InRange(house.peoplePresent, 1, 2);
         var week = controls.newWeekDisplay;
         Assert.True(week.gameObject.activeSelf);
         var ship = session.getPlayerShip();
@@ -65,6 +71,7 @@ public class DayTests
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(gold - crew - upkeep - islands, Gold(session));
         Assert.Equal(supply - Mathf.RoundToInt(supply * 0.15f), session.economy.bazaarSupply["res_wood"]);
+        Assert.Null(EngineHost.LastException);
     }
 
     [Fact]
@@ -99,24 +106,49 @@ public class DayTests
     {
         var session = TestScene.Session();
         Profile.getInstance().settings.showWeeklySummary = false;
-        var events = TestScene.Inactive<MajorGameEvents>("MajorGameEvents");
-        events.defeatMenu = TestScene.Inactive<DefeatMenu>("DefeatMenu");
-        events.defeatMenu.defeatMenuContainer = Program.Node("Container", events.defeatMenu.transform);
-        events.defeatMenu.defeatMenu = Program.Rows(events.defeatMenu.defeatMenuContainer, null, events.defeatMenu.BackToMenu);
-        events.defeatMenu.defeatMessage = TestScene.Text("Message", events.defeatMenu.transform);
-        events.gameObject.SetActive(true);
         var bank = (BankTileStruct)session.currentMap.getIslandsWithBuilding("ixnenex_bank")[0].tiles[0];
         var controls = Navigation();
+        var defeat = Object.FindObjectOfType<MajorGameEvents>().defeatMenu;
         session.resources.ChangeMoneyBy(10 - Gold(session));
 
-        session.timer.Advance(50.5f);
+        controls.mapWindow.AdvanceMoveTime(50.5f);
         var ship = session.getPlayerShip();
         int owed = 5 * ship.crew + ship.maintenanceCost - 10;
         Assert.False(controls.newWeekDisplay.gameObject.activeSelf);
         // Broke by the upkeep: the bank (not in debt) pays out 500 and books twice that as a loan.
         Assert.Equal(500 - owed, Gold(session));
         Assert.Equal(-1000, bank.investment);
-        Assert.True(events.defeatMenu.gameObject.activeSelf);
-        Assert.Equal("defeat_message_bank_loan", events.defeatMenu.defeatMessage.text);
+        Assert.True(defeat.gameObject.activeSelf);
+        Assert.Equal("defeat_message_bank_loan", defeat.defeatMessage.text);
+        // Broke again while in the bank's debt: the game is over.
+        session.resources.ChangeMoneyBy(-1000);
+        controls.mapWindow.CheckForLoss();
+        Assert.Equal("defeat_message", defeat.defeatMessage.text);
+        Assert.Equal(-1000, bank.investment);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void ProductionStopsAtItsLimitInStorageAndCraftingTakesOnlyWhatTheLimitLeaves()
+    {
+        var session = TestScene.Session();
+        var island = session.currentMap.islands.First(i => i.islandType == IslandMapStruct.IslandType.Forest);
+        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var storage = TestScene.Build<StorageTileStruct>(island, "ixnenex_storage");
+        var jack = TestScene.Build<LumberjackTileStruct>(island, "ixnenex_lumberjack");
+        var mill = TestScene.Build<LumberMillTileStruct>(island, "ixnenex_lumbermill");
+        jack.Upgrade();
+        mill.Upgrade();
+        jack.SetProductionLimit("res_wood", 6);
+        mill.SetProductionLimit("res_lumber", 3);
+        storage.inventory.Add("res_wood", 5, 20);
+        storage.inventory.Add("res_lumber", 2, 20);
+        session.currentMap.ConnectToTimeEvents();
+
+        session.timer.Advance(10.5f);
+        // Two logs cut, one stored up to the limit of 6; the mill, limited to 3 planks, takes one
+        // log for the one plank left below the limit.
+        Assert.Equal(3, storage.inventory.CountAmount("res_lumber"));
+        Assert.Equal(5, storage.inventory.CountAmount("res_wood"));
     }
 }

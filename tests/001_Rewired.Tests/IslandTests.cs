@@ -15,46 +15,11 @@ public class IslandTests
         return s.currentMap.islands.First(i => i.islandType == type);
     }
 
-    /// <summary>
-    /// Lands on the island as the world map does: the island scene is loaded through the host.
-    /// </summary>
-    static LocalMapScene Visit(GameSession session, IslandMapStruct island)
-    {
-        session.islandId = island.islandId;
-        island.visited = true;
-        SceneManager.LoadScene("MapScene");
-        EngineHost.RunFrames(30);
-        Assert.Null(EngineHost.LastException);
-        return LocalMapScene.instance;
-    }
-
-    // Clicks the building's icon and lets the menu slide in.
-    static void Open(string type)
-    {
-        LocalMapScene.instance.islandRenderer.getTileWithType(type).GetComponentInChildren<BuildingInteractionIcon>().OnMouseDown();
-        EngineHost.RunFrames(30);
-    }
-
-    static List<T> Elements<T>(GamepadMultiRowMenu menu) where T : Component
-    {
-        return menu.rows.SelectMany(r => r.elements).Select(e => e.GetComponent<T>()).Where(e => e != null).ToList();
-    }
-
     // The menu's option captions and text rows.
     static List<string> Rows()
     {
         var menu = BuildingInteractionMenu.activeMenu;
-        System.Console.WriteLine("DBG " + string.Join("|", Elements<BuildingOptionUI>(menu.menu).Select(o => o.caption.text + o.GetInstanceID() + o.gameObject.activeSelf)) + " // " + string.Join("|", menu.otherElements.Select(o => o == null ? "null" : o.name + o.GetInstanceID() + o.activeSelf + (o.GetComponentInChildren<TextMeshProUGUI>() == null))));
-        return Elements<BuildingOptionUI>(menu.menu).Select(o => o.caption.text)
-            .Concat(menu.otherElements.Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text)).ToList();
-    }
-
-    // Presses the option's button and lets the menu close and its action run.
-    static void Choose(string caption)
-    {
-        Elements<BuildingOptionUI>(BuildingInteractionMenu.activeMenu.menu).First(o => o.caption.text == caption).GetComponent<Button>().onClick.Invoke();
-        EngineHost.RunFrames(30);
-        Assert.Null(EngineHost.LastException);
+        return TestScene.Options().Concat(menu.otherElements.Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text)).ToList();
     }
 
     [Fact]
@@ -63,7 +28,7 @@ public class IslandTests
         var session = TestScene.Session();
         var island = session.currentMap.islands.First(i => i.tiles.Count >= 4);
         session.getPlayerShip().docked = false;
-        var scene = Visit(session, island);
+        var scene = TestScene.Visit(island);
 
         var strip = scene.islandRenderer.islandList;
         Assert.Equal(island.tiles, strip.Select(b => b.GetComponentInChildren<BuildingInteractionIcon>().islandTile));
@@ -103,28 +68,28 @@ public class IslandTests
         ship.mainShipContainer.Add("res_stone", 3 + 4, 20);
         ship.mainShipContainer.Add("res_wood", 10, 20);
         int crew = ship.crew, gold = Gold(session);
-        Visit(session, island);
+        TestScene.Visit(island);
 
         // Unstaffed, only staffing is offered; one crew member always stays aboard.
-        Open("ixnenex_lumberjack");
+        TestScene.Open("ixnenex_lumberjack");
         Assert.Equal(new[] { "send_one_worker", "send_all_necessary_workers", "demolish_building", "cancel_interaction" }, Rows().Take(4));
         Assert.Contains("island_needs_x_crew", Rows());
-        Choose("send_one_worker");
+        TestScene.Choose("send_one_worker");
         Assert.Equal(1, hut.peopleAssigned);
-        Open("ixnenex_lumberjack");
-        Choose("send_all_necessary_workers");
+        TestScene.Open("ixnenex_lumberjack");
+        TestScene.Choose("send_all_necessary_workers");
         Assert.Equal(2, hut.peopleAssigned);
         Assert.Equal(crew - 2, ship.crew);
 
         // Staffed: the delivery quest completes here, then the hut is upgraded for twice its cost.
-        Open("ixnenex_lumberjack");
+        TestScene.Open("ixnenex_lumberjack");
         Assert.Equal("complete_quest", Rows()[0]);
-        Choose("complete_quest");
+        TestScene.Choose("complete_quest");
         Assert.DoesNotContain(quest, session.questList);
         Assert.Equal(gold + quest.goldReward, Gold(session));
         Assert.Equal(quest.ticketReward, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GUILD_TICKET));
-        Open("ixnenex_lumberjack");
-        Choose("upgrade_to_level");
+        TestScene.Open("ixnenex_lumberjack");
+        TestScene.Choose("upgrade_to_level");
         Assert.Equal(1, hut.buildingLevel);
         Assert.Equal(0, ship.mainShipContainer.CountAmount("res_wood"));
         Assert.Equal(0, ship.mainShipContainer.CountAmount("res_stone"));
@@ -140,8 +105,8 @@ public class IslandTests
         EngineHost.RunFrames(30);
 
         // Demolishing asks first, then the island is drawn again without the building.
-        Open("ixnenex_storage");
-        Choose("demolish_building");
+        TestScene.Open("ixnenex_storage");
+        TestScene.Choose("demolish_building");
         ModalMenu.currentMenu.PressLeft();
         Assert.True(EngineHost.RunUntil(() => LocalMapScene.instance != null && LocalMapScene.instance.islandRenderer.islandList.Count == 2, 300));
         Assert.Equal(new[] { "ixnenex_forest", "ixnenex_lumberjack" }, island.tiles.Select(t => t.buildingType));
@@ -155,7 +120,7 @@ public class IslandTests
         var island = First(session, IslandMapStruct.IslandType.Lake);
         session.resources.ChangeMoneyBy(ResourceGatheringSceneControls.ISLAND_PRICE);
         session.getPlayerShip().mainShipContainer.Add("res_wood", 2, 20);
-        var scene = Visit(session, island);
+        var scene = TestScene.Visit(island);
         var manage = scene.sceneControls.bottomActionMenu.manageIslandButton;
         Assert.True(manage.gameObject.activeSelf);
 
@@ -168,7 +133,7 @@ public class IslandTests
 
         manage.onClick.Invoke();
         EngineHost.RunFrames(30);
-        var buttons = Elements<BuildTileButton>(scene.sceneControls.buildTileMenu.buildingMenu);
+        var buttons = scene.sceneControls.buildTileMenu.buildingMenu.rows.SelectMany(r => r.elements).Select(e => e.GetComponent<BuildTileButton>()).Where(b => b != null).ToList();
         // Buildings of other island types are not listed; those missing a prerequisite are, greyed.
         Assert.DoesNotContain(buttons, b => b.building_key == "ixnenex_lumberjack");
         Assert.All(buttons, b => Assert.Equal(b.reason.reason == BuildingRequirements.CheckResult.reasonType.OK, b.GetComponent<Button>().interactable));
@@ -195,10 +160,10 @@ public class IslandTests
         var island = First(session, IslandMapStruct.IslandType.Forest);
         var ship = session.getPlayerShip();
         var hold = ship.mainShipContainer;
-        Visit(session, island);
+        TestScene.Visit(island);
 
-        Open("ixnenex_forest");
-        Choose("scout_gather_resources");
+        TestScene.Open("ixnenex_forest");
+        TestScene.Choose("scout_gather_resources");
         Assert.True(session.dailyActionTaken);
         Assert.Contains(IslandTileStruct.GATHERING_HAPPENED_FLAG, island.tiles[0].buildingFlags);
         Assert.True(EngineHost.RunUntil(() => ToastPanel.activeToastPanel.gameObject.activeSelf, 3000));
@@ -206,25 +171,322 @@ public class IslandTests
         Assert.InRange(scouted, 2, 5 + session.captain.gameSkills.availableSkills[GameSkills.GATHERER_SKILL_ID].level);
 
         // Scouted once: now the forest wants axes, and a new day.
-        Open("ixnenex_forest");
+        TestScene.Open("ixnenex_forest");
         Assert.Equal(new[] { "module_missing" }, Rows().Where(r => r != "cancel_interaction"));
         BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
         ship.InstallAddon(0, ShipData.SHIP_ADDON.AXES);
         EngineHost.RunFrames(30);
-        Open("ixnenex_forest");
+        TestScene.Open("ixnenex_forest");
         Assert.Equal(new[] { "come_back_tomorrow" }, Rows().Where(r => r != "cancel_interaction"));
         BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
         session.dailyActionTaken = false;
         EngineHost.RunFrames(30);
 
         // Four trips of one or two logs each; the axes wear.
-        Open("ixnenex_forest");
-        Choose("start_lumberjacking");
+        TestScene.Open("ixnenex_forest");
+        TestScene.Choose("start_lumberjacking");
         Assert.True(session.dailyActionTaken);
         Assert.True(ship.addonSlots[0].durability < 1f);
         ToastPanel.activeToastPanel.gameObject.SetActive(false);
         Assert.True(EngineHost.RunUntil(() => ToastPanel.activeToastPanel.gameObject.activeSelf, 6000));
         Assert.InRange(hold.CountAmount("res_wood") - scouted, 4, 8);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    // Listens on a channel and keeps the keys of the messages sent there.
+    class Heard : ObserverEngine.ObserverListener
+    {
+        public readonly List<string> keys = new List<string>();
+        public Heard(string channel) { SingletonTemplate<ObserverEngine>.instance.AddListener(channel, this); }
+        public void Receive(ObserverEngine.ObserverMessage message) { keys.Add(message.key); }
+    }
+
+    static InfoDayDisplay Slot(ContainerControls storage, int side, string amount)
+    {
+        return storage.panels[side].GetComponentsInChildren<InfoDayDisplay>().First(d => d.GetComponentInChildren<TextMeshProUGUI>().text == amount);
+    }
+
+    [Fact]
+    public void GoodsPutOnTheMarketStallAreCarriedOutAndSoldToTheCrowdAtTheChosenPrice()
+    {
+        var session = TestScene.Session();
+        Random.InitState(7);
+        var island = First(session, IslandMapStruct.IslandType.Market);
+        ((MarketTileStruct)island.tiles[0]).peopleIndicator[session.timer.day] = 1;
+        var hold = session.getPlayerShip().mainShipContainer;
+        hold.Add("res_wood", 6, 20);
+        int gold = Gold(session), supply = session.economy.bazaarSupply["res_wood"];
+        var scene = TestScene.Visit(island);
+
+        // A price refused puts the goods back aboard, and with the stall empty no trade starts.
+        TestScene.Open("ixnenex_market");
+        TestScene.Choose("start_selling_items");
+        var storage = scene.sceneControls.containerControls;
+        Slot(storage, 0, "6").GetComponent<Button>().onClick.Invoke();
+        storage.closeButton.onClick.Invoke();
+        EngineHost.RunFrames(30);
+        scene.priceSetter.ValueCancelled();
+        EngineHost.RunFrames(5);
+        Assert.Equal(6, hold.CountAmount("res_wood"));
+        Assert.False(scene.sceneControls.sceneFlags.ContainsKey(MarketProcessor.TRADE_FLAG));
+
+        TestScene.Open("ixnenex_market");
+        TestScene.Choose("start_selling_items");
+        Slot(storage, 0, "6").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(0, hold.CountAmount("res_wood"));
+        storage.closeButton.onClick.Invoke();
+        EngineHost.RunFrames(30);
+        // The price starts at the bazaar's price, from half to twice it.
+        int bazaar = Mathf.RoundToInt(10 * session.economy.GetDemandRatio("res_wood"));
+        int price = int.Parse(scene.priceSetter.valueText.text);
+        Assert.Equal(bazaar / 2 + Mathf.RoundToInt((bazaar * 2 - bazaar / 2) / 3f), price);
+        scene.priceSetter.ValueConfirmed();
+        TestScene.Open("ixnenex_market");
+        Assert.DoesNotContain("start_selling_items", TestScene.Options());
+        BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
+
+        Assert.True(EngineHost.RunUntil(() => !scene.sceneControls.sceneFlags.ContainsKey(MarketProcessor.TRADE_FLAG), 6000));
+        // What was not sold went back aboard.
+        int sold = 6 - hold.CountAmount("res_wood");
+        Assert.InRange(sold, 1, 6);
+        Assert.Equal(gold + sold * price, Gold(session));
+        // Supply grows by what each buyer asked for, one or two, even if one was left.
+        Assert.InRange(session.economy.bazaarSupply["res_wood"], supply + sold, supply + sold + 1);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TradingAtATradePostBuysAtItsPriceAndSellsTaxedWithinItsMoney()
+    {
+        var session = TestScene.Session();
+        var island = session.currentMap.capitalIsland;
+        var post = (TradePostTileStruct)island.GetFirstTileWithType("ixnenex_tradepost");
+        string good = post.tradeableItems[0].key;
+        post.tileItems = new ResourceContainer(TradePostTileStruct.CONTAINER_SIZE);
+        post.tileItems.Add(good, 3, 20);
+        int price = post.getPrice(good), gold = Gold(session), money = post.moneyleft;
+        var scene = TestScene.Visit(island);
+
+        TestScene.Open("ixnenex_tradepost");
+        TestScene.Choose("start_item_purchase");
+        var storage = scene.sceneControls.containerControls;
+        Slot(storage, 1, "3").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(gold - price, Gold(session));
+        Assert.Equal(1, session.getPlayerShip().mainShipContainer.CountAmount(good));
+        Slot(storage, 0, "1").GetComponent<Button>().onClick.Invoke();
+        int income = Mathf.RoundToInt(price * (1 - post.getTaxRatio(session)));
+        Assert.Equal(gold - price + income, Gold(session));
+        Assert.Equal(money - income, post.moneyleft);
+        Assert.Equal(2, post.tileItems.CountAmount(good));
+        // Goods the post does not trade stay aboard.
+        Slot(storage, 0, "10").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(10, session.getPlayerShip().mainShipContainer.CountAmount("res_battery"));
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TheFuelDepotFillsTheTankForItsPriceAndTheGaugeFollows()
+    {
+        var session = TestScene.Session();
+        var island = session.currentMap.islands.First(i => i.HasTile("ixnenex_fueldepot"));
+        var depot = (FuelDepotTileStruct)island.GetFirstTileWithType("ixnenex_fueldepot");
+        var ship = session.getPlayerShip();
+        ship.currentFuel = ship.maxFuel - 10;
+        int gold = Gold(session);
+        TestScene.Visit(island);
+        var gauge = Object.FindObjectOfType<FuelInfoDisplay>();
+
+        TestScene.Open("ixnenex_fueldepot");
+        Assert.Equal(new[] { "action_refuel", "action_refuel_half" }, TestScene.Options().Take(2));
+        TestScene.Choose("action_refuel");
+        Assert.Equal(gold - 10 * depot.costPerFuel, Gold(session));
+        Assert.Equal(ship.maxFuel, ship.currentFuel);
+        EngineHost.RunFrames(120);
+        Assert.Equal(1f, gauge.fillImage.fillAmount, 3);
+        Assert.Equal(((int)ship.maxFuel).ToString(), gauge.displayText.text);
+
+        TestScene.Open("ixnenex_fueldepot");
+        Assert.Equal("already_full_fuel", TestScene.Options()[0]);
+        BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
+        EngineHost.RunFrames(30);
+
+        // Stranded without fuel or gold, the captain can only declare bankruptcy.
+        ship.currentFuel = 0;
+        session.resources.ChangeMoneyBy(-Gold(session));
+        var state = new Heard("GAME_STATE");
+        TestScene.Open("ixnenex_fueldepot");
+        TestScene.Choose("action_declare_bankrupcy");
+        Assert.Equal(new[] { "GAME_DEFEAT" }, state.keys);
+    }
+
+    [Fact]
+    public void AHouseHiresCrewWhoWalkToTheShipAndOffersATouristTrip()
+    {
+        var session = TestScene.Session();
+        var island = session.currentMap.islands.First(i => i.HasTile("ixnenex_house"));
+        var house = (HouseTileStruct)island.GetFirstTileWithType("ixnenex_house");
+        var ship = session.getPlayerShip();
+        int crew = ship.crew, gold = Gold(session);
+        var scene = TestScene.Visit(island);
+
+        TestScene.Open("ixnenex_house");
+        TestScene.Choose("action_hire_one");
+        Assert.Equal(crew + 1, ship.crew);
+        Assert.Equal(gold - house.costToHire, Gold(session));
+        var walker = Object.FindObjectOfType<Customer>();
+        Assert.NotNull(walker);
+        Assert.True(EngineHost.RunUntil(() => !walker.gameObject.activeSelf, 600));
+
+        TestScene.Choose("take_tourist_onboard");
+        scene.questWindow.Accept();
+        EngineHost.RunFrames(30);
+        Assert.Contains(HouseProcessor.proposedQuest, session.questList);
+        TestScene.Open("ixnenex_house");
+        Assert.Contains("complete_quest_first", Rows());
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void BreadAndJuiceGoToTheInnsAndTheLighthouseIsRebuiltStepByStep()
+    {
+        var session = TestScene.Session();
+        var settings = new GameMap.MapSettings();
+        settings.wincondition = new MultipleConditions(4);
+        session.AssignMap(MapGenerator.Generate(10, 10, settings));
+        var hold = session.getPlayerShip().mainShipContainer;
+        hold.RemoveItem("res_battery", 10);
+        hold.Add("res_bread", 20, 50);
+        hold.Add("res_apple_juice", 5, 50);
+        var island = session.currentMap.islands.First(i => i.HasTile("ixnenex_inn"));
+        var inn = (InnTileStruct)island.GetFirstTileWithType("ixnenex_inn");
+        inn.breadStored = 5;
+        TestScene.Visit(island);
+
+        TestScene.Open("ixnenex_inn");
+        TestScene.Choose("provide_bread");
+        TestScene.Choose("provide_juice");
+        Assert.Equal(20, inn.breadStored);
+        Assert.Equal(5, inn.juiceStored);
+        Assert.Equal(5, hold.CountAmount("res_bread"));
+        Assert.Equal(new[] { "bring_juice_to_the_inn", "trust_level" }, Rows().Where(r => r != "cancel_interaction"));
+        BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
+
+        island = session.currentMap.islands.First(i => i.HasTile("ixnenex_lighthouse"));
+        var goal = (BuildLighthouseWincondition)session.GetMajorGoal(Wincondition.ConditionType.BUILD_A_LIGHTHOUSE);
+        hold.Add("res_wood", 15, 20);
+        hold.Add("res_sand", 30, 20);
+        var scene = TestScene.Visit(island);
+        TestScene.Open("ixnenex_lighthouse");
+        TestScene.Choose("rebuild_lighthouse");
+        Assert.Equal(1, goal.progress);
+        Assert.Equal(0, hold.CountAmount("res_wood") + hold.CountAmount("res_sand"));
+        var tower = scene.islandRenderer.getTileWithType("ixnenex_lighthouse");
+        Assert.Equal(tower.GetComponent<OldTower>().upgradeLevels[1], tower.GetComponent<SpriteRenderer>().sprite);
+        // The next step wants stone the ship lacks.
+        TestScene.Open("ixnenex_lighthouse");
+        TestScene.Choose("rebuild_lighthouse");
+        Assert.Equal(1, goal.progress);
+        Assert.Equal("cant_afford_lighthouse_rebuilding", ToastPanel.activeToastPanel.toastText.text);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TheMansionIslandIsBoughtThenItsGroundsExpandItsStorageTakesGoodsItRefuelsFreeAndTheHouseIsDesigned()
+    {
+        var session = TestScene.Session();
+        var island = First(session, IslandMapStruct.IslandType.Mansion);
+        var mansion = (MansionTileStruct)island.tiles[0];
+        var ship = session.getPlayerShip();
+        session.resources.ChangeMoneyBy(ResourceGatheringSceneControls.ISLAND_PRICE + 15000);
+        var scene = TestScene.Visit(island);
+
+        TestScene.Open("ixnenex_mansion");
+        Assert.Equal(new[] { "purchase_island", "cancel_interaction" }, TestScene.Options());
+        TestScene.Choose("purchase_island");
+        ModalMenu.currentMenu.PressLeft();
+        EngineHost.RunFrames(30);
+        Assert.Equal(IslandMapStruct.Ownership.ByPlayer, island.ownership);
+
+        float border = scene.islandRenderer.rightBorder;
+        TestScene.Open("ixnenex_mansion");
+        TestScene.Choose("expand_mansion");
+        Assert.Equal(4, mansion.partsBought);
+        Assert.Equal(4 + 4 * 4, mansion.inventory.storageCapacity);
+        Assert.Equal(150, Gold(session));
+        Assert.Equal(border + 32, scene.islandRenderer.rightBorder);
+
+        ship.currentFuel = 1;
+        TestScene.Open("ixnenex_mansion");
+        TestScene.Choose("action_refuel");
+        Assert.Equal(ship.maxFuel, ship.currentFuel);
+        Assert.Equal(150, Gold(session));
+
+        TestScene.Open("ixnenex_mansion");
+        TestScene.Choose("start_item_exchange");
+        Slot(scene.sceneControls.containerControls, 0, "10").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(10, mansion.inventory.CountAmount("res_battery"));
+        Assert.Equal(0, ship.mainShipContainer.CountAmount("res_battery"));
+        scene.sceneControls.containerControls.Close();
+        EngineHost.RunFrames(30);
+
+        // House design: a wooden wall put in the first cell is paid for when the design is kept.
+        ship.mainShipContainer.Add("res_wood", 3, 20);
+        TestScene.Open("ixnenex_mansion");
+        TestScene.Choose("build_mansion");
+        Assert.True(scene.sceneControls.disableControls);
+        var designer = scene.mansionTileSelector;
+        designer.listContainer.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+        var house = scene.islandRenderer.getTileWithType("ixnenex_mansion").GetComponent<MansionDisplay>();
+        EngineHost.MoveMouse(Camera.main.WorldToScreenPoint(house.transform.position + new Vector3(8, 8)));
+        EngineHost.Press(PlayerInputAxes.GetConfirmButtonName());
+        EngineHost.RunFrames(5);
+        Assert.Equal(2, house.mansionCosts["res_wood"].amount);
+        designer.Close();
+        EngineHost.RunFrames(30);
+        ModalMenu.currentMenu.PressLeft();
+        EngineHost.RunFrames(60);
+        Assert.Equal("wall_wood".GetHashCode(), mansion.layerTiles[(int)MansionTileStruct.MansionLayer.STRUCTURE_BASICS][0]);
+        Assert.Equal(1, ship.mainShipContainer.CountAmount("res_wood"));
+        Assert.False(scene.sceneControls.disableControls);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void BuildsAndUpgradesThatCannotGoAheadLeaveTheIslandAndPurseAsTheyWere()
+    {
+        var session = TestScene.Session();
+        var island = First(session, IslandMapStruct.IslandType.Forest);
+        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var storage = TestScene.Build<StorageTileStruct>(island, "ixnenex_storage");
+        var scene = TestScene.Visit(island);
+        var toast = ToastPanel.activeToastPanel.toastText;
+
+        scene.sceneControls.bottomActionMenu.manageIslandButton.onClick.Invoke();
+        EngineHost.RunFrames(30);
+        var hut = scene.sceneControls.buildTileMenu.buildingMenu.rows.SelectMany(r => r.elements).First(e => e.GetComponent<BuildTileButton>() != null
+            && e.GetComponent<BuildTileButton>().building_key == "ixnenex_lumberjack").GetComponent<Button>();
+        hut.onClick.Invoke();
+        Assert.Equal("cant_afford_building", toast.text);
+        Assert.Equal(2, island.tiles.Count);
+        // With the island full, even an affordable building is refused.
+        session.getPlayerShip().mainShipContainer.Add("res_wood", 5, 20);
+        session.getPlayerShip().mainShipContainer.Add("res_stone", 2, 20);
+        while (island.tiles.Count < session.GetMaxBuildTiles())
+            island.AddTile(BuildingProcessorFactory.CreateTileStruct("ixnenex_oven", 0, island.islandId));
+        hut.onClick.Invoke();
+        Assert.Equal("cant_build_anymore_buildings_on_this_island", toast.text);
+        Assert.Equal(session.GetMaxBuildTiles(), island.tiles.Count);
+        scene.sceneControls.buildTileMenu.Close();
+        EngineHost.RunFrames(30);
+
+        // The storage's next level wants 100 gold and 4 wood; 5 wood but too little gold stops it.
+        session.resources.ChangeMoneyBy(-60);
+        TestScene.Open("ixnenex_storage");
+        TestScene.Choose("upgrade_to_level");
+        Assert.Equal("cant_afford_building_upgrade", toast.text);
+        Assert.Equal(0, storage.buildingLevel);
+        Assert.Equal(90, Gold(session));
+        Assert.Equal(5, session.getPlayerShip().mainShipContainer.CountAmount("res_wood"));
         Assert.Null(EngineHost.LastException);
     }
 }

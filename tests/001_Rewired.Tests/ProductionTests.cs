@@ -13,9 +13,10 @@ public class ProductionTests
         return island;
     }
 
-    static string[] Card(BuildingInteractionMenu menu)
+    // The amounts a goods card (or storage card) lists.
+    static string[] Amounts(Component card)
     {
-        return menu.producedGoods.GetComponentsInChildren<InfoDayDisplay>().Select(d => d.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+        return card.GetComponentsInChildren<InfoDayDisplay>().Select(d => d.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
     }
 
     [Fact]
@@ -30,19 +31,18 @@ public class ProductionTests
         TestScene.Visit(island);
         TestScene.Open("ixnenex_tool_workshop");
         var menu = BuildingInteractionMenu.activeMenu;
-        Assert.Equal(new[] { "per_day_counter", "per_day_counter" }, Card(menu));
+        Assert.Equal(new[] { "per_day_counter", "per_day_counter" }, Amounts(menu.producedGoods));
 
         // The bottle toggle: the card shows bottles off.
         TestScene.Choose("bottle_production_status");
         Assert.False(workshop.bottleProductionOn);
-        Assert.Equal(new[] { "off", "per_day_counter" }, Card(menu));
+        Assert.Equal(new[] { "off", "per_day_counter" }, Amounts(menu.producedGoods));
 
-        // The gear slider down to no stack at all (as the slider's event reports): a limit of 0.
+        // The gear slider down to no stack at all: a limit of 0.
         var sliders = TestScene.Rows<LimitSliderUI>(menu);
         Assert.Equal(2, sliders.Count);
         Assert.Equal("production_limit_max", sliders[1].limitTextValue.text);
         sliders[1].limitSlider.value = 0;
-        sliders[1].OnValueChanged();
         Assert.Equal(0, workshop.getProductionLimit("res_gear"));
         Assert.Equal("0", sliders[1].limitTextValue.text);
         // Days pass (at sea, where the map hears the timer).
@@ -54,7 +54,6 @@ public class ProductionTests
 
         // Back to the top: unlimited again, and an ingot becomes three gears the next day.
         sliders[1].limitSlider.value = sliders[1].limitSlider.maxValue;
-        sliders[1].OnValueChanged();
         Assert.Equal(ProductionTileStruct.MAX_LIMIT_INDICATOR, workshop.getProductionLimit("res_gear"));
         session.timer.Advance(10f);
         Assert.Equal(1, storage.inventory.CountAmount("res_iron_ingot"));
@@ -85,11 +84,32 @@ public class ProductionTests
             for (int i = 0; i < toggles.Count; i++)
             {
                 TestScene.Choose(toggles[i]);
-                Assert.Equal(i + 1, Card(menu).Count(t => t == "off"));
+                Assert.Equal(i + 1, Amounts(menu.producedGoods).Count(t => t == "off"));
             }
             menu.CloseMenuNoCallback();
             EngineHost.RunFrames(30);
         }
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TheWorldMapsIslandCardShowsTheStorageAndEachBuildingsGoodsPerDay()
+    {
+        var session = TestScene.Session();
+        var island = OwnIsland(session);
+        island.visited = true;
+        TestScene.Build<StorageTileStruct>(island, "ixnenex_storage").inventory.Add("res_tea", 7, 20);
+        TestScene.Build<ToolWorkshopTileStruct>(island, "ixnenex_tool_workshop").gearProductionOn = false;
+        TestScene.Build<TeaGathererTileStruct>(island, "ixnenex_tea_gatherer").peopleAssigned = 0;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("NavigationScene");
+        EngineHost.RunFrames(60);
+        var card = NavigationSceneControls.instance.mapWindow.islandInfoDisplay;
+        NavigationSceneControls.instance.mapWindow.DisplayIslandInfo(island.islandId, true, true);
+        Assert.Equal(new[] { "7" }, Amounts(card.GetComponentInChildren<StorageInfoDisplay>()));
+        // The workshop's gears are off; the tea gatherer has no staff.
+        var production = card.GetComponentsInChildren<ProductionBuildingDisplay>();
+        Assert.Equal(new[] { "per_day_counter", "off" }, Amounts(production[0]));
+        Assert.Equal(new[] { "off" }, Amounts(production[1]));
         Assert.Null(EngineHost.LastException);
     }
 }

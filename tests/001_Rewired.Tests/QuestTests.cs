@@ -29,9 +29,7 @@ public class QuestTests
         var map = session.currentMap;
         var guild = map.islands.First(i => i.tiles[0].biome == 0 && i.HasTile("ixnenex_tradeguild"));
         TestScene.Visit(guild);
-        Assert.Null(EngineHost.LastException);
         TestScene.Open("ixnenex_tradeguild");
-        Assert.Null(EngineHost.LastException);
         Assert.Contains("quest_5_name_menu", TestScene.Options());
         TestScene.Choose("quest_5_name_menu");
         Assert.Equal("ash_build_building_quest_name", LocalMapScene.instance.questWindow.questData.questName.text);
@@ -68,7 +66,137 @@ public class QuestTests
         Assert.Null(session.GetQuest("sck"));
         Assert.Equal(0, session.getPlayerShip().mainShipContainer.CountAmount("res_bottle"));
         Assert.Equal(gold + 2000, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
-        Assert.Equal(500, session.captain.captainExp.getExp() + session.captain.captainExp.getLevel() * 0, 3);
+        Assert.Equal(2, session.captain.captainExp.getLevel());
+        Assert.True(GoalTests.Achieved("achievement_quest_completed"));
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void OrasWorkshopAppearsWhereHerQuestLeadsAndRebuildingItAfterBringingHerEndsTheQuest()
+    {
+        var session = TestScene.Campaign();
+        TestScene.Visit(session.currentMap.islands.First(i => i.HasTile("ixnenex_ship_workshop")));
+        TestScene.Open("ixnenex_ship_workshop");
+        TestScene.Choose("quest_8_name_menu");
+        Accept();
+        var quest = session.GetQuest("yv1");
+        var city = session.currentMap.islands[quest.targetIslandId];
+        var workshop = Assert.IsType<OrasWorkshopTileStruct>(city.tiles.Last());
+        Assert.Equal(quest.GetTargetTileId(), workshop.tileId);
+
+        TestScene.Visit(city);
+        TestScene.Open("ixnenex_ora_workshop");
+        TestScene.Choose("deliver_ora");
+        Assert.Equal(1, quest.currentStep);
+        Afford(session, QuestGenerator.MultiLayerQuest.INTERMEDIATE_STEP_ORA_WORKSHOP.COMPLETION_COSTS);
+        int gold = session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
+        TestScene.Open("ixnenex_ora_workshop");
+        TestScene.Choose("build_building");
+        Assert.True(workshop.isBuilt);
+        Assert.Null(session.GetQuest("yv1"));
+        Assert.True(session.hasFlag("9"));
+        Assert.Equal(gold + 400, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(0, session.getPlayerShip().mainShipContainer.CountAmount("res_wood"));
+        TestScene.Open("ixnenex_ora_workshop");
+        Assert.Equal("start_ship_upgrade", TestScene.Options()[0]);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void MailboxesBuiltAtGuildsForTheMailboxQuestAndDonatedGoodsRaiseTheGuildsReputationAndRank()
+    {
+        var session = TestScene.Campaign();
+        session.SetStep(GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY);
+        session.flagList.Add("6");
+        TestScene.Visit(session.currentMap.islands.First(i => i.HasTile("ixnenex_postoffice")));
+        TestScene.Open("ixnenex_postoffice");
+        TestScene.Choose("mailbox_install_quest");
+        Accept();
+        var quest = session.GetQuest("mbx");
+        var faction = session.currentMap.factions.availableFactions["ixnenex_tradeguild_1"];
+
+        // Each mailbox costs iron and lumber and brings 200 reputation; the second completes the
+        // first biome's step and the guilds' first rank.
+        var guilds = session.currentMap.islands.Where(i => i.tiles[0].biome == 1 && i.GetFirstTileWithType("ixnenex_tradeguild", false)?.biome == 1).Take(2).ToList();
+        foreach (var guild in guilds)
+        {
+            var scene = TestScene.Visit(guild);
+            TestScene.Open("ixnenex_tradeguild");
+            Afford(session, new[] { new ResourceCostHint.ResourceCostRecord(5, ResourceCostHint.ResourceCostRecord.resType.item, "res_iron_ingot"),
+                new ResourceCostHint.ResourceCostRecord(5, ResourceCostHint.ResourceCostRecord.resType.item, "res_lumber") });
+            TestScene.Choose("build_mailbox");
+            Assert.True(((TradeGuildTileStruct)guild.GetFirstTileWithType("ixnenex_tradeguild")).hasMailbox);
+            Assert.True(scene.islandRenderer.getTileWithType("ixnenex_tradeguild").GetComponent<TradeGuild>().mailbox.activeSelf);
+            Assert.True(FactionPanel.activeFactionPanel.gameObject.activeSelf);
+            Assert.Equal(0, session.getPlayerShip().mainShipContainer.CountAmount("res_lumber"));
+        }
+        Assert.Equal(1, quest.currentStep);
+        Assert.Equal(1, faction.relationshipLevel);
+        Assert.Equal(0, faction.relationshipScore);
+
+        // Goods put in the donation box count one point each.
+        session.getPlayerShip().mainShipContainer.Add("res_wood", 20, 20);
+        TestScene.Open("ixnenex_tradeguild");
+        TestScene.Choose("donate_goods");
+        var box = LocalMapScene.instance.sceneControls.containerControls;
+        var hold = session.getPlayerShip().mainShipContainer;
+        int slot = Enumerable.Range(0, hold.storageCapacity).First(i => hold.GetItemAt(i) != null && hold.GetItemAt(i).key == "res_wood");
+        box.panels[0].GetComponentsInChildren<Button>()[slot].onClick.Invoke();
+        box.closeButton.onClick.Invoke();
+        EngineHost.RunFrames(30);
+        Assert.Equal(20, faction.relationshipScore);
+        Assert.Equal(0, hold.CountAmount("res_wood"));
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void AshsLetterArrivesOnLandingWithTheMailMarkerAndReadingItOpensHerMedicineQuest()
+    {
+        var session = TestScene.Campaign();
+        var map = session.currentMap;
+        foreach (var island in map.islands.Where(i => !i.HasTile("ixnenex_wisemen")).Take(16))
+            island.visited = true;
+        var scene = TestScene.Visit(map.islands.First(i => i.HasTile("ixnenex_postoffice")));
+        Assert.Equal(new[] { 0 }, session.playerMail.Select(m => m.key));
+        var marker = scene.islandRenderer.getTileWithType("ixnenex_postoffice").GetComponent<MailChecker>().newMailSprite;
+        Assert.True(marker.gameObject.activeSelf);
+
+        TestScene.Open("ixnenex_postoffice");
+        TestScene.Choose("check_mail");
+        var letter = scene.sceneControls.tutorialIntroMenu;
+        Assert.True(EngineHost.RunUntil(() => letter.message.text == "ash_visit_me_letter", 300));
+        letter.Close();
+        EngineHost.RunFrames(30);
+        Assert.True(session.playerMail[0].wasRead);
+        Assert.True(session.hasFlag("4"));
+        Assert.False(marker.gameObject.activeSelf);
+
+        // Ash's medicine quest is now offered by the red guilds; it first leads to the wise men.
+        TestScene.Visit(map.islands.First(i => i.tiles[0].biome == 1 && i.HasTile("ixnenex_tradeguild")));
+        TestScene.Open("ixnenex_tradeguild");
+        TestScene.Choose("quest_4_name_menu");
+        Accept();
+        Assert.True(session.hasFlag("5"));
+        TestScene.Visit(map.islands.First(i => i.HasTile("ixnenex_wisemen")));
+        TestScene.Open("ixnenex_wisemen");
+        TestScene.Choose("visit_island_generic");
+        Assert.Equal(1, session.GetQuest("med").currentStep);
+        Assert.True(session.hasFlag("1"));
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TheTutorialLetterLeadsToAGuildIslandWhoseTradePostSellsWood()
+    {
+        var session = TestScene.Session();
+        session.SetStep(GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT);
+        TestScene.Visit(session.currentMap.islands.First(i => i.HasTile("ixnenex_postoffice")));
+        TestScene.Open("ixnenex_postoffice");
+        TestScene.Choose("letter_delivery_task");
+        Accept();
+        var target = session.currentMap.islands[session.questList[0].GetTargetIslandId()];
+        Assert.Equal("ixnenex_tradeguild", target.tiles[session.questList[0].GetTargetTileId()].buildingType);
+        Assert.Contains(((TradePostTileStruct)target.GetFirstTileWithType("ixnenex_tradepost")).tradeableItems, i => i.key == "res_wood");
         Assert.Null(EngineHost.LastException);
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -55,63 +55,6 @@ public class TradeTests
         Assert.NotEqual(before, after);
     }
 
-    static Sprite Art(string name)
-    {
-        var sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
-        sprite.name = name;
-        return sprite;
-    }
-
-    static GameObject Prefab(string name, params System.Type[] components)
-    {
-        return EngineHost.NewPrefab(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
-    }
-
-    /// <summary>
-    /// The navigation scene's price table (hidden until shown) and the map window's parts a row
-    /// click reaches: one marker per island at its map position, the ship and its route line.
-    /// </summary>
-    static PriceComparer Comparer(GameSession session, out MapWindow map)
-    {
-        map = TestScene.Inactive<MapWindow>("MapWindow");
-        map.shipImage = Program.Node("Ship", map.transform, typeof(Image)).GetComponent<Image>();
-        map.shipImage.rectTransform.anchoredPosition = session.getPlayerShip().mapPosition;
-        map.playerPathRenderer = TestScene.Inactive<AnimatedLineRenderer>("Route", map.transform);
-        map.playerPathRenderer.uiLinePrefab = Prefab("Line", typeof(RawImage));
-        map.playerPathRenderer.uiLinePrefab.GetComponent<RawImage>().texture = new Texture2D(16, 4);
-        map.playerPathRenderer.pointObjectList = new List<GameObject>();
-        map.playerPathRenderer.lineObjectList = new List<GameObject>();
-        foreach (var island in session.currentMap.islands)
-        {
-            var marker = Program.Node(island.name, map.transform);
-            ((RectTransform)marker.transform).anchoredPosition = island.mapPos;
-            ((RectTransform)marker.transform).sizeDelta = new Vector2(64, 48);
-            map.islands.Add(marker);
-        }
-
-        var comparer = TestScene.Inactive<PriceComparer>("PriceComparer", null, typeof(Image));
-        comparer.menu = Program.Rows(Program.Node("Table", comparer.transform), null);
-        comparer.cityNamePrefab = Prefab("CityName", typeof(Image), typeof(Button), typeof(EventTrigger));
-        Program.Node("Name", comparer.cityNamePrefab.transform, typeof(TextMeshProUGUI));
-        comparer.cityDistancePrefab = Prefab("Distance", typeof(TextMeshProUGUI));
-        comparer.resourceIconPrefab = Prefab("ResourceIcon", typeof(Image), typeof(Button));
-        Program.Node("Icon", comparer.resourceIconPrefab.transform, typeof(Image));
-        comparer.priceInfoPrefab = Prefab("Price", typeof(Image));
-        comparer.dayInfoPrefab = Prefab("Day", typeof(Image));
-        comparer.missingResourceIconPrefab = comparer.activeCityMarkerPrefab = comparer.darkBackgroundPrefab = comparer.overlayRowPrefab = Prefab("Decor", typeof(Image));
-        comparer.lineBackgroundPrefab = Prefab("Line");
-        foreach (var part in new[] { "rightPanel", "bottomPanel", "iconRow", "overlay" })
-            typeof(PriceComparer).GetField(part).SetValue(comparer, Program.Node(part, comparer.transform).transform);
-        comparer.scrollableRect = Program.Node("Scroll", comparer.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
-        comparer.daySprites = Enumerable.Range(0, 5).Select(i => Art("day" + i)).ToArray();
-        comparer.priceSprites = Enumerable.Range(0, 5).Select(i => Art("price" + i)).ToArray();
-        comparer.itemNotAvailableSprite = Art("none");
-        comparer.sortButtons = new List<Button>();
-        comparer.sortByDistanceButton = Program.Node("ByDistance", comparer.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
-        EngineHost.AddPersistentListener(comparer.sortByDistanceButton.onClick, comparer.sortByDistance);
-        return comparer;
-    }
-
     [Fact]
     public void ThePriceComparerListsVisitedTownsByKnownPriceSortsThemAndARowClickSailsThere()
     {
@@ -120,12 +63,17 @@ public class TradeTests
         // The trade posts the player has traded at.
         foreach (var post in posts)
             session.priceDiscovery.Discover(post);
-        var comparer = Comparer(session, out MapWindow map);
-        comparer.Show(session.getPlayerShip().mapPosition, map);
+        // On the world map, the bottom bar's price button opens the table.
+        SceneManager.LoadScene("NavigationScene");
+        EngineHost.RunFrames(60);
+        var controls = NavigationSceneControls.instance;
+        var comparer = controls.priceComparer;
+        var map = controls.mapWindow;
+        controls.bottomActionMenu.priceTableButton.onClick.Invoke();
         EngineHost.RunFrames(30);
         Assert.True(comparer.gameObject.activeSelf);
 
-        var rows = comparer.overlay.Cast<Transform>().Where(t => t.name.StartsWith("Line")).ToList();
+        var rows = comparer.overlay.Cast<Transform>().Where(t => t.name.StartsWith("Row(")).ToList();
         Assert.Equal(posts.Count, rows.Count);
         var goods = session.priceDiscovery.discoveredPrices.Keys.ToList();
         for (int i = 0; i < rows.Count; i++)
@@ -136,7 +84,7 @@ public class TradeTests
             Assert.Equal(distance / 4 + " km", rows[i].GetComponentsInChildren<TextMeshProUGUI>()[1].text);
             // Each good's cell shows the tier as far as the player knows it, or that it is not sold.
             var cells = rows[i].GetComponentsInChildren<Image>().Where(c => c.name.StartsWith("Price")).Select(c => c.sprite.name);
-            Assert.Equal(goods.Select(g => posts[i].GetPriceIndex(g) < 0 ? "none" : "price" + session.priceDiscovery.GetPerceivedPriceIndex(g, posts[i].GetPriceIndex(g))), cells);
+            Assert.Equal(goods.Select(g => posts[i].GetPriceIndex(g) < 0 ? "not_sold" : "price" + session.priceDiscovery.GetPerceivedPriceIndex(g, posts[i].GetPriceIndex(g))), cells);
         }
 
         // Nearest first, then the dearest first for a good.
@@ -150,16 +98,19 @@ public class TradeTests
         var prices = inRowOrder(i => posts[i].GetPriceIndex(goods[0]));
         Assert.Equal(prices.OrderByDescending(p => p), prices);
 
-        // A town's name sets the ship's course to its island once the table has closed (with fuel
-        // in the tank: a new ship has none).
+        // A town's name sets the ship's course to its island (with fuel in the tank: a new ship
+        // has none) once the table has closed, and the ship sails.
         session.getPlayerShip().AddFuel(10);
+        var ship = map.shipImage.rectTransform;
+        var target = (RectTransform)map.islands[posts[2].islandId].transform;
         rows[2].GetComponentInChildren<Button>().onClick.Invoke();
         EngineHost.RunFrames(30);
-        Assert.Null(EngineHost.LastException);
         Assert.False(comparer.gameObject.activeSelf);
-        var target = (RectTransform)map.islands[posts[2].islandId].transform;
-        Assert.Equal(new List<Vector2> { session.getPlayerShip().mapPosition, target.anchoredPosition + new Vector2(64, 0) }, map.playerPathRenderer.points);
-        Assert.True(map.playerPathRenderer.gameObject.activeSelf);
+        Assert.Equal(target.anchoredPosition + new Vector2(target.sizeDelta.x, 0), map.playerPathRenderer.points[1]);
+        float away = Vector2.Distance(ship.anchoredPosition, map.playerPathRenderer.points[1]);
+        EngineHost.RunFrames(30);
+        Assert.True(Vector2.Distance(ship.anchoredPosition, map.playerPathRenderer.points[1]) < away);
+        Assert.Null(EngineHost.LastException);
     }
 
     [Fact]
@@ -195,5 +146,27 @@ public class TradeTests
         TestScene.Open("ixnenex_tradepost");
         Assert.DoesNotContain("reduce_trade_post_tax", TestScene.Rows<BuildingOptionUI>(menu).Select(o => o.caption.text));
         Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void SeenPriceTiersReadAsTheDearestUntilAllFiveAreKnownAndStablePricesNeverDrift()
+    {
+        var session = TestScene.Session(stablePrices: true);
+        var posts = Posts(session);
+        var pd = session.priceDiscovery;
+        posts[0].tradeableItems[0] = new TradePostTileStruct.ItemSaleRecord { key = "res_tea", priceIndex = 3 };
+        posts[1].tradeableItems[0] = new TradePostTileStruct.ItemSaleRecord { key = "res_tea", priceIndex = 1 };
+        // Never seen: the middle tier. The only tier seen reads as the dearest, two as the top two.
+        Assert.Equal(2, pd.GetPerceivedPriceIndex("res_tea", 3));
+        Assert.True(pd.Discover(posts[0]));
+        Assert.False(pd.Discover(posts[0]));
+        Assert.Equal(4, pd.GetPerceivedPriceIndex("res_tea", 3));
+        pd.Discover(posts[1]);
+        Assert.Equal(new[] { 3, 4 }, new[] { pd.GetPerceivedPriceIndex("res_tea", 1), pd.GetPerceivedPriceIndex("res_tea", 3) });
+
+        var before = posts.SelectMany(p => p.tradeableItems).Select(t => t.priceIndex).ToList();
+        session.currentMap.ConnectToTimeEvents();
+        session.timer.Advance(10 * 20.5f);
+        Assert.Equal(before, posts.SelectMany(p => p.tradeableItems).Select(t => t.priceIndex));
     }
 }

@@ -14,7 +14,7 @@ public class BootTests
     [Fact]
     public void NewUserPressesAnyButtonAndFadesIntoTheMainMenu()
     {
-        Program.Start(Path.Combine(Path.GetTempPath(), "boot-test-" + Guid.NewGuid().ToString("N")));
+        TestScene.Launch();
         // A new user: no save file and no language chosen yet in this run.
         TestScene.LoadProfile(clear: true);
         Profile.preliminaryLanguage = "";

@@ -1,5 +1,6 @@
 using System.Linq;
 using NorviVan;
+using NorviVan.Host;
 using NorviVan.UI;
 using TMPro;
 using UnityEngine;
@@ -8,18 +9,9 @@ using Xunit;
 
 public class FishingTests
 {
-    static FishingSpot Spot(float x)
+    static void Spot(float x)
     {
-        var go = TestScene.Inactive("FishingSpot");
-        go.transform.position = new Vector3(x, 0, 0);
-        var collider = go.AddComponent<BoxCollider2D>();
-        collider.isTrigger = true;
-        collider.size = new Vector2(40, 40);
-        go.AddComponent<Interactable>();
-        var spot = go.AddComponent<FishingSpot>();
-        spot.allowedFish = new[] { "perch" };
-        go.SetActive(true);
-        return spot;
+        Harbour.Thing("FishingSpot", x, typeof(FishingSpot)).GetComponent<FishingSpot>().allowedFish = new[] { "perch" };
     }
 
     public static bool Shown(string text)

@@ -8,12 +8,9 @@ public class HarvestTests
 {
     static GameObject Thing(string name, float x, uint mask = uint.MaxValue)
     {
-        var go = TestScene.Inactive(name);
-        go.transform.position = new Vector3(x, 0, 0);
-        var collider = go.AddComponent<BoxCollider2D>();
-        collider.isTrigger = true;
-        collider.size = new Vector2(40, 40);
-        go.AddComponent<Interactable>().mask = mask;
+        var go = Harbour.Thing(name, x);
+        go.SetActive(false);
+        go.GetComponent<Interactable>().mask = mask;
         return go;
     }
 
@@ -32,12 +29,12 @@ public class HarvestTests
     {
         TestScene.Begin();
         EngineHost.SetLayerName(8, "Debris");
-        var g = TestScene.Game();
-        var runner = TestScene.Inactive("Quests").AddComponent<QuestRunner>();
-        runner.questData = new TextAsset("<QuestList><quests><Quest id='harbour'><steps><ChildSteps><QuestStep stepId='clear'/></ChildSteps></steps></Quest></quests></QuestList>");
-        runner.gameObject.SetActive(true);
+        var g = TestScene.Game(s => s.controls.GetComponent<QuestRunner>().questData =
+            new TextAsset("<QuestList><quests><Quest id='harbour'><steps><ChildSteps><QuestStep stepId='clear'/></ChildSteps></steps></Quest></quests></QuestList>"));
         var check = TestScene.Inactive("HarbourCheck").AddComponent<DebrisQuestCheck>();
         check.GetComponent<BoxCollider2D>().size = new Vector2(100, 100);
+        check.GetComponent<BoxCollider2D>().isTrigger = true;
+        check.transform.position = new Vector3(0, -60);
         check.questId = "harbour";
         check.stepId = "clear";
         check.gameObject.SetActive(true);
@@ -95,19 +92,19 @@ public class HarvestTests
     {
         TestScene.Begin();
         var g = TestScene.Game();
-        TestScene.Node("Helpers", null, typeof(HelperScheduler));
+        Menus.Part("Helpers", null, typeof(HelperScheduler));
         // Interaction masks: 1 the ground player, 4 the water helpers.
         var field = Building(-300, 4);
         field.gameObject.SetActive(true);
         var garden = Building(300, 1);
         garden.gameObject.SetActive(true);
-        var stop = Harbour.HelperStop(new Vector3(-100, 5, 0));
+        var stop = Harbour.HelperStop(new Vector3(-100, -60));
 
         // One helper is launched from the stop; it rows to the marked building, takes what it
         // holds, and sells the load at home.
         EngineHost.RunFrame();
         var boat = stop.instance.GetComponent<HelperBoat>();
-        Assert.Equal(new Vector3(-100, 5, 0), boat.transform.position);
+        Assert.Equal(new Vector3(-100, -60), boat.transform.position);
         var farthest = -100f;
         Assert.True(EngineHost.RunUntil(() => {
             farthest = Mathf.Max(farthest, boat.transform.position.x);

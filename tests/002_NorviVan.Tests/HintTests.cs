@@ -35,7 +35,7 @@ public class HintTests
     static ControllerEngine Controllers()
     {
         TestScene.Begin();
-        TestScene.Node("EventSystem", null, typeof(EventSystem));
+        new GameObject("EventSystem", typeof(EventSystem));
         EngineHost.BindAction("Interact", ReInput.controllers.Keyboard, 101, "E");
         return SingletonTemplate<ControllerEngine>.instance;
     }
@@ -117,7 +117,7 @@ public class HintTests
     static TooltipEngine Tooltips()
     {
         TestScene.Begin();
-        TestScene.Node("EventSystem", null, typeof(EventSystem));
+        new GameObject("EventSystem", typeof(EventSystem));
         var canvas = TestScene.Inactive("Canvas");
         canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
         canvas.transform.position = new Vector3(400, 300);

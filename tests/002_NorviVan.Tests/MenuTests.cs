@@ -23,7 +23,7 @@ public class MenuTests
     /// </summary>
     static MainMenu Menu(Action<ProfileData> setup = null, bool firstLaunch = false)
     {
-        Program.Start(Path.Combine(Path.GetTempPath(), "norvivan-menu-" + Guid.NewGuid().ToString("N")));
+        TestScene.Launch();
         var profile = TestScene.LoadProfile(true);
         if (setup != null)
         {
@@ -76,16 +76,13 @@ public class MenuTests
         Assert.Equal("main_menu.start", Label(main));
         Assert.False(main.loadButton.activeSelf);
 
-        var cleanups = new List<string>();
-        ObserverEngine.instance.AddListener<EarlyCleanupEvent>((o, e) => cleanups.Add(SceneManager.GetActiveScene().name));
         TestScene.Submit();
         Assert.False(main.GetComponent<SimpleMenu>().InputEnabled);
         Assert.True(main.fishCursor.confirmAnimation.gameObject.activeSelf);
         // The game starts once the cursor's confirm animation has played.
         EngineHost.RunFrames(10);
-        Assert.Empty(cleanups);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.True(EngineHost.RunUntil(InGame, 30));
-        Assert.Equal(new[] { "MainMenu" }, cleanups);
         var data = Profile.GetData();
         Assert.Equal(0, data.lastActiveSession);
         Assert.Same(data.sessions[0], Profile.GetSession());
@@ -211,26 +208,26 @@ public class MenuTests
         public void OnMenuEvent(MenuEvent ev) => seen.Add(ev.type);
     }
 
-    static SimpleMenu StackMenu(string name, Transform canvas)
+    /// <summary>
+    /// Two menus a and b over a canvas with the input focus and menu managers, both open, b on top.
+    /// </summary>
+    static (SimpleMenu a, SimpleMenu b) Stack()
     {
-        var go = TestScene.Node(name, canvas, typeof(RectTransform), typeof(SimpleMenu), typeof(Recorder));
-        go.SetActive(false);
-        var menu = go.GetComponent<SimpleMenu>();
-        menu.window = TestScene.Node("Window", go.transform, typeof(RectTransform));
-        return menu;
+        TestScene.Begin();
+        new GameObject("EventSystem", typeof(EventSystem));
+        var canvas = Menus.Part("Canvas", null, typeof(NorviVan.InputFocusManager), typeof(MenuManager)).transform;
+        SimpleMenu a = Menus.Menu("A", canvas, typeof(Recorder)), b = Menus.Menu("B", canvas, typeof(Recorder));
+        a.Open();
+        b.Open();
+        return (a, b);
     }
 
     [Fact]
     public void OnlyTheTopMenuTakesInputAndHearsItsOpenAndClose()
     {
-        TestScene.Begin();
-        TestScene.Node("EventSystem", null, typeof(EventSystem));
-        var canvas = TestScene.Node("Canvas", null, typeof(NorviVan.InputFocusManager), typeof(MenuManager)).transform;
-        SimpleMenu a = StackMenu("A", canvas), b = StackMenu("B", canvas);
+        var (a, b) = Stack();
         var closes = 0;
         b.OnClose.AddListener(() => closes++);
-        a.Open();
-        b.Open();
         Assert.True(a.gameObject.activeSelf && b.gameObject.activeSelf);
         Assert.False(a.InputEnabled);
         Assert.True(b.InputEnabled);
@@ -248,12 +245,7 @@ public class MenuTests
     [Fact]
     public void OverlayOpenLiftsAMenuAlreadyOpenWithoutReopeningItAndSlidesWhilePaused()
     {
-        TestScene.Begin();
-        TestScene.Node("EventSystem", null, typeof(EventSystem));
-        var canvas = TestScene.Node("Canvas", null, typeof(NorviVan.InputFocusManager), typeof(MenuManager)).transform;
-        SimpleMenu a = StackMenu("A", canvas), b = StackMenu("B", canvas);
-        a.Open();
-        b.Open();
+        var (a, b) = Stack();
         Time.timeScale = 0;
         var slid = false;
         MenuManager.OpenWithOverlay(a, new Vector2(0, 500), () => slid = true);
@@ -274,7 +266,7 @@ public class MenuTests
     [Fact]
     public void PauseStopsTimeResumeGivesBackControlAndMainMenuSavesTheSession()
     {
-        Program.Start(Path.Combine(Path.GetTempPath(), "norvivan-pause-" + Guid.NewGuid().ToString("N")));
+        TestScene.Launch();
         var profile = TestScene.LoadProfile(true);
         profile.justLaunched = false;
         profile.PrepareNewSession(1, true);

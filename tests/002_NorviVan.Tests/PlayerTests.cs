@@ -25,6 +25,16 @@ public class PlayerTests
 
     static Interactor Reach(Component who) => who.GetComponent<Interactor>();
 
+    /// <summary>
+    /// Moves who that way until something is in its reach, and stops there.
+    /// </summary>
+    static void MoveIntoReach(Component who, float direction)
+    {
+        EngineHost.SetAxis(0, direction);
+        Assert.True(EngineHost.RunUntil(() => Reach(who).CurrentInteractable != null, 120));
+        EngineHost.SetAxis(0, 0);
+    }
+
     static TestTree Tree(Vector3 position, int priority)
     {
         var tree = TestScene.Inactive("Tree");
@@ -161,9 +171,7 @@ public class PlayerTests
         unreachable.GetComponent<Interactable>().mask = 0;
         var reach = Reach(player);
 
-        EngineHost.SetAxis(0, 1);
-        Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable != null, 120));
-        EngineHost.SetAxis(0, 0);
+        MoveIntoReach(player, 1);
         EngineHost.RunFrames(3);
         // The tree outranks the dock; the other tree's mask does not match.
         Assert.Same(tree.GetComponent<Interactable>(), reach.CurrentInteractable);
@@ -232,9 +240,7 @@ public class PlayerTests
         touch.leftButton = TestScene.Add<RectTransform>("Left", touch.transform);
         touch.rightButton = TestScene.Add<RectTransform>("Right", touch.transform);
         touch.gameObject.SetActive(true);
-        EngineHost.SetAxis(0, 1);
-        Assert.True(EngineHost.RunUntil(() => Reach(player).CurrentInteractable != null, 120));
-        EngineHost.SetAxis(0, 0);
+        MoveIntoReach(player, 1);
         EngineHost.Press(Interact);
         EngineHost.RunFrames(2);
 
@@ -253,9 +259,7 @@ public class PlayerTests
         Assert.Equal(30f, touch.rightButton.offsetMin.x);
 
         // Sailing back into the dock's reach and interacting puts the player ashore above the dock.
-        EngineHost.SetAxis(0, -1);
-        Assert.True(EngineHost.RunUntil(() => Reach(boat).CurrentInteractable != null, 120));
-        EngineHost.SetAxis(0, 0);
+        MoveIntoReach(boat, -1);
         EngineHost.Press(Interact);
         EngineHost.RunFrames(2);
         Assert.Equal(SceneControls.ControlTarget.GroundPlayer, controls.CurrentControlTarget);

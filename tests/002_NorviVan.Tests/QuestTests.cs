@@ -12,11 +12,10 @@ public class QuestTests
 {
     static GameScene g;
     static QuestRunner runner;
-    static QuestCharacter luna;
 
     /// <summary>
     /// The game scene with the level data (a "rod" upgrade), these quests and the story part the
-    /// host builds; Luna stands by the boat. With saved, the profile saved in that data folder.
+    /// host builds; Luna stands at the boat. With saved, the profile saved in that data folder.
     /// </summary>
     static void Scene(string quests, string saved = null)
     {
@@ -26,19 +25,14 @@ public class QuestTests
             EngineHost.DataPath = saved;
             TestScene.LoadProfile().data.SetSession(0);
         }
-        g = TestScene.Game();
-        var engine = TestScene.Inactive("Quests");
-        runner = engine.AddComponent<QuestRunner>();
-        var level = engine.AddComponent<LevelData>();
-        level.items = g.items;
-        level.upgades = ScriptableObject.CreateInstance<UpgradeDescriptions>();
-        level.upgades.items = new[] { ScriptableObject.CreateInstance<UpgradeDescription>() };
-        level.upgades.items[0].id = "rod";
-        g.canvas.gameObject.SetActive(false);
-        luna = Story.Build(g.canvas, g.controls, runner, "<QuestList xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'><quests>" + quests + "</quests></QuestList>");
-        luna.transform.position = Vector3.zero;
-        engine.SetActive(true);
-        g.canvas.gameObject.SetActive(true);
+        g = TestScene.Game(s => {
+            Story.Build(s.canvas, s.controls, "<QuestList xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'><quests>" + quests + "</quests></QuestList>")
+                .transform.position = new Vector3(0, -60);
+            var rod = ScriptableObject.CreateInstance<UpgradeDescription>();
+            rod.id = "rod";
+            s.controls.GetComponent<LevelData>().upgades.items = new[] { rod };
+        });
+        runner = QuestRunner.current;
     }
 
     static string Quest(string id, string state, string steps, string character = "Luna") =>

@@ -147,7 +147,7 @@ public class SaveTests
     [Fact]
     public void GameSceneRestoresTheSlotAndWritesTheSceneBackToIt()
     {
-        Program.Start(Path.Combine(Path.GetTempPath(), "norvivan-session-" + Guid.NewGuid().ToString("N")));
+        TestScene.Launch();
         GameLevel.Music();
         var data = TestScene.LoadProfile(true).data;
         MenuTests.Used(data, 1, 20);
@@ -205,7 +205,7 @@ public class SaveTests
     [Fact]
     public void ScenesShareOneMusicPlayerAndSwitchingCleansUpBeforeTheLoad()
     {
-        Program.Start(Path.Combine(Path.GetTempPath(), "norvivan-music-" + Guid.NewGuid().ToString("N")));
+        TestScene.Launch();
         TestScene.LoadProfile(true).justLaunched = false;
         SceneManager.LoadScene("MainMenu");
         EngineHost.RunFrames(40);

@@ -10,7 +10,7 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// What the game scene holds for the tests: "GameEngine" (SceneControls, InputFocusManager,
-/// FishingIO, GameEngine), the boat under the player's control, the HUD and the effects layer.
+/// FishingIO, LevelData, QuestRunner), the boat under the player's control, the HUD and the effects layer.
 /// </summary>
 public class GameScene
 {
@@ -25,50 +25,33 @@ public class GameScene
 
 public static class TestScene
 {
+    static string NewFolder() => Path.Combine(Path.GetTempPath(), "norvivan-test-" + Guid.NewGuid().ToString("N"));
+
+    /// <summary>
+    /// The game started by its host in a fresh data folder; the boot scene loads on the next frame.
+    /// </summary>
+    public static void Launch() => Program.Start(NewFolder());
+
     /// <summary>
     /// A clean engine with the game's input actions and a new session in a fresh data folder.
     /// </summary>
     public static void Begin()
     {
-        EngineHost.Reset();
-        EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "norvivan-test-" + Guid.NewGuid().ToString("N"));
-        foreach (var field in typeof(RewiredConsts.Action).GetFields())
-            EngineHost.DefineAction((int)field.GetValue(null), field.Name);
+        Program.Reset(NewFolder());
         Profile.GetData().Reset();
         Profile.GetData().activeSession = new GameSession();
     }
 
     /// <summary>
-    /// A child of parent (a root when null) with these components; under an inactive parent
-    /// nothing wakes until it is activated, as in a scene being loaded.
+    /// A child of parent (a root when null) with these components.
     /// </summary>
-    public static GameObject Node(string name, Transform parent, params Type[] components)
-    {
-        var go = new GameObject(name);
-        if (parent != null)
-            go.transform.SetParent(parent, false);
-        foreach (var type in components)
-            go.AddComponent(type);
-        return go;
-    }
-
     public static T Add<T>(string name, Transform parent, params Type[] components) where T : Component
     {
-        var go = Node(name, parent, components);
+        var go = Menus.Part(name, parent, components);
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
-    public static GameObject Inactive(string name)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
-    /// <summary>
-    /// Art of w×h pixels, one unit per pixel, pivot at the bottom centre.
-    /// </summary>
-    public static Sprite Sprite(int w, int h) => Harbour.Sprite(w, h);
+    public static GameObject Inactive(string name) => Menus.Hidden(name, null);
 
     public static void Upgrade(string id, int level = 1)
     {
@@ -90,65 +73,31 @@ public static class TestScene
     }
 
     /// <summary>
-    /// What the event system's input module sends the selected object for the submit and cancel actions.
+    /// The submit and cancel buttons, pressed as the host passes them on.
     /// </summary>
-    public static void Submit() => ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
-    public static void Cancel() => ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);
+    public static void Submit() => Program.Press("UISubmit");
+    public static void Cancel() => Program.Press("UICancel");
 
     /// <summary>
-    /// The game scene with the harbour's data, HUD, fishing, inventory and building menus (as the
-    /// host builds them); the player sits in the boat at x = 0, the camera on it.
+    /// The game scene with the harbour's items and windows (built as the host builds them); the player
+    /// sits in the boat at x 0, the camera on it. setup runs before the scene wakes.
     /// </summary>
-    public static GameScene Game()
+    public static GameScene Game(Action<GameScene> setup = null)
     {
         var g = new GameScene();
         GameLevel.Music();
-        Node("EventSystem", null, typeof(EventSystem));
-        var boat = Inactive("Boat");
-        var camera = Inactive("Camera");
-        camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(0, 0, -10);
-        camera.AddComponent<Camera>().orthographicSize = 180;
-        camera.AddComponent<CameraControl>().target = boat;
-        camera.SetActive(true);
-
-        var canvas = Inactive("Canvas");
-        g.canvas = canvas.transform;
-        canvas.AddComponent<Canvas>();
-        canvas.AddComponent<MenuManager>();
-        g.effects = canvas.AddComponent<UIFlyingEffects>();
-        g.mainUI = Harbour.Hud(g.effects);
-        g.items = ScriptableObject.CreateInstance<ItemDB>();
-        g.items.fishDB = ScriptableObject.CreateInstance<FishDB>();
-        Harbour.Data(g.items);
-
-        boat.AddComponent<Rigidbody2D>().gravityScale = 0;
-        var collider = boat.AddComponent<BoxCollider2D>();
-        collider.isTrigger = true;
-        collider.size = new Vector2(60, 20);
-        boat.AddComponent<Animator>();
-        boat.AddComponent<NorviVan.Inventory>();
-        boat.AddComponent<Interactor>();
-        g.boat = boat.AddComponent<BoatPlayer>();
-        g.boat.bobber = Add<SpriteRenderer>("Bobber", boat.transform, typeof(Animator));
-        g.boat.floatingComponent = Add<BigFloatingObject>("Hull", boat.transform);
-        g.boat.itemDb = g.items;
-        boat.AddComponent<BoatPlayerInput>();
-
-        var engine = Inactive("GameEngine");
-        g.controls = engine.AddComponent<SceneControls>();
-        engine.AddComponent<NorviVan.InputFocusManager>();
-        g.fishing = engine.AddComponent<FishingIO>();
-        g.controls.engine = engine.AddComponent<GameEngine>();
-        g.controls.playerOnTheGround = Inactive("Player").AddComponent<GroundPlayer>();
-        g.controls.boat = g.boat;
-        g.controls.itemDB = g.fishing.itemDB = g.items;
-        Harbour.Fishing(g.fishing, g.canvas);
-        g.controls.inventoryWindow = Harbour.Inventory(g.canvas);
-        Harbour.Buildings(g.canvas, g.controls);
-        canvas.SetActive(true);
-        boat.SetActive(true);
-        engine.SetActive(true);
+        g.items = Harbour.Data();
+        g.boat = GameLevel.Boat(new Vector3(0, -60), g.items);
+        var camera = GameLevel.MainCamera(g.boat.gameObject);
+        g.effects = GameLevel.Ui();
+        g.canvas = g.effects.transform;
+        g.controls = GameLevel.Engine(Inactive("Player").AddComponent<GroundPlayer>(), g.boat);
+        g.fishing = g.controls.GetComponent<FishingIO>();
+        Harbour.Windows(g.canvas, g.controls);
+        g.mainUI = g.canvas.GetComponentInChildren<MainUI>(true);
+        setup?.Invoke(g);
+        foreach (var go in new[] { camera, g.canvas.gameObject, g.boat.gameObject, g.controls.gameObject })
+            go.SetActive(true);
         g.controls.CurrentControlTarget = SceneControls.ControlTarget.Boat;
         return g;
     }

@@ -18,7 +18,6 @@ public class TradeTests
     {
         TestScene.Begin();
         var g = TestScene.Game();
-        TestScene.Add<QuestRunner>("Quests", null);
         var luna = TestScene.Add<Luna>("Luna", null);
         Load(g, "perch", "perch", "wood");
         EngineHost.RunFrames(2);

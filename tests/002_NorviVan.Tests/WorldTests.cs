@@ -26,7 +26,7 @@ public class WorldTests
         var water = Inactive("Water", new Vector3(0, -70));
         water.AddComponent<WatterFillerUpdate>();
         var cloud = EngineHost.NewPrefab("Cloud", typeof(SpriteRenderer), typeof(FloatingElement));
-        cloud.GetComponent<SpriteRenderer>().sprite = TestScene.Sprite(100, 20);
+        cloud.GetComponent<SpriteRenderer>().sprite = Harbour.Sprite(100, 20);
         var clouds = Inactive("Clouds", new Vector3(0, 50)).AddComponent<ParallaxBackground>();
         clouds.targetCamera = Camera.main;
         clouds.backgroundPrefabs = new[] { cloud };

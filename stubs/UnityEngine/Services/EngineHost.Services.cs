@@ -17,5 +17,7 @@ namespace UnityEngine
         // A listener wired in the inspector (a scene's persistent call).
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
+        // A persistent call of a method that takes no argument, on an event that passes one.
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
     }
 }

@@ -44,7 +44,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls()) a(arg0); }
+        public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) if (d is UnityAction<T0> a) a(arg0); else ((UnityAction)d)(); }
     }
 
     [Serializable]
