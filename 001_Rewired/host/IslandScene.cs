@@ -191,7 +191,8 @@ public static partial class IslandScene
 
     static MansionTileLoader.PredefinedTile HouseTile(string name, MansionTileStruct.MansionLayer layer, int amount, string good)
     {
-        return new MansionTileLoader.PredefinedTile { name = name, icon = Sprite(16, 16), tileStage = layer, groupIdx = "tab_structure",
+        return new MansionTileLoader.PredefinedTile { name = name, icon = Sprite(16, 16), tileStage = layer,
+            groupIdx = layer == MansionTileStruct.MansionLayer.GROUND_DECOR ? "tab_ground" : "tab_structure",
             costs = new[] { new ResourceCostHint.ResourceCostRecord(amount, ResourceCostHint.ResourceCostRecord.resType.item, good) } };
     }
 

@@ -37,7 +37,7 @@ public static class NavigationScene
         Fill(week);
         var pause = controls.pauseMenu = Inactive<PauseMenu>("PauseMenu", ui, typeof(Image));
         pause.canvas = canvas;
-        pause.menu = Program.Rows(Program.Node("PauseButtons", pause.transform), null, pause.Continue, pause.Quit);
+        pause.menu = Program.Rows(Program.Node("PauseButtons", pause.transform), null, pause.Continue, pause.OpenSettings, pause.Quit);
         pause.settingsMenu = Program.BuildSettingsMenu(ui);
         var info = controls.shipInfoMenu = Fill(Inactive<ShipInfoMenu>("ShipInfo", ui, typeof(Image)));
         info.menu = Program.Rows(info.menuContainer.gameObject, null, info.Close);
@@ -55,7 +55,7 @@ public static class NavigationScene
         Fill(bar);
         // A week's upkeep can leave the player broke here: the defeat (or the bank's bailout) shows.
         Progress.Goals(canvas);
-        foreach (var panel in new Component[] { pause, info, bar, controls })
+        foreach (var panel in new Component[] { info, bar, controls })
             panel.gameObject.SetActive(true);
         controls.mapWindow.gameObject.SetActive(true);
         canvas.gameObject.SetActive(true);
@@ -90,13 +90,15 @@ public static class NavigationScene
 
         var battle = scene.octoBattle = Fill(Inactive<OctoBattle>("OctoBattle", canvas.transform));
         battle.battlePanel = Program.Node("BattlePanel", battle.transform);
+        battle.battlePanel.SetActive(false);
         battle.attackButton = Button(battle.battlePanel.transform, battle.PlayerAttack);
-        var octopus = battle.octopus = Program.Node("Octopus", null, typeof(SpriteRenderer)).AddComponent<Octopus>();
+        var octopus = battle.octopus = Inactive<Octopus>("Octopus", null, typeof(SpriteRenderer));
         foreach (var field in typeof(Octopus).GetFields())
             field.SetValue(octopus, field.FieldType == typeof(GameObject) ? Program.Node(field.Name, octopus.transform)
                 : (object)Animation(Program.Node(field.Name, octopus.transform, typeof(SpriteRenderer)).AddComponent<BasicAnimation>()));
         octopus.defeatedEyes.SetActive(false);
-        foreach (var part in new Component[] { dialog, battle, scene })
+        octopus.defaultAnimation.enabled = true;
+        foreach (var part in new Component[] { octopus, battle, scene })
             part.gameObject.SetActive(true);
         canvas.gameObject.SetActive(true);
         return scene;
@@ -186,8 +188,8 @@ public static class NavigationScene
         nav.menu = Program.Rows(nav.targetParent.gameObject, null);
         nav.navigationPrefab = EngineHost.NewPrefab("NavigationEntry", typeof(RectTransform), typeof(Image), typeof(Button), typeof(MultirowMenuButton));
         Program.Text("Label", nav.navigationPrefab.transform);
-        foreach (var part in new Component[] { route, nav })
-            part.gameObject.SetActive(true);
+        window.towButton.gameObject.SetActive(false);
+        window.eventInteractButton.gameObject.SetActive(false);
         return window;
     }
 
@@ -206,6 +208,7 @@ public static class NavigationScene
         entry.seeStorageButton = Button(entry.transform, entry.OnClickStorage);
         fleet.shiphandlingButtonPrefab = entry.gameObject;
         fleet.map = Map(ui, canvas);
+        fleet.map.gameObject.SetActive(true);
         fleet.gameObject.SetActive(true);
         return fleet;
     }

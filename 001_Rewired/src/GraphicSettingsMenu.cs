@@ -87,6 +87,7 @@ public class GraphicSettingsMenu : MonoBehaviour
 
     public void ApplyMonitor()
     {
+        profile.settings.displayIndex = selectedDisplayIndex;
         // A saved index beyond the connected displays is ignored rather than activated.
         if (profile.settings.displayIndex < Display.displays.Length)
         {

@@ -11,11 +11,12 @@ using UnityEngine.UI;
 public class OctoBattle : MonoBehaviour
 {
     private const int MAX_HEALTH = 100;
-    private const int PLAYER_MIN_DAMAGE = 15, PLAYER_MAX_DAMAGE = 25;
-    private const int OCTOPUS_MIN_DAMAGE = 10, OCTOPUS_MAX_DAMAGE = 20;
     private const float ATTACK_TIME = 1.2f;
     private const float HEALTH_BAR_TIME = 0.3f;
 
+    // Damage per strike, out of 100 health each, drawn between min and max.
+    public int playerMinDamage = 15, playerMaxDamage = 25;
+    public int octopusMinDamage = 10, octopusMaxDamage = 20;
     public Octopus octopus;
     public GameObject battlePanel;
     public Image playerHealthFill;
@@ -65,7 +66,7 @@ public class OctoBattle : MonoBehaviour
         }
         SetPlayerTurn(false);
         MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.lightningThunder);
-        octopusHealth = Mathf.Max(0, octopusHealth - Random.Range(PLAYER_MIN_DAMAGE, PLAYER_MAX_DAMAGE + 1));
+        octopusHealth = Mathf.Max(0, octopusHealth - Random.Range(playerMinDamage, playerMaxDamage + 1));
         octopusHealthFill.DOFillAmount(octopusHealth / (float)MAX_HEALTH, HEALTH_BAR_TIME);
         if (octopusHealth == 0)
         {
@@ -92,7 +93,7 @@ public class OctoBattle : MonoBehaviour
         }
         octopusAttacking = false;
         MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.failSound);
-        playerHealth = Mathf.Max(0, playerHealth - Random.Range(OCTOPUS_MIN_DAMAGE, OCTOPUS_MAX_DAMAGE + 1));
+        playerHealth = Mathf.Max(0, playerHealth - Random.Range(octopusMinDamage, octopusMaxDamage + 1));
         playerHealthFill.DOFillAmount(playerHealth / (float)MAX_HEALTH, HEALTH_BAR_TIME);
         if (playerHealth == 0)
         {

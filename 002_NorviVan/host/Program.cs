@@ -50,8 +50,8 @@ namespace NorviVan.Host
         public static void Start(string dataPath)
         {
             Reset(dataPath);
-            EngineHost.RegisterScene(BootScene, () => BuildBootScene());
-            EngineHost.RegisterScene("MainMenu", () => BuildMainMenuScene());
+            EngineHost.RegisterScene(BootScene, BuildBootScene);
+            EngineHost.RegisterScene("MainMenu", BuildMainMenuScene);
             EngineHost.RegisterScene(GameLevel.Name, () => GameLevel.Build());
             SceneManager.LoadScene(BootScene);
         }
@@ -87,7 +87,7 @@ namespace NorviVan.Host
         /// <summary>
         /// The boot scene: a canvas with the loading bar and the hidden "press any button" panel.
         /// </summary>
-        public static LoadingScene BuildBootScene()
+        static void BuildBootScene()
         {
             var canvas = Hidden("Canvas", null, typeof(RectTransform), typeof(Canvas));
             var loadingPanel = Part("Loading", canvas.transform);
@@ -98,14 +98,13 @@ namespace NorviVan.Host
             loading.anyButtonPanel = anyButtonPanel;
             loading.mainCanvas = canvas.GetComponent<Canvas>();
             canvas.SetActive(true);
-            return loading;
         }
 
         /// <summary>
         /// The main menu scene: music, event system, and a canvas whose menu manager opens the main
         /// menu with its start/continue and load buttons.
         /// </summary>
-        public static MainMenu BuildMainMenuScene()
+        static void BuildMainMenuScene()
         {
             GameLevel.Music();
 
@@ -122,7 +121,6 @@ namespace NorviVan.Host
             canvas.GetComponent<MenuManager>().initialMenu = menuObject;
             Menus.FillMainMenu(mainMenu, canvas.transform);
             canvas.SetActive(true);
-            return mainMenu;
         }
     }
 }

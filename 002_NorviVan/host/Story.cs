@@ -54,7 +54,7 @@ namespace NorviVan.Host
         /// The dialog window: typed message, portrait and a list of answers, each passing its
         /// submit and cancel on to the box, which alone decides when it closes.
         /// </summary>
-        public static DialogRunner Dialog(Transform ui, CharacterDescriptions characters)
+        static DialogRunner Dialog(Transform ui, CharacterDescriptions characters)
         {
             var menu = Menus.Menu("Dialog", ui, typeof(DialogBox), typeof(DialogRunner));
             menu.closeOnCancel = false;
@@ -74,7 +74,7 @@ namespace NorviVan.Host
         /// <summary>
         /// The banner of a newly gained kind of thing; it stays active and closes on cancel.
         /// </summary>
-        public static ItemGainedBanner Banner(Transform ui)
+        static ItemGainedBanner Banner(Transform ui)
         {
             var banner = Menus.Part("Banner", ui, typeof(Image), typeof(SimpleMenu), typeof(ItemGainedBanner)).GetComponent<ItemGainedBanner>();
             banner.GetComponent<SimpleMenu>().externalVisibilityControl = true;
@@ -91,7 +91,7 @@ namespace NorviVan.Host
         /// <summary>
         /// The quest journal (a page per character) and the side list of active steps beside it.
         /// </summary>
-        public static QuestWindow Journal(Transform ui)
+        static QuestWindow Journal(Transform ui)
         {
             var menu = Menus.Menu("QuestWindow", ui, typeof(QuestWindow));
             var window = menu.GetComponent<QuestWindow>();

@@ -19,11 +19,6 @@ public class LandmarkTests
             CarrotMinigameMenu.carrotMenu.buttons[note].onClick.Invoke();
     }
 
-    static int[] Notes(LocalMapScene.NOTE_SEQUENCE_TYPE type, int from, int count)
-    {
-        return LocalMapScene.GetNoteSequence(type).Skip(from).Take(count).ToArray();
-    }
-
     [Fact]
     public void GiantsDecodeTheHandsScrollWhoseTuneRestoresTheHandsThatThenGiveBatteries()
     {
@@ -64,6 +59,7 @@ public class LandmarkTests
         Assert.Equal(5, ((GiantHandsTileStruct)Island(session, "ixnenex_hands").tiles[0]).daysLeft);
         Assert.Null(EngineHost.LastException);
     }
+
     [Fact]
     public void EachStatueAsksForItsLineOfTheStatueSheetAndTheThirdRestoredRevealsTheLastScroll()
     {
@@ -72,7 +68,8 @@ public class LandmarkTests
         var scene = TestScene.Visit(Island(session, "ixnenex_griette_merchant"));
         TestScene.Open("ixnenex_griette_merchant");
         TestScene.Choose("play_duduk");
-        var line = Notes(LocalMapScene.NOTE_SEQUENCE_TYPE.STATUE_TWO, 6, 6);
+        // The merchant's tune is the sheet's second line.
+        var line = LocalMapScene.GetNoteSequence(LocalMapScene.NOTE_SEQUENCE_TYPE.STATUE_TWO).Skip(6).Take(6).ToArray();
         Play((line[0] + 1) % 4);
         Play(line);
         Assert.True(EngineHost.RunUntil(() => session.hasFlag("G2") && scene.sheet.gameObject.activeSelf, 600));
@@ -120,6 +117,7 @@ public class LandmarkTests
         Assert.Equal(1, session.currentMap.gamemodeSettings.GetCondition(Wincondition.ConditionType.PLANT_PLANTS).progress);
         Assert.Null(EngineHost.LastException);
     }
+
     [Fact]
     public void TheCarrotSingsGrowingSongsWhoseFlawlessRepeatsEarnReputationAndGoodsAndTheTopRankASeed()
     {
@@ -159,6 +157,7 @@ public class LandmarkTests
         Assert.Same(scene.itemMenu.seed4Sprite, scene.itemMenu.itemImage.sprite);
         Assert.Null(EngineHost.LastException);
     }
+
     [Fact]
     public void TheBarrelIsFilledAtTheLakeEmptiedIntoTheTowerAndBackAndFedToTheFishForTheGoal()
     {
@@ -192,6 +191,7 @@ public class LandmarkTests
         Assert.Equal(32, session.currentMap.gamemodeSettings.GetCondition(Wincondition.ConditionType.FEED_THE_MONSTER).progress);
         Assert.Null(EngineHost.LastException);
     }
+
     [Fact]
     public void AtTheRescuedWreckWheatAndAnEggRaiseAChickenThatLaysGoldenEggsFasterOnWheat()
     {
@@ -232,6 +232,7 @@ public class LandmarkTests
         Assert.Equal(0, wreck.eggsStored);
         Assert.Null(EngineHost.LastException);
     }
+
     // The confirm dialog's left (confirm) or right button, as the player presses it.
     static void Press(int button)
     {
@@ -300,6 +301,7 @@ public class LandmarkTests
         Assert.Equal(150 + Mathf.RoundToInt(old.shipPrice * 0.4f), session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
         Assert.Null(EngineHost.LastException);
     }
+
     [Fact]
     public void AModuleIsInstalledOnlyWhenPaidNotYetAboardAndIntoAFreeSlotAndTheFreeModuleFlagWaivesItsPrice()
     {

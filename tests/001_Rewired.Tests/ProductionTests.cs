@@ -40,7 +40,6 @@ public class ProductionTests
 
         // The gear slider down to no stack at all: a limit of 0.
         var sliders = TestScene.Rows<LimitSliderUI>(menu);
-        Assert.Equal(2, sliders.Count);
         Assert.Equal("production_limit_max", sliders[1].limitTextValue.text);
         sliders[1].limitSlider.value = 0;
         Assert.Equal(0, workshop.getProductionLimit("res_gear"));

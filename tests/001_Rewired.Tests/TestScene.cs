@@ -32,6 +32,43 @@ public static class TestScene
     }
 
     /// <summary>
+    /// Begin (unless the test has prepared the data folder), then the host's main menu scene loaded
+    /// and its top menu slid in; "MapScene" is left empty, as the menus' tests only follow the game up
+    /// to its loading.
+    /// </summary>
+    public static MainMenuScene MainMenu(bool begin = true)
+    {
+        if (begin)
+            Begin();
+        EngineHost.RegisterScene("MapScene", null);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenuScene");
+        Until(() => MainMenuScene.instance != null && MenuManager.currentManager.getCurrentMenu() is GamepadMultiRowMenu top && top.interactable);
+        return MainMenuScene.instance;
+    }
+
+    public static void Until(Func<bool> condition)
+    {
+        Xunit.Assert.True(EngineHost.RunUntil(condition, 600));
+    }
+
+    // Actions pressed one after the other, as lines of the host's input.
+    public static void Input(params string[] actions)
+    {
+        foreach (var action in actions)
+        {
+            Program.Press(action);
+            EngineHost.RunFrames(2);
+        }
+    }
+
+    // The profile read again from the data folder, as a new start of the game does.
+    public static Profile Reload()
+    {
+        typeof(Profile).GetField("profileInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        return Profile.getInstance();
+    }
+
+    /// <summary>
     /// Begin, then what every game scene holds (the host's common objects, sounds connected to the
     /// settings) and a new session in slot 0 on a generated 6×6 map, docked at the capital.
     /// </summary>
@@ -104,16 +141,6 @@ public static class TestScene
         tile.peopleAssigned = tile.peopleToOperate;
         island.AddTile(tile);
         return (T)tile;
-    }
-
-    /// <summary>
-    /// A hidden node holding T, to have its scene fields set before it wakes.
-    /// </summary>
-    public static T Inactive<T>(string name, Transform parent = null, params Type[] components) where T : Component
-    {
-        var go = Program.Node(name, parent, components);
-        go.SetActive(false);
-        return go.AddComponent<T>();
     }
 
     public static TMPro.TextMeshProUGUI Text(string name, Transform parent)

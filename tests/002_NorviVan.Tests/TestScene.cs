@@ -6,7 +6,6 @@ using NorviVan;
 using NorviVan.Host;
 using NorviVan.UI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// What the game scene holds for the tests: "GameEngine" (SceneControls, InputFocusManager,
@@ -80,7 +79,7 @@ public static class TestScene
 
     /// <summary>
     /// The game scene with the harbour's items and windows (built as the host builds them); the player
-    /// sits in the boat at x 0, the camera on it. setup runs before the scene wakes.
+    /// sits in the boat at (0, -60), the camera on it. setup runs before the scene wakes.
     /// </summary>
     public static GameScene Game(Action<GameScene> setup = null)
     {
