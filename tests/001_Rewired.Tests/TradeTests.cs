@@ -120,6 +120,10 @@ public class TradeTests
         var menu = BuildingInteractionMenu.activeMenu;
         var modal = ModalMenu.currentMenu;
 
+        // Pointing at the cut shows its price in guild tickets against the none held.
+        TestScene.Rows<BuildingOptionUI>(menu).First(o => o.caption.text == "reduce_trade_post_tax").OnSelect();
+        Assert.Equal("3/0", Object.FindObjectOfType<ResourceCostHint>().container.GetComponentInChildren<TextMeshProUGUI>().text);
+
         // Without tickets the confirmed cut is refused.
         TestScene.Choose("reduce_trade_post_tax");
         Assert.Equal("confirm_reduce_tax_rate", modal.message.text);

@@ -364,7 +364,9 @@ public class WorldMapTests
         // Next day the rest goes, then the caravan waits at the post for the week's fourth day.
         session.timer.AdvanceByDay();
         session.timer.Advance(0.1f);
+        output.WriteLine("before gems " + caravan.mainShipContainer.CountAmount("res_gem") + " day " + session.timer.day + " target " + caravan.activeCaravanRoute.currentPointTarget + " pos " + caravan.mapPosition + " " + islands[post.islandId].mapPos);
         map.AdvanceMoveTime(0.1f);
+        output.WriteLine("after gems " + caravan.mainShipContainer.CountAmount("res_gem") + " day " + session.timer.day + " target " + caravan.activeCaravanRoute.currentPointTarget+ " " + EngineHost.LastException);
         Assert.Equal(0, caravan.mainShipContainer.CountAmount("res_gem"));
         Assert.Equal(1, caravan.activeCaravanRoute.currentPointTarget);
         while (session.timer.day != 3)
