@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class NavigationScene
@@ -138,7 +137,7 @@ public static class NavigationScene
         icon.nameText = Program.Text("Name", window.mapPoint.transform);
         var area = window.mapPoint.AddComponent<BoxCollider2D>();
         area.isTrigger = true;
-        area.size = new Vector2(96, 96);
+        area.size = new Vector2(240, 160);
         var pointer = window.objectivePointerPrefab.AddComponent<ObjectivePointer>();
         pointer.returnHint = Program.Node("ReturnHint", pointer.transform);
         window.caravanPointPrefab.AddComponent<ScalePing>();
@@ -169,7 +168,7 @@ public static class NavigationScene
         var pressed = window.eventInteractButton.gameObject.AddComponent<EventInteractionButton>();
         pressed.progressBar = Program.Node("Progress", pressed.transform);
         pressed.progressBarFill = Program.Node("Fill", pressed.progressBar.transform, typeof(Image)).GetComponent<Image>();
-        window.eventFactory = Events(plane, window);
+        window.eventFactory = Events(plane);
 
         var card = window.islandInfoDisplay = Fill(Program.Node("IslandInfo", ui, typeof(Image)).AddComponent<IslandDescriptor>());
         card.hiddenIndicator = Program.Node("Hidden", card.transform);
@@ -245,9 +244,9 @@ public static class NavigationScene
         return canvas.GetComponent<Canvas>();
     }
 
-    // Random events: a storm, a wind gust, a goods crate and a scrap crate; the crate and storm
-    // need no module, the scrap repairs one.
-    static EventFactory Events(Transform plane, MapWindow window)
+    // Random events: a storm (batteries for a lightning catcher), a wind gust, a goods crate and a
+    // scrap crate (repairs a module).
+    static EventFactory Events(Transform plane)
     {
         var factory = Program.Node("Events", plane).AddComponent<EventFactory>();
         var storm = Event<StormEvent>("Storm");

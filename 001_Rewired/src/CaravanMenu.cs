@@ -89,7 +89,7 @@ public class CaravanMenu : MonoBehaviour
         else if (last is ShipRoute.TradeRoutePoint)
         {
             string good = ((ShipRoute.TradeRoutePoint)last).resourcesInvolved.currentItems[0].key;
-            points[points.Count - 1] = NewStop(last.targetIslandId, last.pointType, Array.FindIndex(ResourceLoader.activeLoader.defaultResources, r => r.resourceName == good) + 1);
+            points[points.Count - 1] = NewStop(last.targetIslandId, last.pointType, Array.IndexOf(GetGoods(last.targetIslandId, last.pointType), good) + 1);
         }
         RefreshRoute();
     }
@@ -145,8 +145,8 @@ public class CaravanMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// A stop of this type; trade stops carry one hold stack of the goodIdx-th good (wrapping), a
-    /// wait stop waits for the week's first day.
+    /// A stop of this type; trade stops carry one hold stack of the goodIdx-th good they can name
+    /// (wrapping), a wait stop waits for the week's first day.
     /// </summary>
     private static ShipRoute.RoutePoint NewStop(int islandIdx, ShipRoute.PointType type, int goodIdx)
     {
@@ -161,13 +161,26 @@ public class CaravanMenu : MonoBehaviour
             case ShipRoute.PointType.LOAD:
             case ShipRoute.PointType.LOAD_WAIT_FOR_X:
             case ShipRoute.PointType.UNLOAD_SPECIFIC:
-                ResourceLoader.Resource good = ResourceLoader.activeLoader.defaultResources[goodIdx % ResourceLoader.activeLoader.defaultResources.Length];
-                ResourceContainer goods = new ResourceContainer(1);
-                goods.Add(good.resourceName, good.maxStackSize, good.maxStackSize);
-                return new ShipRoute.TradeRoutePoint(islandIdx, type, goods);
+                string[] goods = GetGoods(islandIdx, type);
+                int stack = ResourceLoader.GetMaxStackSize(goods[goodIdx % goods.Length]);
+                ResourceContainer involved = new ResourceContainer(1);
+                involved.Add(goods[goodIdx % goods.Length], stack, stack);
+                return new ShipRoute.TradeRoutePoint(islandIdx, type, involved);
             default:
                 return new ShipRoute.RoutePoint(islandIdx, type);
         }
+    }
+
+    /// <summary>
+    /// Buying and selling name the goods the island's trade post trades (it pays nothing for
+    /// others); loading and unloading any good.
+    /// </summary>
+    private static string[] GetGoods(int islandIdx, ShipRoute.PointType type)
+    {
+        TradePostTileStruct post = Profile.getInstance().activeSession.currentMap.islands[islandIdx].GetFirstTileWithType(IslandTileStruct.TRADEPOST_IDENTIFICATOR) as TradePostTileStruct;
+        if (post != null && (type == ShipRoute.PointType.BUY || type == ShipRoute.PointType.BUY_UP_TO || type == ShipRoute.PointType.SELL || type == ShipRoute.PointType.SELL_DONT_WAIT))
+            return Array.ConvertAll(post.tradeableItems, item => item.key);
+        return Array.ConvertAll(ResourceLoader.activeLoader.defaultResources, good => good.resourceName);
     }
 
     /// <summary>

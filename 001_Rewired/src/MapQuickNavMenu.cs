@@ -18,7 +18,7 @@ public class MapQuickNavMenu : MonoBehaviour
 	bool basePosSet;
 	Vector2 basePos;
 
-	public bool actionTaken;
+	bool actionTaken;
 
 	MapWindow window;
 	GameObject navBtn;

@@ -3,13 +3,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 public class WorldMapTests
 {
-    readonly ITestOutputHelper output;
-    public WorldMapTests(ITestOutputHelper o) { output = o; }
-
     // The world map as the host builds it, once its window is open.
     static MapWindow Navigation()
     {
@@ -40,12 +36,18 @@ public class WorldMapTests
         Assert.Equal(islands[start].name, map.islandInfoDisplay.islandNameText.text);
         Assert.Equal(islands[start].tiles.Count, map.islandInfoDisplay.entryContainer.Cast<Transform>().Count(t => t.gameObject.activeSelf));
         Assert.True(map.visitButton.gameObject.activeSelf);
+        // An island of the player's lists the upgrade costs of its buildings too.
+        islands[start].ownership = IslandMapStruct.Ownership.ByPlayer;
+        TestScene.Build<StorageTileStruct>(islands[start], "ixnenex_storage");
+        map.DisplayIslandInfo(start, true);
+        int upgradable = islands[start].tiles.Count(t => BuildingRequirements.POSSIBLE_BUILDINGS.ContainsKey(t.buildingType)
+            && t.buildingLevel < BuildingRequirements.POSSIBLE_BUILDINGS[t.buildingType].maxLevel);
+        Assert.NotEqual(0, upgradable);
+        Assert.Equal(upgradable, map.islandInfoDisplay.GetComponentsInChildren<ResourceCostDisplays>().Length);
 
         int target = Enumerable.Range(0, islands.Count).Where(i => i != start).OrderBy(i => Vector2.Distance(islands[i].mapPos, ship.mapPosition)).First();
-        output.WriteLine("dist " + Vector2.Distance(islands[target].mapPos, ship.mapPosition) + " " + EngineHost.LastException);
         ClickIsland(map, target);
         Assert.True(EngineHost.RunUntil(() => map.islandInfoDisplay.islandNameText.text == islands[target].name && map.visitButton.gameObject.activeSelf, 2000));
-        output.WriteLine("at " + ship.mapPosition + " fuel " + ship.currentFuel + " " + EngineHost.LastException);
         Assert.True(ship.currentFuel < ship.maxFuel);
         Assert.True(session.timer.WeekPercentageComplete() > 0f);
         EngineHost.Press("Submit");
@@ -102,15 +104,13 @@ public class WorldMapTests
         route.ChooseNextStop();
         ClickIsland(map, post.islandId);
         string good = post.tileItems.currentItems.First(i => i != null).key;
-        output.WriteLine("text [" + route.routeText.text + "] " + good + " " + EngineHost.LastException);
-        for (int i = 0; i < 30 && !route.routeText.text.Contains(good); i++)
+        for (int i = 0; i < 5 && !route.routeText.text.Contains(good); i++)
             route.NextDetail();
         route.ChooseNextStop();
         ClickIsland(map, home);
         route.NextAction();
         route.NextAction();
         route.ToggleRepeat();
-        output.WriteLine(route.routeText.text);
         var points = caravan.activeCaravanRoute.routePoints;
         Assert.Equal(new[] { ShipRoute.PointType.BUY, ShipRoute.PointType.UNLOAD }, points.Select(p => p.pointType).ToArray());
         Assert.True(caravan.activeCaravanRoute.repeating);
@@ -127,7 +127,6 @@ public class WorldMapTests
         Navigation().FFEnable();
         Assert.True(EngineHost.RunUntil(() => storage.inventory.CountAmount(good) > 0, 3000));
         int bought = storage.inventory.CountAmount(good);
-        output.WriteLine("bought " + bought + " day " + session.timer.day + " " + EngineHost.LastException);
         Assert.Equal(stock - bought, post.tileItems.CountAmount(good));
         Assert.True(session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD) < gold);
         Assert.True(session.caravanFuelConsumed > 0f);
@@ -267,7 +266,7 @@ public class WorldMapTests
     }
 
     [Fact]
-    public void RunningDryBurnsStoredBatteriesThenOffersAPaidTowIntoTheNearestVisitedDepot()
+    public void RunningDryBurnsStoredBatteriesThenOffersAPaidTowIntoTheNearestVisitedDepotEvenIntoDebt()
     {
         var session = TestScene.Session();
         var ship = session.getPlayerShip();
@@ -288,9 +287,14 @@ public class WorldMapTests
         EngineHost.SetAxis("Horizontal", 0f);
         Assert.True(map.towButton.gameObject.activeSelf);
         var depot = depots.OrderBy(i => Vector2.Distance(i.mapPos, ship.mapPosition)).First();
+        // The fee (10 plus a tenth of the gold) leaves the player with 5 gold in debt: the game
+        // is lost, unless the bank bails the player out, as here with 500 gold.
+        session.resources.ChangeMoneyBy(5 - 150);
         EngineHost.Press("XSpecial");
         EngineHost.RunFrames(2);
-        Assert.Equal(150 - 25, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(-5 + 500, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        EngineHost.RunFrames(30);
+        Object.FindObjectOfType<DefeatMenu>().BackToMenu();
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene", 3000));
         Assert.Equal(depot.islandId, session.islandId);
         Assert.Equal(0f, ship.currentFuel);
@@ -338,36 +342,35 @@ public class WorldMapTests
         var caravan = ShipGenerator.GenerateShip(ShipData.SHIP_TYPE.TINY);
         office.AddShip(caravan);
         caravan.mapPosition = islands[post.islandId].mapPos;
-        caravan.mainShipContainer.Add("res_gem", 10, 10);
+        string good = post.tradeableItems[0].key;
+        caravan.mainShipContainer.Add(good, 10, 20);
         var goods = new ResourceContainer(1);
-        goods.Add("res_gem", 10, 10);
+        goods.Add(good, 10, 20);
         caravan.activeCaravanRoute = new ShipRoute();
         caravan.activeCaravanRoute.routePoints.Add(new ShipRoute.TradeRoutePoint(post.islandId, ShipRoute.PointType.SELL, goods));
         caravan.activeCaravanRoute.routePoints.Add(new ShipRoute.WaitPoint(post.islandId, 3));
         caravan.activeCaravanRoute.routePoints.Add(new ShipRoute.RoutePoint(home.islandId, ShipRoute.PointType.UNLOAD));
-        int price = post.getPrice("res_gem");
+        int price = post.getPrice(good);
         post.moneyleft = 4 * price;
         int gold = session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
         var map = Navigation();
 
-        // The post can pay for four gems: the caravan stays, and sells no more that day however
+        // The post can pay for four: the caravan stays, and sells no more that day however
         // rich the post gets.
         map.AdvanceMoveTime(0.1f);
-        Assert.Equal(6, caravan.mainShipContainer.CountAmount("res_gem"));
+        Assert.Equal(6, caravan.mainShipContainer.CountAmount(good));
         int earned = Mathf.RoundToInt(4 * price * (1 - post.getTaxRatio(session)));
         Assert.Equal(gold + earned, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
         post.moneyleft = 100 * price;
         map.AdvanceMoveTime(0.1f);
-        Assert.Equal(6, caravan.mainShipContainer.CountAmount("res_gem"));
+        Assert.Equal(6, caravan.mainShipContainer.CountAmount(good));
         Assert.Equal(0, caravan.activeCaravanRoute.currentPointTarget);
 
         // Next day the rest goes, then the caravan waits at the post for the week's fourth day.
         session.timer.AdvanceByDay();
         session.timer.Advance(0.1f);
-        output.WriteLine("before gems " + caravan.mainShipContainer.CountAmount("res_gem") + " day " + session.timer.day + " target " + caravan.activeCaravanRoute.currentPointTarget + " pos " + caravan.mapPosition + " " + islands[post.islandId].mapPos);
         map.AdvanceMoveTime(0.1f);
-        output.WriteLine("after gems " + caravan.mainShipContainer.CountAmount("res_gem") + " day " + session.timer.day + " target " + caravan.activeCaravanRoute.currentPointTarget+ " " + EngineHost.LastException);
-        Assert.Equal(0, caravan.mainShipContainer.CountAmount("res_gem"));
+        Assert.Equal(0, caravan.mainShipContainer.CountAmount(good));
         Assert.Equal(1, caravan.activeCaravanRoute.currentPointTarget);
         while (session.timer.day != 3)
         {
