@@ -153,6 +153,11 @@ public static partial class IslandScene
         item.menu = Program.Rows(Program.Node("ItemButtons", item.transform), null, item.Close);
         Progress.Goals(canvas.GetComponent<Canvas>());
         Landmarks(scene, ui);
+        // The caravan office's fleet list and the world map its route buttons open (the map scales
+        // its borders by the canvas).
+        NavigationScene.Caravans();
+        canvas.AddComponent<CanvasScaler>();
+        scene.shipFleetMenu = NavigationScene.Fleet(ui, canvas.GetComponent<Canvas>());
         scene.mansionTileSelector = HouseDesigner(ui, costHint.resourceDescPrefab);
 
         controls.gameObject.SetActive(true);

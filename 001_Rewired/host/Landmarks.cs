@@ -1,6 +1,6 @@
 // Builds what the island scene holds for the landmarks: the note sheet, its player and note buttons,
-// the ship purchase panels, and the scene parts of the carrot, fish, garden, hands, statues,
-// shipwreck and Ora's workshop.
+// the water gauge, the ship purchase panels, and the scene parts of the carrot, fish, garden, hands,
+// statues, shipwreck and Ora's workshop.
 using System;
 using TMPro;
 using UnityEngine;
@@ -42,6 +42,7 @@ public static partial class IslandScene
         spell.sheet = sheet;
         spell.gameObject.SetActive(true);
 
+        Fill(Program.Node("WaterGauge", ui, typeof(WaterDisplayUI)).GetComponent<WaterDisplayUI>());
         var bought = Fill(Inactive<ShipPurchasedMenu>("ShipPurchased", ui, typeof(Image)));
         bought.menu = Program.Rows(bought.menuContainer.gameObject, null, bought.SellOldShip, bought.CaravanNewShip, bought.CaravanOldShip);
         var purchase = Program.Node("ShipPurchase", ui).AddComponent<ShipPurchaseMenu>();

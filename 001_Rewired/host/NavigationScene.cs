@@ -219,10 +219,7 @@ public static class NavigationScene
     public static Canvas Canvas()
     {
         Program.Common();
-        var lookup = UnityEngine.Object.FindObjectOfType<UILookup>();
-        lookup.caravanColors = new[] { Color.red, Color.green, Color.blue, Color.yellow, Color.cyan, Color.magenta };
-        lookup.caravanSprites = Array.ConvertAll(lookup.caravanColors, c => Sprite());
-        lookup.goldCoinResource = lookup.ticketResource = Sprite();
+        Caravans();
         var canvas = Program.Node("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
         canvas.SetActive(false);
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
@@ -242,6 +239,15 @@ public static class NavigationScene
             t => new DictionaryHolder.LoopType { island = t, clips = new[] { Resources.Load<AudioClip>("sounds/ambient") } });
         ambient.gameObject.SetActive(true);
         return canvas.GetComponent<Canvas>();
+    }
+
+    // The caravan colours and ship sprites (one per office slot) and the coin icons of the host's UILookup.
+    public static void Caravans()
+    {
+        var lookup = UnityEngine.Object.FindObjectOfType<UILookup>();
+        lookup.caravanColors = new[] { Color.red, Color.green, Color.blue, Color.yellow, Color.cyan, Color.magenta };
+        lookup.caravanSprites = Array.ConvertAll(lookup.caravanColors, c => Sprite());
+        lookup.goldCoinResource = lookup.ticketResource = Sprite();
     }
 
     // Random events: a storm (batteries for a lightning catcher), a wind gust, a goods crate and a

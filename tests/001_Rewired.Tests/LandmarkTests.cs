@@ -168,6 +168,7 @@ public class LandmarkTests
         TestScene.Open("ixnenex_lake_island");
         TestScene.Choose("take_water");
         Assert.Equal(ship.getMaxWaterStored(), ship.waterStored);
+        Assert.Equal("32", Object.FindObjectOfType<WaterDisplayUI>().waterStorageText.text);
 
         var capital = session.currentMap.islands[session.islandId];
         var tower = TestScene.Build<WaterTowerTileStruct>(capital, "ixnenex_watertower");

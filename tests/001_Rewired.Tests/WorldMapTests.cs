@@ -69,20 +69,12 @@ public class WorldMapTests
         var office = TestScene.Build<ShippingOfficeTileStruct>(islands[home], "ixnenex_caravan_office");
         office.AddShip(ShipGenerator.GenerateShip(ShipData.SHIP_TYPE.TINY));
         office.AddShip(ShipGenerator.GenerateShip(ShipData.SHIP_TYPE.TINY));
-        ShipFleetMenu fleet = null;
-        EngineHost.RegisterScene("CaravanOffice", () =>
-        {
-            var canvas = NavigationScene.Canvas();
-            fleet = NavigationScene.Fleet(canvas.transform, canvas);
-            var modal = Program.Node("ModalMenu", canvas.transform, typeof(UnityEngine.UI.Image)).AddComponent<ModalMenu>();
-            modal.menu = Program.Rows(Program.Node("Dialog", modal.transform), null, modal.PressLeft, modal.PressRight);
-            modal.message = modal.leftLabel = modal.rightLabel = TestScene.Text("Message", modal.transform);
-            canvas.gameObject.SetActive(true);
-        });
-        SceneManager.LoadScene("CaravanOffice");
-        EngineHost.RunFrames(2);
-        fleet.Show(office);
+        // The player walks up to the office on the island and asks for the fleet.
+        var fleet = TestScene.Visit(islands[home]).shipFleetMenu;
+        TestScene.Open("ixnenex_caravan_office");
+        TestScene.Choose("navigate_caravans");
         Assert.True(EngineHost.RunUntil(() => fleet.menu.interactable, 60));
+        Assert.Null(EngineHost.LastException);
 
         // The second ship is sold for 40 % of its price.
         int gold = session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
