@@ -1,7 +1,8 @@
 // Builds what the island scene holds for the landmarks: the note sheet, its player and note buttons,
-// the water gauge, the ship purchase panels, and the scene parts of the carrot, fish, garden, hands,
+// the water gauge, the ship purchase panels, the ship store and upgrade screen, and the scene parts of the carrot, fish, garden, hands,
 // statues, shipwreck and Ora's workshop.
 using System;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,6 +49,28 @@ public static partial class IslandScene
         var purchase = Program.Node("ShipPurchase", ui).AddComponent<ShipPurchaseMenu>();
         purchase.canvas = ui.GetComponent<Canvas>();
         Program.Node("Panels", null).AddComponent<SingletonPanelManager>().singletonPanelList = new SingletonPanel[] { purchase, bought };
+
+        // The ship store: a stats card per ship on sale and a close button; the upgrade screen: a
+        // button per module (each with its icon) and the ship's slots with their wear bars.
+        UILookup.instance.moduleSprites = ((ShipData.SHIP_ADDON[])Enum.GetValues(typeof(ShipData.SHIP_ADDON))).Where(a => a != ShipData.SHIP_ADDON.NONE)
+            .Select(a => new UILookup.ShipModuleSprite { addon = a, sprite = Sprite(16, 16) }).ToArray();
+        scene.shipStoreMenu = Shop("ShipStore", ui);
+        scene.shipOfferPrefab = Prefab<ShipStatsDisplay>("ShipOffer", typeof(Image), typeof(Button), typeof(MultirowMenuButton)).gameObject;
+        scene.shipStoreCloseButton = Program.Node("Close", scene.shipStoreMenu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
+        scene.shipUpgradeMenu = Shop("ShipUpgrade", ui);
+        scene.shipSlotContainer = Program.Node("Slots", scene.shipUpgradeMenu.transform.parent).transform;
+        scene.upgradePartPrefab = Prefab<UpgradePartButton>("UpgradePart", typeof(Image), typeof(Button), typeof(MultirowMenuButton)).gameObject;
+        var slot = EngineHost.NewPrefab("ShipSlot", typeof(RectTransform)).AddComponent<ExistingPartButton>();
+        slot.barFill = Program.Node("Fill", Program.Node("Bar", slot.transform).transform, typeof(Image)).GetComponent<Image>();
+        scene.existingPartPrefab = Fill(slot).gameObject;
+    }
+
+    // A window sliding in over a switched-off overlay: the menu its entries go into.
+    static GamepadMultiRowMenu Shop(string name, Transform ui)
+    {
+        var overlay = Program.Node(name, ui, typeof(Image));
+        overlay.SetActive(false);
+        return Program.Rows(Program.Node("Menu", overlay.transform), null);
     }
 
     // The landmark's scene component on its building, joined to the building's icon.

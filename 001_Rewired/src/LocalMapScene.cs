@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Controller of the island scene: builds the visited island from the active session, docks the
@@ -31,6 +32,10 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
     public MansionTileSelector mansionTileSelector;
     public ShipFleetMenu shipFleetMenu;
     public PriceSetter priceSetter;
+    public GamepadMultiRowMenu shipStoreMenu, shipUpgradeMenu;
+    public GameObject shipOfferPrefab, upgradePartPrefab, existingPartPrefab;
+    public Button shipStoreCloseButton;
+    public Transform shipSlotContainer;
     public EventScene.DockingShipSelector[] possibleDockingShips;
     [HideInInspector]
     public Docking dockingShip;
@@ -308,27 +313,47 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
     }
 
     /// <summary>
-    /// Offers the entries one after another in the confirm dialog until one is taken or the list
-    /// ends.
+    /// A pooled copy of prefab under parent, as the shop windows list their entries.
     /// </summary>
-    void OfferInTurn(string[] offers, Util.VoidIndexedCallback take, int idx)
+    GameObject ShopEntry(GameObject prefab, Transform parent)
     {
-        if (idx < offers.Length)
-        {
-            ModalMenu.currentMenu.Show(offers[idx], TranslationHandler.Translate("confirm_purchase"), TranslationHandler.Translate("next_offer"), () => take(idx), () => OfferInTurn(offers, take, idx + 1), true);
-        }
+        GameObject entry = IxnenexPoolManager.Create(prefab);
+        entry.transform.SetParent(parent, false);
+        return entry;
     }
 
+    /// <summary>
+    /// A shop window slides in over its overlay, the menu's parent, with its first entry selected.
+    /// </summary>
+    void ShowShop(GamepadMultiRowMenu menu)
+    {
+        MenuManager.OpenWithOverlay(menu.transform.parent.gameObject, menu.gameObject, menu, new Vector2(0, -1500), menu.RefreshIndicator);
+    }
+
+    void CloseShop(GamepadMultiRowMenu menu, MenuManager.OnActionCallback closed)
+    {
+        EffectDirector.activeDirector.HideHint();
+        MenuManager.CloseWithOverlay(menu.transform.parent.gameObject, menu.gameObject, menu, new Vector2(0, -1500), closed);
+    }
+
+    /// <summary>
+    /// Each ship on sale is shown against the player's ship; pressing one closes the store and buys it.
+    /// </summary>
     public void OpenShipStore(int tileId)
     {
         GameSession session = Profile.getInstance().activeSession;
         ShipData[] ships = (session.currentMap.islands[session.islandId].tiles[tileId] as ShipVendorTileStruct).availableShipList;
-        string[] offers = new string[ships.Length];
+        shipStoreMenu.ClearButtons(true, true);
         for (int i = 0; i < ships.Length; i++)
         {
-            offers[i] = string.Format(TranslationHandler.Translate("purchase_ship_message"), TranslationHandler.Translate(ShipData.ShipTypeToSizeString(ships[i].shipType)), ships[i].shipPrice);
+            ShipStatsDisplay offer = ShopEntry(shipOfferPrefab, shipStoreMenu.transform).GetComponent<ShipStatsDisplay>();
+            offer.Set(ships[i], session.getPlayerShip());
+            offer.GetComponent<MultirowMenuButton>().buttonPressed = (int x, int y) => CloseShop(shipStoreMenu, () => BuyShip(ships[x]));
+            shipStoreMenu.Add(offer.GetComponent<Button>(), 0);
         }
-        OfferInTurn(offers, (int idx) => BuyShip(ships[idx]), 0);
+        shipStoreCloseButton.GetComponent<MultirowMenuButton>().buttonPressed = (int x, int y) => CloseShop(shipStoreMenu, null);
+        shipStoreMenu.Add(shipStoreCloseButton, 1);
+        ShowShop(shipStoreMenu);
     }
 
     /// <summary>
@@ -378,22 +403,48 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         AchievementWrapper.Complete(AchievementWrapper.AType.BOUGHT_A_SHIP);
     }
 
+    /// <summary>
+    /// The workshop's modules and, last, CONTROL to go back; the ship's slots show what is installed.
+    /// </summary>
     public void OpenShipUpgrade(int tileId, List<ShipData.SHIP_ADDON> addons)
     {
-        string[] offers = new string[addons.Count];
-        for (int i = 0; i < addons.Count; i++)
+        ShipData ship = Profile.getInstance().activeSession.getPlayerShip();
+        Util.ReturnAllChildren(shipSlotContainer);
+        for (int i = 0; i < ship.addonSlots.Length; i++)
         {
-            string name = ShipData.MODULE_PURCHASE_REQUIREMENTS[addons[i]].name;
-            offers[i] = string.Format(TranslationHandler.Translate("install_module"), TranslationHandler.Translate(name), TranslationHandler.Translate(name + "_desc"));
+            ShopEntry(existingPartPrefab, shipSlotContainer);
+            ShowSlot(ship, i);
         }
-        OfferInTurn(offers, (int idx) => InstallModule(addons[idx]), 0);
+        shipUpgradeMenu.ClearButtons(true, true);
+        for (int i = 0; i <= addons.Count; i++)
+        {
+            ShipData.SHIP_ADDON addon = i < addons.Count ? addons[i] : ShipData.SHIP_ADDON.CONTROL;
+            UpgradePartButton part = ShopEntry(upgradePartPrefab, shipUpgradeMenu.transform).GetComponent<UpgradePartButton>();
+            part.Init(addon, InstallModule, UILookup.instance.GetModuleIcon(addon));
+            part.GetComponent<MultirowMenuButton>().buttonHovered = (int x, int y) => part.OnSelect();
+            part.GetComponent<MultirowMenuButton>().buttonPressed = (int x, int y) => part.OnPress();
+            shipUpgradeMenu.Add(part.GetComponent<Button>(), 0);
+        }
+        ShowShop(shipUpgradeMenu);
+    }
+
+    void ShowSlot(ShipData ship, int i)
+    {
+        ShipData.SHIP_ADDON addon = ship.addonSlots[i].addon;
+        shipSlotContainer.GetChild(i).GetComponent<ExistingPartButton>().Init(UILookup.instance.GetModuleIcon(addon), ship, i, ExistingPartButton.OPERATION_MODE.UPGRADE_PANEL, addon == ShipData.SHIP_ADDON.NONE ? -1f : ship.addonSlots[i].durability);
     }
 
     /// <summary>
-    /// Installs into the first empty slot, paying what the module buttons show as its cost.
+    /// Installs into the first empty slot, paying what the module buttons show as its cost; the
+    /// CONTROL entry closes the screen.
     /// </summary>
     void InstallModule(ShipData.SHIP_ADDON addon)
     {
+        if (addon == ShipData.SHIP_ADDON.CONTROL)
+        {
+            CloseShop(shipUpgradeMenu, null);
+            return;
+        }
         GameSession session = Profile.getInstance().activeSession;
         ShipData ship = session.getPlayerShip();
         ResourceCostHint.ResourceCostRecord[] costs = session.hasFlag("FM") ? ShipData.MODULE_PURCHASE_REQUIREMENTS[ShipData.SHIP_ADDON.CONTROL].costs : ShipData.MODULE_PURCHASE_REQUIREMENTS[addon].costs;
@@ -421,6 +472,9 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         {
             ResourceCostHint.Purchase(costs, session.resources, ship.mainShipContainer);
             ship.InstallAddon(slot, addon);
+            ShowSlot(ship, slot);
+            // The cost hint is shown again for what is left to pay with.
+            shipUpgradeMenu.RefreshIndicator();
             MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.purchaseDoneSound, 1f, 1f, 0.15f);
         }
     }

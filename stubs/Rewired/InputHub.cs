@@ -133,10 +133,10 @@ namespace Rewired
             Touched(c);
         }
 
-        internal static void Element(Controller c, int id, float value, bool once)
+        internal static void PressElement(Controller c, int id)
         {
             Btn b = c.elements.Get(id);
-            b.value = value; b.once = once;
+            b.value = 1; b.once = true;
             Touched(c);
         }
 

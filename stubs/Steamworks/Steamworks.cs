@@ -58,12 +58,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool GetAchievement(string name, out bool achieved)
-        {
-            achieved = LocalSteamClient.achievements.Contains(name);
-            return LocalSteamClient.statsReceived;
-        }
-
         public static bool StoreStats() => LocalSteamClient.statsReceived;
     }
 

@@ -7,9 +7,9 @@ using UnityEngine.UI;
 namespace TMPro
 {
     [Flags]
-    public enum FontStyles { Normal = 0, Strikethrough = 64 }
+    public enum FontStyles { Strikethrough = 64 }
 
-    public abstract class TMP_Text : MaskableGraphic
+    public abstract class TMP_Text : Graphic
     {
         public virtual string text { get; set; } = "";
         public FontStyles fontStyle { get; set; }

@@ -1,5 +1,4 @@
 using System.Linq;
-using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -11,7 +10,7 @@ public class GoalTests
 
     static string Objective() { return Object.FindObjectOfType<ObjectiveInfoDisplay>().displayText.text; }
 
-    public static bool Achieved(string name) { bool done; SteamUserStats.GetAchievement(name, out done); return done; }
+    public static bool Achieved(string name) { return EngineHost.HasSteamAchievement(name); }
 
     // Presses the first button of an open overlay menu.
     static void Press(GamepadMultiRowMenu menu)
@@ -51,7 +50,12 @@ public class GoalTests
         var campaign = (MultipleConditions)session.currentMap.gamemodeSettings.wincondition;
         campaign.allConditions[0].revealed = true;
         campaign.currentlySelectedConditionIndex = 0;
+        // A visited inn at full trust counts as supplied when the scene starts.
+        var inn = session.currentMap.getIslandsWithBuilding("ixnenex_inn")[0];
+        inn.visited = true;
+        ((InnTileStruct)inn.GetFirstTileWithType("ixnenex_inn", false)).trustRating = 4;
         TestScene.Visit(session.currentMap.capitalIsland);
+        Assert.Equal(1, campaign.allConditions[1].progress);
         var engine = SingletonTemplate<ObserverEngine>.instance;
 
         // The lighthouse is rebuilt: its goal is marked, and the gold goal, still revealed, is next.

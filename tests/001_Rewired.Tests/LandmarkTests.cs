@@ -241,6 +241,15 @@ public class LandmarkTests
         EngineHost.RunFrames(60);
     }
 
+    // Points at an entry of a shop window and clicks it, as the player's mouse does.
+    static void Click(GamepadMultiRowMenu menu, int x)
+    {
+        var button = menu.GetButtonObject(x, 0).GetComponent<MultirowMenuButton>();
+        button.OnPointerEnter(null);
+        button.OnPointerClick(null);
+        EngineHost.RunFrames(60);
+    }
+
     [Fact]
     public void TheWiseMenSellATurtleShipForTenEggsAndTheOldShipCanGoToACaravanOfficeWithoutItsModules()
     {
@@ -282,8 +291,9 @@ public class LandmarkTests
         TestScene.Visit(capital);
         TestScene.Open("ixnenex_shipshop");
         TestScene.Choose("start_ship_purchase");
-        Press(1);
-        Press(0);
+        Assert.Equal(listed.shipPrice.ToString(), LocalMapScene.instance.shipStoreMenu.GetButtonObject(1, 0).GetComponent<ShipStatsDisplay>().goldCost.text);
+        EngineHost.RunFrames(30);
+        TestScene.Input("Horizontal", "Submit");
         EngineHost.RunFrames(60);
         var ship = session.getPlayerShip();
         Assert.NotSame(listed, ship);
@@ -296,9 +306,12 @@ public class LandmarkTests
         TestScene.Visit(Island(session, "ixnenex_ship_workshop"));
         TestScene.Open("ixnenex_ship_workshop");
         TestScene.Choose("start_ship_upgrade");
-        Assert.Equal("install_module", ModalMenu.currentMenu.message.text);
-        Press(0);
+        // The first module is selected and its cost hint shown once the screen has slid in.
+        EngineHost.RunFrames(30);
+        Assert.Equal("addon_boiler", LocalMapScene.instance.shipUpgradeMenu.GetComponentInChildren<ResourceCostHint>().header.text);
+        TestScene.Input("Submit");
         Assert.Equal(ShipData.SHIP_ADDON.BOILER, ship.addonSlots[1].addon);
+        Assert.Equal(1f, LocalMapScene.instance.shipSlotContainer.GetChild(1).GetComponent<ExistingPartButton>().barFill.fillAmount);
         Assert.Equal(150 + Mathf.RoundToInt(old.shipPrice * 0.4f), session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
         Assert.Null(EngineHost.LastException);
     }
@@ -309,13 +322,11 @@ public class LandmarkTests
         var session = TestScene.Session();
         var ship = session.getPlayerShip();
         TestScene.Visit(Island(session, "ixnenex_ship_workshop"));
+        TestScene.Open("ixnenex_ship_workshop");
+        TestScene.Choose("start_ship_upgrade");
         System.Func<int, string> buy = offer =>
         {
-            TestScene.Open("ixnenex_ship_workshop");
-            TestScene.Choose("start_ship_upgrade");
-            for (int i = 0; i < offer; i++)
-                Press(1);
-            Press(0);
+            Click(LocalMapScene.instance.shipUpgradeMenu, offer);
             return ToastPanel.activeToastPanel.toastText.text;
         };
         Assert.Equal("cant_afford_module", buy(0));
@@ -352,12 +363,13 @@ public class LandmarkTests
 
         TestScene.Open("ixnenex_ora_workshop");
         TestScene.Choose("start_ship_upgrade");
-        for (int i = 0; i < 9; i++)
-        {
-            Assert.True(ModalMenu.currentMenu.gameObject.activeSelf);
-            Press(1);
-        }
-        Assert.False(ModalMenu.currentMenu.gameObject.activeSelf);
+        // Its nine modules, then the way back, which closes the screen.
+        var menu = LocalMapScene.instance.shipUpgradeMenu;
+        var keys = menu.rows[0].elements.Select(e => e.GetComponent<UpgradePartButton>().upgrade_key).ToList();
+        Assert.Equal(10, keys.Distinct().Count());
+        Assert.Equal(ShipData.SHIP_ADDON.CONTROL, keys.Last());
+        Click(menu, 9);
+        Assert.False(menu.transform.parent.gameObject.activeSelf);
         Assert.Null(EngineHost.LastException);
     }
 }

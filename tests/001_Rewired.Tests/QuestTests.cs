@@ -105,6 +105,7 @@ public class QuestTests
     [Fact]
     public void MailboxesBuiltAtGuildsForTheMailboxQuestAndDonatedGoodsRaiseTheGuildsReputationAndRank()
     {
+        Random.InitState(2);
         var session = TestScene.Campaign();
         session.SetStep(GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY);
         session.flagList.Add("6");
@@ -146,6 +147,12 @@ public class QuestTests
         EngineHost.RunFrames(30);
         Assert.Equal(20, faction.relationshipScore);
         Assert.Equal(0, hold.CountAmount("res_wood"));
+
+        // At the new rank the guild's next task is a harder delivery, paying two tickets.
+        TestScene.Visit(guilds[0]);
+        TestScene.Open("ixnenex_tradeguild");
+        TestScene.Choose("take_guild_task");
+        Assert.Equal("2", LocalMapScene.instance.questWindow.questData.ticketReward.text);
         Assert.Null(EngineHost.LastException);
     }
 
@@ -156,18 +163,25 @@ public class QuestTests
         var map = session.currentMap;
         foreach (var island in map.islands.Where(i => !i.HasTile("ixnenex_wisemen")).Take(16))
             island.visited = true;
+        session.getPlayerShip().maxCrew = 20;
         var scene = TestScene.Visit(map.islands.First(i => i.HasTile("ixnenex_postoffice")));
-        Assert.Equal(new[] { 0 }, session.playerMail.Select(m => m.key));
+        // Ora's letter about a larger ship comes with the wreck appearing.
+        Assert.Equal(new[] { 0, 9 }, session.playerMail.Select(m => m.key));
+        Assert.Equal(ShipWreckChickenTileStruct.ISLAND_STATUS.SHIPWRECKED, ((ShipWreckChickenTileStruct)map.getIslandsWithBuilding("ixnenex_shipwreck")[0].tiles[0]).status);
         var marker = scene.islandRenderer.getTileWithType("ixnenex_postoffice").GetComponent<MailChecker>().newMailSprite;
-        Assert.True(marker.gameObject.activeSelf);
 
-        TestScene.Open("ixnenex_postoffice");
-        TestScene.Choose("check_mail");
+        // Letters are read one at a time; the marker goes once none is left unread.
         var letter = scene.sceneControls.tutorialIntroMenu;
-        Assert.True(EngineHost.RunUntil(() => letter.message.text == "ash_visit_me_letter", 300));
-        letter.Close();
-        EngineHost.RunFrames(30);
-        Assert.True(session.playerMail[0].wasRead);
+        foreach (var text in new[] { "ash_visit_me_letter", "ora_shipwreck_mail" })
+        {
+            Assert.True(marker.gameObject.activeSelf);
+            TestScene.Open("ixnenex_postoffice");
+            TestScene.Choose("check_mail");
+            Assert.True(EngineHost.RunUntil(() => letter.message.text == text, 300));
+            letter.Close();
+            EngineHost.RunFrames(30);
+        }
+        Assert.True(session.playerMail.All(m => m.wasRead));
         Assert.True(session.hasFlag("4"));
         Assert.False(marker.gameObject.activeSelf);
 
@@ -188,6 +202,8 @@ public class QuestTests
     [Fact]
     public void TheTutorialLetterLeadsToAGuildIslandWhoseTradePostSellsWood()
     {
+        // A map where the letter can be placed: the offer loops until it finds a guild island with a trade post.
+        Random.InitState(1);
         var session = TestScene.Session();
         session.SetStep(GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT);
         TestScene.Visit(session.currentMap.islands.First(i => i.HasTile("ixnenex_postoffice")));
@@ -197,6 +213,30 @@ public class QuestTests
         var target = session.currentMap.islands[session.questList[0].GetTargetIslandId()];
         Assert.Equal("ixnenex_tradeguild", target.tiles[session.questList[0].GetTargetTileId()].buildingType);
         Assert.Contains(((TradePostTileStruct)target.GetFirstTileWithType("ixnenex_tradepost")).tradeableItems, i => i.key == "res_wood");
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TheWrecksPeopleComeAboardWithTheRescueQuestAndLandingThemBringsTheEgg()
+    {
+        var session = TestScene.Campaign();
+        var map = session.currentMap;
+        var wreck = map.getIslandsWithBuilding("ixnenex_shipwreck")[0];
+        var site = (ShipWreckChickenTileStruct)wreck.tiles[0];
+        site.status = ShipWreckChickenTileStruct.ISLAND_STATUS.SHIPWRECKED;
+        session.getPlayerShip().maxCrew = 21;
+        TestScene.Visit(wreck);
+        TestScene.Open("ixnenex_shipwreck");
+        TestScene.Choose("quest_15_name");
+        Accept();
+        Assert.Equal(ShipWreckChickenTileStruct.ISLAND_STATUS.WAITING_FOR_CHICKEN, site.status);
+        Assert.False(session.hasFlag("SE"));
+
+        var haven = map.islands[session.GetQuest("swq").GetTargetIslandId()];
+        TestScene.Visit(haven);
+        TestScene.Open(haven.tiles[0].buildingType);
+        TestScene.Choose("complete_quest");
+        Assert.True(session.hasFlag("SE"));
         Assert.Null(EngineHost.LastException);
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 
@@ -19,18 +18,16 @@ namespace UnityEngine
         {
             public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit;
         }
-        sealed class Pending { public Object Target; public double Due; }
-        sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public double Due; public float Repeat; }
 
         static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly List<GameObject> s_Objects = new List<GameObject>();
         static readonly List<Component> s_Ticking = new List<Component>();
-        static readonly List<Pending> s_Destroys = new List<Pending>();
-        static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+        static readonly List<Object> s_Destroys = new List<Object>();
 
         internal static double s_Time, s_FixedTime, s_Unscaled, s_LevelLoadTime;
-        internal static float s_Delta, s_UnscaledDelta, s_TimeScale = 1f, s_FixedDelta = 0.02f;
+        internal static float s_Delta, s_UnscaledDelta, s_TimeScale = 1f;
+        internal const float FixedDelta = 0.02f;
         internal static int s_FrameCount;
         internal static bool s_InFixed;
         static string s_DataPath = Path.Combine(Path.GetTempPath(), "unity-persistent-data");
@@ -57,9 +54,9 @@ namespace UnityEngine
         {
             for (int pass = 0; pass < 3; pass++)
                 foreach (GameObject go in s_Objects.ToArray()) if (Object.Alive(go) && go.transform.m_Parent == null) DestroyNow(go);
-            s_Objects.Clear(); s_Ticking.Clear(); s_Destroys.Clear(); s_Invokes.Clear(); Coroutine.s_All.Clear();
+            s_Objects.Clear(); s_Ticking.Clear(); s_Destroys.Clear(); Coroutine.s_All.Clear();
             s_Time = s_FixedTime = s_Unscaled = s_LevelLoadTime = 0;
-            s_Delta = s_UnscaledDelta = 0f; s_TimeScale = 1f; s_FixedDelta = 0.02f; s_FrameCount = 0;
+            s_Delta = s_UnscaledDelta = 0f; s_TimeScale = 1f; s_FrameCount = 0;
             FrameTime = 1f / 60f;
             QuitRequested = false;
             Application.targetFrameRate = -1;
@@ -87,27 +84,23 @@ namespace UnityEngine
             s_Delta = FrameTime * s_TimeScale;
             s_Time += s_Delta;
             SceneManager.ProcessLoads();
-            while (s_FixedDelta > 0f && s_FixedTime + s_FixedDelta <= s_Time + 1e-7)
+            while (s_FixedTime + FixedDelta <= s_Time + 1e-7)
             {
-                s_FixedTime += s_FixedDelta;
+                s_FixedTime += FixedDelta;
                 s_InFixed = true;
                 try
                 {
                     RunStarts();
                     foreach (Component c in s_Ticking.ToArray()) if (Running(c)) Call(c, MessagesOf(c.GetType()).FixedUpdate);
                     Raise(FixedStepped);
-                    Coroutine.RunPass(2);
                 }
                 finally { s_InFixed = false; }
             }
             RunStarts();
             foreach (Component c in s_Ticking.ToArray()) if (Running(c)) Call(c, MessagesOf(c.GetType()).Update);
-            RunInvokes();
-            Coroutine.RunPass(0);
+            Coroutine.RunPass();
             Raise(Updated);
             foreach (Component c in s_Ticking.ToArray()) if (Running(c)) Call(c, MessagesOf(c.GetType()).LateUpdate);
-            ProcessDestroys();
-            Coroutine.RunPass(1);
             ProcessDestroys();
             Raise(FrameEnded);
             s_Ticking.RemoveAll(c => !Object.Alive(c));
@@ -143,11 +136,12 @@ namespace UnityEngine
         {
             foreach (GameObject go in s_Objects.ToArray()) if (Object.Alive(go)) yield return go;
         }
-        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        // Active objects and their components of that type.
+        internal static IEnumerable<Object> FindAll(Type type)
         {
             foreach (GameObject go in AllObjects())
             {
-                if (!includeInactive && !go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) yield return go;
                 else foreach (Component c in go.m_Components.ToArray()) if (type.IsInstanceOfType(c)) yield return c;
             }
@@ -158,12 +152,16 @@ namespace UnityEngine
             if (m.Start != null || m.Update != null || m.LateUpdate != null || m.FixedUpdate != null) s_Ticking.Add(c);
         }
 
-        internal static void QueueDestroy(Object obj, float t) { s_Destroys.Add(new Pending { Target = obj, Due = s_Time + t }); }
+        internal static void QueueDestroy(Object obj) { s_Destroys.Add(obj); }
 
         static void ProcessDestroys()
         {
-            foreach (Pending p in s_Destroys.ToArray())
-                if (p.Due <= s_Time + 1e-7) { s_Destroys.Remove(p); DestroyNow(p.Target); }
+            while (s_Destroys.Count > 0)
+            {
+                Object o = s_Destroys[0];
+                s_Destroys.RemoveAt(0);
+                DestroyNow(o);
+            }
         }
 
         internal static void DestroyNow(Object obj)
@@ -270,43 +268,14 @@ namespace UnityEngine
             LastException = e;
             Debug.LogException(e);
         }
-
-        // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = s_Time + time, Repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(e => e.Owner == owner && (method == null || e.Method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(e => e.Owner == owner && (method == null || e.Method == method));
-        }
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry e in s_Invokes.ToArray())
-            {
-                if (!s_Invokes.Contains(e)) continue;
-                if (!Object.Alive(e.Owner)) { s_Invokes.Remove(e); continue; }
-                if (e.Due > s_Time + 1e-7) continue;
-                if (e.Repeat > 0f) e.Due += e.Repeat; else s_Invokes.Remove(e);
-                MethodInfo m = FindMethod(e.Owner.GetType(), e.Method, 0);
-                if (m == null) Console.Error.WriteLine("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Method + " couldn't be called.");
-                else Call(e.Owner, m);
-            }
-        }
     }
 
     public class Time
     {
         public static float time { get { return (float)(EngineHost.s_InFixed ? EngineHost.s_FixedTime : EngineHost.s_Time); } }
-        public static float deltaTime { get { return EngineHost.s_InFixed ? EngineHost.s_FixedDelta : EngineHost.s_Delta; } }
-        public static float unscaledTime { get { return (float)EngineHost.s_Unscaled; } }
+        public static float deltaTime { get { return EngineHost.s_InFixed ? EngineHost.FixedDelta : EngineHost.s_Delta; } }
         public static float unscaledDeltaTime { get { return EngineHost.s_UnscaledDelta; } }
-        public static float fixedTime { get { return (float)EngineHost.s_FixedTime; } }
-        public static float fixedDeltaTime { get { return EngineHost.s_FixedDelta; } set { EngineHost.s_FixedDelta = value; } }
+        public static float fixedDeltaTime { get { return EngineHost.FixedDelta; } }
         public static float timeScale { get { return EngineHost.s_TimeScale; } set { EngineHost.s_TimeScale = Math.Max(0f, value); } }
         public static int frameCount { get { return EngineHost.s_FrameCount; } }
         public static float realtimeSinceStartup { get { return (float)EngineHost.s_Unscaled; } }

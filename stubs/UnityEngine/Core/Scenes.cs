@@ -6,21 +6,11 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string m_Scene;
-        internal LoadSceneMode m_Mode;
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete()
-        {
-            progress = 1f;
-            isDone = true;
-            completed?.Invoke(this);
-        }
     }
 
     public static partial class EngineHost
@@ -32,21 +22,13 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    // A Single load replaces the active scene's objects.
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
         internal string m_Name;
-        internal int m_Index, m_Handle;
         public string name { get { return m_Name; } }
-        public int buildIndex { get { return m_Index; } }
-        public int handle { get { return m_Handle; } }
-        public bool isLoaded { get { return m_Handle != 0; } }
-        public bool IsValid() { return m_Handle != 0; }
-        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
-        public override bool Equals(object o) { return o is Scene s && s.m_Handle == m_Handle; }
-        public override int GetHashCode() { return m_Handle; }
     }
 
     public static class SceneManager
@@ -54,38 +36,26 @@ namespace UnityEngine.SceneManagement
         static readonly List<string> s_Names = new List<string>();
         static readonly List<Action> s_Builds = new List<Action>();
         static readonly List<AsyncOperation> s_Loads = new List<AsyncOperation>();
-        static Scene s_Active = new Scene { m_Name = "", m_Index = -1, m_Handle = 1 };
-        static int s_Handles = 1;
+        static Scene s_Active = new Scene { m_Name = "" };
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
 
-        public static int sceneCountInBuildSettings { get { return s_Names.Count; } }
         public static Scene GetActiveScene() { return s_Active; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            AsyncOperation op = Queue(sceneName, mode);
+            AsyncOperation op = LoadSceneAsync(sceneName);
             if (op != null) op.progress = 0.9f;
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, mode); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(NameOf(sceneBuildIndex), mode); }
-
-        static string NameOf(int index) { return index >= 0 && index < s_Names.Count ? s_Names[index] : "#" + index; }
-
-        static AsyncOperation Queue(string name, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            if (!s_Names.Contains(name))
+            if (!s_Names.Contains(sceneName))
             {
-                Console.Error.WriteLine("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+                Console.Error.WriteLine("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
-            AsyncOperation op = new AsyncOperation { m_Scene = name, m_Mode = mode };
+            AsyncOperation op = new AsyncOperation { m_Scene = sceneName };
             s_Loads.Add(op);
             return op;
         }
@@ -100,8 +70,8 @@ namespace UnityEngine.SceneManagement
         internal static void ResetScenes()
         {
             s_Names.Clear(); s_Builds.Clear(); s_Loads.Clear();
-            s_Active = new Scene { m_Name = "", m_Index = -1, m_Handle = ++s_Handles };
-            sceneLoaded = null; sceneUnloaded = null;
+            s_Active = new Scene { m_Name = "" };
+            sceneUnloaded = null;
         }
 
         // At the start of each frame: loads advance in order; the first one waits at 0.9 until its activation is allowed.
@@ -119,20 +89,14 @@ namespace UnityEngine.SceneManagement
 
         static void Activate(AsyncOperation op)
         {
-            int index = s_Names.IndexOf(op.m_Scene);
-            Scene scene = new Scene { m_Name = op.m_Scene, m_Index = index, m_Handle = ++s_Handles };
-            if (op.m_Mode == LoadSceneMode.Single)
-            {
-                Scene old = s_Active;
-                EngineHost.ClearScene();
-                s_Active = scene;
-                try { sceneUnloaded?.Invoke(old); }
-                catch (Exception e) { EngineHost.Report(e); }
-            }
-            try { s_Builds[index]?.Invoke(); }
+            Scene old = s_Active;
+            EngineHost.ClearScene();
+            s_Active = new Scene { m_Name = op.m_Scene };
+            try { sceneUnloaded?.Invoke(old); }
             catch (Exception e) { EngineHost.Report(e); }
-            try { sceneLoaded?.Invoke(scene, op.m_Mode); op.Complete(); }
+            try { s_Builds[s_Names.IndexOf(op.m_Scene)]?.Invoke(); }
             catch (Exception e) { EngineHost.Report(e); }
+            op.progress = 1f;
         }
     }
 }

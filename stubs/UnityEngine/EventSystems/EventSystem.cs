@@ -13,7 +13,7 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         GameObject m_Selected;
-        internal bool m_Selecting;
+        bool m_Selecting;
 
         // The first enabled EventSystem.
         public static EventSystem current { get; set; }
@@ -47,7 +47,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0, Right = 1 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public InputButton button { get; set; }

@@ -18,12 +18,11 @@ namespace UnityEngine.EventSystems
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        List<Entry> m_Delegates = new List<Entry>();
-        public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
+        public List<Entry> triggers { get; } = new List<Entry>();
 
         void Execute(EventTriggerType id, BaseEventData eventData)
         {
-            foreach (Entry e in m_Delegates.ToArray())
+            foreach (Entry e in triggers.ToArray())
                 if (e.eventID == id && e.callback != null) e.callback.Invoke(eventData);
         }
 

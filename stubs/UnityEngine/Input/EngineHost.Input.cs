@@ -27,16 +27,9 @@ namespace UnityEngine
         public static void BindAction(string action, Controller controller, int elementId, string elementName)
             => controller.map.bindings.Add(new ActionElementMap(controller.map, InputHub.ActionId(action), elementId, elementName));
 
-        public static void PressKey(KeyCode key) => InputHub.Element(InputHub.keyboard, (int)key, 1, true);
-        public static void HoldKey(KeyCode key) => InputHub.Element(InputHub.keyboard, (int)key, 1, false);
-        public static void ReleaseKey(KeyCode key) => InputHub.Element(InputHub.keyboard, (int)key, 0, false);
+        // A key down during the next frame, up the frame after.
+        public static void PressKey(KeyCode key) => InputHub.PressElement(InputHub.keyboard, (int)key);
 
         public static void MoveMouse(Vector2 screenPosition) { InputHub.mouse.position = screenPosition; InputHub.Touched(InputHub.mouse); }
-        public static void PressMouse(int button) => InputHub.Element(InputHub.mouse, button, 1, true);
-        public static void HoldMouse(int button) => InputHub.Element(InputHub.mouse, button, 1, false);
-        public static void ReleaseMouse(int button) => InputHub.Element(InputHub.mouse, button, 0, false);
-
-        // Touches seen during the next frame.
-        public static void SetTouches(params Touch[] touches) { InputHub.touches.Clear(); InputHub.touches.AddRange(touches); }
     }
 }

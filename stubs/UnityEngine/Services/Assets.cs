@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's asset classes (engine not available): Texture, Texture2D, Sprite, AudioClip, Font, Material, Shader, TextAsset.
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -35,7 +34,6 @@ namespace UnityEngine
     {
         public int samples { get; internal set; }
         public int frequency { get; internal set; }
-        public int channels { get; internal set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
     }
 
@@ -80,18 +78,13 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => m_Values[Shader.PropertyToID(name)] = value;
-        public void SetFloat(int nameID, float value) => m_Values[nameID] = value;
         public void SetInt(int nameID, int value) => m_Values[nameID] = (float)value;
         public void SetVector(int nameID, Vector4 value) => m_Values[nameID] = value;
-        public float GetFloat(string name) { object v; return m_Values.TryGetValue(Shader.PropertyToID(name), out v) && v is float f ? f : 0f; }
-        public Vector4 GetVector(int nameID) { object v; return m_Values.TryGetValue(nameID, out v) && v is Vector4 f ? f : Vector4.zero; }
     }
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
     }
 }

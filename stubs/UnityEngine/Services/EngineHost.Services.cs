@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public static partial class EngineHost
     {
-        // Debug.isDebugBuild; false as in a shipped build.
-        public static bool DebugBuild { get; set; }
-
         // Project settings: names a user layer (8..31) for LayerMask.NameToLayer/GetMask.
         public static void SetLayerName(int layer, string name) => LayerMask.s_Names[layer] = name ?? "";
 

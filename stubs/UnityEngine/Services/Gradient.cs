@@ -3,8 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum GradientMode { Blend = 0, Fixed = 1 }
-
     [Serializable]
     public struct GradientColorKey
     {
@@ -24,27 +22,14 @@ namespace UnityEngine
     {
         GradientColorKey[] m_Color = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         GradientAlphaKey[] m_Alpha = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-        public GradientMode mode { get; set; }
 
-        public GradientColorKey[] colorKeys
-        {
-            get => (GradientColorKey[])m_Color.Clone();
-            set { m_Color = (GradientColorKey[])value.Clone(); Array.Sort(m_Color, (a, b) => a.time.CompareTo(b.time)); }
-        }
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => (GradientAlphaKey[])m_Alpha.Clone();
-            set { m_Alpha = (GradientAlphaKey[])value.Clone(); Array.Sort(m_Alpha, (a, b) => a.time.CompareTo(b.time)); }
-        }
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
-
-        // Finds the keys around t: i and i + 1 with fraction f (Blend), or the first key at or after t (Fixed).
+        // Finds the keys around t: i and i + 1 with fraction f.
         void Segment(Func<int, float> time, int count, float t, out int i, out float f)
         {
             f = 0f;
             for (i = 0; i < count; i++) if (time(i) >= t) break;
             if (i == count) { i = count - 1; return; }
-            if (mode == GradientMode.Fixed || i == 0) return;
+            if (i == 0) return;
             float t0 = time(i - 1), t1 = time(i);
             f = t1 > t0 ? (t - t0) / (t1 - t0) : 1f;
             i--;
@@ -70,11 +55,9 @@ namespace UnityEngine
             "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
 
         int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] : "";
         public static int NameToLayer(string layerName)
         {
             if (!string.IsNullOrEmpty(layerName)) for (int i = 0; i < 32; i++) if (s_Names[i] == layerName) return i;

@@ -31,7 +31,7 @@ namespace UnityEngine
         {
             if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(100, 100);
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
-            if (type == typeof(AudioClip)) return new AudioClip { samples = 44100, frequency = 44100, channels = 2 };
+            if (type == typeof(AudioClip)) return new AudioClip { samples = 44100, frequency = 44100 };
             if (type == typeof(Font)) return new Font();
             if (type == typeof(Shader)) return new Shader();
             if (type == typeof(Material)) return new Material(Shader.Find("Sprites/Default"));

@@ -5,15 +5,10 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
-        float m_ScaleFactor = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public int sortingOrder { get; set; }
         // A screen canvas is scaled by its scale factor.
-        public float scaleFactor
-        {
-            get { return m_ScaleFactor; }
-            set { m_ScaleFactor = value; transform.localScale = new Vector3(value, value, value); }
-        }
+        public float scaleFactor { set { transform.localScale = new Vector3(value, value, value); } }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -26,9 +21,6 @@ namespace UnityEngine
     public class RectOffset
     {
         public int left { get; set; }
-        public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
     }
 }
 

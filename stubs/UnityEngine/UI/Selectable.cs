@@ -5,17 +5,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public struct Navigation
-    {
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
-        public Mode mode { get; set; }
-    }
-
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
 
@@ -26,7 +18,6 @@ namespace UnityEngine.UI
         bool m_Interactable = true, m_PointerInside, m_PointerDown, m_HasSelection;
         SelectionState m_ShownState;
 
-        public Navigation navigation { get; set; } = new Navigation { mode = Navigation.Mode.Automatic };
         public SpriteState spriteState { get; set; }
         public Graphic targetGraphic { get; set; }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
@@ -72,13 +63,6 @@ namespace UnityEngine.UI
         protected virtual void DoStateTransition(SelectionState state, bool instant) { m_ShownState = state; }
         void Evaluate(bool instant) { if (IsActive()) DoStateTransition(currentSelectionState, instant); }
 
-        public virtual void Select()
-        {
-            EventSystem es = EventSystem.current;
-            if (es == null || es.m_Selecting) return;
-            es.SetSelectedGameObject(gameObject);
-        }
-
         protected override void OnEnable()
         {
             EventSystem es = EventSystem.current;
@@ -90,7 +74,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+            if (IsInteractable() && EventSystem.current != null)
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
             m_PointerDown = true;
             Evaluate(false);

@@ -18,7 +18,7 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
-            public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
+            public float duration { get { return m_System.m_Duration; } }
         }
 
         public struct EmitParams

@@ -106,10 +106,9 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        static readonly Vector2 s_DefaultGravity = new Vector2(0f, -9.81f);
         static List<KeyValuePair<Collider2D, Collider2D>> s_Touching = new List<KeyValuePair<Collider2D, Collider2D>>();
 
-        public static Vector2 gravity { get; set; } = s_DefaultGravity;
+        public static Vector2 gravity { get; } = new Vector2(0f, -9.81f);
 
         // Hits along the ray within distance, nearest first; a ray starting inside a collider hits it at distance 0.
         public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -193,7 +192,7 @@ namespace UnityEngine
             if (pair.Value != null) EngineHost.SendWorldMessage(pair.Value.gameObject, message, pair.Key);
         }
 
-        internal static void Clear() { s_Touching.Clear(); gravity = s_DefaultGravity; }
+        internal static void Clear() { s_Touching.Clear(); }
     }
 
     // Convex-polygon geometry for the 2D queries.
