@@ -11,9 +11,15 @@ namespace DG.Tweening
 
         public static Sequence Sequence() { return Register(new Sequence()); }
 
-        public static Tweener To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
+        public static Tweener To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration) { return To(null, getter, setter, endValue, duration); }
+
+        internal static Tweener To(object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
         {
-            return To(null, () => V(getter()), v => setter(new Vector3(v[0], v[1], v[2])), V(endValue), duration);
+            return To(target, () => V(getter()), v => setter(new Vector3(v[0], v[1], v[2])), V(endValue), duration);
+        }
+        internal static Tweener To(object target, Func<Vector2> getter, Action<Vector2> setter, Vector2 endValue, float duration)
+        {
+            return To(target, () => V(getter()), v => setter(new Vector2(v[0], v[1])), V(endValue), duration);
         }
 
         // Completes the running tweens of a target; returns how many.
@@ -36,8 +42,8 @@ namespace DG.Tweening
             return Register(new Tweener(target, get, set, end, duration));
         }
 
-        internal static float[] V(Vector3 v) { return new[] { v.x, v.y, v.z }; }
-        internal static float[] V(Vector2 v) { return new[] { v.x, v.y }; }
+        static float[] V(Vector3 v) { return new[] { v.x, v.y, v.z }; }
+        static float[] V(Vector2 v) { return new[] { v.x, v.y }; }
 
         static T Register<T>(T t) where T : Tween
         {

@@ -9,13 +9,13 @@ namespace DG.Tweening
     {
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
         {
-            return DOTween.To(t, () => DOTween.V(t.position), v => t.position = new Vector3(v[0], v[1], v[2]), DOTween.V(endValue), duration);
+            return DOTween.To(t, () => t.position, v => t.position = v, endValue, duration);
         }
         public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) { return Axis(t, false, 0, endValue, duration); }
         public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) { return Axis(t, false, 1, endValue, duration); }
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
         {
-            return DOTween.To(t, () => DOTween.V(t.localPosition), v => t.localPosition = new Vector3(v[0], v[1], v[2]), DOTween.V(endValue), duration);
+            return DOTween.To(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
         }
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) { return Axis(t, true, 0, endValue, duration); }
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) { return Axis(t, true, 1, endValue, duration); }
@@ -32,7 +32,7 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
         {
-            return DOTween.To(t, () => DOTween.V(t.localScale), v => t.localScale = new Vector3(v[0], v[1], v[2]), DOTween.V(endValue), duration);
+            return DOTween.To(t, () => t.localScale, v => t.localScale = v, endValue, duration);
         }
         public static Tweener DOScale(this Transform t, float endValue, float duration) { return t.DOScale(new Vector3(endValue, endValue, endValue), duration); }
 
@@ -76,7 +76,7 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
         {
-            return DOTween.To(t, () => DOTween.V(t.anchoredPosition), v => t.anchoredPosition = new Vector2(v[0], v[1]), DOTween.V(endValue), duration);
+            return DOTween.To(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration);
         }
         public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false) { return AnchorAxis(t, 0, endValue, duration); }
         public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false) { return AnchorAxis(t, 1, endValue, duration); }
@@ -93,7 +93,7 @@ namespace DG.Tweening
 
         public static Tweener DOSizeDelta(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
         {
-            return DOTween.To(t, () => DOTween.V(t.sizeDelta), v => t.sizeDelta = new Vector2(v[0], v[1]), DOTween.V(endValue), duration);
+            return DOTween.To(t, () => t.sizeDelta, v => t.sizeDelta = v, endValue, duration);
         }
 
         public static Tweener DOFade(this Graphic g, float endValue, float duration) { return Fade(g, () => g.color, c => g.color = c, endValue, duration); }

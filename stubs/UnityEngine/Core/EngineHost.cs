@@ -42,13 +42,7 @@ namespace UnityEngine
         public static Exception LastException { get; set; }
 
         // A GameObject that stands for a prefab asset: never active in the scene, survives scene loads, only copied by Instantiate.
-        public static GameObject NewPrefab(string name, params Type[] components)
-        {
-            GameObject go = new GameObject(name, Array.IndexOf(components, typeof(RectTransform)) >= 0);
-            go.m_IsAsset = true;
-            foreach (Type t in components) go.AddComponent(t);
-            return go;
-        }
+        public static GameObject NewPrefab(string name, params Type[] components) { return new GameObject(name, components, true); }
 
         public static void Reset()
         {

@@ -18,8 +18,11 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object", false) { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
+        public GameObject(string name, params Type[] components) : this(name, components, false) { }
+        // An asset (a prefab) is never active in the scene, so its components wake only in copies.
+        internal GameObject(string name, Type[] components, bool asset) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
+            m_IsAsset = asset;
             foreach (Type t in components) AddComponent(t);
         }
         internal GameObject(string name, bool rect)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's asset classes (engine not available): Texture, Texture2D, Sprite, AudioClip, Font, Material, Shader, TextAsset.
+// Stand-in for UnityEngine's asset classes (engine not available): Texture, Texture2D, Sprite, AudioClip, Material, Shader, TextAsset.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,10 +35,6 @@ namespace UnityEngine
         public int samples { get; internal set; }
         public int frequency { get; internal set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-    }
-
-    public class Font : Object
-    {
     }
 
     public class Shader : Object

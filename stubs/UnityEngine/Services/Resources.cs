@@ -26,15 +26,11 @@ namespace UnityEngine
             return s_Loaded[key] = asset;
         }
 
-        // Blank art: a 100x100 pixel texture, a sprite over it (1x1 world units, centred pivot), a second of silence.
+        // Blank art: a sprite over a 100x100 pixel texture (1x1 world units, centred pivot), a second of silence.
         static Object Placeholder(Type type)
         {
-            if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(100, 100);
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
             if (type == typeof(AudioClip)) return new AudioClip { samples = 44100, frequency = 44100 };
-            if (type == typeof(Font)) return new Font();
-            if (type == typeof(Shader)) return new Shader();
-            if (type == typeof(Material)) return new Material(Shader.Find("Sprites/Default"));
             return null;
         }
     }
