@@ -105,8 +105,13 @@ public class QuestTests
     [Fact]
     public void MailboxesBuiltAtGuildsForTheMailboxQuestAndDonatedGoodsRaiseTheGuildsReputationAndRank()
     {
-        Random.InitState(2);
-        var session = TestScene.Campaign();
+        GameSession session;
+        System.Collections.Generic.List<IslandMapStruct> guilds;
+        do // a map with at least two red guilds
+        {
+            session = TestScene.Campaign();
+            guilds = session.currentMap.islands.Where(i => i.tiles[0].biome == 1 && i.GetFirstTileWithType("ixnenex_tradeguild", false)?.biome == 1).Take(2).ToList();
+        } while (guilds.Count < 2);
         session.SetStep(GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY);
         session.flagList.Add("6");
         TestScene.Visit(session.currentMap.islands.First(i => i.HasTile("ixnenex_postoffice")));
@@ -118,7 +123,6 @@ public class QuestTests
 
         // Each mailbox costs iron and lumber and brings 200 reputation; the second completes the
         // first biome's step and the guilds' first rank.
-        var guilds = session.currentMap.islands.Where(i => i.tiles[0].biome == 1 && i.GetFirstTileWithType("ixnenex_tradeguild", false)?.biome == 1).Take(2).ToList();
         foreach (var guild in guilds)
         {
             var scene = TestScene.Visit(guild);
@@ -202,9 +206,8 @@ public class QuestTests
     [Fact]
     public void TheTutorialLetterLeadsToAGuildIslandWhoseTradePostSellsWood()
     {
-        // A map where the letter can be placed: the offer loops until it finds a guild island with a trade post.
-        Random.InitState(1);
-        var session = TestScene.Session();
+        // A map with guild islands holding trade posts: the offer loops until it finds one.
+        var session = TestScene.Campaign();
         session.SetStep(GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT);
         TestScene.Visit(session.currentMap.islands.First(i => i.HasTile("ixnenex_postoffice")));
         TestScene.Open("ixnenex_postoffice");

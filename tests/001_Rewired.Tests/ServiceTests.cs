@@ -61,7 +61,7 @@ public class ServiceTests
         Assert.False(toast.gameObject.activeSelf);
 
         bool popped = false;
-        TestScene.Open("ixnenex_fueldepot");
+        TestScene.Open(session.currentMap.capitalIsland.tiles[0].buildingType);
         MenuManager.ScheduleOpen(() => popped = true);
         EngineHost.RunFrames(10);
         Assert.False(popped);
