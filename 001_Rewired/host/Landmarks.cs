@@ -6,6 +6,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Program;
 
 public static partial class IslandScene
 {
@@ -22,33 +23,33 @@ public static partial class IslandScene
         sheet.noteVariations = Array.ConvertAll(NoteColors, c => Sprite(6, 10));
         sheet.encryptionVariations = new[] { Sprite(8, 12), Sprite(8, 12) };
         sheet.noteImagePrefab = EngineHost.NewPrefab("SheetNote", typeof(RectTransform), typeof(Image));
-        Program.Node("Inner", sheet.noteImagePrefab.transform, typeof(Image));
+        Node("Inner", sheet.noteImagePrefab.transform, typeof(Image));
         sheet.encryptedImagePrefab = EngineHost.NewPrefab("SheetGlyph", typeof(RectTransform), typeof(Image));
-        sheet.noteCursor = Program.Node("Cursor", sheet.transform);
-        sheet.fakeMenu = Program.Rows(Program.Node("SheetMenu", sheet.transform), null);
+        sheet.noteCursor = Node("Cursor", sheet.transform);
+        sheet.fakeMenu = Rows(Node("SheetMenu", sheet.transform), null);
 
         var notes = Inactive<CarrotMinigameMenu>("NoteButtons", ui, typeof(Image));
-        notes.choiceMenu = Program.Rows(Program.Node("Notes", notes.transform), null);
+        notes.choiceMenu = Rows(Node("Notes", notes.transform), null);
         notes.buttons = new Button[NoteColors.Length];
         notes.noteSprites = new Image[NoteColors.Length];
         for (int i = 0; i < NoteColors.Length; i++)
         {
             int note = i;
-            notes.buttons[i] = Program.AddButton(notes.choiceMenu, 0, notes.choiceMenu.transform, () => notes.ButtonPress(note));
+            notes.buttons[i] = AddButton(notes.choiceMenu, 0, notes.choiceMenu.transform, () => notes.ButtonPress(note));
             notes.buttons[i].image = notes.buttons[i].gameObject.AddComponent<Image>();
-            notes.noteSprites[i] = Program.Node("Note", notes.buttons[i].transform, typeof(Image)).GetComponent<Image>();
+            notes.noteSprites[i] = Node("Note", notes.buttons[i].transform, typeof(Image)).GetComponent<Image>();
         }
         notes.gameObject.SetActive(true);
         var spell = scene.spellPlayMenu = Dress(Inactive<SpellPlaying>("SpellPlaying", ui), null);
         spell.sheet = sheet;
         spell.gameObject.SetActive(true);
 
-        Fill(Program.Node("WaterGauge", ui, typeof(WaterDisplayUI)).GetComponent<WaterDisplayUI>());
+        Fill(Node("WaterGauge", ui, typeof(WaterDisplayUI)).GetComponent<WaterDisplayUI>());
         var bought = Fill(Inactive<ShipPurchasedMenu>("ShipPurchased", ui, typeof(Image)));
-        bought.menu = Program.Rows(bought.menuContainer.gameObject, null, bought.SellOldShip, bought.CaravanNewShip, bought.CaravanOldShip);
-        var purchase = Program.Node("ShipPurchase", ui).AddComponent<ShipPurchaseMenu>();
+        bought.menu = Rows(bought.menuContainer.gameObject, null, bought.SellOldShip, bought.CaravanNewShip, bought.CaravanOldShip);
+        var purchase = Node("ShipPurchase", ui).AddComponent<ShipPurchaseMenu>();
         purchase.canvas = ui.GetComponent<Canvas>();
-        Program.Node("Panels", null).AddComponent<SingletonPanelManager>().singletonPanelList = new SingletonPanel[] { purchase, bought };
+        Node("Panels", null).AddComponent<SingletonPanelManager>().singletonPanelList = new SingletonPanel[] { purchase, bought };
 
         // The ship store: a stats card per ship on sale and a close button; the upgrade screen: a
         // button per module (each with its icon) and the ship's slots with their wear bars.
@@ -56,21 +57,21 @@ public static partial class IslandScene
             .Select(a => new UILookup.ShipModuleSprite { addon = a, sprite = Sprite(16, 16) }).ToArray();
         scene.shipStoreMenu = Shop("ShipStore", ui);
         scene.shipOfferPrefab = Prefab<ShipStatsDisplay>("ShipOffer", typeof(Image), typeof(Button), typeof(MultirowMenuButton)).gameObject;
-        scene.shipStoreCloseButton = Program.Node("Close", scene.shipStoreMenu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
+        scene.shipStoreCloseButton = Node("Close", scene.shipStoreMenu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
         scene.shipUpgradeMenu = Shop("ShipUpgrade", ui);
-        scene.shipSlotContainer = Program.Node("Slots", scene.shipUpgradeMenu.transform.parent).transform;
+        scene.shipSlotContainer = Node("Slots", scene.shipUpgradeMenu.transform.parent).transform;
         scene.upgradePartPrefab = Prefab<UpgradePartButton>("UpgradePart", typeof(Image), typeof(Button), typeof(MultirowMenuButton)).gameObject;
         var slot = EngineHost.NewPrefab("ShipSlot", typeof(RectTransform)).AddComponent<ExistingPartButton>();
-        slot.barFill = Program.Node("Fill", Program.Node("Bar", slot.transform).transform, typeof(Image)).GetComponent<Image>();
+        slot.barFill = Node("Fill", Node("Bar", slot.transform).transform, typeof(Image)).GetComponent<Image>();
         scene.existingPartPrefab = Fill(slot).gameObject;
     }
 
     // A window sliding in over a switched-off overlay: the menu its entries go into.
     static GamepadMultiRowMenu Shop(string name, Transform ui)
     {
-        var overlay = Program.Node(name, ui, typeof(Image));
+        var overlay = Node(name, ui, typeof(Image));
         overlay.SetActive(false);
-        return Program.Rows(Program.Node("Menu", overlay.transform), null);
+        return Rows(Node("Menu", overlay.transform), null);
     }
 
     // The landmark's scene component on its building, joined to the building's icon.
@@ -104,7 +105,7 @@ public static partial class IslandScene
             garden.trees = new BotanicalTree[3];
             for (int i = 0; i < 3; i++)
             {
-                garden.trees[i] = Dress(Program.Node("Tree", building.transform, typeof(SpriteRenderer)).AddComponent<BotanicalTree>(), icon);
+                garden.trees[i] = Dress(Node("Tree", building.transform, typeof(SpriteRenderer)).AddComponent<BotanicalTree>(), icon);
                 garden.trees[i].revealAnimation.disableGameObjectOnFinish = true;
             }
             Dress(garden, icon).finalText.messageOnSprite = garden.finalText.gameObject.AddComponent<TextMeshPro>();
@@ -135,15 +136,15 @@ public static partial class IslandScene
             else if (type == typeof(BasicAnimation))
                 value = Animation(field.Name, c.transform);
             else if (type == typeof(SpriteRenderer))
-                value = field.Name == "sr" || field.Name == "mainSr" ? c.GetComponent<SpriteRenderer>() : Art(Program.Node(field.Name, c.transform), 16, 16).GetComponent<SpriteRenderer>();
+                value = field.Name == "sr" || field.Name == "mainSr" ? c.GetComponent<SpriteRenderer>() : Art(Node(field.Name, c.transform), 16, 16).GetComponent<SpriteRenderer>();
             else if (type == typeof(GraduallyFillingText))
-                value = Program.Node(field.Name, c.transform).AddComponent<GraduallyFillingText>();
+                value = Node(field.Name, c.transform).AddComponent<GraduallyFillingText>();
             else if (field.Name == "notePrefab")
                 value = Dress(Art(EngineHost.NewPrefab("FlyingNote"), 8, 8).AddComponent<FlyingNote>(), icon).gameObject;
             else if (field.Name == "rewardPrefab")
                 value = Art(Prefab<FeedingApple>("Reward").gameObject, 8, 8);
             else if (type == typeof(GameObject))
-                value = field.Name.EndsWith("Prefab") ? Art(EngineHost.NewPrefab(field.Name), 8, 8) : Program.Node(field.Name, c.transform);
+                value = field.Name.EndsWith("Prefab") ? Art(EngineHost.NewPrefab(field.Name), 8, 8) : Node(field.Name, c.transform);
             else if (type == typeof(Sprite))
                 value = Sprite(16, 16);
             else if (type == typeof(Sprite[]))
@@ -161,9 +162,9 @@ public static partial class IslandScene
 
     // A switched-off animation of four frames; idle ones loop, the others stop and call back at
     // their end.
-    static BasicAnimation Animation(string name, Transform parent)
+    public static BasicAnimation Animation(string name, Transform parent)
     {
-        var animation = Art(Program.Node(name, parent), 16, 16).AddComponent<BasicAnimation>();
+        var animation = Art(Node(name, parent), 16, 16).AddComponent<BasicAnimation>();
         animation.enabled = false;
         animation.animTime = 0.1f;
         animation.loop = name.Contains("dle") || name.Contains("Loop");

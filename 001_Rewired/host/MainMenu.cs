@@ -27,17 +27,12 @@ public static partial class Program
         choice.mainMenuScene = scene;
         choice.mainCanvas = scene.mainCanvas;
 
-        // Rows 0-2 (mode, length, tutorial) each have a "<" and a ">" button.
+        // Rows 0-2: mode, length, tutorial.
         var setup = Node("ModeSetup", canvas, typeof(Image));
         setup.SetActive(false);
         var options = Node("ModeOptions", setup.transform);
         var mode = choice.modeSetupMenu = setup.AddComponent<ModeSetupMenu>();
-        mode.menu = Rows(options, null);
-        for (int row = 0; row < 3; row++)
-        {
-            AddButton(mode.menu, row, options.transform, mode.OnLeft);
-            AddButton(mode.menu, row, options.transform, mode.OnRight);
-        }
+        mode.menu = Arrows(options, mode.OnLeft, mode.OnRight);
         AddButton(mode.menu, 3, options.transform, mode.StartGame);
         AddButton(mode.menu, 4, options.transform, mode.Back);
         mode.modeTypeText = Text("ModeType", options.transform);
@@ -47,19 +42,15 @@ public static partial class Program
         mode.mainCanvas = scene.mainCanvas;
         mode.sessionChoiceMenu = choice;
 
-        // Rows 0-2 (ship, gold, upkeep) each have a "<" and a ">" button.
+        // Rows 0-2: ship, gold, upkeep.
         var sandboxPage = Node("SandboxSetup", canvas, typeof(Image));
         sandboxPage.SetActive(false);
         var rules = Node("SandboxOptions", sandboxPage.transform);
         var sandbox = mode.sandboxMenu = sandboxPage.AddComponent<SandboxSetupMenu>();
-        sandbox.menu = Rows(rules, null);
-        for (int row = 0; row < 3; row++)
-        {
-            AddButton(sandbox.menu, row, rules.transform, sandbox.OnLeft);
-            AddButton(sandbox.menu, row, rules.transform, sandbox.OnRight);
-        }
-        sandbox.priceToggle = Toggle(sandbox.menu, "VaryingPrices", on => sandbox.OnStablePricesToggle());
-        sandbox.freeFFToggle = Toggle(sandbox.menu, "FreeFastForward", on => sandbox.OnFFToggle());
+        sandbox.menu = Arrows(rules, sandbox.OnLeft, sandbox.OnRight);
+        TextMeshProUGUI label;
+        sandbox.priceToggle = Toggle(sandbox.menu, "VaryingPrices", on => sandbox.OnStablePricesToggle(), out label);
+        sandbox.freeFFToggle = Toggle(sandbox.menu, "FreeFastForward", on => sandbox.OnFFToggle(), out label);
         AddButton(sandbox.menu, 5, rules.transform, sandbox.ConfirmStart);
         AddButton(sandbox.menu, 6, rules.transform, sandbox.Cancel);
         sandbox.shipText = Text("Ship", rules.transform);
@@ -78,10 +69,8 @@ public static partial class Program
         hub.SetActive(false);
         var settings = hub.AddComponent<SettingsMenu>();
         var rows = settings.menu = Rows(Node("SettingsList", hub.transform), null);
-        settings.soundVolumeSlider = Slider(rows, "SoundVolume", 1f, v => settings.ChangeSoundVolume());
-        settings.soundVolumeText = Text("Text", settings.soundVolumeSlider.transform);
-        settings.musicVolumeSlider = Slider(rows, "MusicVolume", 1f, v => settings.ChangeMusicVolume());
-        settings.musicVolumeText = Text("Text", settings.musicVolumeSlider.transform);
+        settings.soundVolumeSlider = Slider(rows, "SoundVolume", 1f, v => settings.ChangeSoundVolume(), out settings.soundVolumeText);
+        settings.musicVolumeSlider = Slider(rows, "MusicVolume", 1f, v => settings.ChangeMusicVolume(), out settings.musicVolumeText);
         AddButton(rows, 2, rows.transform, settings.OpenGameSettings);
         AddButton(rows, 3, rows.transform, settings.OpenGraphicSettings);
         AddButton(rows, 4, rows.transform, settings.Close);
@@ -90,53 +79,58 @@ public static partial class Program
         gamePage.SetActive(false);
         var game = settings.gameSettingsMenu = gamePage.AddComponent<GameSettingsMenu>();
         rows = game.menu = Rows(Node("GameSettingsList", gamePage.transform), null);
-        game.upgradeDisplayToggle = Toggle(rows, "UpgradeCosts", on => game.ChangeUpgradeInfoDisplay());
-        game.upgradeDisplayText = Text("Text", game.upgradeDisplayToggle.transform);
-        game.dockingAnimToggle = Toggle(rows, "DockingAnimation", on => game.ChangeDockingAnim());
-        game.dockingText = Text("Text", game.dockingAnimToggle.transform);
-        game.mousewheelSensitivitySlider = Slider(rows, "MouseWheel", 10f, v => game.ChangeMouseWheelSensitivity());
-        game.mouseWheelText = Text("Text", game.mousewheelSensitivitySlider.transform);
-        game.islandViewSensitivitySlider = Slider(rows, "IslandScroll", 10f, v => game.ChangeIslandScrollSensitivity());
-        game.islandSensitivityText = Text("Text", game.islandViewSensitivitySlider.transform);
-        game.showWeeklySummaryToggle = Toggle(rows, "WeeklySummary", on => game.ChangeWeeklyStatus());
-        game.weeklySummaryText = Text("Text", game.showWeeklySummaryToggle.transform);
-        game.fixedIslandScrollToggle = Toggle(rows, "FixedIslandScroll", on => game.ChangeFixedScrollToggle());
-        game.fixedIslandScrollText = Text("Text", game.fixedIslandScrollToggle.transform);
+        game.upgradeDisplayToggle = Toggle(rows, "UpgradeCosts", on => game.ChangeUpgradeInfoDisplay(), out game.upgradeDisplayText);
+        game.dockingAnimToggle = Toggle(rows, "DockingAnimation", on => game.ChangeDockingAnim(), out game.dockingText);
+        game.mousewheelSensitivitySlider = Slider(rows, "MouseWheel", 10f, v => game.ChangeMouseWheelSensitivity(), out game.mouseWheelText);
+        game.islandViewSensitivitySlider = Slider(rows, "IslandScroll", 10f, v => game.ChangeIslandScrollSensitivity(), out game.islandSensitivityText);
+        game.showWeeklySummaryToggle = Toggle(rows, "WeeklySummary", on => game.ChangeWeeklyStatus(), out game.weeklySummaryText);
+        game.fixedIslandScrollToggle = Toggle(rows, "FixedIslandScroll", on => game.ChangeFixedScrollToggle(), out game.fixedIslandScrollText);
         AddButton(rows, rows.rows.Length, rows.transform, game.Close);
 
         var graphicsPage = Node("GraphicSettings", canvas, typeof(Image));
         graphicsPage.SetActive(false);
         var graphics = settings.graphicSettingsMenu = graphicsPage.AddComponent<GraphicSettingsMenu>();
         rows = graphics.menu = Rows(Node("GraphicSettingsList", graphicsPage.transform), null);
-        graphics.resolutionSlider = Slider(rows, "Resolution", 1f, v => graphics.ChangeResolution());
-        graphics.selectedResolutionText = Text("Text", graphics.resolutionSlider.transform);
+        graphics.resolutionSlider = Slider(rows, "Resolution", 1f, v => graphics.ChangeResolution(), out graphics.selectedResolutionText);
         graphics.resolutionButton = AddButton(rows, rows.rows.Length, rows.transform, graphics.ApplyResolution);
-        graphics.displaySlider = Slider(rows, "Display", 1f, v => graphics.ChangeDisplay());
-        graphics.selectedDisplayText = Text("Text", graphics.displaySlider.transform);
+        graphics.displaySlider = Slider(rows, "Display", 1f, v => graphics.ChangeDisplay(), out graphics.selectedDisplayText);
         AddButton(rows, rows.rows.Length, rows.transform, graphics.ApplyMonitor);
-        graphics.framerateCapSlider = Slider(rows, "FramerateCap", 1f, v => graphics.ChangeFramerateCap());
-        graphics.selectedFramerateCapText = Text("Text", graphics.framerateCapSlider.transform);
+        graphics.framerateCapSlider = Slider(rows, "FramerateCap", 1f, v => graphics.ChangeFramerateCap(), out graphics.selectedFramerateCapText);
         AddButton(rows, rows.rows.Length, rows.transform, graphics.ToggleFullscreen);
-        graphics.disableCustomCursorSlider = Slider(rows, "HardwareCursor", 1f, v => graphics.ChangeCustomCursor());
-        graphics.customCursorText = Text("Text", graphics.disableCustomCursorSlider.transform);
+        graphics.disableCustomCursorSlider = Slider(rows, "HardwareCursor", 1f, v => graphics.ChangeCustomCursor(), out graphics.customCursorText);
         AddButton(rows, rows.rows.Length, rows.transform, graphics.Close);
         return settings;
     }
 
-    static Slider Slider(GamepadMultiRowMenu rows, string name, float maxValue, UnityAction<float> changed)
+    // A menu on `options` whose rows 0-2 each have a "<" and a ">" button.
+    static GamepadMultiRowMenu Arrows(GameObject options, UnityAction left, UnityAction right)
+    {
+        var menu = Rows(options, null);
+        for (int row = 0; row < 3; row++)
+        {
+            AddButton(menu, row, options.transform, left);
+            AddButton(menu, row, options.transform, right);
+        }
+        return menu;
+    }
+
+    // A slider in a row of its own, with its label.
+    static Slider Slider(GamepadMultiRowMenu rows, string name, float maxValue, UnityAction<float> changed, out TextMeshProUGUI label)
     {
         var slider = Node(name, rows.transform, typeof(Slider)).GetComponent<Slider>();
         slider.maxValue = maxValue;
         EngineHost.AddPersistentListener(slider.onValueChanged, changed);
         rows.Add(slider, rows.rows.Length);
+        label = Text("Text", slider.transform);
         return slider;
     }
 
-    static Toggle Toggle(GamepadMultiRowMenu rows, string name, UnityAction<bool> changed)
+    static Toggle Toggle(GamepadMultiRowMenu rows, string name, UnityAction<bool> changed, out TextMeshProUGUI label)
     {
         var toggle = Node(name, rows.transform, typeof(Toggle)).GetComponent<Toggle>();
         EngineHost.AddPersistentListener(toggle.onValueChanged, changed);
         rows.Add(toggle, rows.rows.Length);
+        label = Text("Text", toggle.transform);
         return toggle;
     }
 

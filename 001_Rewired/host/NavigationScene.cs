@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Program;
 
 public static class NavigationScene
 {
@@ -32,26 +33,16 @@ public static class NavigationScene
         controls.mapWindow = Map(ui, canvas);
 
         var week = controls.newWeekDisplay = Inactive<NewWeekDisplay>("NewWeekDisplay", ui, typeof(Image));
-        week.menu = Program.Rows(Program.Node("Menu", week.transform), null, week.Close);
+        week.menu = Rows(Node("Menu", week.transform), null, week.Close);
         Fill(week);
-        var pause = controls.pauseMenu = Inactive<PauseMenu>("PauseMenu", ui, typeof(Image));
-        pause.canvas = canvas;
-        pause.menu = Program.Rows(Program.Node("PauseButtons", pause.transform), null, pause.Continue, pause.OpenSettings, pause.Quit);
-        pause.settingsMenu = Program.BuildSettingsMenu(ui);
         var info = controls.shipInfoMenu = Fill(Inactive<ShipInfoMenu>("ShipInfo", ui, typeof(Image)));
-        info.menu = Program.Rows(info.menuContainer.gameObject, null, info.Close);
-        info.statsDisplay = Fill(Program.Node("Stats", info.menuContainer, typeof(ShipStatsDisplay)).GetComponent<ShipStatsDisplay>());
+        info.menu = Rows(info.menuContainer.gameObject, null, info.Close);
+        info.statsDisplay = Fill(Node("Stats", info.menuContainer, typeof(ShipStatsDisplay)).GetComponent<ShipStatsDisplay>());
 
         controls.priceComparer = PriceTable.Build(ui);
-        var bar = controls.bottomActionMenu = Inactive<BottomActionMenu>("BottomBar", ui);
-        bar.bottomMenu = Program.Rows(Program.Node("BottomMenu", bar.transform), null);
-        foreach (var field in typeof(BottomActionMenu).GetFields())
-            if (field.FieldType == typeof(Button))
-                field.SetValue(bar, Program.Node(field.Name, bar.bottomMenu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>());
-        EngineHost.AddPersistentListener(bar.pauseButton.onClick, pause.Show);
+        var bar = controls.bottomActionMenu = IslandScene.BottomBar(ui, canvas, out controls.pauseMenu);
         EngineHost.AddPersistentListener(bar.addCaravanButton.onClick, controls.mapWindow.StartUnusedCaravan);
         EngineHost.AddPersistentListener(bar.priceTableButton.onClick, controls.OpenPriceComparer);
-        Fill(bar);
         // A week's upkeep can leave the player broke here: the defeat (or the bank's bailout) shows.
         Progress.Goals(canvas);
         foreach (var panel in new Component[] { info, bar, controls })
@@ -68,33 +59,22 @@ public static class NavigationScene
     {
         var canvas = Canvas();
         var scene = Inactive<EventScene>("EventScene", null);
-        var shipTypes = (ShipData.SHIP_TYPE[])Enum.GetValues(typeof(ShipData.SHIP_TYPE));
-        scene.possibleDockingShips = Array.ConvertAll(shipTypes, type => new EventScene.DockingShipSelector { dockingShipType = type,
-            dockingShipPrefab = EngineHost.NewPrefab("Ship" + type, typeof(SpriteRenderer), typeof(ParticleSystem), typeof(Docking)) });
-        foreach (var selector in scene.possibleDockingShips)
-        {
-            selector.dockingShipPrefab.GetComponent<SpriteRenderer>().sprite = Sprite();
-            selector.dockingShipPrefab.GetComponent<Docking>().ps = selector.dockingShipPrefab.GetComponent<ParticleSystem>();
-            selector.dockingShipPrefab.GetComponent<Docking>().flightTime = 2f;
-        }
+        scene.possibleDockingShips = IslandScene.DockingShips();
         scene.backgrounds = scene.cloudLayers = new ParallaxBackground[0];
-        scene.giantCloudLayers = Program.Node("GiantClouds", null);
-        scene.staticBackground = Program.Node("Background", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        scene.giantCloudLayers = Node("GiantClouds", null);
+        scene.staticBackground = Node("Background", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         Fill(scene);
 
-        var dialog = scene.tutorialIntroMenu = Fill(Inactive<IntroDialogMenu>("IntroDialog", canvas.transform, typeof(Image)));
-        dialog.choiceMenu = Program.Rows(Program.Node("Choice", dialog.transform), null, dialog.Close);
-        dialog.closeButton = dialog.choiceMenu.GetButtonObject(0, 0);
-        dialog.charPortrait = Fill(Program.Node("Portrait", dialog.transform, typeof(CharacterPortrait)).GetComponent<CharacterPortrait>());
+        scene.tutorialIntroMenu = IslandScene.IntroDialog(canvas.transform);
 
         var battle = scene.octoBattle = Fill(Inactive<OctoBattle>("OctoBattle", canvas.transform));
-        battle.battlePanel = Program.Node("BattlePanel", battle.transform);
+        battle.battlePanel = Node("BattlePanel", battle.transform);
         battle.battlePanel.SetActive(false);
         battle.attackButton = Button(battle.battlePanel.transform, battle.PlayerAttack);
         var octopus = battle.octopus = Inactive<Octopus>("Octopus", null, typeof(SpriteRenderer));
         foreach (var field in typeof(Octopus).GetFields())
-            field.SetValue(octopus, field.FieldType == typeof(GameObject) ? Program.Node(field.Name, octopus.transform)
-                : (object)Animation(Program.Node(field.Name, octopus.transform, typeof(SpriteRenderer)).AddComponent<BasicAnimation>()));
+            field.SetValue(octopus, field.FieldType == typeof(GameObject) ? Node(field.Name, octopus.transform)
+                : (object)IslandScene.Animation(field.Name, octopus.transform));
         octopus.defeatedEyes.SetActive(false);
         octopus.defaultAnimation.enabled = true;
         foreach (var part in new Component[] { octopus, battle, scene })
@@ -114,19 +94,19 @@ public static class NavigationScene
         ((RectTransform)window.transform).anchorMin = Vector2.zero;
         ((RectTransform)window.transform).anchorMax = Vector2.one;
         ((RectTransform)window.transform).sizeDelta = Vector2.zero;
-        window.mapWindow = (RectTransform)Program.Node("Window", window.transform).transform;
-        var plane = window.mapDisplay = (RectTransform)Program.Node("Map", window.mapWindow).transform;
-        window.tileContainer = (RectTransform)Program.Node("Tiles", plane).transform;
-        window.fogOfWar = Program.Node("Fog", plane).AddComponent<FogOfWar>();
-        window.mapPointContainer = Program.Node("Islands", Program.Node("Scaler", plane).transform);
+        window.mapWindow = (RectTransform)Node("Window", window.transform).transform;
+        var plane = window.mapDisplay = (RectTransform)Node("Map", window.mapWindow).transform;
+        window.tileContainer = (RectTransform)Node("Tiles", plane).transform;
+        window.fogOfWar = Node("Fog", plane).AddComponent<FogOfWar>();
+        window.mapPointContainer = Node("Islands", Node("Scaler", plane).transform);
         foreach (var field in typeof(MapWindow).GetFields())
             if (field.FieldType == typeof(RectTransform) && field.GetValue(window) == null)
-                field.SetValue(window, Program.Node(field.Name, plane).transform);
+                field.SetValue(window, Node(field.Name, plane).transform);
             else if (field.FieldType == typeof(GameObject) && field.GetValue(window) == null)
                 field.SetValue(window, field.Name.EndsWith("Prefab") || field.Name.EndsWith("Appearance") || field.Name == "mapPoint"
-                    ? EngineHost.NewPrefab(field.Name, typeof(RectTransform), typeof(Image)) : Program.Node(field.Name, plane, typeof(Image), typeof(Button)));
+                    ? EngineHost.NewPrefab(field.Name, typeof(RectTransform), typeof(Image)) : Node(field.Name, plane, typeof(Image), typeof(Button)));
             else if ((field.FieldType == typeof(Image) || field.FieldType == typeof(Button)) && field.GetValue(window) == null)
-                field.SetValue(window, Program.Node(field.Name, plane, typeof(Image), field.FieldType == typeof(Button) ? typeof(Button) : typeof(RectTransform))
+                field.SetValue(window, Node(field.Name, plane, typeof(Image), field.FieldType == typeof(Button) ? typeof(Button) : typeof(RectTransform))
                     .GetComponent(field.FieldType));
         window.visitButton.targetGraphic = window.visitButton.GetComponent<Image>();
         EngineHost.AddPersistentListener(window.quickNavButton.GetComponent<Button>().onClick, window.ShowQuickNavMenu);
@@ -134,15 +114,15 @@ public static class NavigationScene
         window.caravanShipPrefab.AddComponent<CaravanMapShip>();
         var icon = window.mapPoint.AddComponent<MapIcon>();
         icon.icon = window.mapPoint.GetComponent<Image>();
-        icon.nameText = Program.Text("Name", window.mapPoint.transform);
+        icon.nameText = Text("Name", window.mapPoint.transform);
         var area = window.mapPoint.AddComponent<BoxCollider2D>();
         area.isTrigger = true;
         area.size = new Vector2(240, 160);
         var pointer = window.objectivePointerPrefab.AddComponent<ObjectivePointer>();
-        pointer.returnHint = Program.Node("ReturnHint", pointer.transform);
+        pointer.returnHint = Node("ReturnHint", pointer.transform);
         window.caravanPointPrefab.AddComponent<ScalePing>();
         Line(window.caravanLineRendererPrefab, window.caravanPointPrefab);
-        window.playerPathRenderer = Line(Program.Node("PlayerPath", plane), null);
+        window.playerPathRenderer = Line(Node("PlayerPath", plane), null);
         window.islandIcons = Array.ConvertAll((IslandMapStruct.IslandType[])Enum.GetValues(typeof(IslandMapStruct.IslandType)),
             type => new MapWindow.MapPointImage { islandType = type, uiIcon = Sprite() });
         window.tilePrefabs = new GameObject[12];
@@ -161,17 +141,17 @@ public static class NavigationScene
         window.shipImage.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(8, 8);
         window.shipImage.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0f;
         window.shipImage.transform.SetAsLastSibling();
-        window.visitText = Program.Text("Text", window.visitButton.transform);
+        window.visitText = Text("Text", window.visitButton.transform);
         EngineHost.AddPersistentListener(window.visitButton.onClick, window.ConfirmVisit);
-        window.towButtonText = Program.Text("Text", window.towButton.transform);
+        window.towButtonText = Text("Text", window.towButton.transform);
         EngineHost.AddPersistentListener(window.towButton.onClick, window.TowToPort);
         var pressed = window.eventInteractButton.gameObject.AddComponent<EventInteractionButton>();
-        pressed.progressBar = Program.Node("Progress", pressed.transform);
-        pressed.progressBarFill = Program.Node("Fill", pressed.progressBar.transform, typeof(Image)).GetComponent<Image>();
+        pressed.progressBar = Node("Progress", pressed.transform);
+        pressed.progressBarFill = Node("Fill", pressed.progressBar.transform, typeof(Image)).GetComponent<Image>();
         window.eventFactory = Events(plane);
 
-        var card = window.islandInfoDisplay = Fill(Program.Node("IslandInfo", ui, typeof(Image)).AddComponent<IslandDescriptor>());
-        card.hiddenIndicator = Program.Node("Hidden", card.transform);
+        var card = window.islandInfoDisplay = Fill(Node("IslandInfo", ui, typeof(Image)).AddComponent<IslandDescriptor>());
+        card.hiddenIndicator = Node("Hidden", card.transform);
         var costs = Fill(EngineHost.NewPrefab("UpgradeCost", typeof(RectTransform)).AddComponent<ResourceCostDisplays>());
         costs.resourceDescPrefab = Good();
         card.resourceCostPrefab = costs.gameObject;
@@ -180,13 +160,13 @@ public static class NavigationScene
             EngineHost.RegisterResource("buildinginfo/" + Cards[i], Card((string)Cards[i], (Type)Cards[i + 1]));
 
         var route = window.caravanMenu = Fill(Inactive<CaravanMenu>("CaravanMenu", ui, typeof(Image)));
-        route.menu = Program.Rows(Program.Node("RouteButtons", route.transform), null, route.ChooseNextStop, route.NextAction, route.NextDetail,
-            route.RemoveLastStop, route.ToggleRepeat, route.Close);
+        route.menu = Rows(Node("RouteButtons", route.transform), null, route.ChooseNextStop, route.NextAction, route.NextDetail,
+            route.ToggleRepeat, route.Close);
         var nav = window.mapNavMenu = Inactive<MapQuickNavMenu>("QuickNav", ui, typeof(Image));
-        nav.targetParent = (RectTransform)Program.Node("List", nav.transform).transform;
-        nav.menu = Program.Rows(nav.targetParent.gameObject, null);
+        nav.targetParent = (RectTransform)Node("List", nav.transform).transform;
+        nav.menu = Rows(nav.targetParent.gameObject, null);
         nav.navigationPrefab = EngineHost.NewPrefab("NavigationEntry", typeof(RectTransform), typeof(Image), typeof(Button), typeof(MultirowMenuButton));
-        Program.Text("Label", nav.navigationPrefab.transform);
+        Text("Label", nav.navigationPrefab.transform);
         window.towButton.gameObject.SetActive(false);
         window.eventInteractButton.gameObject.SetActive(false);
         return window;
@@ -199,7 +179,7 @@ public static class NavigationScene
     public static ShipFleetMenu Fleet(Transform ui, Canvas canvas)
     {
         var fleet = Fill(Inactive<ShipFleetMenu>("ShipFleet", ui, typeof(Image)));
-        fleet.menu = Program.Rows(fleet.menuContainer.gameObject, null);
+        fleet.menu = Rows(fleet.menuContainer.gameObject, null);
         fleet.closeButton = Button(fleet.menuContainer, fleet.Close).gameObject;
         var entry = Fill(EngineHost.NewPrefab("FleetShip", typeof(RectTransform)).AddComponent<ShipFleetMenuButton>());
         entry.plotRouteButton = Button(entry.transform, entry.OnClickSetRoutes);
@@ -213,24 +193,33 @@ public static class NavigationScene
     }
 
     /// <summary>
-    /// The canvas (inactive) with what every world scene holds besides the host's common objects:
-    /// effects, toasts, ambient sounds and the caravan colours.
+    /// The canvas (inactive) with what every game scene holds besides the host's common objects:
+    /// effects and their hints, toasts, ambient sounds and the caravan colours.
     /// </summary>
     public static Canvas Canvas()
     {
-        Program.Common();
-        Caravans();
-        var canvas = Program.Node("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
+        Common();
+        // The caravan colours and ship sprites (one per office slot) and the coin icons.
+        var lookup = UILookup.instance;
+        lookup.caravanColors = new[] { Color.red, Color.green, Color.blue, Color.yellow, Color.cyan, Color.magenta };
+        lookup.caravanSprites = Array.ConvertAll(lookup.caravanColors, c => Sprite());
+        lookup.goldCoinResource = lookup.ticketResource = Sprite();
+        var canvas = Node("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
         canvas.SetActive(false);
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
-        var effects = Program.Node("Effects", canvas.transform).AddComponent<EffectDirector>();
+        var effects = Fill(Node("Effects", canvas.transform).AddComponent<EffectDirector>());
+        effects.errorHintPrefab = Prefab<BasicHint>("ErrorHint").gameObject;
+        var costHint = Prefab<ResourceCostHint>("CostHint", typeof(BasicHint));
+        costHint.resourceDescPrefab = Prefab<InfoDayDisplay>("CostRow", typeof(TextMeshProUGUI)).gameObject;
+        Fill(costHint.GetComponent<BasicHint>());
+        effects.resourceCostHintPrefab = costHint.gameObject;
+        effects.flyingTextPrefab = Prefab<FlyUpText>("FlyingText").gameObject;
+        effects.waterPrefab = Prefab<FeedingApple>("Water").gameObject;
+        effects.uiBurstParticlePrefabNoGlow = Prefab<BurstParticle>("Burst").gameObject;
         foreach (var field in typeof(EffectDirector).GetFields())
-            if (field.FieldType == typeof(GameObject))
-                field.SetValue(effects, field.Name.StartsWith("ui") ? Program.Node(field.Name, canvas.transform)
+            if (field.FieldType == typeof(GameObject) && field.GetValue(effects) == null)
+                field.SetValue(effects, field.Name.StartsWith("ui") ? Node(field.Name, canvas.transform)
                     : EngineHost.NewPrefab(field.Name, typeof(RectTransform), typeof(Image)));
-        effects.uiEffectHolder = (RectTransform)Program.Node("EffectHolder", canvas.transform).transform;
-        Fill(effects.flyingTextPrefab.AddComponent<FlyUpText>());
-        Fill(effects);
         var toast = Inactive<ToastPanel>("Toast", canvas.transform, typeof(Image));
         toast.img = toast.GetComponent<Image>();
         Fill(toast).gameObject.SetActive(true);
@@ -241,20 +230,11 @@ public static class NavigationScene
         return canvas.GetComponent<Canvas>();
     }
 
-    // The caravan colours and ship sprites (one per office slot) and the coin icons of the host's UILookup.
-    public static void Caravans()
-    {
-        var lookup = UnityEngine.Object.FindObjectOfType<UILookup>();
-        lookup.caravanColors = new[] { Color.red, Color.green, Color.blue, Color.yellow, Color.cyan, Color.magenta };
-        lookup.caravanSprites = Array.ConvertAll(lookup.caravanColors, c => Sprite());
-        lookup.goldCoinResource = lookup.ticketResource = Sprite();
-    }
-
     // Random events: a storm (batteries for a lightning catcher), a wind gust, a goods crate and a
     // scrap crate (repairs a module).
     static EventFactory Events(Transform plane)
     {
-        var factory = Program.Node("Events", plane).AddComponent<EventFactory>();
+        var factory = Node("Events", plane).AddComponent<EventFactory>();
         var storm = Event<StormEvent>("Storm");
         storm.minCharge = 2;
         storm.maxCharge = 4;
@@ -291,18 +271,18 @@ public static class NavigationScene
         var card = EngineHost.NewPrefab(name, typeof(RectTransform), typeof(Image));
         if (display == null)
         {
-            Program.Text("Text", card.transform);
+            Text("Text", card.transform);
             return card;
         }
         var c = Fill((Component)card.AddComponent(display));
         foreach (var field in display.GetFields())
             if (field.FieldType == typeof(GameObject))
-                field.SetValue(c, field.Name.EndsWith("Prefab") ? Good() : Program.Node(field.Name, card.transform));
+                field.SetValue(c, field.Name.EndsWith("Prefab") ? Good() : Node(field.Name, card.transform));
             else if (field.FieldType == typeof(GameObject[]))
-                field.SetValue(c, Array.ConvertAll(new int[InGameTimer.DAYS_IN_A_WEEK], i => Program.Node(field.Name, card.transform)));
+                field.SetValue(c, Array.ConvertAll(new int[InGameTimer.DAYS_IN_A_WEEK], i => Node(field.Name, card.transform)));
             else if (field.FieldType == typeof(ResourceCostDisplays))
             {
-                var rc = Fill(Program.Node("Costs", card.transform).AddComponent<ResourceCostDisplays>());
+                var rc = Fill(Node("Costs", card.transform).AddComponent<ResourceCostDisplays>());
                 rc.resourceDescPrefab = Good();
                 field.SetValue(c, rc);
             }
@@ -314,7 +294,7 @@ public static class NavigationScene
     {
         var good = EngineHost.NewPrefab("Good", typeof(RectTransform), typeof(Image), typeof(InfoDayDisplay));
         good.GetComponent<InfoDayDisplay>().resourceImage = good.GetComponent<Image>();
-        Program.Text("Amount", good.transform);
+        Text("Amount", good.transform);
         return good;
     }
 
@@ -333,49 +313,8 @@ public static class NavigationScene
 
     static Button Button(Transform parent, UnityEngine.Events.UnityAction click)
     {
-        var button = Program.Node(click.Method.Name, parent, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
+        var button = Node(click.Method.Name, parent, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
         EngineHost.AddPersistentListener(button.onClick, click);
         return button;
-    }
-
-    static BasicAnimation Animation(BasicAnimation animation)
-    {
-        animation.animTime = 0.2f;
-        animation.animationParts = new[] { Sprite() };
-        animation.enabled = false;
-        return animation;
-    }
-
-    static Sprite Sprite()
-    {
-        return UnityEngine.Sprite.Create(new Texture2D(32, 32), new Rect(0, 0, 32, 32), new Vector2(0.5f, 0.5f));
-    }
-
-    static T Inactive<T>(string name, Transform parent, params Type[] more) where T : Component
-    {
-        var go = Program.Node(name, parent, more);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    // Gives each empty text, image, rect, sprite or sprite list field of c a child or blank art, as
-    // the scene's hierarchy does.
-    static T Fill<T>(T c) where T : Component
-    {
-        foreach (var field in c.GetType().GetFields())
-        {
-            Type type = field.FieldType;
-            if (field.IsStatic || field.GetValue(c) != null)
-                continue;
-            if (type == typeof(TextMeshProUGUI) || type == typeof(Image) || type == typeof(RawImage))
-                field.SetValue(c, Program.Node(field.Name, c.transform, type).GetComponent(type));
-            else if (type == typeof(RectTransform) || type == typeof(Transform))
-                field.SetValue(c, Program.Node(field.Name, c.transform).transform);
-            else if (type == typeof(Sprite))
-                field.SetValue(c, Sprite());
-            else if (type == typeof(Sprite[]))
-                field.SetValue(c, new[] { Sprite() });
-        }
-        return c;
     }
 }

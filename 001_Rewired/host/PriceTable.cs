@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static Program;
 
 public static class PriceTable
 {
@@ -13,15 +14,15 @@ public static class PriceTable
     /// </summary>
     public static PriceComparer Build(Transform ui)
     {
-        var table = Program.Node("PriceComparer", ui, typeof(Image));
+        var table = Node("PriceComparer", ui, typeof(Image));
         table.SetActive(false);
         var comparer = table.AddComponent<PriceComparer>();
-        comparer.menu = Program.Rows(Program.Node("Table", table.transform), null);
+        comparer.menu = Rows(Node("Table", table.transform), null);
         comparer.cityNamePrefab = Prefab("CityName", typeof(Image), typeof(Button), typeof(EventTrigger));
-        Program.Text("Name", comparer.cityNamePrefab.transform);
+        Text("Name", comparer.cityNamePrefab.transform);
         comparer.cityDistancePrefab = Prefab("Distance", typeof(TextMeshProUGUI));
         comparer.resourceIconPrefab = Prefab("ResourceIcon", typeof(Image), typeof(Button));
-        Program.Node("Icon", comparer.resourceIconPrefab.transform, typeof(Image));
+        Node("Icon", comparer.resourceIconPrefab.transform, typeof(Image));
         comparer.priceInfoPrefab = Prefab("Price", typeof(Image));
         comparer.dayInfoPrefab = Prefab("Day", typeof(Image));
         comparer.missingResourceIconPrefab = Prefab("MissingResource", typeof(Image));
@@ -29,11 +30,11 @@ public static class PriceTable
         comparer.darkBackgroundPrefab = Prefab("DarkStripe", typeof(Image));
         comparer.overlayRowPrefab = Prefab("RowOverlay", typeof(Image));
         comparer.lineBackgroundPrefab = Prefab("Row");
-        comparer.rightPanel = (RectTransform)Program.Node("RightPanel", table.transform).transform;
-        comparer.bottomPanel = (RectTransform)Program.Node("BottomPanel", table.transform).transform;
-        comparer.iconRow = (RectTransform)Program.Node("Goods", table.transform).transform;
-        comparer.scrollableRect = Program.Node("Scroll", table.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
-        comparer.overlay = (RectTransform)Program.Node("Towns", comparer.scrollableRect.transform).transform;
+        comparer.rightPanel = (RectTransform)Node("RightPanel", table.transform).transform;
+        comparer.bottomPanel = (RectTransform)Node("BottomPanel", table.transform).transform;
+        comparer.iconRow = (RectTransform)Node("Goods", table.transform).transform;
+        comparer.scrollableRect = Node("Scroll", table.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+        comparer.overlay = (RectTransform)Node("Towns", comparer.scrollableRect.transform).transform;
         comparer.daySprites = new Sprite[InGameTimer.DAYS_IN_A_WEEK];
         for (int i = 0; i < comparer.daySprites.Length; i++)
             comparer.daySprites[i] = Art("day" + i);
@@ -42,9 +43,9 @@ public static class PriceTable
             comparer.priceSprites[i] = Art("price" + i);
         comparer.itemNotAvailableSprite = Art("not_sold");
         comparer.sortButtons = new List<Button>();
-        comparer.sortByDistanceButton = Program.Node("SortByDistance", table.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+        comparer.sortByDistanceButton = Node("SortByDistance", table.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
         EngineHost.AddPersistentListener(comparer.sortByDistanceButton.onClick, comparer.sortByDistance);
-        var close = Program.Node("Close", table.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+        var close = Node("Close", table.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
         EngineHost.AddPersistentListener(close.onClick, comparer.CloseNoCb);
         return comparer;
     }
@@ -59,7 +60,7 @@ public static class PriceTable
 
     static Sprite Art(string name)
     {
-        var sprite = Sprite.Create(new Texture2D(16, 16), new Rect(0, 0, 16, 16), new Vector2(0.5f, 0.5f));
+        var sprite = Sprite(16, 16);
         sprite.name = name;
         return sprite;
     }

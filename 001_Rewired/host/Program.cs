@@ -161,24 +161,19 @@ public static partial class Program
         canvas.SetActive(false);
         var scene = canvas.AddComponent<MainMenuScene>();
         scene.mainCanvas = canvas.GetComponent<Canvas>();
-        scene.languageText = Node("LanguageText", canvas.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        scene.languageText = Text("LanguageText", canvas.transform);
         scene.verticalAdjustableElements = new SamePositionRandomFloat[3];
         for (int i = 0; i < 3; i++)
             scene.verticalAdjustableElements[i] = Node("Decor" + i, canvas.transform, typeof(SamePositionRandomFloat)).GetComponent<SamePositionRandomFloat>();
         scene.languageMenu = LanguageMenu(canvas.transform);
 
-        var modal = Node("ModalMenu", canvas.transform, typeof(Image));
-        var modalMenu = modal.AddComponent<ModalMenu>();
-        modalMenu.menu = Rows(Node("Dialog", modal.transform), null, modalMenu.PressLeft, modalMenu.PressRight);
-        modalMenu.message = Node("Message", modal.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        modalMenu.leftLabel = modalMenu.menu.GetButtonObject(0, 0).AddComponent<TextMeshProUGUI>();
-        modalMenu.rightLabel = modalMenu.menu.GetButtonObject(0, 1).AddComponent<TextMeshProUGUI>();
+        Modal(canvas.transform);
 
         var credits = Node("Credits", canvas.transform, typeof(Image));
         credits.SetActive(false);
         var creditsMenu = credits.AddComponent<CreditsMenu>();
         creditsMenu.creditMenu = Rows(Node("CreditsList", credits.transform), null, creditsMenu.Close);
-        creditsMenu.creditsText = Node("CreditsText", creditsMenu.creditMenu.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        creditsMenu.creditsText = Text("CreditsText", creditsMenu.creditMenu.transform);
 
         var mainMenu = Node("MainMenu", canvas.transform, typeof(Image));
         mainMenu.SetActive(false);
@@ -211,6 +206,17 @@ public static partial class Program
         return button;
     }
 
+    // The confirm dialog: its message over a left and a right button.
+    public static ModalMenu Modal(Transform parent)
+    {
+        var modal = Node("ModalMenu", parent, typeof(Image)).AddComponent<ModalMenu>();
+        modal.menu = Rows(Node("Dialog", modal.transform), null, modal.PressLeft, modal.PressRight);
+        modal.message = Text("Message", modal.transform);
+        modal.leftLabel = modal.menu.GetButtonObject(0, 0).AddComponent<TextMeshProUGUI>();
+        modal.rightLabel = modal.menu.GetButtonObject(0, 1).AddComponent<TextMeshProUGUI>();
+        return modal;
+    }
+
     public static GameObject Node(string name, Transform parent, params Type[] components)
     {
         var go = new GameObject(name, typeof(RectTransform));
@@ -219,5 +225,47 @@ public static partial class Program
         foreach (var type in components)
             go.AddComponent(type);
         return go;
+    }
+
+    public static T Inactive<T>(string name, Transform parent, params Type[] more) where T : Component
+    {
+        var go = Node(name, parent, more);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    // A prefab holding T (after the other components), with its text and image fields filled.
+    public static T Prefab<T>(string name, params Type[] more) where T : Component
+    {
+        var go = EngineHost.NewPrefab(name, typeof(RectTransform));
+        foreach (var type in more)
+            go.AddComponent(type);
+        return Fill(go.AddComponent<T>());
+    }
+
+    public static Sprite Sprite(int width = 32, int height = 32)
+    {
+        return UnityEngine.Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+    }
+
+    // Gives each empty text, image, slider or rect field of c a child holding one, and its sprite
+    // fields blank art, as the scene's hierarchy does.
+    public static T Fill<T>(T c) where T : Component
+    {
+        foreach (var field in c.GetType().GetFields())
+        {
+            Type type = field.FieldType;
+            if (field.IsStatic || field.GetValue(c) != null)
+                continue;
+            if (type == typeof(TextMeshProUGUI) || type == typeof(Image) || type == typeof(RawImage) || type == typeof(Slider))
+                field.SetValue(c, Node(field.Name, c.transform, type).GetComponent(type));
+            else if (type == typeof(RectTransform) || type == typeof(Transform))
+                field.SetValue(c, Node(field.Name, c.transform).transform);
+            else if (type == typeof(Sprite))
+                field.SetValue(c, Sprite(16, 16));
+            else if (type == typeof(Sprite[]))
+                field.SetValue(c, new[] { Sprite(16, 16) });
+        }
+        return c;
     }
 }

@@ -94,17 +94,6 @@ public class CaravanMenu : MonoBehaviour
         RefreshRoute();
     }
 
-    public void RemoveLastStop()
-    {
-        ShipRoute route = caravan.activeCaravanRoute;
-        if (route.routePoints.Count > 0)
-        {
-            route.routePoints.RemoveAt(route.routePoints.Count - 1);
-            route.currentPointTarget = Mathf.Min(route.currentPointTarget, route.routePoints.Count);
-            RouteChanged();
-        }
-    }
-
     public void ToggleRepeat()
     {
         caravan.activeCaravanRoute.repeating = !caravan.activeCaravanRoute.repeating;

@@ -170,7 +170,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
     {
         Market market = islandRenderer.islandList[tileId].GetComponent<Market>();
         sceneControls.sceneFlags[MarketProcessor.TRADE_FLAG] = true;
-        sceneControls.containerControls.ViewExchange(Profile.getInstance().activeSession.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage"), market.resourceContainer, TranslationHandler.Translate("ixnenex_market"), null, () => SetMarketPrice(market, tileId, 0));
+        sceneControls.containerControls.ViewExchange(Profile.getInstance().activeSession.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage_alternative"), market.resourceContainer, TranslationHandler.Translate("ixnenex_market"), null, () => SetMarketPrice(market, tileId, 0));
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         GameSession session = Profile.getInstance().activeSession;
         TradePostTileStruct post = session.currentMap.islands[session.islandId].tiles[tileId] as TradePostTileStruct;
         session.priceDiscovery.Discover(post);
-        sceneControls.containerControls.ViewExchange(session.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage"), post.tileItems, TranslationHandler.Translate("ixnenex_tradepost"), (ResourceContainer from, ResourceContainer to, int slot) => {
+        sceneControls.containerControls.ViewExchange(session.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage_alternative"), post.tileItems, TranslationHandler.Translate("ixnenex_tradepost"), (ResourceContainer from, ResourceContainer to, int slot) => {
             string key = from.GetItemAt(slot).key;
             int price = post.getPrice(key);
             if (price <= 0)
@@ -270,7 +270,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
     public void OpenDonation(ResourceContainer donation, int icon)
     {
         GameSession session = Profile.getInstance().activeSession;
-        sceneControls.containerControls.ViewExchange(session.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage"), donation, TranslationHandler.Translate("donate_goods"), null, () => {
+        sceneControls.containerControls.ViewExchange(session.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage_alternative"), donation, TranslationHandler.Translate("donate_goods"), null, () => {
             string factionKey = session.currentMap.islands[session.islandId].GetFirstTileWithType("ixnenex_tradeguild").getFactionKey();
             if (donation.IsEmpty() || !session.currentMap.factions.availableFactions.ContainsKey(factionKey))
             {
@@ -294,7 +294,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
     {
         GameSession session = Profile.getInstance().activeSession;
         ResourceContainer hold = session.getPlayerShip().mainShipContainer;
-        sceneControls.containerControls.ViewExchange(hold, TranslationHandler.Translate("ship_storage"), stock, TranslationHandler.Translate(session.currentMap.islands[session.islandId].tiles[tileId].buildingType), (ResourceContainer from, ResourceContainer to, int slot) => {
+        sceneControls.containerControls.ViewExchange(hold, TranslationHandler.Translate("ship_storage_alternative"), stock, TranslationHandler.Translate(session.currentMap.islands[session.islandId].tiles[tileId].buildingType), (ResourceContainer from, ResourceContainer to, int slot) => {
             string key = from.GetItemAt(slot).key;
             if (from != stock || !costs.ContainsKey(key) || !ResourceCostHint.CanAfford(costs[key], session.resources, hold) || !to.CanAddItem(key, 1, ResourceLoader.GetMaxStackSize(key)))
             {
@@ -309,7 +309,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
 
     public void OpenStorage(ResourceContainer storage, int icon)
     {
-        sceneControls.containerControls.ViewExchange(Profile.getInstance().activeSession.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage"), storage, TranslationHandler.Translate("storage"), null, null);
+        sceneControls.containerControls.ViewExchange(Profile.getInstance().activeSession.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage_alternative"), storage, TranslationHandler.Translate(IslandTileStruct.STORAGE_IDENTIFICATOR), null, null);
     }
 
     /// <summary>

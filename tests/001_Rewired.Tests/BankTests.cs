@@ -1,37 +1,25 @@
 // Job 18: the bank: invest, daily interest, withdraw, repay a debt; the bailout is in DayTests.
-using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class BankTests
 {
-    static int Gold(GameSession s) { return s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD); }
-
-    static System.Collections.Generic.List<string> Rows(BuildingInteractionMenu menu)
-    {
-        return TestScene.Rows<BuildingOptionUI>(menu).Select(o => o.caption.text)
-            .Concat(menu.otherElements.Where(o => o.activeSelf).Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text)).ToList();
-    }
-
     [Fact]
     public void HalfTheGoldInvestedEarnsAFifthOfTheRateADayAndIsWithdrawnInFull()
     {
         var session = TestScene.Session();
         var island = session.currentMap.getIslandsWithBuilding("ixnenex_bank")[0];
         var bank = (BankTileStruct)island.GetFirstTileWithType("ixnenex_bank");
-        session.resources.ChangeMoneyBy(1001 - Gold(session));
+        session.resources.ChangeMoneyBy(1001 - TestScene.Gold());
         TestScene.Visit(island);
         TestScene.Open("ixnenex_bank");
         TestScene.Choose("invest_fifty_percent");
-        Assert.Equal(501, Gold(session));
+        Assert.Equal(501, TestScene.Gold());
         Assert.Equal(500, bank.investment);
 
         // A day at sea: interest at a fifth of the bank's rate (rolled anew each week); the bank's
         // card on the world map shows the balance.
-        UnityEngine.SceneManagement.SceneManager.LoadScene("NavigationScene");
-        EngineHost.RunFrames(60);
-        var map = NavigationSceneControls.instance.mapWindow;
+        var map = TestScene.Navigation().mapWindow;
         Assert.InRange(bank.interestRate, BankTileStruct.MIN_RATE, BankTileStruct.MAX_RATE);
         double expected = 500 * (1 + (bank.interestRate - 1) / 5);
         map.AdvanceMoveTime(10.5f);
@@ -42,9 +30,9 @@ public class BankTests
         TestScene.Visit(island);
         TestScene.Open("ixnenex_bank");
         var menu = BuildingInteractionMenu.activeMenu;
-        Assert.Equal(new[] { "invest_ten_percent", "invest_fifty_percent", "withdraw_all", "cancel_interaction", "current_investment" }, Rows(menu));
+        Assert.Equal(new[] { "invest_ten_percent", "invest_fifty_percent", "withdraw_all", "cancel_interaction", "current_investment" }, TestScene.Captions());
         TestScene.Choose("withdraw_all");
-        Assert.Equal(501 + Mathf.FloorToInt((float)expected), Gold(session));
+        Assert.Equal(501 + Mathf.FloorToInt((float)expected), TestScene.Gold());
         Assert.InRange(bank.investment, 0, 1);
         Assert.Null(EngineHost.LastException);
     }
@@ -61,21 +49,21 @@ public class BankTests
         // 150 gold, more than 120: the full repayment first, then a fifth of the gold.
         TestScene.Open("ixnenex_bank");
         var menu = BuildingInteractionMenu.activeMenu;
-        Assert.Equal(new[] { "repay_part", "repay_part", "cancel_interaction", "current_money_owed" }, Rows(menu));
+        Assert.Equal(new[] { "repay_part", "repay_part", "cancel_interaction", "current_money_owed" }, TestScene.Captions());
         TestScene.Rows<BuildingOptionUI>(menu)[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         EngineHost.RunFrames(30);
         Assert.Equal(-70, bank.investment);
-        Assert.Equal(120, Gold(session));
+        Assert.Equal(120, TestScene.Gold());
         // 120 gold is more than 1.2 × 70: now the full repayment.
         TestScene.Open("ixnenex_bank");
         TestScene.Rows<BuildingOptionUI>(menu)[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         EngineHost.RunFrames(30);
         Assert.Equal(0, bank.investment);
-        Assert.Equal(50, Gold(session));
+        Assert.Equal(50, TestScene.Gold());
 
-        session.resources.ChangeMoneyBy(10 - Gold(session));
+        session.resources.ChangeMoneyBy(10 - TestScene.Gold());
         TestScene.Open("ixnenex_bank");
-        Assert.Equal(new[] { "cancel_interaction", "need_more_gold" }, Rows(menu));
+        Assert.Equal(new[] { "cancel_interaction", "need_more_gold" }, TestScene.Captions());
         Assert.Null(EngineHost.LastException);
     }
 }

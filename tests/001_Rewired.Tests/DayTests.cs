@@ -2,27 +2,15 @@
 // islands, the weekly upkeep and the bazaar's demand.
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class DayTests
 {
-    static int Gold(GameSession s) { return s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD); }
-
-    // The world map, entered from an island: its start settles a day spent there.
-    static NavigationSceneControls Navigation()
-    {
-        SceneManager.LoadScene("NavigationScene");
-        EngineHost.RunFrames(60);
-        return NavigationSceneControls.instance;
-    }
-
     [Fact]
     public void DaysProduceCraftAndPayThenTheNewWeekChargesUpkeepAfterTheSummary()
     {
         var session = TestScene.Session();
-        var island = session.currentMap.islands.First(i => i.islandType == IslandMapStruct.IslandType.Forest);
-        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var island = TestScene.OwnForest(session);
         var storage = TestScene.Build<StorageTileStruct>(island, "ixnenex_storage");
         TestScene.Build<LumberjackTileStruct>(island, "ixnenex_lumberjack");
         TestScene.Build<LumberMillTileStruct>(island, "ixnenex_lumbermill");
@@ -38,14 +26,14 @@ public class DayTests
         // Half a day sailed, then a day spent on an island: the scene settles it on its start.
         session.timer.Advance(5f);
         session.dailyActionTaken = true;
-        var controls = Navigation();
+        var controls = TestScene.Navigation();
         Assert.False(session.dailyActionTaken);
         Assert.Equal(1, session.timer.day);
         // The woodcutter's log went into storage and the mill sawed it into two planks; the inn
         // served its guests.
         Assert.Equal(0, storage.inventory.CountAmount("res_wood"));
         Assert.Equal(2, storage.inventory.CountAmount("res_lumber"));
-        Assert.Equal(150 + 94, Gold(session));
+        Assert.Equal(150 + 94, TestScene.Gold());
         Assert.Equal(1, inn.trustRating);
 
         // Sailing on to the week's end: the summary lists the upkeep, pauses time once open and
@@ -62,13 +50,13 @@ public class DayTests
         Assert.Equal((-crew).ToString(), week.crewSalaries.text);
         Assert.Equal((-islands).ToString(), week.baseMaintenanceFees.text);
         Assert.Equal((-(crew + upkeep + islands)).ToString(), week.totalExpenses.text);
-        int gold = Gold(session);
+        int gold = TestScene.Gold();
         EngineHost.RunFrames(30);
         Assert.Equal(0f, Time.timeScale);
         week.Close();
         EngineHost.RunFrames(30);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(gold - crew - upkeep - islands, Gold(session));
+        Assert.Equal(gold - crew - upkeep - islands, TestScene.Gold());
         Assert.Equal(supply - Mathf.RoundToInt(supply * 0.15f), session.economy.bazaarSupply["res_wood"]);
         Assert.Null(EngineHost.LastException);
     }
@@ -105,16 +93,16 @@ public class DayTests
         var session = TestScene.Session();
         Profile.getInstance().settings.showWeeklySummary = false;
         var bank = (BankTileStruct)session.currentMap.getIslandsWithBuilding("ixnenex_bank")[0].tiles[0];
-        var controls = Navigation();
+        var controls = TestScene.Navigation();
         var defeat = Object.FindObjectOfType<MajorGameEvents>().defeatMenu;
-        session.resources.ChangeMoneyBy(10 - Gold(session));
+        session.resources.ChangeMoneyBy(10 - TestScene.Gold());
 
         controls.mapWindow.AdvanceMoveTime(50.5f);
         var ship = session.getPlayerShip();
         int owed = 5 * ship.crew + ship.maintenanceCost - 10;
         Assert.False(controls.newWeekDisplay.gameObject.activeSelf);
         // Broke by the upkeep: the bank (not in debt) pays out 500 and books twice that as a loan.
-        Assert.Equal(500 - owed, Gold(session));
+        Assert.Equal(500 - owed, TestScene.Gold());
         Assert.Equal(-1000, bank.investment);
         Assert.True(defeat.gameObject.activeSelf);
         Assert.Equal("defeat_message_bank_loan", defeat.defeatMessage.text);
@@ -125,8 +113,7 @@ public class DayTests
     public void ProductionStopsAtItsLimitInStorageAndCraftingTakesOnlyWhatTheLimitLeaves()
     {
         var session = TestScene.Session();
-        var island = session.currentMap.islands.First(i => i.islandType == IslandMapStruct.IslandType.Forest);
-        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var island = TestScene.OwnForest(session);
         var storage = TestScene.Build<StorageTileStruct>(island, "ixnenex_storage");
         var jack = TestScene.Build<LumberjackTileStruct>(island, "ixnenex_lumberjack");
         var mill = TestScene.Build<LumberMillTileStruct>(island, "ixnenex_lumbermill");

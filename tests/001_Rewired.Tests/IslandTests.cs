@@ -2,24 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class IslandTests
 {
-    static int Gold(GameSession s) { return s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD); }
-
     static IslandMapStruct First(GameSession s, IslandMapStruct.IslandType type)
     {
         return s.currentMap.islands.First(i => i.islandType == type);
-    }
-
-    // The menu's option captions and text rows.
-    static List<string> Rows()
-    {
-        var menu = BuildingInteractionMenu.activeMenu;
-        return TestScene.Options().Concat(menu.otherElements.Select(o => o.GetComponentInChildren<TextMeshProUGUI>().text)).ToList();
     }
 
     [Fact]
@@ -55,8 +45,7 @@ public class IslandTests
     public void TheBuildingMenuStaffsCompletesQuestsUpgradesNavigatesAndDemolishes()
     {
         var session = TestScene.Session();
-        var island = First(session, IslandMapStruct.IslandType.Forest);
-        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var island = TestScene.OwnForest(session);
         TestScene.Build<StorageTileStruct>(island, "ixnenex_storage");
         var hut = TestScene.Build<LumberjackTileStruct>(island, "ixnenex_lumberjack");
         hut.peopleAssigned = 0;
@@ -67,13 +56,13 @@ public class IslandTests
         ship.crew = ship.maxCrew;
         ship.mainShipContainer.Add("res_stone", 3 + 4, 20);
         ship.mainShipContainer.Add("res_wood", 10, 20);
-        int crew = ship.crew, gold = Gold(session);
+        int crew = ship.crew, gold = TestScene.Gold();
         TestScene.Visit(island);
 
         // Unstaffed, only staffing is offered; one crew member always stays aboard.
         TestScene.Open("ixnenex_lumberjack");
-        Assert.Equal(new[] { "send_one_worker", "send_all_necessary_workers", "demolish_building", "cancel_interaction" }, Rows().Take(4));
-        Assert.Contains("island_needs_x_crew", Rows());
+        Assert.Equal(new[] { "send_one_worker", "send_all_necessary_workers", "demolish_building", "cancel_interaction" }, TestScene.Captions().Take(4));
+        Assert.Contains("island_needs_x_crew", TestScene.Captions());
         TestScene.Choose("send_one_worker");
         Assert.Equal(1, hut.peopleAssigned);
         TestScene.Open("ixnenex_lumberjack");
@@ -83,10 +72,10 @@ public class IslandTests
 
         // Staffed: the delivery quest completes here, then the hut is upgraded for twice its cost.
         TestScene.Open("ixnenex_lumberjack");
-        Assert.Equal("complete_quest", Rows()[0]);
+        Assert.Equal("complete_quest", TestScene.Captions()[0]);
         TestScene.Choose("complete_quest");
         Assert.DoesNotContain(quest, session.questList);
-        Assert.Equal(gold + quest.goldReward, Gold(session));
+        Assert.Equal(gold + quest.goldReward, TestScene.Gold());
         Assert.Equal(quest.ticketReward, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GUILD_TICKET));
         TestScene.Open("ixnenex_lumberjack");
         TestScene.Choose("upgrade_to_level");
@@ -129,7 +118,7 @@ public class IslandTests
         ModalMenu.currentMenu.PressLeft();
         EngineHost.RunFrames(30);
         Assert.Equal(IslandMapStruct.Ownership.ByPlayer, island.ownership);
-        Assert.Equal(150, Gold(session));
+        Assert.Equal(150, TestScene.Gold());
 
         manage.onClick.Invoke();
         EngineHost.RunFrames(30);
@@ -138,7 +127,7 @@ public class IslandTests
         Assert.DoesNotContain(buttons, b => b.building_key == "ixnenex_lumberjack");
         Assert.All(buttons, b => Assert.Equal(b.reason.reason == BuildingRequirements.CheckResult.reasonType.OK, b.GetComponent<Button>().interactable));
         buttons.First(b => b.building_key == "ixnenex_storage").GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(100, Gold(session));
+        Assert.Equal(100, TestScene.Gold());
         Assert.Equal(0, session.getPlayerShip().mainShipContainer.CountAmount("res_wood"));
         Assert.Equal("ixnenex_storage", island.tiles[1].buildingType);
         Assert.IsType<StorageTileStruct>(island.tiles[1]);
@@ -172,12 +161,12 @@ public class IslandTests
 
         // Scouted once: now the forest wants axes, and a new day.
         TestScene.Open("ixnenex_forest");
-        Assert.Equal(new[] { "module_missing" }, Rows().Where(r => r != "cancel_interaction"));
+        Assert.Equal(new[] { "module_missing" }, TestScene.Captions().Where(r => r != "cancel_interaction"));
         BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
         ship.InstallAddon(0, ShipData.SHIP_ADDON.AXES);
         EngineHost.RunFrames(30);
         TestScene.Open("ixnenex_forest");
-        Assert.Equal(new[] { "come_back_tomorrow" }, Rows().Where(r => r != "cancel_interaction"));
+        Assert.Equal(new[] { "come_back_tomorrow" }, TestScene.Captions().Where(r => r != "cancel_interaction"));
         BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
         session.dailyActionTaken = false;
         EngineHost.RunFrames(30);
@@ -215,7 +204,7 @@ public class IslandTests
         ((MarketTileStruct)island.tiles[0]).peopleIndicator[session.timer.day] = 1;
         var hold = session.getPlayerShip().mainShipContainer;
         hold.Add("res_wood", 6, 20);
-        int gold = Gold(session), supply = session.economy.bazaarSupply["res_wood"];
+        int gold = TestScene.Gold(), supply = session.economy.bazaarSupply["res_wood"];
         var scene = TestScene.Visit(island);
 
         // A price refused puts the goods back aboard, and with the stall empty no trade starts.
@@ -249,7 +238,7 @@ public class IslandTests
         // What was not sold went back aboard.
         int sold = 6 - hold.CountAmount("res_wood");
         Assert.InRange(sold, 1, 6);
-        Assert.Equal(gold + sold * price, Gold(session));
+        Assert.Equal(gold + sold * price, TestScene.Gold());
         // Supply grows by what each buyer asked for, one or two, even if one was left.
         Assert.InRange(session.economy.bazaarSupply["res_wood"], supply + sold, supply + sold + 1);
         Assert.Null(EngineHost.LastException);
@@ -264,18 +253,18 @@ public class IslandTests
         string good = post.tradeableItems[0].key;
         post.tileItems = new ResourceContainer(TradePostTileStruct.CONTAINER_SIZE);
         post.tileItems.Add(good, 3, 20);
-        int price = post.getPrice(good), gold = Gold(session), money = post.moneyleft;
+        int price = post.getPrice(good), gold = TestScene.Gold(), money = post.moneyleft;
         var scene = TestScene.Visit(island);
 
         TestScene.Open("ixnenex_tradepost");
         TestScene.Choose("start_item_purchase");
         var storage = scene.sceneControls.containerControls;
         Slot(storage, 1, "3").GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(gold - price, Gold(session));
+        Assert.Equal(gold - price, TestScene.Gold());
         Assert.Equal(1, session.getPlayerShip().mainShipContainer.CountAmount(good));
         Slot(storage, 0, "1").GetComponent<Button>().onClick.Invoke();
         int income = Mathf.RoundToInt(price * (1 - post.getTaxRatio(session)));
-        Assert.Equal(gold - price + income, Gold(session));
+        Assert.Equal(gold - price + income, TestScene.Gold());
         Assert.Equal(money - income, post.moneyleft);
         Assert.Equal(2, post.tileItems.CountAmount(good));
         // Goods the post does not trade stay aboard.
@@ -292,14 +281,14 @@ public class IslandTests
         var depot = (FuelDepotTileStruct)island.GetFirstTileWithType("ixnenex_fueldepot");
         var ship = session.getPlayerShip();
         ship.currentFuel = ship.maxFuel - 10;
-        int gold = Gold(session);
+        int gold = TestScene.Gold();
         TestScene.Visit(island);
         var gauge = Object.FindObjectOfType<FuelInfoDisplay>();
 
         TestScene.Open("ixnenex_fueldepot");
         Assert.Equal(new[] { "action_refuel", "action_refuel_half" }, TestScene.Options().Take(2));
         TestScene.Choose("action_refuel");
-        Assert.Equal(gold - 10 * depot.costPerFuel, Gold(session));
+        Assert.Equal(gold - 10 * depot.costPerFuel, TestScene.Gold());
         Assert.Equal(ship.maxFuel, ship.currentFuel);
         EngineHost.RunFrames(120);
         Assert.Equal(1f, gauge.fillImage.fillAmount, 3);
@@ -312,7 +301,7 @@ public class IslandTests
 
         // Stranded without fuel or gold, the captain can only declare bankruptcy.
         ship.currentFuel = 0;
-        session.resources.ChangeMoneyBy(-Gold(session));
+        session.resources.ChangeMoneyBy(-TestScene.Gold());
         var state = new Heard("GAME_STATE");
         TestScene.Open("ixnenex_fueldepot");
         TestScene.Choose("action_declare_bankrupcy");
@@ -326,13 +315,13 @@ public class IslandTests
         var island = session.currentMap.islands.First(i => i.HasTile("ixnenex_house"));
         var house = (HouseTileStruct)island.GetFirstTileWithType("ixnenex_house");
         var ship = session.getPlayerShip();
-        int crew = ship.crew, gold = Gold(session);
+        int crew = ship.crew, gold = TestScene.Gold();
         var scene = TestScene.Visit(island);
 
         TestScene.Open("ixnenex_house");
         TestScene.Choose("action_hire_one");
         Assert.Equal(crew + 1, ship.crew);
-        Assert.Equal(gold - house.costToHire, Gold(session));
+        Assert.Equal(gold - house.costToHire, TestScene.Gold());
         var walker = Object.FindObjectOfType<Customer>();
         Assert.NotNull(walker);
         Assert.True(EngineHost.RunUntil(() => !walker.gameObject.activeSelf, 600));
@@ -342,7 +331,7 @@ public class IslandTests
         EngineHost.RunFrames(30);
         Assert.Contains(HouseProcessor.proposedQuest, session.questList);
         TestScene.Open("ixnenex_house");
-        Assert.Contains("complete_quest_first", Rows());
+        Assert.Contains("complete_quest_first", TestScene.Captions());
         Assert.Null(EngineHost.LastException);
     }
 
@@ -368,7 +357,7 @@ public class IslandTests
         Assert.Equal(20, inn.breadStored);
         Assert.Equal(5, inn.juiceStored);
         Assert.Equal(5, hold.CountAmount("res_bread"));
-        Assert.Equal(new[] { "bring_juice_to_the_inn", "trust_level" }, Rows().Where(r => r != "cancel_interaction"));
+        Assert.Equal(new[] { "bring_juice_to_the_inn", "trust_level" }, TestScene.Captions().Where(r => r != "cancel_interaction"));
         BuildingInteractionMenu.activeMenu.CloseMenuNoCallback();
 
         island = session.currentMap.islands.First(i => i.HasTile("ixnenex_lighthouse"));
@@ -412,14 +401,14 @@ public class IslandTests
         TestScene.Choose("expand_mansion");
         Assert.Equal(4, mansion.partsBought);
         Assert.Equal(4 + 4 * 4, mansion.inventory.storageCapacity);
-        Assert.Equal(150, Gold(session));
+        Assert.Equal(150, TestScene.Gold());
         Assert.Equal(border + 32, scene.islandRenderer.rightBorder);
 
         ship.currentFuel = 1;
         TestScene.Open("ixnenex_mansion");
         TestScene.Choose("action_refuel");
         Assert.Equal(ship.maxFuel, ship.currentFuel);
-        Assert.Equal(150, Gold(session));
+        Assert.Equal(150, TestScene.Gold());
 
         TestScene.Open("ixnenex_mansion");
         TestScene.Choose("start_item_exchange");
@@ -455,8 +444,7 @@ public class IslandTests
     public void BuildsAndUpgradesThatCannotGoAheadLeaveTheIslandAndPurseAsTheyWere()
     {
         var session = TestScene.Session();
-        var island = First(session, IslandMapStruct.IslandType.Forest);
-        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var island = TestScene.OwnForest(session);
         var storage = TestScene.Build<StorageTileStruct>(island, "ixnenex_storage");
         var scene = TestScene.Visit(island);
         var toast = ToastPanel.activeToastPanel.toastText;
@@ -485,7 +473,7 @@ public class IslandTests
         TestScene.Choose("upgrade_to_level");
         Assert.Equal("cant_afford_building_upgrade", toast.text);
         Assert.Equal(0, storage.buildingLevel);
-        Assert.Equal(90, Gold(session));
+        Assert.Equal(90, TestScene.Gold());
         Assert.Equal(5, session.getPlayerShip().mainShipContainer.CountAmount("res_wood"));
         Assert.Null(EngineHost.LastException);
     }

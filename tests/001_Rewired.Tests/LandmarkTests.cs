@@ -94,7 +94,7 @@ public class LandmarkTests
         TestScene.Open("ixnenex_botanical");
         TestScene.Choose("rebuild_botanical");
         Assert.Equal(1, garden.upgradeProgress);
-        Assert.Equal(150, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(150, TestScene.Gold());
         Assert.Equal(0, hold.CountAmount("res_lumber"));
         EngineHost.RunFrames(60);
         Assert.Same(display.levelAnimations[1], display.currentAnimation);
@@ -301,7 +301,7 @@ public class LandmarkTests
         Assert.Equal(Mathf.Min(old.crew, listed.maxCrew), ship.crew);
         Assert.Equal(listed.maxFuel / 2f, ship.currentFuel);
         Assert.Equal(ShipData.SHIP_ADDON.AXES, ship.addonSlots[0].addon);
-        Assert.Equal(550 + Mathf.RoundToInt(old.shipPrice * 0.4f), session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(550 + Mathf.RoundToInt(old.shipPrice * 0.4f), TestScene.Gold());
 
         TestScene.Visit(Island(session, "ixnenex_ship_workshop"));
         TestScene.Open("ixnenex_ship_workshop");
@@ -312,7 +312,7 @@ public class LandmarkTests
         TestScene.Input("Submit");
         Assert.Equal(ShipData.SHIP_ADDON.BOILER, ship.addonSlots[1].addon);
         Assert.Equal(1f, LocalMapScene.instance.shipSlotContainer.GetChild(1).GetComponent<ExistingPartButton>().barFill.fillAmount);
-        Assert.Equal(150 + Mathf.RoundToInt(old.shipPrice * 0.4f), session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(150 + Mathf.RoundToInt(old.shipPrice * 0.4f), TestScene.Gold());
         Assert.Null(EngineHost.LastException);
     }
 
@@ -333,7 +333,7 @@ public class LandmarkTests
         session.resources.ChangeMoneyBy(250);
         buy(0);
         Assert.Equal(ShipData.SHIP_ADDON.BOILER, ship.addonSlots.Single().addon);
-        Assert.Equal(0, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(0, TestScene.Gold());
         Assert.Equal("module_already_installed", buy(0));
         Assert.Equal("no_free_module_slot", buy(1));
         ship.addonSlots[0].addon = ShipData.SHIP_ADDON.NONE;

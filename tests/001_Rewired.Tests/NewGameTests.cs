@@ -20,7 +20,7 @@ public class NewGameTests
         Assert.Same(profile.sessions[0], session);
         Assert.True(profile.startedFirstGame && session.gameStarted);
         Assert.IsType<MultipleConditions>(session.currentMap.gamemodeSettings.wincondition);
-        Assert.Equal(150, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(150, TestScene.Gold());
         Assert.Equal(session.currentMap.capitalIsland.islandId, session.islandId);
         Assert.Equal(session.currentMap.capitalIsland.mapPos, session.getPlayerShip().mapPosition);
         Assert.Null(EngineHost.LastException);
@@ -107,7 +107,7 @@ public class NewGameTests
         Assert.Equal(144, session.currentMap.islands.Count);
         Assert.Equal(Wincondition.ConditionType.NONE, session.currentMap.gamemodeSettings.wincondition.conditionType);
         Assert.Equal(ShipData.SHIP_TYPE.MEDIUM, session.sessionSettings.startingShip);
-        Assert.Equal(500, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(500, TestScene.Gold());
         Assert.Equal(4, session.sessionSettings.maintenanceCostMultiplier);
         Assert.False(session.sessionSettings.stablePrices);
         Assert.True(session.sessionSettings.freeFF);

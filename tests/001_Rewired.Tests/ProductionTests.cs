@@ -6,13 +6,6 @@ using Xunit;
 
 public class ProductionTests
 {
-    static IslandMapStruct OwnIsland(GameSession session)
-    {
-        var island = session.currentMap.islands.First(i => i.islandType == IslandMapStruct.IslandType.Forest);
-        island.ownership = IslandMapStruct.Ownership.ByPlayer;
-        return island;
-    }
-
     // The amounts a goods card (or storage card) lists.
     static string[] Amounts(Component card)
     {
@@ -23,7 +16,7 @@ public class ProductionTests
     public void ToolWorkshopTogglesBottlesOffAndItsGearLimitHoldsProductionUntilLifted()
     {
         var session = TestScene.Session();
-        var island = OwnIsland(session);
+        var island = TestScene.OwnForest(session);
         var storage = TestScene.Build<StorageTileStruct>(island, "ixnenex_storage");
         var workshop = TestScene.Build<ToolWorkshopTileStruct>(island, "ixnenex_tool_workshop");
         storage.inventory.Add("res_glass", 5, 20);
@@ -65,7 +58,7 @@ public class ProductionTests
     public void EveryProductionBuildingHasALimitSliderPerGoodAndEachToggleTurnsOneGoodOff()
     {
         var session = TestScene.Session();
-        var island = OwnIsland(session);
+        var island = TestScene.OwnForest(session);
         var types = new[] { "ixnenex_forge", "ixnenex_lumbermill", "ixnenex_lumberjack", "ixnenex_iron_quarry", "ixnenex_stone_quarry",
             "ixnenex_gem_quarry", "ixnenex_sand_digging", "ixnenex_oven", "ixnenex_windmill", "ixnenex_alchemist", "ixnenex_spice_gatherer",
             "ixnenex_wheat_farm", "ixnenex_apple_garden", "ixnenex_tea_gatherer", "ixnenex_tool_workshop" };
@@ -95,15 +88,14 @@ public class ProductionTests
     public void TheWorldMapsIslandCardShowsTheStorageAndEachBuildingsGoodsPerDay()
     {
         var session = TestScene.Session();
-        var island = OwnIsland(session);
+        var island = TestScene.OwnForest(session);
         island.visited = true;
         TestScene.Build<StorageTileStruct>(island, "ixnenex_storage").inventory.Add("res_tea", 7, 20);
         TestScene.Build<ToolWorkshopTileStruct>(island, "ixnenex_tool_workshop").gearProductionOn = false;
         TestScene.Build<TeaGathererTileStruct>(island, "ixnenex_tea_gatherer").peopleAssigned = 0;
-        UnityEngine.SceneManagement.SceneManager.LoadScene("NavigationScene");
-        EngineHost.RunFrames(60);
-        var card = NavigationSceneControls.instance.mapWindow.islandInfoDisplay;
-        NavigationSceneControls.instance.mapWindow.DisplayIslandInfo(island.islandId, true, true);
+        var map = TestScene.Navigation().mapWindow;
+        var card = map.islandInfoDisplay;
+        map.DisplayIslandInfo(island.islandId, true, true);
         Assert.Equal(new[] { "7" }, Amounts(card.GetComponentInChildren<StorageInfoDisplay>()));
         // The workshop's gears are off; the tea gatherer has no staff.
         var production = card.GetComponentsInChildren<ProductionBuildingDisplay>();

@@ -61,9 +61,7 @@ public class SettingsTests
     public void PauseMenuStopsTimeAndQuitSavesAndReturnsToTheMainMenu()
     {
         var session = TestScene.Session();
-        SceneManager.LoadScene("NavigationScene");
-        EngineHost.RunFrames(30);
-        var pause = Object.FindObjectOfType<NavigationSceneControls>().pauseMenu;
+        var pause = TestScene.Navigation().pauseMenu;
         TestScene.Input("Start");
         TestScene.Until(() => pause.menu.interactable);
         Assert.Equal(0f, Time.timeScale);

@@ -91,6 +91,30 @@ public static class TestScene
         return session;
     }
 
+    public static int Gold()
+    {
+        return Profile.getInstance().activeSession.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
+    }
+
+    // The first forest island, bought by the player.
+    public static IslandMapStruct OwnForest(GameSession session)
+    {
+        var island = session.currentMap.islands.First(i => i.islandType == IslandMapStruct.IslandType.Forest);
+        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        return island;
+    }
+
+    /// <summary>
+    /// The world map scene loaded through the host, once its map window is open.
+    /// </summary>
+    public static NavigationSceneControls Navigation()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("NavigationScene");
+        Until(() => NavigationSceneControls.instance != null && MenuManager.currentManager.getCurrentMenu() is MapWindow);
+        EngineHost.RunFrames(5);
+        return NavigationSceneControls.instance;
+    }
+
     /// <summary>
     /// Lands on the island as the world map does: the island scene is loaded through the host.
     /// </summary>
@@ -123,6 +147,13 @@ public static class TestScene
         return captions;
     }
 
+    // The captions of the open building menu's options, then its shown text rows.
+    public static System.Collections.Generic.List<string> Captions()
+    {
+        var menu = BuildingInteractionMenu.activeMenu;
+        return Options().Concat(menu.otherElements.Where(o => o.activeSelf).Select(o => o.GetComponentInChildren<TMPro.TextMeshProUGUI>().text)).ToList();
+    }
+
     /// <summary>
     /// Presses the open menu's option with this caption and lets the menu close and its action run.
     /// </summary>
@@ -141,11 +172,6 @@ public static class TestScene
         tile.peopleAssigned = tile.peopleToOperate;
         island.AddTile(tile);
         return (T)tile;
-    }
-
-    public static TMPro.TextMeshProUGUI Text(string name, Transform parent)
-    {
-        return Program.Node(name, parent, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
     }
 
     /// <summary>

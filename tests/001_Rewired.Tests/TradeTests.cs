@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -64,9 +63,7 @@ public class TradeTests
         foreach (var post in posts)
             session.priceDiscovery.Discover(post);
         // On the world map, the bottom bar's price button opens the table.
-        SceneManager.LoadScene("NavigationScene");
-        EngineHost.RunFrames(60);
-        var controls = NavigationSceneControls.instance;
+        var controls = TestScene.Navigation();
         var comparer = controls.priceComparer;
         var map = controls.mapWindow;
         controls.bottomActionMenu.priceTableButton.onClick.Invoke();

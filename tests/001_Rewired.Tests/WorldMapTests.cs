@@ -6,15 +6,6 @@ using Xunit;
 
 public class WorldMapTests
 {
-    // The world map as the host builds it, once its window is open.
-    static MapWindow Navigation()
-    {
-        SceneManager.LoadScene("NavigationScene");
-        Assert.True(EngineHost.RunUntil(() => NavigationSceneControls.instance != null && MenuManager.currentManager.getCurrentMenu() is MapWindow, 120));
-        EngineHost.RunFrames(5);
-        return NavigationSceneControls.instance.mapWindow;
-    }
-
     // A mouse click on the island's icon, the pointer over the island as the map shows it.
     static void ClickIsland(MapWindow map, int id)
     {
@@ -29,7 +20,7 @@ public class WorldMapTests
         var session = TestScene.Session();
         var ship = session.getPlayerShip();
         ship.TotalRefill();
-        var map = Navigation();
+        var map = TestScene.Navigation().mapWindow;
         var islands = session.currentMap.islands;
         int start = islands.FindIndex(i => i.mapPos == ship.mapPosition);
         // Docked at the capital: its card lists its buildings and the visit button is up.
@@ -77,13 +68,13 @@ public class WorldMapTests
         Assert.Null(EngineHost.LastException);
 
         // The second ship is sold for 40 % of its price.
-        int gold = session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
+        int gold = TestScene.Gold();
         var price = office.availableShipList[1].shipPrice;
         fleet.menuContainer.GetComponentsInChildren<ShipFleetMenuButton>()[1].sellButton.onClick.Invoke();
         EngineHost.RunFrames(30);
         ModalMenu.currentMenu.PressLeft();
         EngineHost.RunFrames(30);
-        Assert.Equal(gold + Mathf.RoundToInt(price * 0.4f), session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(gold + Mathf.RoundToInt(price * 0.4f), TestScene.Gold());
         Assert.Single(office.availableShipList);
         Assert.Single(fleet.menuContainer.GetComponentsInChildren<ShipFleetMenuButton>());
 
@@ -112,15 +103,15 @@ public class WorldMapTests
         // The caravan sails only while the player's ship does: here the clock is fast-forwarded.
         int stock = post.tileItems.CountAmount(good);
         post.refreshDay = -1; // no restock meanwhile
-        gold = session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
+        gold = TestScene.Gold();
         Profile.getInstance().settings.showWeeklySummary = false;
         ship.maxFuel = 100;
         ship.TotalRefill();
-        Navigation().FFEnable();
+        TestScene.Navigation().mapWindow.FFEnable();
         Assert.True(EngineHost.RunUntil(() => storage.inventory.CountAmount(good) > 0, 3000));
         int bought = storage.inventory.CountAmount(good);
         Assert.Equal(stock - bought, post.tileItems.CountAmount(good));
-        Assert.True(session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD) < gold);
+        Assert.True(TestScene.Gold() < gold);
         Assert.True(session.caravanFuelConsumed > 0f);
     }
 
@@ -147,7 +138,7 @@ public class WorldMapTests
         Random.InitState(3);
         var session = TestScene.Session();
         session.getPlayerShip().TotalRefill();
-        var map = Navigation();
+        var map = TestScene.Navigation().mapWindow;
         var crate = Meet<ResourceGatherEvent>(map, e => e.res_key == "res_wood");
         int charge = crate.charge;
         var button = map.eventInteractButton.GetComponent<EventInteractionButton>();
@@ -169,7 +160,7 @@ public class WorldMapTests
         var ship = session.getPlayerShip();
         ship.TotalRefill();
         ship.InstallAddon(0, ShipData.SHIP_ADDON.LIGHTNING_CATCHER);
-        var map = Navigation();
+        var map = TestScene.Navigation().mapWindow;
         var storm = Meet<StormEvent>(map, e => true);
         Assert.Equal(0.25f, map.speedFactor);
         var button = map.eventInteractButton.GetComponent<EventInteractionButton>();
@@ -202,7 +193,7 @@ public class WorldMapTests
     {
         session.getPlayerShip().TotalRefill();
         session.nextOctoEncounter = 0.2f;
-        Navigation();
+        TestScene.Navigation();
         EngineHost.SetAxis("Horizontal", 1f);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "EventScene", 400));
         EngineHost.SetAxis("Horizontal", 0f);
@@ -222,7 +213,7 @@ public class WorldMapTests
     public void TheOctopusAmbushLeadsToAFightWonForGoldAndBackToTheMap()
     {
         var session = TestScene.Session();
-        int gold = session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
+        int gold = TestScene.Gold();
         var scene = Ambush(session);
         // First meeting: two lines of dialog, then the fight.
         Talk(scene);
@@ -235,7 +226,7 @@ public class WorldMapTests
         }
         Talk(scene);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "NavigationScene", 600));
-        Assert.Equal(gold + 500, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(gold + 500, TestScene.Gold());
         Assert.True(session.hasFlag("OE"));
         Assert.Equal(-1f, session.nextOctoEncounter);
     }
@@ -254,7 +245,7 @@ public class WorldMapTests
         Assert.False(scene.octoBattle.attackButton.interactable);
         Talk(scene);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "NavigationScene", 600));
-        Assert.Equal(1005 - 100, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(1005 - 100, TestScene.Gold());
     }
 
     [Fact]
@@ -267,7 +258,7 @@ public class WorldMapTests
         depots.ForEach(i => i.visited = true);
         ship.currentFuel = 0.01f;
         int batteries = ship.mainShipContainer.CountAmount("res_battery");
-        var map = Navigation();
+        var map = TestScene.Navigation().mapWindow;
         EngineHost.SetAxis("Horizontal", 1f);
         EngineHost.RunFrames(10);
         Assert.Equal(batteries - 2, ship.mainShipContainer.CountAmount("res_battery"));
@@ -284,7 +275,7 @@ public class WorldMapTests
         session.resources.ChangeMoneyBy(5 - 150);
         EngineHost.Press("XSpecial");
         EngineHost.RunFrames(2);
-        Assert.Equal(-5 + 500, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(-5 + 500, TestScene.Gold());
         EngineHost.RunFrames(30);
         Object.FindObjectOfType<DefeatMenu>().BackToMenu();
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene", 3000));
@@ -298,7 +289,7 @@ public class WorldMapTests
         var session = TestScene.Session();
         var ship = session.getPlayerShip();
         ship.TotalRefill();
-        var map = Navigation();
+        var map = TestScene.Navigation().mapWindow;
         float perSecond = ship.getFuelConsumptionPerSecond(Profile.getInstance());
         float week = session.timer.WeekPercentageComplete();
         map.FFEnable();
@@ -327,8 +318,7 @@ public class WorldMapTests
     {
         var session = TestScene.Session(true);
         var islands = session.currentMap.islands;
-        var home = islands.First(i => i.islandType == IslandMapStruct.IslandType.Forest);
-        home.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var home = TestScene.OwnForest(session);
         var office = TestScene.Build<ShippingOfficeTileStruct>(home, "ixnenex_caravan_office");
         var post = (TradePostTileStruct)islands.First(i => i.HasTile("ixnenex_tradepost")).GetFirstTileWithType("ixnenex_tradepost");
         var caravan = ShipGenerator.GenerateShip(ShipData.SHIP_TYPE.TINY);
@@ -344,15 +334,15 @@ public class WorldMapTests
         caravan.activeCaravanRoute.routePoints.Add(new ShipRoute.RoutePoint(home.islandId, ShipRoute.PointType.UNLOAD));
         int price = post.getPrice(good);
         post.moneyleft = 4 * price;
-        int gold = session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
-        var map = Navigation();
+        int gold = TestScene.Gold();
+        var map = TestScene.Navigation().mapWindow;
 
         // The post can pay for four: the caravan stays, and sells no more that day however
         // rich the post gets.
         map.AdvanceMoveTime(0.1f);
         Assert.Equal(6, caravan.mainShipContainer.CountAmount(good));
         int earned = Mathf.RoundToInt(4 * price * (1 - post.getTaxRatio(session)));
-        Assert.Equal(gold + earned, session.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(gold + earned, TestScene.Gold());
         post.moneyleft = 100 * price;
         map.AdvanceMoveTime(0.1f);
         Assert.Equal(6, caravan.mainShipContainer.CountAmount(good));
@@ -382,7 +372,7 @@ public class WorldMapTests
         var byDistance = session.currentMap.islands.OrderBy(i => Vector2.Distance(i.mapPos, ship.mapPosition)).ToList();
         var target = byDistance[1];
         target.visited = true;
-        var map = Navigation();
+        var map = TestScene.Navigation().mapWindow;
         EngineHost.Press("XSpecial");
         Assert.True(EngineHost.RunUntil(() => map.mapNavMenu.menu.interactable, 60));
         var entries = map.mapNavMenu.targetParent.GetComponentsInChildren<MultirowMenuButton>();
