@@ -20,6 +20,8 @@ public static class TestScene
         if (Directory.Exists(DataPath))
             Directory.Delete(DataPath, true);
         Program.Setup(DataPath);
+        // Worlds are random: a fixed seed makes each run build the same ones.
+        UnityEngine.Random.InitState(1);
         // The profile's paths are fixed when its type is initialised, which may come before this.
         typeof(Profile).GetField("SAVE_FILE_PATH").SetValue(null, Application.persistentDataPath + "/session.sav");
         typeof(Profile).GetField("EXPERIMENTAL_TRANSLATION_PATH").SetValue(null, Application.persistentDataPath + "/experimental.xml");

@@ -37,6 +37,8 @@ public static class TestScene
     public static void Begin()
     {
         Program.Reset(NewFolder());
+        // A fixed seed makes each run the same.
+        UnityEngine.Random.InitState(1);
         Profile.GetData().Reset();
         Profile.GetData().activeSession = new GameSession();
     }
