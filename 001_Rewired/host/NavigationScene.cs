@@ -43,6 +43,7 @@ public static class NavigationScene
         var bar = controls.bottomActionMenu = IslandScene.BottomBar(ui, canvas, out controls.pauseMenu);
         EngineHost.AddPersistentListener(bar.addCaravanButton.onClick, controls.mapWindow.StartUnusedCaravan);
         EngineHost.AddPersistentListener(bar.priceTableButton.onClick, controls.OpenPriceComparer);
+        Progress.Captain(ui, bar.characterPerkButton);
         // A week's upkeep can leave the player broke here: the defeat (or the bank's bailout) shows.
         Progress.Goals(canvas);
         foreach (var panel in new Component[] { info, bar, controls })
