@@ -64,10 +64,11 @@ namespace NorviVan.Host
 
             Menus.Pause(ui, controls);
             Harbour.Build(ui, controls);
-            Story.Build(ui, controls, Story.Quests);
+            Story.Build(ui, controls, Scenery.Quests);
             Story.End(ui, "Harbour", "wood");
             foreach (var go in new[] { camera, controls.gameObject, ui.gameObject, player, boat.gameObject, dock, shore })
                 go.SetActive(true);
+            Scenery.Level(ui, controls);
             return controls;
         }
 

@@ -120,6 +120,7 @@ namespace NorviVan.Host
             menuObject.GetComponent<SimpleMenu>().firstSelected = startContinue;
             canvas.GetComponent<MenuManager>().initialMenu = menuObject;
             Menus.FillMainMenu(mainMenu, canvas.transform);
+            Scenery.MainMenu(canvas.transform);
             canvas.SetActive(true);
         }
     }
