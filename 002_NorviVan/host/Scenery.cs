@@ -176,6 +176,8 @@ namespace NorviVan.Host
 
             var gull = EngineHost.NewPrefab("Seagull", typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D), typeof(Seagull), typeof(SeagullAI));
             gull.GetComponent<BoxCollider2D>().isTrigger = true;
+            // The take-off clip ends with its event.
+            EngineHost.AddAnimationEvent("Flying", 0.5f, "TakeoffDone");
             Part("Seagulls", null, typeof(SeagullSpawner)).GetComponent<SeagullSpawner>().seagullPrefab = gull;
             // Sam, a gull perched on the shore's end, follows the player's steering.
             Part("Sam", null, typeof(SpriteRenderer), typeof(Animator), typeof(Seagull), typeof(SeagullPlayerInput)).transform.position = new Vector3(-190, 0);
