@@ -63,7 +63,8 @@ namespace NorviVan.Host
             dock.layer[0] = BuildingLayer.Water;
             dock.rangeSource = BuildingRestriction.Source.Range;
             dock.relativeRange = new RangeFloat(-20, 20);
-            // Steering a helper takes the input focus, which nothing in the game hands it.
+            // Steering a helper takes the input focus, which nothing in the game hands it; awake, it would
+            // hold the helper still against its scheduler.
             var steering = Object.FindObjectOfType<HelperStop>().helperPrefab.AddComponent<HelperBoatPlayerInput>();
             steering.enabled = false;
 
