@@ -189,18 +189,22 @@ public static partial class IslandScene
             costs = new[] { new ResourceCostHint.ResourceCostRecord(amount, ResourceCostHint.ResourceCostRecord.resType.item, good) } };
     }
 
-    // The house designer: a tab per layer listing its tiles, the eraser, and the running costs.
+    // The house designer: a tab per layer listing its tiles, the eraser, the close button that
+    // asks to pay for the design, and the running costs. The tile menu's rows hold the tiles alone.
     static MansionTileSelector HouseDesigner(Transform ui, GameObject costRow)
     {
         var designer = Fill(Inactive<MansionTileSelector>("HouseDesigner", ui, typeof(Image)));
         designer.menu = Rows(Node("TileMenu", designer.transform), null);
         designer.scrollableRect = Node("Scroll", designer.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
-        designer.eraserButton = AddButton(designer.menu, 0, designer.transform, designer.EnableDeleteMode);
-        designer.eraserButton.image = designer.eraserButton.gameObject.AddComponent<Image>();
-        UnityAction[] tabs = { designer.SwitchToStructureSelection, designer.SwitchToStairColumnSelection, designer.SwitchToFacadeSelection,
-            designer.SwitchToStructureDecorSelection, designer.SwitchToGroundDecorSelection };
-        designer.modeButtons = Array.ConvertAll(tabs, tab => AddButton(designer.menu, 0, designer.transform, tab));
-        designer.sampleImages = Array.ConvertAll(tabs, tab => Sprite(32, 32));
+        UnityAction[] clicks = { designer.EnableDeleteMode, designer.Close, designer.SwitchToStructureSelection, designer.SwitchToStairColumnSelection,
+            designer.SwitchToFacadeSelection, designer.SwitchToStructureDecorSelection, designer.SwitchToGroundDecorSelection };
+        var buttons = Array.ConvertAll(clicks, click => Node(click.Method.Name, designer.transform, typeof(Image), typeof(Button)).GetComponent<Button>());
+        for (int i = 0; i < clicks.Length; i++)
+            EngineHost.AddPersistentListener(buttons[i].onClick, clicks[i]);
+        designer.eraserButton = buttons[0];
+        designer.eraserButton.image = buttons[0].GetComponent<Image>();
+        designer.modeButtons = buttons.Skip(2).ToArray();
+        designer.sampleImages = Array.ConvertAll(designer.modeButtons, tab => Sprite(32, 32));
         designer.tileButtonPrefab = EngineHost.NewPrefab("HouseTile", typeof(RectTransform), typeof(Image), typeof(Button), typeof(EventTrigger));
         designer.sectionPrefab = EngineHost.NewPrefab("HouseSection", typeof(RectTransform));
         Node("Title", designer.sectionPrefab.transform, typeof(TextMeshProUGUI));

@@ -24,6 +24,9 @@ public class GamepadMultiRowMenu : MonoBehaviour, MenuManager.Menu
 
     int x, y;
     bool axisHeld;
+    // Interactable when the last frame ended: a menu made interactable during a frame takes its
+    // confirm press from the next frame on, not the press that opened it.
+    bool wasInteractable;
 
     const float AXIS_THRESHOLD = 0.5f;
 
@@ -75,10 +78,15 @@ public class GamepadMultiRowMenu : MonoBehaviour, MenuManager.Menu
             }
         }
         axisHeld = dx != 0 || dy != 0;
-        if (inputHandler.GetButtonDown(PlayerInputAxes.GetConfirmButtonName()))
+        if (wasInteractable && inputHandler.GetButtonDown(PlayerInputAxes.GetConfirmButtonName()))
         {
             Press();
         }
+    }
+
+    void LateUpdate()
+    {
+        wasInteractable = interactable;
     }
 
     Selectable GetSelected()

@@ -4,9 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Draws the mansion's tile layers on a grid as wide as its bought parts, and edits a copy of them:
-/// a design places one chosen tile or erases one tile per pointer press. The cost of every tile
-/// that differs from the saved layout is totalled in mansionCosts until the copy is approved or
-/// cancelled.
+/// a design places one chosen tile or erases one tile per confirm press on the cursor's cell. The
+/// cost of every tile that differs from the saved layout is totalled in mansionCosts until the copy
+/// is approved or cancelled.
 /// </summary>
 public class MansionDisplay : MonoBehaviour
 {
@@ -42,6 +42,9 @@ public class MansionDisplay : MonoBehaviour
     private Util.VoidCallback onDone, onChanged;
     private List<GameObject> drawnTiles = new List<GameObject>();
     private Player inputHandler;
+    private int col, row;
+    private bool axisHeld;
+    private Vector3 lastMouse;
 
     void Awake()
     {
@@ -86,9 +89,25 @@ public class MansionDisplay : MonoBehaviour
         {
             return;
         }
-        Vector3 local = Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position;
-        int col = Mathf.FloorToInt(local.x / tileSize);
-        int row = Mathf.FloorToInt(local.y / tileSize);
+        // The cursor goes to the cell under the pointer when the pointer moves, and one cell per
+        // push of the stick, which brings it onto the grid from wherever it was.
+        if (Input.mousePosition != lastMouse)
+        {
+            lastMouse = Input.mousePosition;
+            Vector3 local = Camera.main.ScreenToWorldPoint(lastMouse) - transform.position;
+            col = Mathf.FloorToInt(local.x / tileSize);
+            row = Mathf.FloorToInt(local.y / tileSize);
+        }
+        float h = inputHandler.GetAxis(PlayerInputAxes.GetHMovementAxis());
+        float v = inputHandler.GetAxis(PlayerInputAxes.GetVMovementAxis());
+        int dx = h > 0.5f ? 1 : (h < -0.5f ? -1 : 0);
+        int dy = v > 0.5f ? 1 : (v < -0.5f ? -1 : 0);
+        if ((dx != 0 || dy != 0) && !axisHeld)
+        {
+            col = Mathf.Clamp(col + dx, 0, Columns() - 1);
+            row = Mathf.Clamp(row + dy, 0, rows - 1);
+        }
+        axisHeld = dx != 0 || dy != 0;
         bool inside = col >= 0 && col < Columns() && row >= 0 && row < rows;
         cursor.gameObject.SetActive(inside);
         if (inside)
@@ -161,9 +180,11 @@ public class MansionDisplay : MonoBehaviour
         EndAction();
     }
 
+    // The eraser is let go with the action, so a later tab switch does not start erasing again.
     void EndAction()
     {
         designEnabled = false;
+        cursorMode = CURSOR_MODE.NONE;
         cursor.gameObject.SetActive(false);
         if (onDone != null)
         {

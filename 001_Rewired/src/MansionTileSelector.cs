@@ -385,6 +385,24 @@ public class MansionTileSelector : MonoBehaviour
                 ScrollGamepad(1f);
             }
 
+            // L1 and L2 switch to the tab above and below, X picks the eraser and Y leaves the
+            // designer.
+            if (inputHandler.GetButtonDown(PlayerInputAxes.GetL1SpecialName()))
+            {
+                SwapModeUp();
+            }
+            else if (inputHandler.GetButtonDown(PlayerInputAxes.GetL2SpecialName()))
+            {
+                SwapModeDown();
+            }
+            else if (inputHandler.GetButtonDown(PlayerInputAxes.GetXSpecialButtonName()))
+            {
+                EnableDeleteMode();
+            }
+            else if (inputHandler.GetButtonDown(PlayerInputAxes.GetYSpecialButtonName()))
+            {
+                Close();
+            }
         }
 
     }

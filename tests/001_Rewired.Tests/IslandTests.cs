@@ -380,7 +380,7 @@ public class IslandTests
     }
 
     [Fact]
-    public void TheMansionIslandIsBoughtThenItsGroundsExpandItsStorageTakesGoodsItRefuelsFreeAndTheHouseIsDesigned()
+    public void TheMansionIslandIsBoughtThenItsGroundsExpandItsStorageTakesGoodsAndItRefuelsFree()
     {
         var session = TestScene.Session();
         var island = First(session, IslandMapStruct.IslandType.Mansion);
@@ -418,26 +418,46 @@ public class IslandTests
         scene.sceneControls.containerControls.Close();
         EngineHost.RunFrames(30);
 
-        // House design: a wooden wall put in the first cell is paid for when the design is kept.
-        ship.mainShipContainer.Add("res_wood", 3, 20);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TheHouseDesignerPlacesAndErasesTilesByInputRefusesADesignWithoutTheGoodsAndPaysForTheRest()
+    {
+        var session = TestScene.Session();
+        var island = First(session, IslandMapStruct.IslandType.Mansion);
+        island.ownership = IslandMapStruct.Ownership.ByPlayer;
+        var mansion = (MansionTileStruct)island.tiles[0];
+        var ship = session.getPlayerShip();
+        ship.mainShipContainer.Add("res_wood", 4, 20);
+        var scene = TestScene.Visit(island);
         TestScene.Open("ixnenex_mansion");
         TestScene.Choose("build_mansion");
-        Assert.True(scene.sceneControls.disableControls);
-        var designer = scene.mansionTileSelector;
-        designer.listContainer.GetComponentsInChildren<Button>()[0].onClick.Invoke();
-        var house = scene.islandRenderer.getTileWithType("ixnenex_mansion").GetComponent<MansionDisplay>();
-        EngineHost.MoveMouse(Camera.main.WorldToScreenPoint(house.transform.position + new Vector3(8, 8)));
-        EngineHost.Press(PlayerInputAxes.GetConfirmButtonName());
-        EngineHost.RunFrames(5);
-        Assert.Equal(2, house.mansionCosts["res_wood"].amount);
-        designer.Close();
-        EngineHost.RunFrames(30);
-        ModalMenu.currentMenu.PressLeft();
-        EngineHost.RunFrames(60);
-        Assert.Equal("wall_wood".GetHashCode(), mansion.layerTiles[(int)MansionTileStruct.MansionLayer.STRUCTURE_BASICS][0]);
-        Assert.Equal(1, ship.mainShipContainer.CountAmount("res_wood"));
+        TestScene.Until(() => scene.mansionTileSelector.menu.interactable);
+
+        // Two wooden walls side by side, then on the last tab a lamp, which wants iron the ship lacks.
+        Play("Submit", "Submit", "Submit", "Horizontal", "Submit", "L2Special", "L2Special", "L2Special", "L2Special", "Submit", "Submit", "YSpecial");
+        Assert.Equal("mansion_not_enough_resources", ModalMenu.currentMenu.message.text);
+        // Back in the designer the lamp is erased, and the walls are paid for.
+        Play("Submit", "XSpecial", "Submit", "YSpecial");
+        Assert.Equal("mansion_changed_confirm_purchase", ModalMenu.currentMenu.message.text);
+        Play("Submit");
+        int wall = "wall_wood".GetHashCode();
+        Assert.Equal(new Dictionary<int, int> { { 0, wall }, { 8, wall } }, mansion.layerTiles[(int)MansionTileStruct.MansionLayer.STRUCTURE_BASICS]);
+        Assert.Empty(mansion.layerTiles[(int)MansionTileStruct.MansionLayer.GROUND_DECOR]);
+        Assert.Equal(0, ship.mainShipContainer.CountAmount("res_wood"));
         Assert.False(scene.sceneControls.disableControls);
         Assert.Null(EngineHost.LastException);
+    }
+
+    // Lines of the host's input, each followed by a second, time for two menus to slide.
+    static void Play(params string[] lines)
+    {
+        foreach (var line in lines)
+        {
+            TestScene.Input(line);
+            EngineHost.RunFrames(60);
+        }
     }
 
     [Fact]
