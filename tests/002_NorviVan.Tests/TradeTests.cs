@@ -75,6 +75,12 @@ public class TradeTests
         EngineHost.RunFrames(2);
         Assert.False(go.activeSelf);
         Assert.True(g.boat.GetComponent<BoatPlayerInput>().enabled);
+
+        // It opens again: the press that opens it is not also read by the window it woke.
+        EngineHost.Press("Inventory");
+        EngineHost.RunFrames(2);
+        Assert.True(go.activeSelf);
+        Assert.True(window.GetComponent<SimpleMenu>().InputEnabled);
         Assert.Null(EngineHost.LastException);
     }
 

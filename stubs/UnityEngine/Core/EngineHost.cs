@@ -91,10 +91,10 @@ namespace UnityEngine
                 finally { s_InFixed = false; }
             }
             RunStarts();
-            foreach (Component c in s_Ticking.ToArray()) if (Running(c)) Call(c, MessagesOf(c.GetType()).Update);
+            Pass(m => m.Update);
             Coroutine.RunPass();
             Raise(Updated);
-            foreach (Component c in s_Ticking.ToArray()) if (Running(c)) Call(c, MessagesOf(c.GetType()).LateUpdate);
+            Pass(m => m.LateUpdate);
             ProcessDestroys();
             Raise(FrameEnded);
             s_Ticking.RemoveAll(c => !Object.Alive(c));
@@ -102,6 +102,12 @@ namespace UnityEngine
         }
 
         static bool Running(Component c) { return Object.Alive(c) && c.m_Started && c.m_OnEnabled; }
+
+        // A pass calls only the behaviours running when it began: one enabled during the pass waits for the next frame.
+        static void Pass(Func<Messages, MethodInfo> message)
+        {
+            foreach (Component c in s_Ticking.FindAll(Running)) if (Running(c)) Call(c, message(MessagesOf(c.GetType())));
+        }
 
         static void RunStarts()
         {
