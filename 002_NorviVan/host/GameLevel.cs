@@ -64,7 +64,7 @@ namespace NorviVan.Host
 
             Menus.Pause(ui, controls);
             Harbour.Build(ui, controls);
-            Story.Build(ui, controls, Story.Quests);
+            Harbour.Shop(Story.Build(ui, controls, Story.Quests).gameObject, ui, controls.GetComponent<FishingIO>().upgrades);
             Story.End(ui, "Harbour", "wood");
             foreach (var go in new[] { camera, controls.gameObject, ui.gameObject, player, boat.gameObject, dock, shore })
                 go.SetActive(true);

@@ -1,5 +1,5 @@
-// The harbour part of the game scene: item and fish data, the HUD, fishing, inventory and building
-// menus, and on the water a fishing spot, debris, a tree and a helper stop.
+// The harbour part of the game scene: item and fish data, the HUD, fishing and its upgrades, the
+// upgrade shop, inventory and building menus, and on the water a fishing spot, debris, a tree and a helper stop.
 using System;
 using NorviVan.UI;
 using TMPro;
@@ -88,8 +88,9 @@ namespace NorviVan.Host
             var main = Part("MainUI", ui, typeof(CanvasGroup), typeof(MainUI)).GetComponent<MainUI>();
             main.canvasGroup = main.GetComponent<CanvasGroup>();
             main.hidableElements = Part("Buttons", main.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
-            main.buildingButton = Part("Build", main.hidableElements.transform, typeof(Image)).GetComponent<Image>();
-            main.inventoryButton = Part("Inventory", main.hidableElements.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+            main.buildingButton = Click(Part("Build", main.hidableElements.transform, typeof(Image), typeof(Button)), main.BuildClicked).GetComponent<Image>();
+            main.inventoryButton = Click(Part("Inventory", main.hidableElements.transform, typeof(Image), typeof(Button)), main.OnInventoryClicked).GetComponent<Button>();
+            Click(Part("Pause", main.hidableElements.transform, typeof(Image), typeof(Button)), main.PauseClicked);
             main.inventoryButton.transform.position = new Vector3(300, 150);
             main.moneyIndicator = Part("Money", main.transform, typeof(AnimatedTextIncrease)).GetComponent<AnimatedTextIncrease>();
             main.moneyIndicator.text = Part("Text", main.moneyIndicator.transform, typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
@@ -111,6 +112,8 @@ namespace NorviVan.Host
             mode.challengingMode = Part("Challenging", mode.transform, typeof(Button), typeof(SelectionReporter)).GetComponent<Button>();
             mode.simpleMode = Part("Simple", mode.transform, typeof(Button), typeof(SelectionReporter)).GetComponent<Button>();
             effects.fishingModeMenu.firstSelected = mode.challengingMode.gameObject;
+            foreach (var button in new[] { mode.challengingMode, mode.simpleMode })
+                EngineHost.AddPersistentListener(((Button)button).onClick, () => mode.OnSubmit(null));
         }
 
         /// <summary>
@@ -135,9 +138,63 @@ namespace NorviVan.Host
             banner.text = banner.textContainer.gameObject.AddComponent<TextMeshProUGUI>();
             fishing.fishPrefab = EngineHost.NewPrefab("FlyingFish", typeof(SpriteRenderer));
             fishing.fishDB = fishing.itemDB.fishDB;
-            fishing.upgrades = ScriptableObject.CreateInstance<FishingUpgrades>();
-            fishing.upgrades.upgrades = new FishUpgrade[0];
+            fishing.upgrades = Upgrades(fishing.GetComponent<LevelData>().upgades);
             EngineHost.AddAnimatorTransition("StartFishing", "FishingIdle");
+        }
+
+        /// <summary>
+        /// The level's upgrades: the rod ("fishing_enabled", a quest gives it) and those the shop
+        /// sells: building ("building_enabled", 50) and a longer line (a wider, slower-escaping
+        /// catch bar; 30, then 60).
+        /// </summary>
+        static FishingUpgrades Upgrades(UpgradeDescriptions level)
+        {
+            var rod = Upgrade(UPGRADE_IDS.FISHING_ENABLED, 0, 0, 1);
+            var building = Upgrade(UPGRADE_IDS.BUILDING_ENABLED, 50, 0, 1);
+            var line = Upgrade("fishing_line", 30, 30, 2);
+            level.items = new[] { rod, building, line };
+            var upgrades = ScriptableObject.CreateInstance<FishingUpgrades>();
+            upgrades.upgrades = new[] { new FishUpgrade { upgrade = building, ruleModification = new FishingProcess.Rules() },
+                new FishUpgrade { upgrade = line, ruleModification = new FishingProcess.Rules { barSize = 0.2f, escapeRate = 0.8f } } };
+            return upgrades;
+        }
+
+        static UpgradeDescription Upgrade(string id, int baseCost, int levelCost, int maxValue)
+        {
+            var upgrade = ScriptableObject.CreateInstance<UpgradeDescription>();
+            upgrade.id = id;
+            upgrade.baseCost = baseCost;
+            upgrade.levelCost = levelCost;
+            upgrade.maxValue = maxValue;
+            return upgrade;
+        }
+
+        /// <summary>
+        /// The upgrade shop, opened from the dialog of the character holding it: a row per upgrade
+        /// for sale with its price; submit on a row buys it, cancel closes the shop.
+        /// </summary>
+        public static MenuInteractable Shop(GameObject character, Transform ui, FishingUpgrades upgrades)
+        {
+            var shop = EngineHost.NewPrefab("UpgradeShop", typeof(RectTransform), typeof(SimpleMenu), typeof(UpgradeMenu)).GetComponent<UpgradeMenu>();
+            shop.upgrades = upgrades;
+            shop.itemContainer = Part("Upgrades", shop.transform, typeof(SelectedChildTracker), typeof(DataItemContainer), typeof(AcceptHandler), typeof(CancelHandler)).GetComponent<DataItemContainer>();
+            shop.container = shop.itemContainer.SelectionTracker;
+            var buy = shop.itemContainer.GetComponent<AcceptHandler>();
+            buy.onSubmit = new UnityEngine.Events.UnityEvent();
+            EngineHost.AddPersistentListener(buy.onSubmit, shop.OnSubmitUpgrade);
+            shop.itemContainer.GetComponent<CancelHandler>().onCancel = new UnityEngine.Events.UnityEvent();
+            var row = EngineHost.NewPrefab("Upgrade", typeof(RectTransform), typeof(Selectable), typeof(TextMeshProUGUI), typeof(SelectionReporter), typeof(AcceptHandler), typeof(CancelHandler), typeof(UpgradeItem)).GetComponent<UpgradeItem>();
+            row.label = row.GetComponent<TextMeshProUGUI>();
+            row.price = Part("Price", row.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            row.GetComponent<AcceptHandler>().onSubmit = new UnityEngine.Events.UnityEvent();
+            row.GetComponent<CancelHandler>().onCancel = new UnityEngine.Events.UnityEvent();
+            shop.itemContainer.itemPrefab = row.gameObject;
+            shop.GetComponent<SimpleMenu>().firstSelected = shop.itemContainer.gameObject;
+            var keeper = character.AddComponent<MenuInteractable>();
+            keeper.menuPrefab = shop.gameObject;
+            keeper.canvas = ui.GetComponent<Canvas>();
+            keeper.menuLabel = "shop.upgrades";
+            return keeper;
         }
 
         /// <summary>

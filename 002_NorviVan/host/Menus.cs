@@ -72,6 +72,7 @@ namespace NorviVan.Host
             Click(Part("Options", menu.window.transform, typeof(Button)), pause.Options);
             Click(Part("MainMenu", menu.window.transform, typeof(Button)), pause.MainMenu);
             Click(Part("Quit", menu.window.transform, typeof(Button)), pause.Quit);
+            CancelCloses(menu);
             controls.pauseMenu = pause;
             return pause;
         }
@@ -88,8 +89,20 @@ namespace NorviVan.Host
             EngineHost.AddPersistentListener(options.soundSlider.onValueChanged, v => options.ChangeSoundVolume());
             options.musicSlider = Part("Music", menu.window.transform, typeof(Slider)).GetComponent<Slider>();
             EngineHost.AddPersistentListener(options.musicSlider.onValueChanged, v => options.ChangeMusicVolume());
+            EngineHost.AddPersistentListener(options.inputMode.onValueChanged, options.InputModeChanged);
+            Click(Part("Back", menu.window.transform, typeof(Button)), menu.Close);
             menu.firstSelected = options.inputMode.gameObject;
+            CancelCloses(menu);
             return menu;
+        }
+
+        /// <summary>
+        /// Each entry of the menu's window passes a cancel on to the menu, which closes.
+        /// </summary>
+        static void CancelCloses(SimpleMenu menu)
+        {
+            foreach (var entry in menu.window.GetComponentsInChildren<Selectable>(true))
+                entry.gameObject.AddComponent<CancelHandler>().onCancel = new UnityEvent();
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Starts the fishing game: plays the engine's part (data folder, scenes, frame loop, input).
 using System;
+using System.Globalization;
 using System.IO;
 using NorviVan.UI;
 using TMPro;
@@ -17,24 +18,28 @@ namespace NorviVan.Host
         // Game time that runs after each input line.
         const int FramesPerLine = 120;
 
+        // The movement axis pushed by the last line, if any.
+        static string heldAxis;
+
         /// <summary>
         /// Argument: the data folder (default: a folder under the user's local app data). Each line
-        /// of standard input is a key (KeyCode name) or an action name pressed for one frame; an
-        /// empty line only lets time run.
+        /// of standard input is a key (KeyCode name) or an action name pressed for one frame, a
+        /// movement axis pushed until the next line, a move of the UI selection, or a click on a
+        /// named object; an empty line only lets time run.
         /// </summary>
         public static void Main(string[] args)
         {
             Start(args.Length > 0 ? args[0]
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NorviVan"));
-            var scene = "";
+            var shown = "";
             while (true)
             {
                 EngineHost.RunFrames(FramesPerLine);
-                if (SceneManager.GetActiveScene().name != scene)
-                {
-                    scene = SceneManager.GetActiveScene().name;
-                    Console.WriteLine("[scene " + scene + "]");
-                }
+                // The scene, and what takes the input: the player, the boat or the open menu.
+                var focus = InputFocusManager.currentManager != null ? InputFocusManager.currentManager.getCurrentMenu() : null;
+                var now = "[scene " + SceneManager.GetActiveScene().name + (focus != null ? ", " + focus.GetId() : "") + "]";
+                if (now != shown)
+                    Console.WriteLine(shown = now);
                 if (EngineHost.QuitRequested)
                     break;
                 var line = Console.ReadLine();
@@ -70,15 +75,33 @@ namespace NorviVan.Host
         public static void Press(string input)
         {
             KeyCode key;
+            if (heldAxis != null)
+                EngineHost.SetAxis(heldAxis, 0);
+            heldAxis = null;
+            var words = input.Split(' ');
+            var axis = words[0].TrimStart('-');
             if (input.Length == 0)
                 return;
-            if (Enum.TryParse(input, true, out key))
+            if (axis == "Move_Horizontal" || axis == "Move_Vertical")
+                // Pushed all the way, or as far as the number after the name (0 to 1) says.
+                EngineHost.SetAxis(heldAxis = axis, (axis == words[0] ? 1 : -1) * (words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1));
+            else if (input.StartsWith("Click "))
+                // Nothing is drawn, so the pointer is aimed at an object by its name (or path).
+                ExecuteEvents.Execute(GameObject.Find(input.Substring(6)), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            else if (Enum.TryParse(input, true, out key))
                 EngineHost.PressKey(key);
-            else
+            else if (axis != "UIHorizontal" && axis != "UIVertical")
                 EngineHost.Press(input);
-            // The event system's input module: submit and cancel go to the selected object.
+            // The event system's input module: moves, submit and cancel go to the selected object.
             var selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
-            if (input == "UISubmit")
+            if (axis == "UIHorizontal" || axis == "UIVertical")
+            {
+                var sign = axis == words[0] ? 1 : -1;
+                var move = new AxisEventData(EventSystem.current);
+                move.moveVector = axis == "UIHorizontal" ? new Vector2(sign, 0) : new Vector2(0, sign);
+                ExecuteEvents.Execute(selected, move, ExecuteEvents.moveHandler);
+            }
+            else if (input == "UISubmit")
                 ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
             else if (input == "UICancel")
                 ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);

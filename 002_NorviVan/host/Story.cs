@@ -12,15 +12,20 @@ namespace NorviVan.Host
     public static class Story
     {
         /// <summary>
-        /// Luna's greeting (bring her two fish, get 20 coins and the resources banner), then her
-        /// harbour quest (bring her wood), whose end offers the end of the demo.
+        /// Luna's greeting when first talked to (her rod and its banner), her fish quest (bring her
+        /// two fish, get 20 coins and the resources banner), then her harbour quest (bring her
+        /// wood), whose end offers the end of the demo. Each root step has the text keys the journal
+        /// and the side list read.
         /// </summary>
         public const string Quests = "<QuestList xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'><quests>"
-            + "<Quest id='Greeting' defaultState='Started'><character>Luna</character><steps><ChildSteps>"
+            + "<Quest id='Greeting' defaultState='Unlocked'><character>Luna</character><steps><shortDescription>quest.greeting</shortDescription><longDescription>quest.greeting.long</longDescription><ChildSteps>"
+            + "<QuestStep xsi:type='UpgradeSetStep' upgrade='fishing_enabled'/><QuestStep xsi:type='TutorialStep' kind='FishingRod'/>"
+            + "</ChildSteps></steps></Quest>"
+            + "<Quest id='Fish' defaultState='Started'><character>Luna</character><steps><shortDescription>quest.fish</shortDescription><longDescription>quest.fish.long</longDescription><ChildSteps>"
             + "<QuestStep xsi:type='ItemQuestStep' stepId='fish' itemType='Fish' receiver='Luna' count='2'/>"
             + "<QuestStep xsi:type='GiveMoneyStep' amount='20'/><QuestStep xsi:type='TutorialStep' kind='Resources'/>"
             + "</ChildSteps></steps></Quest>"
-            + "<Quest id='Harbour' defaultState='Unlocked'><character>Luna</character><steps><ChildSteps>"
+            + "<Quest id='Harbour' defaultState='Unlocked'><character>Luna</character><steps><shortDescription>quest.harbour</shortDescription><longDescription>quest.harbour.long</longDescription><ChildSteps>"
             + "<QuestStep xsi:type='ItemQuestStep' stepId='wood' itemId='wood' receiver='Luna'/>"
             + "</ChildSteps></steps></Quest></quests></QuestList>";
 
@@ -62,7 +67,7 @@ namespace NorviVan.Host
             box.message = Menus.Part("Message", menu.window.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             box.portrait = Menus.Part("Portrait", menu.window.transform, typeof(Image)).GetComponent<Image>();
             box.responseList = Menus.Part("Answers", menu.window.transform, typeof(SelectedChildTracker), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
-            var row = EngineHost.NewPrefab("Answer", typeof(RectTransform), typeof(TextMeshProUGUI), typeof(SelectionReporter), typeof(AcceptHandler), typeof(CancelHandler), typeof(DialogResponseItem));
+            var row = EngineHost.NewPrefab("Answer", typeof(RectTransform), typeof(TextMeshProUGUI), typeof(Selectable), typeof(SelectionReporter), typeof(AcceptHandler), typeof(CancelHandler), typeof(DialogResponseItem));
             row.GetComponent<DialogResponseItem>().text = row.GetComponent<TextMeshProUGUI>();
             row.GetComponent<AcceptHandler>().onSubmit = new UnityEvent();
             row.GetComponent<CancelHandler>().onCancel = new UnityEvent();
@@ -84,7 +89,8 @@ namespace NorviVan.Host
             banner.spinningEffect = Menus.Part("Spin", banner.transform, typeof(Image), typeof(BasicAnimation)).GetComponent<BasicAnimation>();
             banner.spinningEffect.animationParts = new[] { Resources.Load<Sprite>("ui/spin") };
             banner.text = Menus.Part("Text", banner.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-            banner.displayConfig = new[] { new ItemGainedBanner.DisplayConfig { kind = ItemGainedBanner.Kind.Resources, message = "banner.resources" } };
+            banner.displayConfig = new[] { new ItemGainedBanner.DisplayConfig { kind = ItemGainedBanner.Kind.Resources, message = "banner.resources" },
+                new ItemGainedBanner.DisplayConfig { kind = ItemGainedBanner.Kind.FishingRod, message = "banner.fishing_rod" } };
             return banner;
         }
 

@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -23,7 +25,7 @@ namespace TMPro
         public string text { get; set; } = "";
     }
 
-    public class TMP_Dropdown : Selectable
+    public class TMP_Dropdown : Selectable, ISubmitHandler
     {
         public class OptionData
         {
@@ -31,9 +33,39 @@ namespace TMPro
             public string text { get; set; }
         }
 
-        int m_Value;
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+
+        int m_Value, m_Shown = -1;
         public List<OptionData> options { get; set; } = new List<OptionData>();
-        // The chosen option's index, kept within the options.
-        public int value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1)); } }
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        // The chosen option's index, kept within the options; a change fires onValueChanged.
+        public int value
+        {
+            get { return m_Value; }
+            set
+            {
+                int v = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1));
+                if (v == m_Value) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        // Submit shows the list of options (not drawn) on the chosen one; up and down go through it and a second
+        // submit chooses; leaving the dropdown hides it.
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            if (m_Shown < 0) m_Shown = m_Value;
+            else { int chosen = m_Shown; m_Shown = -1; value = chosen; }
+        }
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (m_Shown < 0) base.OnMove(eventData);
+            else if (eventData.moveVector.y != 0)
+                m_Shown = Mathf.Clamp(m_Shown - Math.Sign(eventData.moveVector.y), 0, Math.Max(0, options.Count - 1));
+        }
+        public override void OnDeselect(BaseEventData eventData) { m_Shown = -1; base.OnDeselect(eventData); }
+        protected override void OnDisable() { m_Shown = -1; base.OnDisable(); }
     }
 }

@@ -33,8 +33,8 @@ public class FishingTests
         // The first cast asks for the mode; the player picks the challenging one.
         var mode = g.effects.fishingModeMenu.GetComponent<FishingModeSelection>();
         Assert.True(mode.gameObject.activeSelf);
-        EventSystem.current.SetSelectedGameObject(mode.challengingMode.gameObject);
-        mode.OnSubmit(null);
+        Assert.Same(mode.challengingMode.gameObject, EventSystem.current.currentSelectedGameObject);
+        TestScene.Submit();
         Assert.False(mode.gameObject.activeSelf);
         Assert.False(Profile.GetData().settings.ForceSimplifiedFishingMode);
         var session = Profile.GetSession();

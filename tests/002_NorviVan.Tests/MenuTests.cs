@@ -165,7 +165,8 @@ public class MenuTests
     public void OptionsShowTheSettingsChangeThemAndTheProfileKeepsThemWhenQuitting()
     {
         var main = Menu(data => data.settings.soundVolume = 0.5f);
-        main.Options();
+        Program.Press("-UIVertical");
+        TestScene.Submit();
         var menu = main.optionsMenu;
         Assert.True(EngineHost.RunUntil(() => menu.InputEnabled, 60));
         var options = menu.GetComponent<OptionsMenu>();
@@ -177,14 +178,18 @@ public class MenuTests
         options.simplifiedFishingMode.isOn = true;
         options.musicSlider.value = 0;
         Assert.True(MusicHandler.currentHandler.musicSource.mute);
-        options.InputModeChanged(1);
+        // The dropdown's list opens on submit; the second option is chosen.
+        TestScene.Submit();
+        Program.Press("-UIVertical");
+        TestScene.Submit();
+        Assert.Equal(1, options.inputMode.value);
         Assert.False(options.showHints.isOn);
         Assert.True(options.mouseOnlyInput.isOn);
 
         // Closing saves at most once in five minutes: right after the launch the file stays as it was.
         var path = Profile.GetFileSavePath();
         var before = File.ReadAllBytes(path);
-        menu.Close();
+        TestScene.Cancel();
         Assert.Same(main.GetComponent<SimpleMenu>(), Top);
         Assert.Equal(before, File.ReadAllBytes(path));
 

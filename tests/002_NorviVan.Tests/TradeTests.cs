@@ -1,4 +1,5 @@
 using NorviVan;
+using NorviVan.Host;
 using NorviVan.UI;
 using TMPro;
 using UnityEngine;
@@ -88,30 +89,12 @@ public class TradeTests
     public void ShopSellsUpgradeLevelsUntilTheirMaximum()
     {
         TestScene.Begin();
-        Profile.GetSession().money = 30;
+        Profile.GetSession().money = 80;
         var g = TestScene.Game();
-        var rod = ScriptableObject.CreateInstance<UpgradeDescription>();
-        rod.id = "rod";
-        rod.baseCost = 10;
-        rod.levelCost = 15;
-        rod.maxValue = 2;
-        var upgrades = g.fishing.upgrades;
-        upgrades.upgrades = new[] { new FishUpgrade { upgrade = rod, ruleModification = new FishingProcess.Rules { growthRate = 2, barSize = 0.2f } } };
-        var shop = EngineHost.NewPrefab("Shop", typeof(RectTransform), typeof(SimpleMenu), typeof(UpgradeMenu)).GetComponent<UpgradeMenu>();
-        shop.upgrades = upgrades;
-        shop.itemContainer = TestScene.Add<DataItemContainer>("List", shop.transform, typeof(RectTransform), typeof(SelectedChildTracker));
-        shop.container = shop.itemContainer.SelectionTracker;
-        var row = EngineHost.NewPrefab("Row", typeof(RectTransform), typeof(TextMeshProUGUI), typeof(SelectionReporter), typeof(UpgradeItem)).GetComponent<UpgradeItem>();
-        row.label = row.GetComponent<TextMeshProUGUI>();
-        row.price = TestScene.Add<TextMeshProUGUI>("Price", row.transform, typeof(RectTransform));
-        shop.itemContainer.itemPrefab = row.gameObject;
-        var keeper = TestScene.Add<MenuInteractable>("Shopkeeper", null);
-        keeper.menuPrefab = shop.gameObject;
-        keeper.canvas = g.canvas.GetComponent<Canvas>();
-        keeper.menuLabel = "shop.upgrades";
+        var keeper = Harbour.Shop(TestScene.Inactive("Shopkeeper"), g.canvas, g.fishing.upgrades);
         EngineHost.RunFrames(2);
 
-        // The shopkeeper's dialog offers the shop; it opens listing the rod at its first price.
+        // The shopkeeper's dialog offers the shop; it opens listing the level's upgrades at their first price.
         var actions = new DialogActions();
         keeper.GetDialogActions("shopkeeper", actions);
         var open = Assert.Single(actions.menuActions);
@@ -119,32 +102,37 @@ public class TradeTests
         open.action();
         EngineHost.RunFrame();
         var menu = Object.FindObjectOfType<UpgradeMenu>();
-        var item = menu.itemContainer.transform.GetChild(0);
-        Assert.Equal("rod", item.GetComponent<UpgradeItem>().label.text);
-        Assert.Equal("10", item.GetComponent<UpgradeItem>().price.text);
-        EventSystem.current.SetSelectedGameObject(item.gameObject);
+        var rows = menu.itemContainer.GetComponentsInChildren<UpgradeItem>();
+        Assert.Equal(new[] { "building_enabled", "fishing_line" }, System.Array.ConvertAll(rows, r => r.label.text));
+        Assert.Equal("50", rows[0].price.text);
+        Assert.Same(rows[0].gameObject, EventSystem.current.currentSelectedGameObject);
 
         // Buying raises the level and the price; the fishing rules follow the level.
-        menu.OnSubmitUpgrade();
+        Program.Press("-UIVertical");
+        TestScene.Submit();
         var session = Profile.GetSession();
-        Assert.Equal(20, session.money);
-        Assert.Equal(1, session.upgrades.CurrentUpgradeLevel("rod"));
-        Assert.Equal("25", item.GetComponent<UpgradeItem>().price.text);
-        Assert.Equal(0.004f, upgrades.CalculateEffectiveConfig(session.upgrades).growthRate, 5);
-        Assert.Equal(0.2f, upgrades.CalculateEffectiveConfig(session.upgrades).barSize);
-        menu.OnSubmitUpgrade();
-        Assert.Equal(20, session.money);
-        Assert.Equal(1, session.upgrades.CurrentUpgradeLevel("rod"));
+        Assert.Equal(50, session.money);
+        Assert.Equal(1, session.upgrades.CurrentUpgradeLevel("fishing_line"));
+        Assert.Equal("60", rows[1].price.text);
+        Assert.Equal(0.004f, g.fishing.upgrades.CalculateEffectiveConfig(session.upgrades).escapeRate, 5);
+        Assert.Equal(0.2f, g.fishing.upgrades.CalculateEffectiveConfig(session.upgrades).barSize);
+        TestScene.Submit();
+        Assert.Equal(50, session.money);
+        Assert.Equal(1, session.upgrades.CurrentUpgradeLevel("fishing_line"));
 
-        // At its maximum the upgrade leaves the list; closing the shop removes it.
-        session.money = 30;
-        menu.OnSubmitUpgrade();
-        Assert.Equal(5, session.money);
-        Assert.Equal(2, session.upgrades.CurrentUpgradeLevel("rod"));
-        Assert.Equal(0, menu.itemContainer.transform.childCount);
+        // At its maximum an upgrade leaves the list; building shows the HUD's build button.
+        Program.Press("UIVertical");
+        TestScene.Submit();
+        Assert.Equal(0, session.money);
+        Assert.Equal(1, session.upgrades.CurrentUpgradeLevel("building_enabled"));
+        Assert.Equal("fishing_line", Assert.Single(menu.itemContainer.GetComponentsInChildren<UpgradeItem>()).label.text);
+        Assert.True(g.mainUI.buildingButton.gameObject.activeSelf);
         EngineHost.RunFrames(20);
-        Assert.Equal("5", g.mainUI.moneyIndicator.text.text);
-        menu.GetComponent<SimpleMenu>().Close();
+        Assert.Equal("0", g.mainUI.moneyIndicator.text.text);
+
+        // Cancel closes the shop and removes it.
+        EngineHost.RunFrame();
+        TestScene.Cancel();
         EngineHost.RunFrame();
         Assert.Null(Object.FindObjectOfType<UpgradeMenu>());
         Assert.True(g.boat.GetComponent<BoatPlayerInput>().enabled);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI's Selectable, Button, Toggle and Slider (engine not available): state, values and events, nothing drawn.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -11,7 +12,7 @@ namespace UnityEngine.UI
         public Sprite disabledSprite { get; set; }
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler, IMoveHandler
     {
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
@@ -89,6 +90,20 @@ namespace UnityEngine.UI
         public virtual void OnPointerExit(PointerEventData eventData) { m_PointerInside = false; Evaluate(false); }
         public virtual void OnSelect(BaseEventData eventData) { m_HasSelection = true; Evaluate(false); }
         public virtual void OnDeselect(BaseEventData eventData) { m_HasSelection = false; Evaluate(false); }
+
+        // Automatic navigation. Nothing is laid out here, so the entries stand in their parent's order, as a layout group
+        // places them: down or right selects the next active, interactable selectable sibling, up or left the one before.
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            int step = Math.Sign(eventData.moveVector.x - eventData.moveVector.y);
+            List<Transform> siblings = transform.m_Parent != null ? transform.m_Parent.m_Children : null;
+            if (step == 0 || siblings == null || EventSystem.current == null) return;
+            for (int i = siblings.IndexOf(transform) + step; i >= 0 && i < siblings.Count; i += step)
+            {
+                Selectable next = siblings[i].GetComponent<Selectable>();
+                if (next != null && next.IsActive() && next.IsInteractable()) { EventSystem.current.SetSelectedGameObject(next.gameObject, eventData); return; }
+            }
+        }
     }
 
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler
@@ -130,6 +145,13 @@ namespace UnityEngine.UI
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
         // Kept between the slider's bounds; a change fires onValueChanged.
         public float value { get { return m_Value; } set { Set(value); } }
+
+        // A horizontal slider: left and right move it by a tenth of its range, up and down navigate.
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (eventData.moveVector.x == 0) base.OnMove(eventData);
+            else if (IsActive() && IsInteractable()) Set(m_Value + Math.Sign(eventData.moveVector.x) * 0.1f * m_MaxValue);
+        }
 
         void Set(float input)
         {
