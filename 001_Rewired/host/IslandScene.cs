@@ -69,6 +69,8 @@ public static partial class IslandScene
         var bar = controls.bottomActionMenu = BottomBar(ui, canvas, out controls.pauseMenu);
         EngineHost.AddPersistentListener(bar.manageIslandButton.onClick, controls.OpenIslandManagement);
         EngineHost.AddPersistentListener(bar.travelButton.onClick, controls.Travel);
+        controls.priceComparer = PriceTable.Build(ui);
+        EngineHost.AddPersistentListener(bar.priceTableButton.onClick, controls.OpenPriceComparer);
         controls.characterPerkWindow = Progress.Captain(ui, bar.characterPerkButton);
         bar.gameObject.SetActive(true);
 
@@ -85,8 +87,7 @@ public static partial class IslandScene
         menu.optionPrefab = Prefab<BuildingOptionUI>("Option", typeof(Image), typeof(Button), typeof(MultirowMenuButton)).gameObject;
         menu.optionPrefab.GetComponent<BuildingOptionUI>().possibleIcons = new BuildingOptionUI.IconRecord[0];
         EngineHost.AddPersistentListener(menu.optionPrefab.GetComponent<Button>().onClick, menu.optionPrefab.GetComponent<BuildingOptionUI>().OnClick);
-        menu.blankTextPrefab = EngineHost.NewPrefab("BlankText", typeof(RectTransform));
-        Node("Text", menu.blankTextPrefab.transform, typeof(TextMeshProUGUI));
+        menu.blankTextPrefab = EngineHost.NewPrefab("BlankText", typeof(RectTransform), typeof(TextMeshProUGUI));
         menu.resourceSliderPrefab = Prefab<LimitSliderUI>("LimitSlider", typeof(Slider)).gameObject;
         menu.resourceSliderPrefab.GetComponent<LimitSliderUI>().limitSlider = menu.resourceSliderPrefab.GetComponent<Slider>();
         // Limits of up to ten stacks; the top position means no limit.
@@ -166,6 +167,19 @@ public static partial class IslandScene
             if (field.FieldType == typeof(Button))
                 field.SetValue(bar, Node(field.Name, bar.bottomMenu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>());
         EngineHost.AddPersistentListener(bar.pauseButton.onClick, pause.Show);
+        // Each button's hint shows while it is selected or under the mouse (the journal button has
+        // only its hint: no class of the game opens a journal).
+        var hints = new Dictionary<Button, Util.VoidCallback> { { bar.addCaravanButton, bar.ShowCaravanButtonHint }, { bar.pauseButton, bar.ShowPauseButtonHint },
+            { bar.characterPerkButton, bar.ShowPerkButtonHint }, { bar.travelButton, bar.ShowTravelHint }, { bar.manageIslandButton, bar.ShowPurchaseManageHint },
+            { bar.questButton, bar.ShowQuestHint }, { bar.priceTableButton, bar.ShowPriceTableHint } };
+        foreach (var hint in hints)
+        {
+            var trigger = hint.Key.gameObject.AddComponent<EventTrigger>();
+            Util.AddEventTriggerListener(trigger, EventTriggerType.Select, hint.Value);
+            Util.AddEventTriggerListener(trigger, EventTriggerType.PointerEnter, hint.Value);
+            Util.AddEventTriggerListener(trigger, EventTriggerType.Deselect, bar.HideHint);
+            Util.AddEventTriggerListener(trigger, EventTriggerType.PointerExit, bar.HideHint);
+        }
         return Fill(bar);
     }
 
@@ -233,7 +247,9 @@ public static partial class IslandScene
     static IslandRenderer.IslandDisplay Building(string type, GameObject crate)
     {
         var building = Art(EngineHost.NewPrefab(type), 96, 64);
-        Art(Node("Icon", building.transform, typeof(SpriteRenderer), typeof(BuildingInteractionIcon)), 16, 16);
+        var icon = Art(Node("Icon", building.transform, typeof(SpriteRenderer), typeof(BuildingInteractionIcon)), 16, 16).AddComponent<BoxCollider2D>();
+        icon.isTrigger = true;
+        icon.size = new Vector2(16, 16);
         var path = Path(building, new Vector3(-24, -20), new Vector3(24, -20));
         if (Array.IndexOf(GatheringSites, type) >= 0)
         {

@@ -40,6 +40,7 @@ public static class NavigationScene
         info.statsDisplay = Fill(Node("Stats", info.menuContainer, typeof(ShipStatsDisplay)).GetComponent<ShipStatsDisplay>());
 
         controls.priceComparer = PriceTable.Build(ui);
+        Fill(Node("FuelGauge", ui, typeof(FuelInfoDisplay)).GetComponent<FuelInfoDisplay>()).weekImages = new[] { Sprite(16, 16) };
         var bar = controls.bottomActionMenu = IslandScene.BottomBar(ui, canvas, out controls.pauseMenu);
         EngineHost.AddPersistentListener(bar.addCaravanButton.onClick, controls.mapWindow.StartUnusedCaravan);
         EngineHost.AddPersistentListener(bar.priceTableButton.onClick, controls.OpenPriceComparer);
@@ -149,6 +150,9 @@ public static class NavigationScene
         var pressed = window.eventInteractButton.gameObject.AddComponent<EventInteractionButton>();
         pressed.progressBar = Node("Progress", pressed.transform);
         pressed.progressBarFill = Node("Fill", pressed.progressBar.transform, typeof(Image)).GetComponent<Image>();
+        var hold = pressed.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+        Util.AddEventTriggerListener(hold, UnityEngine.EventSystems.EventTriggerType.PointerDown, pressed.OnBtnDown);
+        Util.AddEventTriggerListener(hold, UnityEngine.EventSystems.EventTriggerType.PointerUp, pressed.OnBtnUp);
         window.eventFactory = Events(plane);
 
         var card = window.islandInfoDisplay = Fill(Node("IslandInfo", ui, typeof(Image)).AddComponent<IslandDescriptor>());
@@ -263,6 +267,10 @@ public static class NavigationScene
         var prefab = EngineHost.NewPrefab(name, typeof(RectTransform), typeof(Image));
         var e = prefab.AddComponent<T>();
         e.icon = prefab.GetComponent<Image>();
+        // The body a mouse press on the event hits (OnMouseDown).
+        var body = prefab.AddComponent<BoxCollider2D>();
+        body.isTrigger = true;
+        body.size = new Vector2(64, 64);
         return e;
     }
 

@@ -24,8 +24,9 @@ public static partial class Program
 
     /// <summary>
     /// Argument: the data folder (default: a folder under the user's local app data). Each line of
-    /// standard input is an action name (e.g. Submit, Cancel, Start, Horizontal, -Vertical) pressed
-    /// for one frame; an empty line only lets time run.
+    /// standard input is an action name (e.g. Submit, Cancel, Start) pressed for one frame, an axis
+    /// (Horizontal, -Vertical) or "mouse NAME" held for the game time that follows the line; an empty
+    /// line only lets time run.
     /// </summary>
     public static void Main(string[] args)
     {
@@ -35,8 +36,10 @@ public static partial class Program
         while (true)
         {
             EngineHost.RunFrames(FramesPerLine);
+            LetGo();
             string now = "[scene " + SceneManager.GetActiveScene().name + (GameObject.Find("PressAnyButton") != null ? ", press any button" : "")
-                + (MenuManager.currentManager != null && MenuManager.currentManager.getCurrentMenu() != null ? ", menu " + MenuManager.currentManager.getCurrentMenu().GetId() : "") + "]";
+                + (MenuManager.currentManager != null && MenuManager.currentManager.getCurrentMenu() != null ? ", menu " + MenuManager.currentManager.getCurrentMenu().GetId() : "")
+                + (GameObject.Find("eventInteractButton") != null ? ", eventInteractButton" : "") + "]";
             if (now != shown)
                 Console.WriteLine(shown = now);
             if (EngineHost.QuitRequested)
@@ -58,6 +61,7 @@ public static partial class Program
     public static void Setup(string dataPath)
     {
         EngineHost.Reset();
+        held = null;
         EngineHost.DataPath = dataPath;
         EngineHost.RegisterScene("LoadingScene", () => BuildLoadingScene());
         EngineHost.RegisterScene("MainMenuScene", () => BuildMainMenuScene());
@@ -66,18 +70,49 @@ public static partial class Program
         EngineHost.RegisterScene("EventScene", () => NavigationScene.BuildEvent());
     }
 
-    // An action pressed for one frame; Horizontal/Vertical push the axis for one frame, "-" first the negative way.
+    // What the last line holds, let go by LetGo.
+    static Action held;
+
+    /// <summary>
+    /// An action pressed for one frame. Horizontal/Vertical ("-" first the negative way) push the
+    /// axis, and "mouse NAME" presses the mouse on the active object NAME (its pointer handlers, and
+    /// OnMouseDown when it has a collider), until LetGo.
+    /// </summary>
     public static void Press(string action)
     {
         string axis = action.TrimStart('-');
+        var target = action.StartsWith("mouse ") ? GameObject.Find(action.Substring(6)) : null;
         if (axis == "Horizontal" || axis == "Vertical")
         {
             EngineHost.SetAxis(axis, axis == action ? 1f : -1f);
-            EngineHost.RunFrame();
-            EngineHost.SetAxis(axis, 0f);
+            held = () => EngineHost.SetAxis(axis, 0f);
+        }
+        else if (target != null)
+        {
+            var pointer = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
+            if (target.GetComponent<Collider2D>() != null)
+                target.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+            held = () =>
+            {
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+                if (target != null && target.GetComponent<Collider2D>() != null)
+                    target.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
+            };
         }
         else if (action.Length > 0)
             EngineHost.Press(action);
+    }
+
+    // Lets go of what the last line held, and runs a frame so the game sees it let go.
+    public static void LetGo()
+    {
+        if (held == null)
+            return;
+        held();
+        held = null;
+        EngineHost.RunFrame();
     }
 
     /// <summary>

@@ -19,6 +19,7 @@ public class ResourceGatheringSceneControls : MonoBehaviour
     public ContainerControls containerControls;
     public PauseMenu pauseMenu;
     public BuildTileMenu buildTileMenu;
+    public PriceComparer priceComparer;
     /// <summary>
     /// Flags of activities running in this visit, e.g. MarketProcessor.TRADE_FLAG while a market
     /// trade runs.
@@ -137,5 +138,15 @@ public class ResourceGatheringSceneControls : MonoBehaviour
         AmbientPlayer.instance.FadeOutSounds(false);
         SingletonTemplate<Fader>.instance.SetColor(Color.black);
         SingletonTemplate<Fader>.instance.Fade(mainCanvas.transform as RectTransform, 0f, 1f, 0.75f, true, onFaded);
+    }
+
+    /// <summary>
+    /// The price table measured from the docked ship; with no map window here its towns are not
+    /// buttons.
+    /// </summary>
+    public void OpenPriceComparer()
+    {
+        bottomActionMenu.Hide(true);
+        priceComparer.Show(Profile.getInstance().activeSession.getPlayerShip().mapPosition, null);
     }
 }

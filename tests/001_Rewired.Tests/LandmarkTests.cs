@@ -221,12 +221,16 @@ public class LandmarkTests
         hold.Add("res_wheat", 20, 20);
         TestScene.Visit(island);
         TestScene.Open("ixnenex_shipwreck");
+        TestScene.Choose("take_eggs");
+        TestScene.Open("ixnenex_shipwreck");
         TestScene.Choose("provide_wheat");
         Assert.Equal(15, wreck.wheatStored);
         Assert.Equal(5, hold.CountAmount("res_wheat"));
+        // The menu comes back, its waiting row a blank text.
+        Assert.Contains("wait_until_lays", TestScene.Captions());
         session.currentMap.ConnectToTimeEvents();
         session.timer.Advance(10f * 5);
-        Assert.Equal(2, wreck.eggsStored);
+        Assert.Equal(1, wreck.eggsStored);
         TestScene.Open("ixnenex_shipwreck");
         TestScene.Choose("take_eggs");
         Assert.Equal(2, hold.CountAmount("res_golden_egg"));

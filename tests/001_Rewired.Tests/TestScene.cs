@@ -60,6 +60,7 @@ public static class TestScene
         {
             Program.Press(action);
             EngineHost.RunFrames(2);
+            Program.LetGo();
         }
     }
 

@@ -143,9 +143,10 @@ public class WorldMapTests
         int charge = crate.charge;
         var button = map.eventInteractButton.GetComponent<EventInteractionButton>();
         Assert.True(button.gameObject.activeSelf);
-        button.OnBtnDown();
+        // The mouse held on the button, as a line of the host's input holds it.
+        Program.Press("mouse eventInteractButton");
         Assert.True(EngineHost.RunUntil(() => crate.finished, 60 * charge));
-        button.OnBtnUp();
+        Program.LetGo();
         Assert.Equal(charge, session.getPlayerShip().mainShipContainer.CountAmount("res_wood"));
         Assert.False(button.gameObject.activeSelf);
         EngineHost.RunFrames(2);
