@@ -55,11 +55,17 @@ public static partial class IslandScene
 
         scene.crewRenderer = scene.islandRenderer.gameObject.AddComponent<CrewRenderer>();
         scene.crewRenderer.cratePrefab = crate;
-        scene.crewRenderer.humanPrefab = Walker("Crew");
-        scene.crewRenderer.captainPrefab = Walker("Captain");
-        scene.crewRenderer.customerPrefabs = new[] { Walker("Customer", typeof(Customer), typeof(BasicAnimation)) };
+        scene.crewRenderer.humanPrefab = Hatted(Walker("Crew"));
+        scene.crewRenderer.captainPrefab = Walker("Captain", typeof(BasicAnimation), typeof(CaptainFigure));
+        scene.crewRenderer.customerPrefabs = new[] { Hatted(Walker("Customer", typeof(Customer), typeof(BasicAnimation))) };
         scene.crewRenderer.packAnimalPrefabs = new[] { Walker("PackAnimal") };
         scene.possibleDockingShips = DockingShips();
+        // Townsfolk and pack animals standing about when the scene starts.
+        var mobs = Node("Mobs", null).AddComponent<StaticMobSpawner>();
+        mobs.humanPositions = new[] { Node("Spot", mobs.transform), Node("Spot", mobs.transform) };
+        mobs.packAnimalOrHumanPositions = new[] { Node("Spot", mobs.transform), Node("Spot", mobs.transform) };
+        for (int i = 0; i < 4; i++)
+            (i < 2 ? mobs.humanPositions[i] : mobs.packAnimalOrHumanPositions[i - 2]).transform.position = new Vector3(60 * i, -30);
 
         var controls = scene.sceneControls = Inactive<ResourceGatheringSceneControls>("SceneControls", ui);
         controls.mainCanvas = canvas;
@@ -106,12 +112,23 @@ public static partial class IslandScene
         var prices = scene.priceSetter = Fill(Inactive<PriceSetter>("PriceSetter", ui));
         prices.menu = Rows(Node("PriceButtons", prices.transform), null, prices.ValueConfirmed, prices.ValueCancelled);
         prices.gameObject.SetActive(true);
+        Fill(Node("AvgCosts", prices.transform, typeof(PriceHintAvgCosts)).GetComponent<PriceHintAvgCosts>());
+        Fill(Node("Demand", prices.transform, typeof(PriceHintDemand)).GetComponent<PriceHintDemand>());
         var quest = scene.questWindow = Inactive<QuestOfferWindow>("QuestOffer", ui, typeof(Image));
         quest.questData = Fill(Node("Quest", quest.transform, typeof(QuestDataDisplay)).GetComponent<QuestDataDisplay>());
         quest.menu = Rows(Node("QuestButtons", quest.transform), null, quest.Accept, quest.Close);
         var item = scene.itemMenu = Fill(Inactive<ItemReceivedMenu>("ItemReceived", ui, typeof(Image)));
         item.menu = Rows(Node("ItemButtons", item.transform), null, item.Close);
         Progress.Goals(canvas);
+        // The banner of the building in view and the trade post's card of goods, tax and restock day.
+        var banner = Node("CurrentBuilding", ui, typeof(CurrentBuildingInfoDisplay)).GetComponent<CurrentBuildingInfoDisplay>();
+        banner.rt = (RectTransform)banner.transform;
+        Fill(banner);
+        var post = Fill(Node("TradePostInfo", ui, typeof(TradePostMapSceneInfoDisplay)).GetComponent<TradePostMapSceneInfoDisplay>());
+        post.priceSprites = Array.ConvertAll(new int[5], i => Sprite(16, 16));
+        post.itemDisplays = Array.ConvertAll(new int[5], i => Fill(Node("Good", post.transform, typeof(InfoDayDisplay)).GetComponent<InfoDayDisplay>()));
+        foreach (var good in post.itemDisplays)
+            good.unknownPriceIndicator = Node("Unknown", good.transform);
         Landmarks(scene, ui);
         // The caravan office's fleet list and the world map its route buttons open.
         scene.shipFleetMenu = NavigationScene.Fleet(ui, canvas);
@@ -137,6 +154,7 @@ public static partial class IslandScene
         var slot = Prefab<InfoDayDisplay>("Slot", typeof(Image), typeof(Button), typeof(MultirowMenuButton));
         Node("Amount", slot.transform, typeof(TextMeshProUGUI));
         controls.slotPrefab = slot.gameObject;
+        Fill(Node("Tooltip", controls.transform, typeof(StorageTooltip)).GetComponent<StorageTooltip>());
         controls.closeButton = Node("Close", controls.menu.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
         EngineHost.AddPersistentListener(controls.closeButton.onClick, controls.Close);
         return controls;
@@ -192,6 +210,13 @@ public static partial class IslandScene
             Path(ship, new Vector3(0, -10));
             ship.GetComponent<Docking>().ps = ship.GetComponent<ParticleSystem>();
             ship.GetComponent<Docking>().flightTime = 2f;
+            ship.AddComponent<DockedShip>().exitPath = ship.GetComponent<WaypointPathHolder>();
+            // What plays on board once docked: an idle loop and an eye that blinks now and then.
+            var extra = ship.GetComponent<Docking>().extraDockingAnimation = Node("Extra", ship.transform).AddComponent<ExtraDockingAnim>();
+            extra.idleAnimation = Animation("Idle", extra.transform);
+            extra.eye = Node("Eye", extra.transform);
+            extra.extraObjects = new GameObject[0];
+            extra.enabled = false;
             return new EventScene.DockingShipSelector { dockingShipPrefab = ship, dockingShipType = type };
         });
     }
@@ -286,6 +311,36 @@ public static partial class IslandScene
             if (type == "ixnenex_tradeguild")
                 building.AddComponent<TradeGuild>().mailbox = Art(Node("Mailbox", building.transform), 8, 8);
         }
+        else if (type == "ixnenex_tradepost")
+        {
+            // The storehouses shown up to the post's level, and the flag going up and down.
+            building.AddComponent<BuildingCoordinateAdjuster>();
+            building.AddComponent<TradePost>().storageTiles = Array.ConvertAll(new int[3], i => Art(Node("Storehouse", building.transform), 16, 16));
+            var flag = building.AddComponent<FlagHandler>();
+            UnityAction[] done = { flag.UpDone, flag.LowerDone, flag.LowDone, flag.UppingDone };
+            var flags = Array.ConvertAll(done, call => new[] { Animation("Flag", building.transform) });
+            for (int i = 0; i < 4; i++)
+                EngineHost.AddPersistentListener(flags[i][0].onAnimationDone, done[i]);
+            flag.normalAnimations = flags[0];
+            flag.goingDownAnimation = flags[1];
+            flag.downAnimations = flags[2];
+            flag.goingUpAnimations = flags[3];
+            flags[0][0].enabled = true;
+        }
+        else if (type == "ixnenex_storage")
+        {
+            // Crates handed to the walkers that reach the pile.
+            var pile = building.AddComponent<CrateIsland>();
+            pile.activeWaypoint = path.pathWaypoints[1];
+            pile.crates = Array.ConvertAll(new int[3], i => Art(Node("Crate", building.transform), 8, 8));
+        }
+        else if (type == "ixnenex_house")
+        {
+            // Dust kicked up where walkers reach the door.
+            var dust = building.AddComponent<ParticleDropper>();
+            dust.activeWaypoint = path.pathWaypoints[0];
+            dust.particleSystem = building.AddComponent<ParticleSystem>();
+        }
         else if (type == "ixnenex_lighthouse")
         {
             var tower = building.AddComponent<OldTower>();
@@ -311,6 +366,15 @@ public static partial class IslandScene
             walk.animTime = 0.25f;
             walk.animationParts = new[] { walker.GetComponent<SpriteRenderer>().sprite };
         }
+        return walker;
+    }
+
+    // A walker with a hat (or none) that takes on its colour and draws over it.
+    static GameObject Hatted(GameObject walker)
+    {
+        var hat = Fill(Node("Hat", walker.transform, typeof(SpriteRenderer), typeof(Hat), typeof(ColorInheritor), typeof(SpriteOrderAdjuster)).GetComponent<Hat>());
+        hat.GetComponent<ColorInheritor>().mainRenderer = hat.GetComponent<SpriteOrderAdjuster>().mainRenderer = hat.GetComponent<SpriteRenderer>();
+        hat.GetComponent<ColorInheritor>().parentRenderer = hat.GetComponent<SpriteOrderAdjuster>().parentSprite = walker.GetComponent<SpriteRenderer>();
         return walker;
     }
 

@@ -27,6 +27,7 @@ public static partial class IslandScene
         sheet.encryptedImagePrefab = EngineHost.NewPrefab("SheetGlyph", typeof(RectTransform), typeof(Image));
         sheet.noteCursor = Node("Cursor", sheet.transform);
         sheet.fakeMenu = Rows(Node("SheetMenu", sheet.transform), null);
+        Fill(Node("Result", sheet.transform, typeof(MusicResultDisplay)).GetComponent<MusicResultDisplay>());
 
         var notes = Inactive<CarrotMinigameMenu>("NoteButtons", ui, typeof(Image));
         notes.choiceMenu = Rows(Node("Notes", notes.transform), null);
@@ -119,6 +120,8 @@ public static partial class IslandScene
         }
         else if (type == "ixnenex_ora_workshop")
             Dress(building.AddComponent<OraWorkshop>(), icon);
+        else if (type == "ixnenex_wisemen")
+            building.AddComponent<WisemenTurtleDisplay>();
     }
 
     // Fills c's empty scene fields: the building's icon and own sprite, child objects and prefabs,

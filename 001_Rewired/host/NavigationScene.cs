@@ -41,8 +41,20 @@ public static class NavigationScene
 
         controls.priceComparer = PriceTable.Build(ui);
         Fill(Node("FuelGauge", ui, typeof(FuelInfoDisplay)).GetComponent<FuelInfoDisplay>()).weekImages = new[] { Sprite(16, 16) };
+        Fill(Node("WeekClock", ui, typeof(WeekClockIndicator)).GetComponent<WeekClockIndicator>());
+        Fill(Node("Crew", info.menuContainer, typeof(HumanDisplayUI)).GetComponent<HumanDisplayUI>());
+        Inactive<GenericInfoDisplay>("InfoPanel", ui, typeof(Image));
+        Inactive<UINavHelper>("NavPointer", ui, typeof(Image));
+        var tip = Inactive<GameTip>("GameTip", ui, typeof(Image));
+        tip.hintMenu = Rows(Node("Tip", tip.transform), null, tip.Hide);
+        // The ship sprites by type, loaded when the scene wakes.
+        var ships = Inactive<ShipLoader>("ShipLoader", null);
+        ships.defaultShips = Array.ConvertAll((ShipData.SHIP_TYPE[])Enum.GetValues(typeof(ShipData.SHIP_TYPE)),
+            type => new ShipLoader.ShipStruct { shipName = type.ToString(), shipSpritePath = type.ToString().ToLower() });
+        ships.gameObject.SetActive(true);
         var bar = controls.bottomActionMenu = IslandScene.BottomBar(ui, canvas, out controls.pauseMenu);
         EngineHost.AddPersistentListener(bar.addCaravanButton.onClick, controls.mapWindow.StartUnusedCaravan);
+        Fill(Node("UnusedCaravans", bar.addCaravanButton.transform, typeof(UnusedCaravanDisplay)).GetComponent<UnusedCaravanDisplay>());
         EngineHost.AddPersistentListener(bar.priceTableButton.onClick, controls.OpenPriceComparer);
         Progress.Captain(ui, bar.characterPerkButton);
         // A week's upkeep can leave the player broke here: the defeat (or the bank's bailout) shows.
@@ -68,6 +80,10 @@ public static class NavigationScene
         Fill(scene);
 
         scene.tutorialIntroMenu = IslandScene.IntroDialog(canvas.transform);
+        // The pixel-perfect camera that places the low background at the bottom, and clouds passing.
+        Camera.main.gameObject.AddComponent<UnityEngine.U2D.PixelPerfectCamera>().assetsPPU = 1;
+        Node("LowBackground", null, typeof(SpriteRenderer), typeof(Lowbackground)).GetComponent<SpriteRenderer>().sprite = Sprite(320, 45);
+        Node("Clouds", null, typeof(SpriteRenderer), typeof(CutsceneClouds)).GetComponent<SpriteRenderer>().sprite = Sprite(64, 32);
 
         var battle = scene.octoBattle = Fill(Inactive<OctoBattle>("OctoBattle", canvas.transform));
         battle.battlePanel = Node("BattlePanel", battle.transform);
@@ -113,6 +129,13 @@ public static class NavigationScene
         window.visitButton.targetGraphic = window.visitButton.GetComponent<Image>();
         EngineHost.AddPersistentListener(window.quickNavButton.GetComponent<Button>().onClick, window.ShowQuickNavMenu);
         window.starMarkPrefabFollowing.AddComponent<ObjectFollower>();
+        plane.gameObject.AddComponent<MapRenderer>();
+        var pulse = window.starMarkPrefab.AddComponent<AutoScaler>();
+        pulse.scaleMin = 0.9f;
+        pulse.scaleDiff = 0.2f;
+        var glow = window.islandSelector.gameObject.AddComponent<ColorStrengthChanger>();
+        glow.target = window.islandSelector;
+        glow.strengthDiff = 1f;
         window.caravanShipPrefab.AddComponent<CaravanMapShip>();
         var icon = window.mapPoint.AddComponent<MapIcon>();
         icon.icon = window.mapPoint.GetComponent<Image>();
@@ -225,6 +248,16 @@ public static class NavigationScene
             if (field.FieldType == typeof(GameObject) && field.GetValue(effects) == null)
                 field.SetValue(effects, field.Name.StartsWith("ui") ? Node(field.Name, canvas.transform)
                     : EngineHost.NewPrefab(field.Name, typeof(RectTransform), typeof(Image)));
+        // The gold panel counts up; the marks over walkers fly up and fade, the hearts burst once.
+        Fill(effects.uiGoldPanel.AddComponent<AnimatedTextIncrease>());
+        foreach (var mark in new[] { effects.yesEffectPrefab, effects.noEffectPrefab, effects.thinkingPrefab })
+        {
+            var fly = mark.AddComponent<FlyUpCoinParticle>();
+            mark.AddComponent<SpriteRenderer>().sprite = Sprite(8, 8);
+            fly.flyUpTime = 1f;
+            fly.ySpeed = 10f;
+        }
+        effects.heartEffect.AddComponent<ParticleResetter>().activeSystem = effects.heartEffect.AddComponent<ParticleSystem>();
         var toast = Inactive<ToastPanel>("Toast", canvas.transform, typeof(Image));
         toast.img = toast.GetComponent<Image>();
         Fill(toast).gameObject.SetActive(true);

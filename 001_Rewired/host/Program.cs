@@ -160,6 +160,11 @@ public static partial class Program
         var loadingPanel = Node("Loading", canvas.transform);
         var anyButtonPanel = Node("PressAnyButton", canvas.transform);
         anyButtonPanel.SetActive(false);
+        // The prompt blinks; the loading text is the translation of its key.
+        var blink = Fill(anyButtonPanel.AddComponent<AlphaChanger>());
+        blink.alphaMin = 0.2f;
+        blink.alphaDiff = 0.8f;
+        Node("LoadingText", loadingPanel.transform, typeof(TextMeshProUGUI), typeof(TextTranslation)).GetComponent<TextMeshProUGUI>().text = "loading";
         var loading = canvas.AddComponent<LoadingScene>();
         loading.progressBarFront = Node("ProgressBarFront", loadingPanel.transform, typeof(Image)).GetComponent<Image>();
         loading.anyButtonPanel = anyButtonPanel;
@@ -167,7 +172,15 @@ public static partial class Program
         loading.referencePixel = Node("ReferencePixel", canvas.transform).transform as RectTransform;
         loading.gameCursor = new Texture2D(32, 32);
         loading.languageChoiceMenu = LanguageMenu(canvas.transform);
-        loading.backgrounds = new ParallaxBackground[0];
+        // Clouds drifting behind, laid out by the background layer.
+        var cloud = EngineHost.NewPrefab("Cloud", typeof(SpriteRenderer)).AddComponent<FloatingElement>();
+        cloud.GetComponent<SpriteRenderer>().sprite = Sprite(32, 16);
+        cloud.minDx = 5;
+        cloud.maxDx = 15;
+        cloud.emptySpaceRangeMin = 40;
+        cloud.emptySpaceRangeMax = 80;
+        loading.backgrounds = new[] { Node("Clouds", null).AddComponent<ParallaxBackground>() };
+        loading.backgrounds[0].backgroundPrefabs = new[] { cloud.gameObject };
         loading.cloudLayers = new ParallaxBackground[0];
         canvas.SetActive(true);
         return loading;
@@ -214,6 +227,12 @@ public static partial class Program
         mainMenu.SetActive(false);
         scene.mainMenu = Rows(mainMenu, Node("Buttons", mainMenu.transform).transform,
             scene.SelectSession, scene.OpenSettings, scene.ChooseLanguage, creditsMenu.Open, scene.ExitGame);
+        Fill(scene.mainMenu.selectionIndicator.gameObject.AddComponent<Selector>());
+        // A cloud drifting past.
+        var drift = Node("Cloud", null, typeof(SpriteRenderer), typeof(SlowMovingCloud)).GetComponent<SlowMovingCloud>();
+        drift.GetComponent<SpriteRenderer>().sprite = Sprite(64, 32);
+        drift.speed = 10;
+        drift.dy = 4;
         MainMenuPages(canvas.transform, scene);
         canvas.SetActive(true);
         return scene;

@@ -45,6 +45,8 @@ public static class Progress
         menu.expTextExplanation = Text("Exp", info.transform);
         menu.levelIndicatorText = Text("Level", info.transform);
         EngineHost.AddPersistentListener(perksButton.onClick, menu.Show);
+        // The badge of unspent skill points on the perks button.
+        Program.Fill(Program.Node("SkillPoints", perksButton.transform, typeof(UnspentSkillpointDisplay)).GetComponent<UnspentSkillpointDisplay>());
         return tree;
     }
 

@@ -19,9 +19,14 @@ public class CaptainTests
         var session = TestScene.Session();
         var scene = TestScene.Visit(session.currentMap.capitalIsland);
         var captain = session.captain;
+        var badge = scene.sceneControls.bottomActionMenu.characterPerkButton.GetComponentInChildren<UnspentSkillpointDisplay>();
+        Assert.Equal(Vector3.zero, badge.transform.localScale);
         captain.captainExp.GainExp(260);
         Assert.Equal(1, captain.captainExp.getLevel());
         Assert.Equal("you_feel_stronger_seek_giants", Toast());
+        // The perks button's badge shows the unspent point.
+        Assert.Equal(Vector3.one, badge.transform.localScale);
+        Assert.Equal("1", badge.displayText.text);
 
         // The perks button shows the level and experience, then the skill tree.
         Click(scene.sceneControls.bottomActionMenu.characterPerkButton.gameObject);

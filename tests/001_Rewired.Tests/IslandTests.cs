@@ -322,8 +322,8 @@ public class IslandTests
         TestScene.Choose("action_hire_one");
         Assert.Equal(crew + 1, ship.crew);
         Assert.Equal(gold - house.costToHire, TestScene.Gold());
-        var walker = Object.FindObjectOfType<Customer>();
-        Assert.NotNull(walker);
+        // The hired one, not the townsfolk standing about.
+        var walker = Object.FindObjectsOfType<Customer>().First(c => !Object.FindObjectOfType<StaticMobSpawner>().spawnedMobs.Contains(c.gameObject));
         Assert.True(EngineHost.RunUntil(() => !walker.gameObject.activeSelf, 600));
 
         TestScene.Choose("take_tourist_onboard");
