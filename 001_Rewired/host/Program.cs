@@ -24,8 +24,9 @@ public static partial class Program
 
     /// <summary>
     /// Argument: the data folder (default: a folder under the user's local app data). Each line of
-    /// standard input is an action name (e.g. Submit, Cancel, Start, Horizontal, -Vertical) pressed
-    /// for one frame; an empty line only lets time run.
+    /// standard input is an action name (e.g. Submit, Cancel, Start) pressed for one frame, an axis
+    /// (Horizontal, -Vertical) or "mouse NAME" held for the game time that follows the line; an empty
+    /// line only lets time run.
     /// </summary>
     public static void Main(string[] args)
     {
@@ -35,8 +36,10 @@ public static partial class Program
         while (true)
         {
             EngineHost.RunFrames(FramesPerLine);
+            LetGo();
             string now = "[scene " + SceneManager.GetActiveScene().name + (GameObject.Find("PressAnyButton") != null ? ", press any button" : "")
-                + (MenuManager.currentManager != null && MenuManager.currentManager.getCurrentMenu() != null ? ", menu " + MenuManager.currentManager.getCurrentMenu().GetId() : "") + "]";
+                + (MenuManager.currentManager != null && MenuManager.currentManager.getCurrentMenu() != null ? ", menu " + MenuManager.currentManager.getCurrentMenu().GetId() : "")
+                + (GameObject.Find("eventInteractButton") != null ? ", eventInteractButton" : "") + "]";
             if (now != shown)
                 Console.WriteLine(shown = now);
             if (EngineHost.QuitRequested)
@@ -58,6 +61,7 @@ public static partial class Program
     public static void Setup(string dataPath)
     {
         EngineHost.Reset();
+        held = null;
         EngineHost.DataPath = dataPath;
         EngineHost.RegisterScene("LoadingScene", () => BuildLoadingScene());
         EngineHost.RegisterScene("MainMenuScene", () => BuildMainMenuScene());
@@ -66,18 +70,49 @@ public static partial class Program
         EngineHost.RegisterScene("EventScene", () => NavigationScene.BuildEvent());
     }
 
-    // An action pressed for one frame; Horizontal/Vertical push the axis for one frame, "-" first the negative way.
+    // What the last line holds, let go by LetGo.
+    static Action held;
+
+    /// <summary>
+    /// An action pressed for one frame. Horizontal/Vertical ("-" first the negative way) push the
+    /// axis, and "mouse NAME" presses the mouse on the active object NAME (its pointer handlers, and
+    /// OnMouseDown when it has a collider), until LetGo.
+    /// </summary>
     public static void Press(string action)
     {
         string axis = action.TrimStart('-');
+        var target = action.StartsWith("mouse ") ? GameObject.Find(action.Substring(6)) : null;
         if (axis == "Horizontal" || axis == "Vertical")
         {
             EngineHost.SetAxis(axis, axis == action ? 1f : -1f);
-            EngineHost.RunFrame();
-            EngineHost.SetAxis(axis, 0f);
+            held = () => EngineHost.SetAxis(axis, 0f);
+        }
+        else if (target != null)
+        {
+            var pointer = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
+            if (target.GetComponent<Collider2D>() != null)
+                target.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+            held = () =>
+            {
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+                if (target != null && target.GetComponent<Collider2D>() != null)
+                    target.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
+            };
         }
         else if (action.Length > 0)
             EngineHost.Press(action);
+    }
+
+    // Lets go of what the last line held, and runs a frame so the game sees it let go.
+    public static void LetGo()
+    {
+        if (held == null)
+            return;
+        held();
+        held = null;
+        EngineHost.RunFrame();
     }
 
     /// <summary>
@@ -125,6 +160,11 @@ public static partial class Program
         var loadingPanel = Node("Loading", canvas.transform);
         var anyButtonPanel = Node("PressAnyButton", canvas.transform);
         anyButtonPanel.SetActive(false);
+        // The prompt blinks; the loading text is the translation of its key.
+        var blink = Fill(anyButtonPanel.AddComponent<AlphaChanger>());
+        blink.alphaMin = 0.2f;
+        blink.alphaDiff = 0.8f;
+        Node("LoadingText", loadingPanel.transform, typeof(TextMeshProUGUI), typeof(TextTranslation)).GetComponent<TextMeshProUGUI>().text = "loading";
         var loading = canvas.AddComponent<LoadingScene>();
         loading.progressBarFront = Node("ProgressBarFront", loadingPanel.transform, typeof(Image)).GetComponent<Image>();
         loading.anyButtonPanel = anyButtonPanel;
@@ -132,7 +172,15 @@ public static partial class Program
         loading.referencePixel = Node("ReferencePixel", canvas.transform).transform as RectTransform;
         loading.gameCursor = new Texture2D(32, 32);
         loading.languageChoiceMenu = LanguageMenu(canvas.transform);
-        loading.backgrounds = new ParallaxBackground[0];
+        // Clouds drifting behind, laid out by the background layer.
+        var cloud = EngineHost.NewPrefab("Cloud", typeof(SpriteRenderer)).AddComponent<FloatingElement>();
+        cloud.GetComponent<SpriteRenderer>().sprite = Sprite(32, 16);
+        cloud.minDx = 5;
+        cloud.maxDx = 15;
+        cloud.emptySpaceRangeMin = 40;
+        cloud.emptySpaceRangeMax = 80;
+        loading.backgrounds = new[] { Node("Clouds", null).AddComponent<ParallaxBackground>() };
+        loading.backgrounds[0].backgroundPrefabs = new[] { cloud.gameObject };
         loading.cloudLayers = new ParallaxBackground[0];
         canvas.SetActive(true);
         return loading;
@@ -179,6 +227,12 @@ public static partial class Program
         mainMenu.SetActive(false);
         scene.mainMenu = Rows(mainMenu, Node("Buttons", mainMenu.transform).transform,
             scene.SelectSession, scene.OpenSettings, scene.ChooseLanguage, creditsMenu.Open, scene.ExitGame);
+        Fill(scene.mainMenu.selectionIndicator.gameObject.AddComponent<Selector>());
+        // A cloud drifting past.
+        var drift = Node("Cloud", null, typeof(SpriteRenderer), typeof(SlowMovingCloud)).GetComponent<SlowMovingCloud>();
+        drift.GetComponent<SpriteRenderer>().sprite = Sprite(64, 32);
+        drift.speed = 10;
+        drift.dy = 4;
         MainMenuPages(canvas.transform, scene);
         canvas.SetActive(true);
         return scene;
