@@ -652,6 +652,7 @@ public class BuildingInteractionMenu : MonoBehaviour
             }
 
             session.RemoveQuest(activeQuest);
+            session.AdvanceStep(GameSession.TUTORIAL_STEP.COMPLETE_QUEST_WAITING, GameSession.TUTORIAL_STEP.TASK_SELL);
         }
 
         // The menu closes even when the quest could not be completed; the close callback reads

@@ -105,6 +105,8 @@ public class FuelDepotProcessor : BuildingProcessor,
 			});
 		}
 		public static void PlayRechargeAnim(int particleAmount) {
+			// Every paid refuel ends here, which is the tutorial's first task.
+			Profile.getInstance().activeSession.AdvanceStep(GameSession.TUTORIAL_STEP.FUEL_THE_SHIP, GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT);
 			MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.chargeUpSound, 0.95f, 1.05f, 0.25f, true);
 			// The particles fly from the fuel depot tile to the UI fuel panel.
 			GameObject fuelDepotButton = LocalMapScene.instance.islandRenderer.getTileWithType("ixnenex_fueldepot");

@@ -48,6 +48,17 @@ public class GameSession
     }
 
     /// <summary>
+    /// Moves the tutorial on to newStep when it stands at step or at one of the steps between them.
+    /// </summary>
+    public void AdvanceStep(TUTORIAL_STEP step, TUTORIAL_STEP newStep)
+    {
+        if (tutorialStep >= step && tutorialStep < newStep)
+        {
+            SetStep(newStep);
+        }
+    }
+
+    /// <summary>
     /// In a multiple-condition campaign this looks up the sub-condition of the given type.
     /// Otherwise the single win condition is returned only if its type matches. Returns null when
     /// the map has no win condition or nothing matches.

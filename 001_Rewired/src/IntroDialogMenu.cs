@@ -49,8 +49,8 @@ public class IntroDialogMenu : MonoBehaviour
             HiddenPos,
             new MenuManager.OnActionCallback(() =>
             {
-              choiceMenu.interactable = false;
-                choiceMenu.selectionIndicator.transform.localScale = Vector3.zero;
+              choiceMenu.interactable = activeSymbol >= plannedText.Length;
+                choiceMenu.selectionIndicator.transform.localScale = choiceMenu.interactable ? Vector3.one : Vector3.zero;
             }),
             new Vector2(-60f, 140f),
             true, true, false

@@ -53,6 +53,14 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         session.currentScreen = GameSession.CURRENT_SCREEN.ISLAND;
         // Letters whose story conditions are met arrive on landing, before the mailboxes look for new mail.
         Mail.CheckReceiveMail(session);
+        // Landing moves the tutorial on: past its intro, to completing the first quest at its
+        // target, and after the last sale to its end.
+        session.AdvanceStep(GameSession.TUTORIAL_STEP.START_SHOW_INTRO, GameSession.TUTORIAL_STEP.FUEL_THE_SHIP);
+        if (session.tutorialStep == GameSession.TUTORIAL_STEP.COMPLETE_QUEST && session.questList[0].GetTargetIslandId() == session.islandId)
+        {
+            session.SetStep(GameSession.TUTORIAL_STEP.COMPLETE_QUEST_WAITING);
+        }
+        session.AdvanceStep(GameSession.TUTORIAL_STEP.TASK_SELL_DONE, GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY);
         LoadingIndicator.Hide();
         for (int i = 0; i < possibleDockingShips.Length; i++)
         {
@@ -229,6 +237,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
         GameSession session = Profile.getInstance().activeSession;
         TradePostTileStruct post = session.currentMap.islands[session.islandId].tiles[tileId] as TradePostTileStruct;
         session.priceDiscovery.Discover(post);
+        session.AdvanceStep(GameSession.TUTORIAL_STEP.VISIT_MARKET, GameSession.TUTORIAL_STEP.COMPLETE_QUEST);
         sceneControls.containerControls.ViewExchange(session.getPlayerShip().mainShipContainer, TranslationHandler.Translate("ship_storage_alternative"), post.tileItems, TranslationHandler.Translate("ixnenex_tradepost"), (ResourceContainer from, ResourceContainer to, int slot) => {
             string key = from.GetItemAt(slot).key;
             int price = post.getPrice(key);
@@ -257,6 +266,7 @@ public class LocalMapScene : MonoBehaviour, ObserverEngine.ObserverListener
                 post.moneyleft -= income;
                 session.resources.ChangeMoneyBy(income);
                 Economy.ReduceItemAmount(session.economy.averagePricingTablePlayer, key, 1);
+                session.AdvanceStep(GameSession.TUTORIAL_STEP.TASK_SELL, GameSession.TUTORIAL_STEP.TASK_SELL_DONE);
             }
             from.RemoveAt(slot, 1);
             return true;

@@ -295,6 +295,7 @@ public static class MapGenerator
     /// </summary>
     public static List<PredefinedTile> GetPreGeneratedTiles(int W, int H, GameMap map, GameMap.MapSettings settings) {
         List<PredefinedTile> preGeneratedTiles = new List<PredefinedTile>();
+        abandonedCity = null;
         // Corner (0,0) is reserved for the Giants before any random placement can take it.
         preGeneratedTiles.Add(new PredefinedTile(0, 0, BIOME_CENTRAL, IslandMapStruct.IslandType.Giants, IslandMapStruct.Ownership.ByAiNonPurchasable));
 
@@ -552,8 +553,7 @@ public static class MapGenerator
     public const int TILE_W = 198;
     public const int TILE_H = 198;
     /// <summary>
-    /// Static state is reset only when the story campaign sets it, so it can carry over from an
-    /// earlier map in the same session.
+    /// Static state, cleared at the start of each generation and set only by the story campaign.
     /// </summary>
     private static PredefinedTile abandonedCity = null;
 

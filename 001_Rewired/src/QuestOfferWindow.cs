@@ -30,6 +30,7 @@ public class QuestOfferWindow : MonoBehaviour
             QuestAnimator.OnQuestAccepted(offeredQuest);
             // A story quest may already meet its first steps.
             session.CheckPlotQuests("");
+            session.AdvanceStep(GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT, GameSession.TUTORIAL_STEP.VISIT_MARKET);
         }
         else
         {
