@@ -190,7 +190,7 @@ public class IslandTests
         public void Receive(ObserverEngine.ObserverMessage message) { keys.Add(message.key); }
     }
 
-    static InfoDayDisplay Slot(ContainerControls storage, int side, string amount)
+    internal static InfoDayDisplay Slot(ContainerControls storage, int side, string amount)
     {
         return storage.panels[side].GetComponentsInChildren<InfoDayDisplay>().First(d => d.GetComponentInChildren<TextMeshProUGUI>().text == amount);
     }

@@ -2,6 +2,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class NewGameTests
@@ -114,6 +115,88 @@ public class NewGameTests
         Assert.Contains("SD", session.flagList);
         Assert.Equal(GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY, session.tutorialStep);
         Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void AGameWithoutTheTutorialShowsItsGoalAndItsPostOfficeOffersLetterDeliveries()
+    {
+        var scene = TestScene.MainMenu();
+        EngineHost.RegisterScene("MapScene", () => IslandScene.Build());
+        Profile.getInstance().startedFirstGame = true;
+        TestScene.Input("Submit");
+        TestScene.Until(() => scene.sessionSelectionMenu.interactable);
+        var mode = scene.sessionSelectionMenu.GetComponent<SessionChoiceMenu>().modeSetupMenu;
+        TestScene.Input("-Vertical", "Submit");
+        TestScene.Until(() => mode.menu.interactable);
+        // "<" of the mode row twice (sandbox, gold), the tutorial left off, then start.
+        TestScene.Input("Submit", "Submit", "-Vertical", "-Vertical", "-Vertical");
+        Assert.Equal("objective_gold_name", mode.modeTypeText.text);
+        Assert.False(mode.replayTutorial);
+        TestScene.Input("Submit");
+        TestScene.Until(() => MapSceneLoaded() && LocalMapScene.instance != null);
+        EngineHost.RunFrames(30);
+
+        var session = Profile.getInstance().activeSession;
+        Assert.Equal(GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY, session.tutorialStep);
+        Assert.Equal(session.currentMap.gamemodeSettings.wincondition.getProgress(session), Object.FindObjectOfType<ObjectiveInfoDisplay>().displayText.text);
+        TestScene.Open("ixnenex_postoffice");
+        Assert.Contains("letter_delivery_task", TestScene.Options());
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void TheTutorialMovesOnAsEachOfItsTasksIsDoneAndEndsOnTheNextLanding()
+    {
+        var session = TestScene.Campaign();
+        var map = session.currentMap;
+        TestScene.Visit(map.capitalIsland);
+        var objective = Object.FindObjectOfType<ObjectiveInfoDisplay>().displayText;
+        Assert.Equal("tutorial_fuel_the_ship_objective", objective.text);
+        TestScene.Open("ixnenex_fueldepot");
+        TestScene.Choose("action_refuel");
+        Assert.Equal("tutorial_visit_post_office", objective.text);
+        TestScene.Open("ixnenex_postoffice");
+        TestScene.Choose("letter_delivery_task");
+        QuestTests.Accept();
+        Assert.Equal("tutorial_visit_market", objective.text);
+        TestScene.Open("ixnenex_tradepost");
+        TestScene.Choose("start_item_purchase");
+        Assert.Equal("tutorial_complete_quest_land", objective.text);
+
+        // At the letter's guild the guide speaks of it; delivering it leaves a sale to make.
+        var target = map.islands[session.questList[0].GetTargetIslandId()];
+        var scene = TestScene.Visit(target);
+        objective = Object.FindObjectOfType<ObjectiveInfoDisplay>().displayText;
+        Assert.Equal("tutorial_complete_quest", objective.text);
+        TestScene.Open("ixnenex_tradeguild");
+        var menu = BuildingInteractionMenu.activeMenu;
+        TestScene.Rows<BuildingOptionUI>(menu).First(o => o.caption.text == "complete_quest").OnSelect();
+        TestScene.Until(() => menu.fillingText.message.text == "ash_take_letter");
+        TestScene.Choose("complete_quest");
+        Assert.Equal("tutorial_sell_objective", objective.text);
+        session.getPlayerShip().mainShipContainer.Add("res_wood", 1, 20);
+        TestScene.Open("ixnenex_tradepost");
+        TestScene.Choose("start_item_purchase");
+        IslandTests.Slot(scene.sceneControls.containerControls, 0, "1").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(GameSession.TUTORIAL_STEP.TASK_SELL_DONE, session.tutorialStep);
+
+        TestScene.Visit(map.capitalIsland);
+        Assert.Equal(GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY, session.tutorialStep);
+        Assert.Equal(map.gamemodeSettings.wincondition.getProgress(session), Object.FindObjectOfType<ObjectiveInfoDisplay>().displayText.text);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
+    public void APlainWorldGeneratedAfterACampaignHasNoAbandonedBuilding()
+    {
+        // Islands are built one per cell, column by column, so an island's id is its cell.
+        int cell = TestScene.Campaign().currentMap.islands.First(i => i.tiles.Any(t => t is HouseTileStruct && ((HouseTileStruct)t).abandoned)).islandId;
+        GameMap map;
+        do // a plain world with a city on the campaign's abandoned cell
+            map = MapGenerator.Generate(10, 10, new GameMap.MapSettings { wincondition = new GatherGoldWincondition(15000, true) });
+        while (!map.islands[cell].tiles.Any(t => t is TradePostTileStruct || t is HouseTileStruct || t is ShipVendorTileStruct));
+        Assert.DoesNotContain(map.islands.SelectMany(i => i.tiles), t => t is TradePostTileStruct && ((TradePostTileStruct)t).abandoned
+            || t is HouseTileStruct && ((HouseTileStruct)t).abandoned || t is ShipVendorTileStruct && ((ShipVendorTileStruct)t).abandoned);
     }
 
     [Fact]

@@ -16,7 +16,7 @@ public class QuestTests
     }
 
     // Presses the quest offer's accept button.
-    static void Accept()
+    internal static void Accept()
     {
         LocalMapScene.instance.questWindow.menu.GetButtonObject(0, 0).GetComponent<Button>().onClick.Invoke();
         EngineHost.RunFrames(30);

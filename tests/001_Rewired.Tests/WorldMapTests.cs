@@ -200,12 +200,12 @@ public class WorldMapTests
         return Object.FindObjectOfType<EventScene>();
     }
 
-    // Reads the octopus's line to its end, then closes it.
+    // Reads the octopus's line to its end, then closes it with Submit.
     static void Talk(EventScene scene)
     {
         Assert.True(EngineHost.RunUntil(() => scene.tutorialIntroMenu.closeButton.activeInHierarchy, 1200));
         EngineHost.RunFrames(30);
-        scene.tutorialIntroMenu.Close();
+        EngineHost.Press("Submit");
         Assert.True(EngineHost.RunUntil(() => !scene.tutorialIntroMenu.closeButton.activeInHierarchy, 60));
     }
 
