@@ -25,8 +25,8 @@ public static partial class Program
     /// <summary>
     /// Argument: the data folder (default: a folder under the user's local app data). Each line of
     /// standard input is an action name (e.g. Submit, Cancel, Start) pressed for one frame, an axis
-    /// (Horizontal, -Vertical) or "mouse NAME" held for the game time that follows the line; an empty
-    /// line only lets time run.
+    /// (Horizontal, -Vertical), "hold NAME..." or "mouse NAME" held for the game time that follows the
+    /// line; an empty line only lets time run.
     /// </summary>
     public static void Main(string[] args)
     {
@@ -75,8 +75,8 @@ public static partial class Program
 
     /// <summary>
     /// An action pressed for one frame. Horizontal/Vertical ("-" first the negative way) push the
-    /// axis, and "mouse NAME" presses the mouse on the active object NAME (its pointer handlers, and
-    /// OnMouseDown when it has a collider), until LetGo.
+    /// axis, "hold NAME..." holds the named actions down, and "mouse NAME" presses the mouse on the
+    /// active object NAME (its pointer handlers, and OnMouseDown when it has a collider), until LetGo.
     /// </summary>
     public static void Press(string action)
     {
@@ -100,6 +100,13 @@ public static partial class Program
                 if (target != null && target.GetComponent<Collider2D>() != null)
                     target.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
             };
+        }
+        else if (action.StartsWith("hold "))
+        {
+            string[] names = action.Substring(5).Split(' ');
+            foreach (string name in names)
+                EngineHost.Hold(name);
+            held = () => { foreach (string name in names) EngineHost.Release(name); };
         }
         else if (action.Length > 0)
             EngineHost.Press(action);

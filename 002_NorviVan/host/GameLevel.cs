@@ -38,6 +38,7 @@ namespace NorviVan.Host
             console.scrollView = console.uiRoot.GetComponent<ScrollRect>();
             console.text = Part("Log", console.uiRoot, typeof(TextMeshProUGUI)).GetComponent<TMP_Text>();
             console.input = Part("Input", console.uiRoot, typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+            EngineHost.AddPersistentListener(console.input.onSubmit, console.Submit);
             console.uiRoot.gameObject.SetActive(false);
 
             var player = Node("Player", new Vector3(0, 10), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer),

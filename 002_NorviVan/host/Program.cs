@@ -18,14 +18,16 @@ namespace NorviVan.Host
         // Game time that runs after each input line.
         const int FramesPerLine = 120;
 
-        // The movement axis pushed by the last line, if any.
-        static string heldAxis;
+        // The movement axis or the actions held by the last line, and the game time after the line.
+        static string[] held = new string[0];
+        static int frames = FramesPerLine;
 
         /// <summary>
         /// Argument: the data folder (default: a folder under the user's local app data). Each line
         /// of standard input is a key (KeyCode name) or an action name pressed for one frame, a
-        /// movement axis pushed until the next line, a move of the UI selection, or a click on a
-        /// named object; an empty line only lets time run.
+        /// movement axis pushed or actions held until the next line, a move of the UI selection, a
+        /// click on a named object, or text typed into the selected input field; an empty line only
+        /// lets time run.
         /// </summary>
         public static void Main(string[] args)
         {
@@ -34,7 +36,7 @@ namespace NorviVan.Host
             var shown = "";
             while (true)
             {
-                EngineHost.RunFrames(FramesPerLine);
+                EngineHost.RunFrames(frames);
                 // The scene, and what takes the input: the player, the boat or the open menu.
                 var focus = InputFocusManager.currentManager != null ? InputFocusManager.currentManager.getCurrentMenu() : null;
                 var now = "[scene " + SceneManager.GetActiveScene().name + (focus != null ? ", " + focus.GetId() : "") + "]";
@@ -75,16 +77,38 @@ namespace NorviVan.Host
         public static void Press(string input)
         {
             KeyCode key;
-            if (heldAxis != null)
-                EngineHost.SetAxis(heldAxis, 0);
-            heldAxis = null;
+            float seconds;
+            foreach (var name in held)
+                EngineHost.SetAxis(name, 0);
+            held = new string[0];
+            frames = FramesPerLine;
             var words = input.Split(' ');
             var axis = words[0].TrimStart('-');
+            var selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
             if (input.Length == 0)
                 return;
             if (axis == "Move_Horizontal" || axis == "Move_Vertical")
                 // Pushed all the way, or as far as the number after the name (0 to 1) says.
-                EngineHost.SetAxis(heldAxis = axis, (axis == words[0] ? 1 : -1) * (words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1));
+                EngineHost.SetAxis((held = new[] { axis })[0], (axis == words[0] ? 1 : -1) * (words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1));
+            else if (words[0] == "hold")
+            {
+                // "hold NAME... [SECONDS]": the actions held down until the next line, which comes after
+                // two seconds or the seconds given.
+                var timed = float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+                if (timed)
+                    frames = Mathf.RoundToInt(seconds * FramesPerLine / 2);
+                held = new string[words.Length - (timed ? 2 : 1)];
+                Array.Copy(words, 1, held, 0, held.Length);
+                foreach (var name in held)
+                    EngineHost.Hold(name);
+            }
+            else if (input.StartsWith("type "))
+            {
+                // Typed on the keyboard: the text goes to the end of the selected input field.
+                var field = selected ? selected.GetComponent<TMP_InputField>() : null;
+                if (field != null)
+                    field.text += input.Substring(5);
+            }
             else if (input.StartsWith("Click "))
                 // Nothing is drawn, so the pointer is aimed at an object by its name (or path).
                 ExecuteEvents.Execute(GameObject.Find(input.Substring(6)), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
@@ -92,8 +116,7 @@ namespace NorviVan.Host
                 EngineHost.PressKey(key);
             else if (axis != "UIHorizontal" && axis != "UIVertical")
                 EngineHost.Press(input);
-            // The event system's input module: moves, submit and cancel go to the selected object.
-            var selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+            // The event system's input module: moves, submit and cancel (pressed or held) go to the selected object.
             if (axis == "UIHorizontal" || axis == "UIVertical")
             {
                 var sign = axis == words[0] ? 1 : -1;
@@ -101,9 +124,9 @@ namespace NorviVan.Host
                 move.moveVector = axis == "UIHorizontal" ? new Vector2(sign, 0) : new Vector2(0, sign);
                 ExecuteEvents.Execute(selected, move, ExecuteEvents.moveHandler);
             }
-            else if (input == "UISubmit")
+            else if (input == "UISubmit" || Array.IndexOf(held, "UISubmit") >= 0)
                 ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
-            else if (input == "UICancel")
+            else if (input == "UICancel" || Array.IndexOf(held, "UICancel") >= 0)
                 ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);
         }
 

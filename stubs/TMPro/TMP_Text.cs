@@ -20,9 +20,14 @@ namespace TMPro
     public class TextMeshProUGUI : TMP_Text { }
     public class TextMeshPro : TMP_Text { }
 
-    public class TMP_InputField : Selectable
+    public class TMP_InputField : Selectable, ISubmitHandler
     {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+
         public string text { get; set; } = "";
+        public SubmitEvent onSubmit = new SubmitEvent();
+        // A submit (Enter) while the field is selected passes its text on.
+        public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable()) onSubmit.Invoke(text); }
     }
 
     public class TMP_Dropdown : Selectable, ISubmitHandler
