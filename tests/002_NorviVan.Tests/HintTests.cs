@@ -1,65 +1,55 @@
 using System;
 using NorviVan;
+using NorviVan.Host;
 using NorviVan.UI;
 using Rewired;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.U2D;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Controller detection with its button prompts, and tooltips on UI elements.
+/// Controller detection with the HUD's button prompts, and tooltips on the HUD's buttons.
 /// </summary>
 public class HintTests
 {
     const string XboxOne = "19002688-7406-4f4a-8340-8d25335406c8";
 
-    static ButtonPressTooltip Prompt(string action, Action<ButtonPressTooltip> setup = null)
-    {
-        var go = TestScene.Inactive("Prompt");
-        go.AddComponent<RectTransform>();
-        go.AddComponent<Image>();
-        var display = go.AddComponent<ButtonPressTooltipDisplay>();
-        display.canvasGroup = go.AddComponent<CanvasGroup>();
-        display.textHint = TestScene.Add<TextMeshProUGUI>("Key", go.transform, typeof(RectTransform));
-        var prompt = go.AddComponent<ButtonPressTooltip>();
-        prompt.actionName = action;
-        prompt.spriteAtlas = new SpriteAtlas();
-        setup?.Invoke(prompt);
-        go.SetActive(true);
-        return prompt;
-    }
-
-    static ControllerEngine Controllers()
+    static MainUI Hud()
     {
         TestScene.Begin();
-        new GameObject("EventSystem", typeof(EventSystem));
-        EngineHost.BindAction("Interact", ReInput.controllers.Keyboard, 101, "E");
-        return SingletonTemplate<ControllerEngine>.instance;
+        // The build button shows once building is bought.
+        TestScene.Upgrade(UPGRADE_IDS.BUILDING_ENABLED);
+        GameLevel.Build();
+        EngineHost.RunFrames(2);
+        return UnityEngine.Object.FindObjectOfType<MainUI>();
+    }
+
+    static ButtonPressTooltipDisplay Prompt(Component button) => button.GetComponentInChildren<ButtonPressTooltipDisplay>();
+
+    static void UsePad(Guid id)
+    {
+        var pad = EngineHost.ConnectJoystick(id);
+        EngineHost.BindAction("Inventory", pad, 6, "Button 6");
+        EngineHost.BindAction("Build", pad, 6, "Button 6");
+        EngineHost.InputDevice = ControllerType.Joystick;
+        EngineHost.Press("UISubmit");
+        EngineHost.RunFrames(2);
     }
 
     [Fact]
     public void PromptShowsTheKeyOrThePadButtonOfTheControllerLastUsed()
     {
-        var engine = Controllers();
-        var prompt = Prompt("Interact");
-        var display = prompt.GetComponent<ButtonPressTooltipDisplay>();
-        var image = prompt.GetComponent<Image>();
-        EngineHost.RunFrames(2);
+        var display = Prompt(Hud().inventoryButton);
+        var image = display.GetComponent<Image>();
+        var engine = SingletonTemplate<ControllerEngine>.instance;
         Assert.Equal(ControllerEngine.CONTROL_TYPE.MOUSE_AND_KEYBOARD, engine.activeControllerType[0]);
-        Assert.Equal("E", display.textHint.text);
+        Assert.Equal("I", display.textHint.text);
         Assert.True(display.textHint.enabled && image.enabled);
 
         // A press on a new Xbox One pad takes it over; its button has the Xbox 360 pad's picture.
-        var pad = EngineHost.ConnectJoystick(new Guid(XboxOne));
-        EngineHost.BindAction("Interact", pad, 6, "Button 6");
-        EngineHost.InputDevice = ControllerType.Joystick;
-        EngineHost.Press("UISubmit");
-        EngineHost.RunFrames(2);
+        UsePad(new Guid(XboxOne));
         Assert.Equal(ControllerEngine.CONTROL_TYPE.GAMEPAD, engine.activeControllerType[0]);
-        Assert.Contains(pad, ReInput.players.GetPlayer(0).controllers.Joysticks);
         Assert.False(Cursor.visible);
         Assert.StartsWith("xbox_a", display.currentSprite.name);
         Assert.Same(display.currentSprite, image.sprite);
@@ -73,7 +63,7 @@ public class HintTests
         EngineHost.RunFrame();
         Assert.Equal(ControllerEngine.CONTROL_TYPE.MOUSE_AND_KEYBOARD, engine.activeControllerType[0]);
         Assert.True(Cursor.visible);
-        Assert.Equal("E", display.textHint.text);
+        Assert.Equal("I", display.textHint.text);
 
         // Hints switched off in the options hide it.
         Profile.GetData().settings.ShowButtonHints = false;
@@ -86,102 +76,67 @@ public class HintTests
     [Fact]
     public void PromptShowsNothingForUnknownPadsAndHidesForDisabledOrUnselectedOwners()
     {
-        Controllers();
-        var pad = EngineHost.ConnectJoystick(Guid.NewGuid());
-        EngineHost.BindAction("Interact", pad, 6, "Button 6");
-        var unknown = Prompt("Interact");
-        var button = TestScene.Add<Button>("Button", null);
-        var disabled = Prompt("Interact", p => p.hideWhenDisabled = button);
-        var unselected = Prompt("Interact", p => { p.hideUnselected = true; p.selectionTarget = button.gameObject; });
-        EngineHost.InputDevice = ControllerType.Joystick;
-        EngineHost.Press("UISubmit");
-        EngineHost.RunFrames(2);
-        Assert.False(unknown.GetComponent<Image>().enabled);
-        Assert.Null(unknown.GetComponent<ButtonPressTooltipDisplay>().currentSprite);
+        var hud = Hud();
+        var disabled = Prompt(hud.inventoryButton);
+        var unselected = Prompt(hud.buildingButton);
+        unselected.GetComponent<ButtonPressTooltip>().hideUnselected = true;
+        unselected.GetComponent<ButtonPressTooltip>().selectionTarget = hud.buildingButton.gameObject;
+        UsePad(Guid.NewGuid());
+        Assert.False(disabled.GetComponent<Image>().enabled);
+        Assert.Null(disabled.currentSprite);
 
-        Assert.Equal(1f, disabled.GetComponent<CanvasGroup>().alpha);
-        button.interactable = false;
+        Assert.Equal(1f, disabled.canvasGroup.alpha);
+        hud.inventoryButton.interactable = false;
         EngineHost.RunFrame();
-        Assert.Equal(0f, disabled.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, disabled.canvasGroup.alpha);
 
         // The prompt shows when its own object is the selection.
-        Assert.Equal(0f, unselected.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, unselected.canvasGroup.alpha);
         EventSystem.current.SetSelectedGameObject(unselected.gameObject);
         EngineHost.RunFrame();
-        Assert.Equal(1f, unselected.GetComponent<CanvasGroup>().alpha);
-    }
-
-    /// <summary>
-    /// An 800×600 screen canvas and a 200×80 pooled tooltip.
-    /// </summary>
-    static TooltipEngine Tooltips()
-    {
-        TestScene.Begin();
-        new GameObject("EventSystem", typeof(EventSystem));
-        var canvas = TestScene.Inactive("Canvas");
-        canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
-        canvas.transform.position = new Vector3(400, 300);
-        var engine = canvas.AddComponent<TooltipEngine>();
-        var prefab = EngineHost.NewPrefab("Tooltip", typeof(RectTransform), typeof(BasicHintDisplay));
-        ((RectTransform)prefab.transform).sizeDelta = new Vector2(200, 80);
-        var display = prefab.GetComponent<BasicHintDisplay>();
-        display.header = TestScene.Add<TextMeshProUGUI>("Header", prefab.transform, typeof(RectTransform));
-        display.text = TestScene.Add<TextMeshProUGUI>("Text", prefab.transform, typeof(RectTransform));
-        engine.tooltipHintPrefab = prefab;
-        canvas.SetActive(true);
-        return engine;
-    }
-
-    static T Element<T>(TooltipEngine engine, Vector3 position) where T : UIHintBase
-    {
-        var element = TestScene.Add<T>("Element", engine.transform, typeof(RectTransform));
-        ((RectTransform)element.transform).sizeDelta = new Vector2(50, 20);
-        element.transform.position = position;
-        return element;
+        Assert.Equal(1f, unselected.canvasGroup.alpha);
     }
 
     [Fact]
     public void TooltipAppearsBesideTheHoveredOrSelectedElementAndGoesOnExit()
     {
-        var engine = Tooltips();
-        var net = Element<UITextHint>(engine, new Vector3(100, 100));
-        net.tooltipName = "Net";
-        net.tooltipDesc = "Catches fish";
+        var hud = Hud();
+        var inventory = hud.inventoryButton.gameObject;
+        var engine = TooltipEngine.current;
         var pointer = new PointerEventData(EventSystem.current);
+        // An 800×600 screen.
+        ((RectTransform)engine.transform).sizeDelta = new Vector2(800, 600);
+        engine.transform.position = new Vector3(400, 300);
+        ((RectTransform)inventory.transform).sizeDelta = new Vector2(50, 20);
+        inventory.transform.position = new Vector3(100, 100);
 
-        ExecuteEvents.Execute(net.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+        ExecuteEvents.Execute(inventory, pointer, ExecuteEvents.pointerEnterHandler);
         var hint = engine.activeHint;
         Assert.True(hint.activeSelf);
         Assert.Same(engine.transform, hint.transform.parent);
-        Assert.Equal("Net", hint.GetComponent<BasicHintDisplay>().header.text);
-        Assert.Equal("Catches fish", hint.GetComponent<BasicHintDisplay>().text.text);
+        Assert.Equal("Inventory", hint.GetComponent<BasicHintDisplay>().header.text);
+        Assert.Equal("What the boat carries", hint.GetComponent<BasicHintDisplay>().text.text);
         // Right of the element and below it, 2 px apart.
         Assert.Equal(new Vector3(227, 48), hint.transform.position);
 
-        ExecuteEvents.Execute(net.gameObject, pointer, ExecuteEvents.pointerExitHandler);
+        ExecuteEvents.Execute(inventory, pointer, ExecuteEvents.pointerExitHandler);
         Assert.False(hint.activeSelf);
         Assert.Null(engine.activeHint);
 
-        // Selecting it with a pad shows the same pooled tooltip; a custom hint replaces it.
-        EventSystem.current.SetSelectedGameObject(net.gameObject);
+        // Selecting it with a pad shows the same pooled tooltip; the build button's custom hint replaces it.
+        EventSystem.current.SetSelectedGameObject(inventory);
         Assert.Same(hint, engine.activeHint);
         Assert.True(hint.activeSelf);
-        var custom = Element<UIHint>(engine, new Vector3(300, 300));
-        custom.prefab = EngineHost.NewPrefab("Custom", typeof(RectTransform));
-        var shown = custom.ShowHint();
+        ExecuteEvents.Execute(hud.buildingButton.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+        var shown = engine.activeHint;
         Assert.False(hint.activeSelf);
-        Assert.Same(shown, engine.activeHint);
+        Assert.NotSame(hint, shown);
         EventSystem.current.SetSelectedGameObject(null);
         Assert.True(shown.activeSelf);
-    }
 
-    [Fact]
-    public void TooltipTurnsToTheOtherSideAtTheCanvasEdges()
-    {
-        var engine = Tooltips();
-        var corner = Element<UITextHint>(engine, new Vector3(750, 40));
-        var hint = corner.ShowHint();
-        // No room right or below: left of the element and above it.
-        Assert.Equal(new Vector3(623, 92), hint.transform.position);
+        // No room right or below at the canvas's corner: left of the element and above it.
+        inventory.transform.position = new Vector3(750, 40);
+        EventSystem.current.SetSelectedGameObject(inventory);
+        Assert.Equal(new Vector3(623, 92), engine.activeHint.transform.position);
     }
 }

@@ -21,9 +21,6 @@ public class SceneryTests
         return controls;
     }
 
-    static Button InventoryButton(SceneControls controls) =>
-        Object.FindObjectOfType<UIFlyingEffects>().GetComponentInChildren<MainUI>().inventoryButton;
-
     [Fact]
     public void ClearingTheHarbourFinishesItsStepWhichBringsTheKeepersBoatAndOpensTheLighthouse()
     {
@@ -46,38 +43,5 @@ public class SceneryTests
         EngineHost.RunFrames(60);
         Assert.Equal(-170f, keeper.position.x, 3);
         Assert.Null(EngineHost.LastException);
-    }
-
-    [Fact]
-    public void InventoryButtonPromptShowsTheKeyOfItsActionWhileTheButtonWorks()
-    {
-        var controls = Level();
-        var button = InventoryButton(controls);
-        var prompt = button.GetComponentInChildren<ButtonPressTooltipDisplay>();
-        Assert.Equal("Inventory", prompt.GetComponent<ButtonPressTooltip>().actionName);
-        Assert.Equal("I", prompt.textHint.text);
-        Assert.True(prompt.textHint.enabled);
-
-        button.interactable = false;
-        EngineHost.RunFrame();
-        Assert.Equal(0f, prompt.canvasGroup.alpha);
-        Assert.False(prompt.textHint.enabled);
-    }
-
-    [Fact]
-    public void HoveredInventoryButtonShowsItsTooltipOnTheCanvasUntilThePointerLeaves()
-    {
-        var controls = Level();
-        var button = InventoryButton(controls).gameObject;
-        var pointer = new PointerEventData(EventSystem.current);
-        ExecuteEvents.Execute(button, pointer, ExecuteEvents.pointerEnterHandler);
-        var hint = TooltipEngine.current.activeHint;
-        Assert.True(hint.activeSelf);
-        Assert.Same(TooltipEngine.current.transform, hint.transform.parent);
-        Assert.Equal("Inventory", hint.GetComponent<BasicHintDisplay>().header.text);
-
-        ExecuteEvents.Execute(button, pointer, ExecuteEvents.pointerExitHandler);
-        Assert.False(hint.activeSelf);
-        Assert.Null(TooltipEngine.current.activeHint);
     }
 }
