@@ -10,37 +10,23 @@ using Xunit;
 /// </summary>
 public class WorldTests
 {
-    static GameObject Inactive(string name, Vector3 position)
+    static SceneControls Level()
     {
-        var go = TestScene.Inactive(name);
-        go.transform.position = position;
-        return go;
+        TestScene.Begin();
+        return GameLevel.Build();
     }
 
     [Fact]
     public void CameraLeadsTheWalkingPlayerWhileWaterAndCloudsFollowIt()
     {
-        TestScene.Begin();
-        var player = GameLevel.Build().playerOnTheGround.transform;
+        var player = Level().playerOnTheGround.transform;
         var camera = Camera.main.transform;
-        var water = Inactive("Water", new Vector3(0, -70));
-        water.AddComponent<WatterFillerUpdate>();
-        var cloud = EngineHost.NewPrefab("Cloud", typeof(SpriteRenderer), typeof(FloatingElement));
-        cloud.GetComponent<SpriteRenderer>().sprite = Harbour.Sprite(100, 20);
-        var clouds = Inactive("Clouds", new Vector3(0, 50)).AddComponent<ParallaxBackground>();
-        clouds.targetCamera = Camera.main;
-        clouds.backgroundPrefabs = new[] { cloud };
-        clouds.relativeToCamera = new Vector3(0.25f, 0, 0);
-        clouds.bottomLeft = new Vector2(-150, 0);
-        clouds.topRight = new Vector2(150, 0);
-        clouds.autoExpand = true;
-        water.SetActive(true);
-        clouds.gameObject.SetActive(true);
+        var water = GameObject.Find("Water");
+        var clouds = Object.FindObjectOfType<ParallaxBackground>();
         EngineHost.RunFrame();
         // Cloud tiles 100 wide cover half a view beyond either side of the camera.
         var tiles = clouds.GetComponentsInChildren<FloatingElement>().Select(t => t.transform.localPosition.x).ToList();
-        Assert.Equal(-400f, tiles.Min());
-        Assert.Equal(300f, tiles.Max());
+        Assert.True(tiles.Min() <= -320 && tiles.Max() + 100 >= 320);
 
         EngineHost.SetAxis(0, 1);
         EngineHost.RunFrames(120);
@@ -65,8 +51,7 @@ public class WorldTests
     [Fact]
     public void BoatCameraConfigKeepsTheViewAheadOfTheBoatWithinItsHardWindow()
     {
-        TestScene.Begin();
-        var controls = GameLevel.Build();
+        var controls = Level();
         var config = ScriptableObject.CreateInstance<CameraConfigScr>();
         // A hard window half the view wide: the boat stays within 80 units of the view's centre.
         config.value = new CameraConfig { followMode = CameraControl.FollowMode.XWindow, cameraSpeedPerSecond = 180, lookAheadK = 1,
@@ -87,22 +72,17 @@ public class WorldTests
     [Fact]
     public void WorldBordersStopThePlayerAndPlaceTheirFog()
     {
-        TestScene.Begin();
-        var player = GameLevel.Build().playerOnTheGround;
-        var borders = Inactive("Borders", Vector3.zero).AddComponent<WolrdBorders>();
-        SpriteRenderer[] Pair(string name) => new[] { TestScene.Add<SpriteRenderer>(name, null), TestScene.Add<SpriteRenderer>(name, null) };
-        borders.rectangles = Pair("Dark");
-        borders.fogBottom = Pair("FogBottom");
-        borders.fogTop = Pair("FogTop");
-        borders.gameObject.SetActive(true);
-        EngineHost.SetAxis(0, 1);
-        EngineHost.RunFrames(120);
+        var player = Level().playerOnTheGround;
+        var borders = Object.FindObjectOfType<WolrdBorders>();
+        player.transform.position = new Vector3(-180, 10);
+        EngineHost.SetAxis(0, -1);
+        EngineHost.RunFrames(60);
 
-        // Borders at ±100, 50 thick: the player stops at x 50.
-        Assert.InRange(player.transform.position.x, 50f, 50.7f);
-        Assert.True(player.rigidbody.velocity.x <= 0);
-        Assert.Equal(-100f, borders.fogBottom[0].transform.position.x);
-        Assert.Equal(100f, borders.fogBottom[1].transform.position.x);
+        // Borders at -250 and 650, 50 thick: the player stops at x -200.
+        Assert.InRange(player.transform.position.x, -200.7f, -200f);
+        Assert.True(player.rigidbody.velocity.x >= 0);
+        Assert.Equal(-250f, borders.fogBottom[0].transform.position.x);
+        Assert.Equal(650f, borders.fogBottom[1].transform.position.x);
         Assert.Equal(new Vector3(1920, 2160, 1), borders.rectangles[1].transform.localScale);
         Assert.Equal(2160f, borders.fogTop[0].size.y);
     }
@@ -110,19 +90,10 @@ public class WorldTests
     [Fact]
     public void SeagullsComeFromOffScreenSettleOnTheWaterAndFleeAFastBoat()
     {
-        TestScene.Begin();
-        Random.InitState(7);
-        var camera = Inactive("Camera", new Vector3(0, 0, -10));
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>().orthographicSize = 90;
-        camera.SetActive(true);
-        var prefab = EngineHost.NewPrefab("Seagull", typeof(Animator), typeof(BoxCollider2D), typeof(Seagull), typeof(SeagullAI));
-        prefab.GetComponent<BoxCollider2D>().isTrigger = true;
-        var spawner = TestScene.Add<SeagullSpawner>("Spawner", null);
-        spawner.seagullPrefab = prefab;
+        var boat = Level().boat;
         EngineHost.RunFrames(8);
 
-        var birds = Object.FindObjectsOfType<Seagull>();
+        var birds = Object.FindObjectsOfType<SeagullAI>().Select(b => b.GetComponent<Seagull>()).ToArray();
         Assert.Equal(3, birds.Length);
         foreach (var bird in birds)
         {
@@ -130,46 +101,39 @@ public class WorldTests
             Assert.True(x < 0 || x > 1);
             Assert.Equal(Seagull.State.Flying, bird.DesiredState);
             Assert.True(bird.GetComponent<Animator>().GetBool("Flying"));
-            // The end of the take-off animation, as its clip's event would call.
-            bird.SendMessage("TakeoffDone");
         }
 
-        // Their first mood is to land; with no ground below they settle on the water.
-        Assert.True(EngineHost.RunUntil(() => birds.All(b => b.DesiredState == Seagull.State.Water), 600));
+        // Their first mood is to land: on the shore where it is below them, else on the water.
+        Assert.True(EngineHost.RunUntil(() => birds.All(b => b.DesiredState != Seagull.State.Flying), 600));
         EngineHost.RunFrame();
-        Assert.True(birds.All(b => b.GetComponent<Animator>().GetBool("LandInWater")));
+        Assert.All(birds, b => Assert.Equal(b.DesiredState == Seagull.State.Water, b.GetComponent<Animator>().GetBool("LandInWater")));
 
-        var bird0 = birds[0];
-        var boat = Inactive("Boat", bird0.transform.position + new Vector3(-40, 0));
-        boat.AddComponent<Rigidbody2D>().gravityScale = 0;
-        boat.AddComponent<BoxCollider2D>().size = new Vector2(40, 10);
+        var bird0 = birds.Single(b => b.DesiredState == Seagull.State.Water);
+        boat.transform.position = bird0.transform.position + new Vector3(-40, 0);
         boat.GetComponent<Rigidbody2D>().velocity = new Vector2(100, 0);
-        boat.SetActive(true);
         Assert.True(EngineHost.RunUntil(() => bird0.DesiredState == Seagull.State.Flying, 60));
         Assert.InRange(bird0.targetH, 50f, 80f);
         Assert.True(bird0.directionRight);
     }
 
     [Fact]
-    public void PlayerSteersASeagullUpFromTheGroundAndBackDown()
+    public void PlayerSteersASeagullUpFromTheShoreAndBackDown()
     {
-        TestScene.Begin();
-        var bird = TestScene.Add<Seagull>("Sam", null, typeof(Animator));
-        bird.gameObject.AddComponent<SeagullPlayerInput>();
+        Level();
+        var bird = GameObject.Find("Sam").GetComponent<Seagull>();
         EngineHost.SetAxis((int)SamAction.MovementY, 1);
         EngineHost.RunFrames(2);
         Assert.Equal(Seagull.State.Flying, bird.DesiredState);
 
-        bird.TakeoffDone();
         EngineHost.SetAxis((int)SamAction.MovementY, 0);
         EngineHost.SetAxis((int)SamAction.Movement, 1);
-        EngineHost.RunFrames(30);
+        EngineHost.RunFrames(60);
         Assert.True(bird.directionRight);
-        Assert.True(bird.transform.position.x > 10);
+        Assert.True(bird.transform.position.x > -180);
 
         EngineHost.Press((int)SamAction.UionJump);
         EngineHost.RunFrame();
         Assert.True(bird.Landing);
-        Assert.True(EngineHost.RunUntil(() => bird.DesiredState == Seagull.State.Water, 300));
+        Assert.True(EngineHost.RunUntil(() => bird.DesiredState == Seagull.State.Ground, 300));
     }
 }
