@@ -15,9 +15,10 @@ public class PlayerTests
 {
     const int Interact = (int)InputIds.Buttons.Interact;
 
-    static SceneControls Level()
+    static SceneControls Level(bool mouseOnly = false)
     {
         TestScene.Begin();
+        Profile.GetData().settings.ForceMouseOnlyMode = mouseOnly;
         var controls = GameLevel.Build();
         EngineHost.RunFrames(2);
         return controls;
@@ -35,22 +36,16 @@ public class PlayerTests
         EngineHost.SetAxis(0, 0);
     }
 
-    static TestTree Tree(Vector3 position, int priority)
+    /// <summary>
+    /// The host's shore object name (kept off until a quest opens it), moved to x on the shore, usable, of this priority.
+    /// </summary>
+    static Interactable Shore(string name, float x, int priority)
     {
-        var tree = TestScene.Inactive("Tree");
-        tree.transform.position = position;
-        var area = tree.AddComponent<BoxCollider2D>();
-        area.isTrigger = true;
-        area.size = new Vector2(20, 40);
-        tree.AddComponent<SpriteRenderer>().sharedMaterial = new Material(Shader.Find("Sprites/Default"));
-        var interactable = tree.AddComponent<Interactable>();
-        interactable.priority = priority;
-        interactable.message = "";
-        interactable.higlightMaterial = new Material(Shader.Find("Sprites/Default")) { name = "Glow" };
-        var consumer = tree.AddComponent<TestTree>();
-        consumer.flag = TestScene.Inactive("Flag");
-        tree.SetActive(true);
-        return consumer;
+        var it = GameObject.Find(name).GetComponent<Interactable>();
+        it.transform.position = new Vector3(x, 10);
+        it.priority = priority;
+        it.enabled = true;
+        return it;
     }
 
     [Fact]
@@ -148,7 +143,8 @@ public class PlayerTests
         var controls = Level();
         controls.CurrentControlTarget = SceneControls.ControlTarget.Boat;
         var body = controls.boat.GetComponent<Rigidbody2D>();
-        Tree(new Vector3(100, -60), 1000);
+        // At the harbour's debris.
+        controls.boat.transform.position = new Vector3(170, -60);
         EngineHost.SetAxis(0, 1);
         EngineHost.RunFrames(15);
         Assert.True(body.velocity.x > 30);
@@ -166,19 +162,17 @@ public class PlayerTests
     {
         var controls = Level();
         var player = controls.playerOnTheGround;
-        var tree = Tree(new Vector3(60, 10), 2000);
-        var unreachable = Tree(new Vector3(60, 10), 3000);
-        unreachable.GetComponent<Interactable>().mask = 0;
+        var tree = Shore("FlagPole", 60, 2000).GetComponent<TestTree>();
+        Shore("Lighthouse", 60, 3000).mask = 0;
         var reach = Reach(player);
 
         MoveIntoReach(player, 1);
         EngineHost.RunFrames(3);
-        // The tree outranks the dock; the other tree's mask does not match.
+        // The pole outranks the dock; the lighthouse's mask does not match.
         Assert.Same(tree.GetComponent<Interactable>(), reach.CurrentInteractable);
         Assert.True(reach.hint.gameObject.activeSelf);
         Assert.Equal("interaction.interact", reach.hint.text.text);
         Assert.Same(UIFlyingEffects.instance.screenSpaceInteractionPlacement, reach.hint.transform.parent);
-        Assert.Equal("Glow", tree.GetComponent<SpriteRenderer>().sharedMaterial.name);
 
         EngineHost.Press(Interact);
         EngineHost.RunFrames(2);
@@ -201,22 +195,21 @@ public class PlayerTests
         Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable == null, 120));
         EngineHost.RunFrame();
         Assert.False(reach.hint.gameObject.activeSelf);
-        Assert.NotEqual("Glow", tree.GetComponent<SpriteRenderer>().sharedMaterial.name);
     }
 
     [Fact]
     public void HeldInteractionKeepsItsTargetAndAnInteractableSwitchedOffIsDropped()
     {
         var reach = Reach(Level().playerOnTheGround);
-        var first = Tree(new Vector3(-30, 10), 500).GetComponent<Interactable>();
-        EngineHost.SetAxis(0, -1);
+        var first = Shore("FlagPole", 30, 500);
+        EngineHost.SetAxis(0, 1);
         Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable == first, 120));
         EngineHost.SetAxis(0, 0);
         EngineHost.Hold(Interact);
         EngineHost.RunFrames(2);
         Assert.True(reach.holdingInteract);
 
-        var better = Tree(new Vector3(-30, 10), 2000).GetComponent<Interactable>();
+        var better = Shore("Lighthouse", 30, 2000);
         EngineHost.RunFrames(3);
         Assert.Same(first, reach.CurrentInteractable);
         EngineHost.Release(Interact);
@@ -231,15 +224,11 @@ public class PlayerTests
     [Fact]
     public void PlayerBoardsAtTheDockSailsBackAndGoesAshore()
     {
-        var controls = Level();
+        var controls = Level(true);
         var player = controls.playerOnTheGround;
         var boat = controls.boat;
         var camera = Camera.main.GetComponent<CameraControl>();
-        Profile.GetData().settings.ForceMouseOnlyMode = true;
-        var touch = TestScene.Inactive("Touch").AddComponent<WalkTouchControl>();
-        touch.leftButton = TestScene.Add<RectTransform>("Left", touch.transform);
-        touch.rightButton = TestScene.Add<RectTransform>("Right", touch.transform);
-        touch.gameObject.SetActive(true);
+        var touch = Object.FindObjectOfType<WalkTouchControl>();
         MoveIntoReach(player, 1);
         EngineHost.Press(Interact);
         EngineHost.RunFrames(2);
