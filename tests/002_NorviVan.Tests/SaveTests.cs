@@ -148,7 +148,6 @@ public class SaveTests
     public void GameSceneRestoresTheSlotAndWritesTheSceneBackToIt()
     {
         TestScene.Launch();
-        GameLevel.Music();
         var data = TestScene.LoadProfile(true).data;
         MenuTests.Used(data, 1, 20);
         var s = data.sessions[1];
@@ -156,24 +155,13 @@ public class SaveTests
         s.boatPos = new Vector2(120, -60);
         s.activeControl = GameSession.ActiveControl.Boat;
         s.boatItems.Add("wood", 2, 1f);
+        s.removedDebris.Add("harbour.debris");
         s.buildings = new[] {
-            new BuildingState { buildingId = "tree", objectId = "tree-1", position = new Vector3(30, 0, 0) },
             new BuildingState { dynamic = true, buildingId = "hut", position = new Vector3(48, -60, 0) },
             new BuildingState { dynamic = true, buildingId = "castle" },
         };
-        s.buildings[0].data.SetIntValue("flag", 1);
-        TestTree tree = null;
-        EngineHost.RegisterScene(GameLevel.Name, () =>
-        {
-            GameLevel.Build();
-            var go = TestScene.Inactive("Tree");
-            go.AddComponent<UniqueId>().id = "tree-1";
-            go.AddComponent<Building>().description = ScriptableObject.CreateInstance<BuildingDescription>();
-            go.GetComponent<Building>().description.id = "tree";
-            tree = go.AddComponent<TestTree>();
-            tree.flag = TestScene.Inactive("Flag");
-            go.SetActive(true);
-        });
+        SceneManager.LoadScene("MainMenu");
+        EngineHost.RunFrame();
         SceneSwitcher.instance.LoadGameScene(1);
         EngineHost.RunFrames(2);
 
@@ -183,13 +171,11 @@ public class SaveTests
         Assert.Equal(-40, controls.playerOnTheGround.transform.position.x);
         Assert.Equal(120, controls.boat.transform.position.x, 3);
         Assert.Equal(2, controls.boat.Items.AmountAvailable("wood"));
-        Assert.True(tree.Flag);
-        Assert.Equal(new Vector3(30, 0, 0), tree.transform.position);
+        Assert.Null(GameObject.Find("Debris"));
         // Built ones come back from the building list; unknown ones are left out.
         var hut = UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.dynamic);
         Assert.Equal(("hut", new Vector3(48, -60, 0)), (hut.description.id, hut.transform.position));
 
-        tree.Flag = false;
         controls.boat.transform.position = new Vector3(150, -60, 0);
         controls.boat.Items.Add("wood", 1, 1f);
         UnityEngine.Object.FindObjectOfType<GameSessionLoader>().SaveToActiveSession();
@@ -198,8 +184,8 @@ public class SaveTests
         Assert.Equal(new Vector2(150, -60), s.boatPos);
         Assert.Equal(3, s.boatItems.AmountAvailable("wood"));
         Assert.Equal(GameSession.ActiveControl.Boat, s.activeControl);
-        Assert.Equal(0, s.buildings.Single(b => b.objectId == "tree-1").data.GetValue("flag", 1));
-        Assert.Equal("hut", s.buildings.Single(b => b.dynamic).buildingId);
+        Assert.Equal("hut", s.buildings.Single().buildingId);
+        Assert.Equal(new[] { "harbour.debris" }, s.removedDebris);
     }
 
     [Fact]
@@ -230,7 +216,7 @@ public class SaveTests
     public void SoundsTakeAnIdleChannelOrTheOneWithTheSameClipAndFollowTheSoundSetting()
     {
         TestScene.Begin();
-        GameLevel.Music();
+        GameLevel.Build();
         var settings = Profile.GetData().settings;
         var music = MusicHandler.currentHandler;
         music.Connect(settings);
