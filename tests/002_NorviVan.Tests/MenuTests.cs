@@ -207,32 +207,25 @@ public class MenuTests
         finally { Relaunch(); }
     }
 
-    class Recorder : MonoBehaviour, IMenuEventHandler
-    {
-        public List<MenuEvent.Type> seen = new List<MenuEvent.Type>();
-        public void OnMenuEvent(MenuEvent ev) => seen.Add(ev.type);
-    }
-
     /// <summary>
-    /// Two menus a and b over a canvas with the input focus and menu managers, both open, b on top.
+    /// Over the main menu, its options menu a and its demo message b, both open, b on top.
     /// </summary>
     static (SimpleMenu a, SimpleMenu b) Stack()
     {
-        TestScene.Begin();
-        new GameObject("EventSystem", typeof(EventSystem));
-        var canvas = Menus.Part("Canvas", null, typeof(NorviVan.InputFocusManager), typeof(MenuManager)).transform;
-        SimpleMenu a = Menus.Menu("A", canvas, typeof(Recorder)), b = Menus.Menu("B", canvas, typeof(Recorder));
-        a.Open();
-        b.Open();
-        return (a, b);
+        var main = Menu();
+        main.optionsMenu.Open();
+        main.demoMessageMenu.Open();
+        return (main.optionsMenu, main.demoMessageMenu);
     }
 
     [Fact]
     public void OnlyTheTopMenuTakesInputAndHearsItsOpenAndClose()
     {
         var (a, b) = Stack();
-        var closes = 0;
-        b.OnClose.AddListener(() => closes++);
+        var heard = "";
+        a.OnOpen.AddListener(() => heard += "a");
+        b.OnOpen.AddListener(() => heard += "b");
+        b.OnClose.AddListener(() => heard += "-b");
         Assert.True(a.gameObject.activeSelf && b.gameObject.activeSelf);
         Assert.False(a.InputEnabled);
         Assert.True(b.InputEnabled);
@@ -242,9 +235,10 @@ public class MenuTests
         Assert.True(a.gameObject.activeSelf);
         b.Toggle();
         Assert.False(b.gameObject.activeSelf);
-        Assert.Equal(1, closes);
         Assert.True(a.InputEnabled);
-        Assert.Equal(new List<MenuEvent.Type> { MenuEvent.Type.Opened, MenuEvent.Type.Closed }, b.GetComponent<Recorder>().seen);
+        b.Toggle();
+        Assert.True(b.InputEnabled);
+        Assert.Equal("-bb", heard);
     }
 
     [Fact]
@@ -252,11 +246,11 @@ public class MenuTests
     {
         var (a, b) = Stack();
         Time.timeScale = 0;
-        var slid = false;
+        bool slid = false, reopened = false;
+        a.OnOpen.AddListener(() => reopened = true);
         MenuManager.OpenWithOverlay(a, new Vector2(0, 500), () => slid = true);
         Assert.True(a.InputEnabled);
-        Assert.False(b.InputEnabled);
-        Assert.Single(a.GetComponent<Recorder>().seen);
+        Assert.False(b.InputEnabled || reopened);
         Assert.True(EngineHost.RunUntil(() => slid, 30));
         Assert.Equal(Vector2.zero, ((RectTransform)a.window.transform).anchoredPosition);
 
