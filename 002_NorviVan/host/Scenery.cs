@@ -49,7 +49,7 @@ namespace NorviVan.Host
             keeper.step = "debris";
             var pole = Shore("FlagPole", -110, typeof(TestTree), typeof(InteractableEnabler));
             pole.GetComponent<TestTree>().flag = Hidden("Flag", pole.transform, typeof(SpriteRenderer));
-            pole.GetComponent<InteractableEnabler>().quest = "Greeting";
+            pole.GetComponent<InteractableEnabler>().quest = "Fish";
             pole.GetComponent<InteractableEnabler>().step = "fish";
 
             var tree = GameObject.Find("Tree");

@@ -1,69 +1,77 @@
 using System.Linq;
 using NorviVan;
 using NorviVan.Host;
-using NorviVan.LevelScripts;
 using NorviVan.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
+/// <summary>
+/// The story's quests in the game scene the host builds: Luna's greeting (her rod), her fish (two
+/// fish for 20 coins and a banner) and her harbour (wood, then the end of the demo).
+/// </summary>
 public class QuestTests
 {
-    static GameScene g;
+    static SceneControls c;
     static QuestRunner runner;
 
     /// <summary>
-    /// The game scene with the level data (a "rod" upgrade), these quests and the story part the
-    /// host builds; Luna stands at the boat. With saved, the profile saved in that data folder.
+    /// The game scene loaded for a new session in slot 0 (the profile saved in that data folder when given).
     /// </summary>
-    static void Scene(string quests, string saved = null)
+    static void Level(string saved = null)
     {
-        TestScene.Begin();
+        TestScene.Launch();
         if (saved != null)
-        {
             EngineHost.DataPath = saved;
-            TestScene.LoadProfile().data.SetSession(0);
-        }
-        g = TestScene.Game(s => {
-            Story.Build(s.canvas, s.controls, "<QuestList xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'><quests>" + quests + "</quests></QuestList>")
-                .transform.position = new Vector3(0, -60);
-            var rod = ScriptableObject.CreateInstance<UpgradeDescription>();
-            rod.id = "rod";
-            s.controls.GetComponent<LevelData>().upgades.items = new[] { rod };
-        });
+        var profile = TestScene.LoadProfile(saved == null);
+        profile.justLaunched = false;
+        if (saved == null)
+            profile.PrepareNewSession(0, true);
+        else
+            profile.data.SetSession(0);
+        SceneManager.LoadScene(GameLevel.Name);
+        EngineHost.RunFrames(3);
+        c = SceneControls.current;
         runner = QuestRunner.current;
     }
 
-    static string Quest(string id, string state, string steps, string character = "Luna") =>
-        $"<Quest id='{id}' defaultState='{state}'><character>{character}</character><steps><shortDescription>{id}</shortDescription><longDescription>{id}</longDescription><ChildSteps>{steps}</ChildSteps></steps></Quest>";
-
-    static string Step(string type, string attributes) => $"<QuestStep xsi:type='{type}' {attributes}/>";
-
-    static void Load(params string[] items)
-    {
-        foreach (var id in items)
-            g.boat.Items.Add(g.items.GetItem(id), 1);
-    }
+    static void Load(string id, int count = 1) => c.boat.Items.Add(c.itemDB.GetItem(id), count);
 
     static string[] Texts(DataItemContainer list, string child = null) =>
         list.transform.Cast<Transform>().Select(t => (child == null ? t : t.Find(child)).GetComponent<TextMeshProUGUI>().text).ToArray();
 
-    static void Give(string character = "Luna")
+    static void Give()
     {
         var actions = new DialogActions();
-        runner.GetDialogActions(character, actions);
+        runner.GetDialogActions("Luna", actions);
         actions.menuActions.Single(a => a.message == "quest.give_items").action();
     }
 
-    static DialogBox Box => g.effects.messageWindow.GetComponent<DialogBox>();
+    static DialogBox Box => UIFlyingEffects.instance.messageWindow.GetComponent<DialogBox>();
+    static ItemGainedBanner Banner => UIFlyingEffects.instance.itemGainedWindow;
 
     /// <summary>
-    /// Lets the box type its text out, then submits the selected answer.
+    /// The player walks to Luna and talks to her.
     /// </summary>
-    static void Answer()
+    static void Talk()
+    {
+        var reach = c.playerOnTheGround.GetComponent<Interactor>();
+        EngineHost.SetAxis(0, -1);
+        Assert.True(EngineHost.RunUntil(() => reach.CurrentInteractable != null, 120));
+        EngineHost.SetAxis(0, 0);
+        EngineHost.Press("Interact");
+        EngineHost.RunFrames(5);
+    }
+
+    /// <summary>
+    /// Lets the box type its text out, then submits this answer.
+    /// </summary>
+    static void Answer(string answer)
     {
         EngineHost.RunFrames(120);
+        EventSystem.current.SetSelectedGameObject(Box.responseList.transform.Cast<Transform>().Single(t => t.GetComponent<TextMeshProUGUI>().text == answer).gameObject);
         TestScene.Submit();
         EngineHost.RunFrames(2);
     }
@@ -71,116 +79,109 @@ public class QuestTests
     [Fact]
     public void QuestStepsRunInTurnAndReachTheSideListJournalAndLevel()
     {
-        Scene(Quest("Greeting", "Started", "<QuestStep xsi:type='ParallelQuestStep' stepId='work'><ChildSteps>"
-            + Step("ItemQuestStep", "stepId='fish' itemType='Fish' receiver='Luna' count='2'")
-            + "<QuestStep stepId='dock'><shortDescription>dock</shortDescription><longDescription>dock</longDescription></QuestStep></ChildSteps></QuestStep>"
-            + Step("GiveMoneyStep", "amount='20'") + Step("UpgradeSetStep", "upgrade='rod' level='2'") + Step("TutorialStep", "kind='Resources'")));
-        var dock = TestScene.Inactive("Dock").AddComponent<Interactable>();
-        var moored = new GameObject("MooredBoat");
-        var mooring = TestScene.Inactive("Mooring").AddComponent<BoatEnable>();
-        mooring.transform.position = new Vector3(50, 0);
-        mooring.boat = moored;
-        mooring.dockInteractable = dock;
-        mooring.quest = "Greeting";
-        mooring.step = "work";
-        var shop = TestScene.Inactive("Shop").AddComponent<InteractableEnabler>();
-        shop.quest = "Greeting";
-        shop.step = "root";
-        foreach (var go in new[] { dock.gameObject, mooring.gameObject, shop.gameObject })
-            go.SetActive(true);
-        EngineHost.RunFrames(2);
-        Assert.False(dock.enabled);
-        Assert.False(shop.GetComponent<Interactable>().enabled);
-        var side = g.controls.questMenu.smallView.itemList;
-        Assert.Equal(new[] { "Greeting", "item.fish", "dock" }, Texts(side));
+        Level();
+        var pole = GameObject.Find("FlagPole").GetComponent<Interactable>();
+        Assert.False(pole.enabled);
+        var side = c.questMenu.smallView.itemList;
+        Assert.Equal(new[] { "quest.fish", "item.fish" }, Texts(side).Take(2));
 
         // Fish in the hold show as pending before they are handed over; surplus stays aboard.
-        Load("perch", "perch", "perch");
+        Load("perch", 3);
         Assert.Equal("<color=#15ad4b>(2)</color>0/\u200B2", Texts(side, "Progress")[1]);
+
+        // The journal pages through the characters with quests: Luna's quests with their steps.
+        EngineHost.Press("Quest");
+        EngineHost.RunFrames(2);
+        Assert.Equal(QuestWindow.DisplayMode.Window, c.questMenu.CurrentDisplayMode);
+        Assert.Equal("character.header.Luna", c.questMenu.name.text);
+        // Quests not yet started show as unknown.
+        Assert.Equal(new[] { "quest.unknown", "quest.fish.long", "item.fish", "quest.unknown" }, Texts(c.questMenu.itemList).Take(4));
+        Assert.Equal("0/\u200B2", Texts(c.questMenu.itemList, "Progress")[2]);
+        EngineHost.Press("Quest");
+        EngineHost.RunFrames(2);
+        Assert.False(c.questMenu.gameObject.activeSelf);
+
         Give();
-        Assert.Equal(1, g.boat.Items.AmountAvailable("perch"));
-        EngineHost.RunFrames(30);
-        Assert.Equal(new[] { "Greeting", "dock" }, Texts(side));
-
-        // The journal pages through the characters with quests: Luna's quest with its steps.
-        EngineHost.Press("Quest");
-        EngineHost.RunFrames(2);
-        Assert.Equal(QuestWindow.DisplayMode.Window, g.controls.questMenu.CurrentDisplayMode);
-        Assert.Equal("character.header.Luna", g.controls.questMenu.name.text);
-        Assert.Equal(new[] { "Greeting", "item.fish", "dock" }, Texts(g.controls.questMenu.itemList));
-        Assert.Equal("2/\u200B2", Texts(g.controls.questMenu.itemList, "Progress")[1]);
-        EngineHost.Press("Quest");
-        EngineHost.RunFrames(2);
-        Assert.False(g.controls.questMenu.gameObject.activeSelf);
-
-        // The last parallel step runs the hidden steps in one go, up to the banner.
-        runner.SetFlag(runner.GetQuest("Greeting"), "dock", 1);
-        Assert.True(dock.enabled);
+        Assert.Equal(1, c.boat.Items.AmountAvailable("perch"));
+        Assert.True(pole.enabled);
         Assert.Equal(20, Profile.GetSession().money);
-        Assert.Equal(2, Profile.GetSession().upgrades.CurrentUpgradeLevel("rod"));
-        Assert.Equal(QuestState.State.Started, runner.States.GetState("Greeting").progress);
-        EngineHost.RunFrames(60);
-        Assert.Equal(50f, moored.transform.position.x, 3);
-        Assert.Equal("banner.resources", g.effects.itemGainedWindow.text.text);
+        EngineHost.RunFrames(30);
+        Assert.DoesNotContain("item.fish", Texts(side));
+
+        // The quest ends when its banner is closed.
+        Assert.Equal("banner.resources", Banner.text.text);
+        Assert.Equal(QuestState.State.Started, runner.States.GetState("Fish").progress);
         TestScene.Cancel();
-        Assert.Equal(QuestState.State.Finished, runner.States.GetState("Greeting").progress);
-        Assert.True(shop.GetComponent<Interactable>().enabled);
-        Assert.Equal(4, Profile.GetSession().questStates.GetFlag("Greeting", "root"));
+        Assert.Equal(QuestState.State.Finished, runner.States.GetState("Fish").progress);
+        Assert.Equal(3, Profile.GetSession().questStates.GetFlag("Fish", "root"));
         Assert.Null(EngineHost.LastException);
     }
 
     [Fact]
-    public void TalkingToLunaTypesHerGreetingAndRunsTheChosenAnswer()
+    public void TalkingToLunaStartsHerQuestsTypesHerGreetingAndRunsTheChosenAnswer()
     {
-        Scene(Quest("Greeting", "Started", Step("ItemQuestStep", "stepId='fish' itemType='Fish' receiver='Luna' count='2'"))
-            + Quest("Harbour", "Unlocked", Step("ItemQuestStep", "stepId='wood' itemId='wood' receiver='Luna'")));
+        Level();
         Load("perch");
-        EngineHost.RunFrames(2);
+        Assert.Equal(QuestState.State.Unlocked, runner.States.GetState("Greeting").progress);
 
-        // The answers are gathered from the providers; the text is typed letter by letter.
-        EngineHost.Press("Interact");
-        EngineHost.RunFrames(5);
+        // Her unlocked quests start: the greeting gives the rod and its banner. The answers are
+        // gathered from the providers; the text is typed letter by letter.
+        Talk();
+        Assert.Equal(QuestState.State.Started, runner.States.GetState("Harbour").progress);
+        Assert.Equal(1, Profile.GetSession().upgrades.CurrentUpgradeLevel(UPGRADE_IDS.FISHING_ENABLED));
+        Assert.Equal("banner.fishing_rod", Banner.text.text);
         Assert.True(Box.gameObject.activeSelf);
         Assert.Same(runner.characterDescriptions.items[0].portrait, Box.portrait.sprite);
-        Assert.Equal(new[] { "quest.give_items" }, Texts(Box.responseList));
+        Assert.Equal(new[] { "shop.upgrades", "quest.give_items" }, Texts(Box.responseList));
         const string header = "<b><color=orange>character.header.Luna</color></b> ";
         Assert.InRange(Box.message.text.Length, header.Length + 1, header.Length + 3);
         TestScene.Submit();
         EngineHost.RunFrames(2);
         Assert.Equal(header + "character.greeting.Luna", Box.message.text);
         Assert.True(Box.gameObject.activeSelf);
-        Assert.Equal(QuestState.State.Started, runner.States.GetState("Harbour").progress);
 
         // Cancelling the choice runs nothing.
         EngineHost.RunFrames(30);
         TestScene.Cancel();
         EngineHost.RunFrames(2);
         Assert.False(Box.gameObject.activeSelf);
-        Assert.Equal(1, g.boat.Items.AmountAvailable("perch"));
+        Assert.Equal(1, c.boat.Items.AmountAvailable("perch"));
+
+        // With the greeting's banner closed the greeting is done, and Luna buys the hold too.
+        TestScene.Cancel();
+        Assert.Equal(QuestState.State.Finished, runner.States.GetState("Greeting").progress);
+        Talk();
+        Assert.Contains("luna.sell_items", Texts(Box.responseList));
+        Assert.Equal(1, Profile.GetSession().upgrades.CurrentUpgradeLevel(UPGRADE_IDS.FISHING_ENABLED));
 
         // Too few fish: Luna asks to come back with the rest, then takes what there is.
-        EngineHost.Press("Interact");
-        Answer();
-        Assert.Equal(0, runner.States.GetFlag("Greeting", "fish"));
+        Answer("quest.give_items");
+        Assert.Equal(0, runner.States.GetFlag("Fish", "fish"));
         EngineHost.RunFrames(120);
         Assert.Equal(header + "quest.come_back_with_rest", Box.message.text);
         TestScene.Submit();
         EngineHost.RunFrames(2);
         Assert.False(Box.gameObject.activeSelf);
-        Assert.Equal(1, runner.States.GetFlag("Greeting", "fish"));
-        Assert.Equal(0, g.boat.Items.AmountAvailable("perch"));
-        Assert.True(g.boat.GetComponent<BoatPlayerInput>().enabled);
+        Assert.Equal(1, runner.States.GetFlag("Fish", "fish"));
+        Assert.Equal(0, c.boat.Items.AmountAvailable("perch"));
+
+        Load("wood", 2);
+        Talk();
+        Answer("luna.sell_items");
+        Assert.Equal(6, Profile.GetSession().money);
+        Assert.False(Box.gameObject.activeSelf);
+        Assert.True(c.playerOnTheGround.GetComponent<GroundPlayerInput>().enabled);
         Assert.Null(EngineHost.LastException);
     }
 
     [Fact]
-    public void FinishingTheChosenStepOffersTheEndOfTheDemoAndReturnsToTheMainMenu()
+    public void FinishingTheHarbourOffersTheEndOfTheDemoAndReturnsToTheMainMenu()
     {
-        Scene(Quest("Harbour", "Started", Step("ItemQuestStep", "stepId='wood' itemId='wood' receiver='Luna'")));
-        EngineHost.RegisterScene("MainMenu", () => { });
-        Profile.GetData().PrepareNewSession(0, false);
-        g.controls.gameObject.AddComponent<GameSessionLoader>();
-        var demo = Story.End(g.canvas, "Harbour", "wood");
+        Level();
+        var demo = Object.FindObjectOfType<NorviVan.LevelScripts.EndOfDemo>();
+        Talk();
+        TestScene.Cancel();
+        TestScene.Cancel();
         Load("wood");
         EngineHost.RunFrames(2);
 
@@ -206,57 +207,23 @@ public class QuestTests
     }
 
     [Fact]
-    public void TalkingStartsOnlyTheUnlockedQuestsOfThatCharacterAndFinishedOnesStayFinished()
-    {
-        Scene(Quest("Greeting", "Unlocked", Step("GiveMoneyStep", "amount='5'")) + Quest("Later", "Locked", Step("GiveMoneyStep", "amount='7'"))
-            + Quest("Gull", "Unlocked", Step("GiveMoneyStep", "amount='9'"), "Gull"));
-        Load("perch");
-        EngineHost.RunFrames(2);
-        Assert.Equal(0, Profile.GetSession().money);
-        var side = new System.Collections.Generic.List<ActiveStepDescription>();
-        runner.GetActiveSteps(side, true);
-        Assert.DoesNotContain(side, s => s.quest.id == "Later");
-
-        // Luna's unlocked quest starts and pays at once; the locked one and the gull's stay.
-        EngineHost.Press("Interact");
-        EngineHost.RunFrames(2);
-        Assert.Equal(5, Profile.GetSession().money);
-        Assert.Equal(new[] { QuestState.State.Finished, QuestState.State.Locked, QuestState.State.Unlocked },
-            new[] { "Greeting", "Later", "Gull" }.Select(id => runner.States.GetState(id).progress).ToArray());
-        // With the greeting finished Luna buys the hold; nothing pays twice.
-        Assert.Equal(new[] { "luna.sell_items" }, Texts(Box.responseList));
-        Answer();
-        Assert.Equal(15, Profile.GetSession().money);
-        Assert.Equal(QuestState.State.Finished, runner.States.GetState("Greeting").progress);
-        Assert.Null(EngineHost.LastException);
-    }
-
-    [Fact]
     public void AReloadedSessionResumesAtTheActiveStepWithoutRepeatingEarlierOnes()
     {
-        const string quests = "<Quest id='Greeting' defaultState='Started'><character>Luna</character><steps><ChildSteps>"
-            + "<QuestStep stepId='dock'/><QuestStep xsi:type='GiveMoneyStep' amount='20'/>"
-            + "<QuestStep xsi:type='ItemQuestStep' stepId='fish' itemType='Any' receiver='Luna'/></ChildSteps></steps></Quest>";
-        Scene(quests);
-        Profile.GetData().PrepareNewSession(0, false);
-        EngineHost.RunFrames(2);
-        runner.SetFlag(runner.GetQuest("Greeting"), "dock", 1);
+        Level();
+        Load("perch", 2);
+        Give();
         Assert.Equal(20, Profile.GetSession().money);
         Profile.getInstance().Save(true);
 
-        Scene(quests, EngineHost.DataPath);
-        var dock = TestScene.Inactive("Dock").AddComponent<Interactable>();
-        var mooring = dock.gameObject.AddComponent<BoatEnable>();
-        mooring.dockInteractable = dock;
-        mooring.quest = "Greeting";
-        mooring.step = "dock";
-        dock.gameObject.SetActive(true);
-        Load("wood");
-        EngineHost.RunFrames(2);
-        Assert.True(dock.enabled);
+        // The banner step comes back; the money is not paid again.
+        Level(EngineHost.DataPath);
+        Assert.True(GameObject.Find("FlagPole").GetComponent<Interactable>().enabled);
         Assert.Equal(20, Profile.GetSession().money);
-        Give();
-        Assert.Equal(QuestState.State.Finished, runner.States.GetState("Greeting").progress);
+        Assert.True(Banner.gameObject.activeSelf);
+        Assert.Equal("banner.resources", Banner.text.text);
+        TestScene.Cancel();
+        Assert.Equal(QuestState.State.Finished, runner.States.GetState("Fish").progress);
+        Assert.Equal(20, Profile.GetSession().money);
         Assert.Null(EngineHost.LastException);
     }
 }
