@@ -76,16 +76,16 @@ public class BuildingTests
         overlay.Confirm();
         Assert.Equal(70, Profile.GetSession().money);
 
-        // Three steps right, one column clear of the first hut.
-        Step(1);
-        Step(1);
-        Step(1);
-        Assert.Equal(56f, preview.transform.position.x);
+        // Three steps left, one column clear of the first hut (right of it the dock keeps the water free).
+        Step(-1);
+        Step(-1);
+        Step(-1);
+        Assert.Equal(-40f, preview.transform.position.x);
         Assert.True(overlay.confirmButton.interactable);
         overlay.Confirm();
-        Step(1);
-        Step(1);
-        Step(1);
+        Step(-1);
+        Step(-1);
+        Step(-1);
         overlay.Confirm();
         EngineHost.RunFrames(40);
         Assert.Equal(2, Object.FindObjectsOfType<Building>().Length);

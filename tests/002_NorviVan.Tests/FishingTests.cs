@@ -9,10 +9,10 @@ using Xunit;
 
 public class FishingTests
 {
-    static void Spot(float x)
-    {
-        Harbour.Thing("FishingSpot", x, typeof(FishingSpot)).GetComponent<FishingSpot>().allowedFish = new[] { "perch" };
-    }
+    /// <summary>
+    /// The scene's fishing spot, moved to x 20.
+    /// </summary>
+    static void Spot() => GameObject.Find("FishingSpot").transform.position = new Vector3(20, -60);
 
     public static bool Shown(string text)
     {
@@ -25,7 +25,7 @@ public class FishingTests
         TestScene.Begin();
         TestScene.Upgrade(UPGRADE_IDS.FISHING_ENABLED);
         var g = TestScene.Game();
-        Spot(20);
+        Spot();
         EngineHost.RunFrames(5);
         EngineHost.Press("Interact");
         EngineHost.RunFrame();
@@ -80,7 +80,7 @@ public class FishingTests
     {
         TestScene.Begin();
         var g = TestScene.Game();
-        Spot(20);
+        Spot();
         EngineHost.RunFrames(5);
         EngineHost.Press("Interact");
         EngineHost.RunFrames(2);
@@ -106,7 +106,7 @@ public class FishingTests
         TestScene.Upgrade(UPGRADE_IDS.FISHING_ENABLED);
         Profile.GetSession().fishTutorialState = GameSession.FishInteractionProgress.SelectionShowed;
         var g = TestScene.Game();
-        Spot(20);
+        Spot();
         EngineHost.RunFrames(5);
         EngineHost.Press("Interact");
         var ui = g.fishing.originalUi;

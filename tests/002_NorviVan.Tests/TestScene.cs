@@ -43,17 +43,6 @@ public static class TestScene
         Profile.GetData().activeSession = new GameSession();
     }
 
-    /// <summary>
-    /// A child of parent (a root when null) with these components.
-    /// </summary>
-    public static T Add<T>(string name, Transform parent, params Type[] components) where T : Component
-    {
-        var go = Menus.Part(name, parent, components);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
-    public static GameObject Inactive(string name) => Menus.Hidden(name, null);
-
     public static void Upgrade(string id, int level = 1)
     {
         var description = ScriptableObject.CreateInstance<UpgradeDescription>();
@@ -80,25 +69,19 @@ public static class TestScene
     public static void Cancel() => Program.Press("UICancel");
 
     /// <summary>
-    /// The game scene with the harbour's items and windows (built as the host builds them); the player
-    /// sits in the boat at (0, -60), the camera on it. setup runs before the scene wakes.
+    /// The game scene the host builds, the player sitting in the boat moved to (0, -60).
     /// </summary>
-    public static GameScene Game(Action<GameScene> setup = null)
+    public static GameScene Game()
     {
         var g = new GameScene();
-        GameLevel.Music();
-        g.items = Harbour.Data();
-        g.boat = GameLevel.Boat(new Vector3(0, -60), g.items);
-        var camera = GameLevel.MainCamera(g.boat.gameObject);
-        g.effects = GameLevel.Ui();
-        g.canvas = g.effects.transform;
-        g.controls = GameLevel.Engine(Inactive("Player").AddComponent<GroundPlayer>(), g.boat);
+        g.controls = GameLevel.Build();
+        g.boat = g.controls.boat;
+        g.items = g.controls.itemDB;
         g.fishing = g.controls.GetComponent<FishingIO>();
-        Harbour.Windows(g.canvas, g.controls);
+        g.effects = UIFlyingEffects.instance;
+        g.canvas = g.effects.transform;
         g.mainUI = g.canvas.GetComponentInChildren<MainUI>(true);
-        setup?.Invoke(g);
-        foreach (var go in new[] { camera, g.canvas.gameObject, g.boat.gameObject, g.controls.gameObject })
-            go.SetActive(true);
+        g.boat.transform.position = new Vector3(0, -60);
         g.controls.CurrentControlTarget = SceneControls.ControlTarget.Boat;
         return g;
     }

@@ -19,7 +19,7 @@ public class TradeTests
     {
         TestScene.Begin();
         var g = TestScene.Game();
-        var luna = TestScene.Add<Luna>("Luna", null);
+        var luna = Object.FindObjectOfType<Luna>();
         Load(g, "perch", "perch", "wood");
         EngineHost.RunFrames(2);
 
@@ -91,7 +91,7 @@ public class TradeTests
         TestScene.Begin();
         Profile.GetSession().money = 80;
         var g = TestScene.Game();
-        var keeper = Harbour.Shop(TestScene.Inactive("Shopkeeper"), g.canvas, g.fishing.upgrades);
+        var keeper = Object.FindObjectOfType<MenuInteractable>();
         EngineHost.RunFrames(2);
 
         // The shopkeeper's dialog offers the shop; it opens listing the level's upgrades at their first price.
