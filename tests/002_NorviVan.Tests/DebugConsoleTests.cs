@@ -15,10 +15,6 @@ public class DebugConsoleTests
     {
         TestScene.Begin();
         GameLevel.Build();
-        LevelData.current.items.items = new[] { new ItemDescription { id = "wood", weight = 1 } };
-        var upgrade = ScriptableObject.CreateInstance<UpgradeDescription>();
-        upgrade.id = UPGRADE_IDS.BUILDING_ENABLED;
-        LevelData.current.upgades.items = new[] { upgrade };
         EngineHost.RunFrames(2);
         return Object.FindObjectOfType<DebugConsoleUI>();
     }

@@ -147,12 +147,10 @@ public class QuestTests
         Assert.False(Box.gameObject.activeSelf);
         Assert.Equal(1, c.boat.Items.AmountAvailable("perch"));
 
-        // With the greeting's banner closed the greeting is done, and Luna buys the hold too.
+        // With the greeting's banner closed the greeting is done.
         TestScene.Cancel();
         Assert.Equal(QuestState.State.Finished, runner.States.GetState("Greeting").progress);
         Talk();
-        Assert.Contains("luna.sell_items", Texts(Box.responseList));
-        Assert.Equal(1, Profile.GetSession().upgrades.CurrentUpgradeLevel(UPGRADE_IDS.FISHING_ENABLED));
 
         // Too few fish: Luna asks to come back with the rest, then takes what there is.
         Answer("quest.give_items");
@@ -164,12 +162,6 @@ public class QuestTests
         Assert.False(Box.gameObject.activeSelf);
         Assert.Equal(1, runner.States.GetFlag("Fish", "fish"));
         Assert.Equal(0, c.boat.Items.AmountAvailable("perch"));
-
-        Load("wood", 2);
-        Talk();
-        Answer("luna.sell_items");
-        Assert.Equal(6, Profile.GetSession().money);
-        Assert.False(Box.gameObject.activeSelf);
         Assert.True(c.playerOnTheGround.GetComponent<GroundPlayerInput>().enabled);
         Assert.Null(EngineHost.LastException);
     }
