@@ -160,7 +160,7 @@ namespace NorviVan.Host
             music.SetActive(true);
         }
 
-        static BasicAnimation Frames(BasicAnimation animation, string sprite)
+        internal static BasicAnimation Frames(BasicAnimation animation, string sprite)
         {
             animation.animationParts = new[] { Resources.Load<Sprite>(sprite) };
             animation.animTime = 0.1f;

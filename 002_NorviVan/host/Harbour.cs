@@ -117,20 +117,20 @@ namespace NorviVan.Host
         }
 
         /// <summary>
-        /// The reeling display (a 200 px column with the fish and the player's bar), the first-catch
-        /// banner, the jumping fish and the rules, for the engine's FishingIO and its item data.
+        /// The reeling displays (plain, and the simplified one with the reeling fisher, the line and
+        /// the hook), the first-catch banner, the jumping fish and the rules, for the engine's
+        /// FishingIO and its item data.
         /// </summary>
         static void Fishing(FishingIO fishing, Transform ui)
         {
-            var display = Hidden("FishingUI", ui).AddComponent<FishingUI>();
-            display.gradient = new Gradient();
-            display.progressBarImage = Part("ProgressBar", display.transform, typeof(Image)).GetComponent<Image>();
-            var column = (RectTransform)Part("Column", display.transform).transform;
-            column.sizeDelta = new Vector2(20, 200);
-            display.fishImage = (RectTransform)Part("Fish", column).transform;
-            display.fishBar = Part("Bar", column);
-            display.fishBarImage = (RectTransform)Part("BarImage", column).transform;
-            fishing.ui = fishing.originalUi = fishing.alternativeUi = display;
+            fishing.ui = fishing.originalUi = Display<FishingUI>("FishingUI", ui);
+            var simple = Display<SimplifiedFishingUI>("SimplifiedFishingUI", ui);
+            var reel = Part("Fisher", simple.transform, typeof(Image), typeof(BasicAnimation), typeof(BasicAnimation)).GetComponents<BasicAnimation>();
+            simple.pullAnimation = GameLevel.Frames(reel[0], "fisher_pull");
+            simple.releaseAnimation = GameLevel.Frames(reel[1], "fisher_release");
+            simple.fishingLine = (RectTransform)Part("Line", simple.fishBarImage.parent, typeof(Image)).transform;
+            simple.hookFill = Part("HookFill", simple.fishBarImage, typeof(Image)).GetComponent<Image>();
+            fishing.alternativeUi = simple;
 
             var banner = fishing.firstTimeBanner = Hidden("FishBanner", ui, typeof(FishBanner)).GetComponent<FishBanner>();
             banner.fish = Part("Fish", banner.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
@@ -140,6 +140,22 @@ namespace NorviVan.Host
             fishing.fishDB = fishing.itemDB.fishDB;
             fishing.upgrades = Upgrades(fishing.GetComponent<LevelData>().upgades);
             EngineHost.AddAnimatorTransition("StartFishing", "FishingIdle");
+        }
+
+        /// <summary>
+        /// A hidden reeling display: a 200 px column with the fish and the player's bar.
+        /// </summary>
+        static T Display<T>(string name, Transform ui) where T : FishingUI
+        {
+            var display = Hidden(name, ui).AddComponent<T>();
+            display.gradient = new Gradient();
+            display.progressBarImage = Part("ProgressBar", display.transform, typeof(Image)).GetComponent<Image>();
+            var column = (RectTransform)Part("Column", display.transform).transform;
+            column.sizeDelta = new Vector2(20, 200);
+            display.fishImage = (RectTransform)Part("Fish", column).transform;
+            display.fishBar = Part("Bar", column);
+            display.fishBarImage = (RectTransform)Part("BarImage", column).transform;
+            return display;
         }
 
         /// <summary>
@@ -242,6 +258,7 @@ namespace NorviVan.Host
             overlay.cameraConfig = ScriptableObject.CreateInstance<CameraConfigScr>();
             overlay.cameraConfig.value = new CameraConfig { EXPECTED_CAM_DISTANCE = 100, cameraSpeedPerSecond = 180, cameraFreezeTime = 0.5f, softWindow = new Rect(0.2f, 0, 0.6f, 1) };
             overlay.confirmButton = Part("Confirm", overlay.transform, typeof(Button)).GetComponent<Button>();
+            EngineHost.AddPersistentListener(overlay.confirmButton.onClick, overlay.Confirm);
 
             var menu = controls.buildingMenu = Hidden("BuildingMenu", ui, typeof(SimpleMenu), typeof(BuildingMenu)).GetComponent<BuildingMenu>();
             menu.buildingSystem = system;

@@ -32,6 +32,7 @@ namespace NorviVan.Host
             load.sessionSelection = load.sessionItems.GetComponent<SelectedChildTracker>();
             EngineHost.AddPersistentListener(load.sessionSelection.selectionChanged, load.OnItemChanged);
             var slot = Choice(EngineHost.NewPrefab("Slot", typeof(RectTransform), typeof(LoadProfileItem)));
+            slot.AddComponent<CancelHandler>().onCancel = new UnityEvent();
             var row = slot.GetComponent<LoadProfileItem>();
             row.label = Part("Label", slot.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             row.moneyLabel = Part("Money", slot.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();

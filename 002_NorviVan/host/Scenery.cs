@@ -14,10 +14,13 @@ namespace NorviVan.Host
     public static class Scenery
     {
         /// <summary>
-        /// The story's quests and Luna's wish for a clear harbour, done once no debris is left around x 180.
+        /// The story's quests and Luna's wish for a clear harbour, done once no debris is left around x 180;
+        /// the quest and its step have the text keys the journal and the side list read.
         /// </summary>
         public static readonly string Quests = Story.Quests.Replace("</quests>", "<Quest id='Cleanup' defaultState='Started'>"
-            + "<character>Luna</character><steps><ChildSteps><QuestStep stepId='debris'/></ChildSteps></steps></Quest></quests>");
+            + "<character>Luna</character><steps><shortDescription>quest.cleanup</shortDescription><longDescription>quest.cleanup.long</longDescription><ChildSteps>"
+            + "<QuestStep stepId='debris'><shortDescription>quest.cleanup.debris</shortDescription><longDescription>quest.cleanup.debris.long</longDescription></QuestStep>"
+            + "</ChildSteps></steps></Quest></quests>");
         const int DebrisLayer = 8;
 
         /// <summary>
