@@ -20,6 +20,8 @@ namespace NorviVan.Host
 
         // The movement axis pushed by the last line, if any.
         static string heldAxis;
+        // The object the pointer is on, after the last click.
+        static GameObject hovered;
 
         /// <summary>
         /// Argument: the data folder (default: a folder under the user's local app data). Each line
@@ -86,8 +88,26 @@ namespace NorviVan.Host
                 // Pushed all the way, or as far as the number after the name (0 to 1) says.
                 EngineHost.SetAxis(heldAxis = axis, (axis == words[0] ? 1 : -1) * (words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1));
             else if (input.StartsWith("Click "))
-                // Nothing is drawn, so the pointer is aimed at an object by its name (or path).
-                ExecuteEvents.Execute(GameObject.Find(input.Substring(6)), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            {
+                // Nothing is drawn, so the pointer is aimed at an object by its name (or path); moving
+                // onto it, the pointer leaves the object it was on and enters this one.
+                var target = GameObject.Find(input.Substring(6));
+                var pointer = new PointerEventData(EventSystem.current);
+                if (target != hovered)
+                {
+                    ExecuteEvents.Execute(hovered, pointer, ExecuteEvents.pointerExitHandler);
+                    ExecuteEvents.Execute(hovered = target, pointer, ExecuteEvents.pointerEnterHandler);
+                }
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+            }
+            else if (input == "Pad" || input == "Keyboard")
+            {
+                // The player takes up a pad (plugged in at the first use) or the keyboard again; the
+                // actions of later lines come from it.
+                if (input == "Pad" && Rewired.ReInput.controllers.Joysticks.Count == 0)
+                    Scenery.Pad();
+                EngineHost.InputDevice = input == "Pad" ? Rewired.ControllerType.Joystick : Rewired.ControllerType.Keyboard;
+            }
             else if (Enum.TryParse(input, true, out key))
                 EngineHost.PressKey(key);
             else if (axis != "UIHorizontal" && axis != "UIVertical")

@@ -126,6 +126,16 @@ namespace NorviVan.Host
         }
 
         /// <summary>
+        /// An Xbox One pad plugged in, its Y and X buttons mapped to the actions of the HUD's prompts.
+        /// </summary>
+        public static void Pad()
+        {
+            var pad = EngineHost.ConnectJoystick(new System.Guid("19002688-7406-4f4a-8340-8d25335406c8"));
+            EngineHost.BindAction("Inventory", pad, 9, "Y");
+            EngineHost.BindAction("Build", pad, 8, "X");
+        }
+
+        /// <summary>
         /// A prompt on button showing the key or pad button of action.
         /// </summary>
         static ButtonPressTooltip Prompt(Transform button, string action)
