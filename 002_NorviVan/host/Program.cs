@@ -21,6 +21,8 @@ namespace NorviVan.Host
         // The movement axis or the actions held by the last line, and the game time after the line.
         static string[] held = new string[0];
         static int frames = FramesPerLine;
+        // The object the pointer is on, after the last click.
+        static GameObject hovered;
 
         /// <summary>
         /// Argument: the data folder (default: a folder under the user's local app data). Each line
@@ -110,8 +112,26 @@ namespace NorviVan.Host
                     field.text += input.Substring(5);
             }
             else if (input.StartsWith("Click "))
-                // Nothing is drawn, so the pointer is aimed at an object by its name (or path).
-                ExecuteEvents.Execute(GameObject.Find(input.Substring(6)), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            {
+                // Nothing is drawn, so the pointer is aimed at an object by its name (or path); moving
+                // onto it, the pointer leaves the object it was on and enters this one.
+                var target = GameObject.Find(input.Substring(6));
+                var pointer = new PointerEventData(EventSystem.current);
+                if (target != hovered)
+                {
+                    ExecuteEvents.Execute(hovered, pointer, ExecuteEvents.pointerExitHandler);
+                    ExecuteEvents.Execute(hovered = target, pointer, ExecuteEvents.pointerEnterHandler);
+                }
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+            }
+            else if (input == "Pad" || input == "Keyboard")
+            {
+                // The player takes up a pad (plugged in at the first use) or the keyboard again; the
+                // actions of later lines come from it.
+                if (input == "Pad" && Rewired.ReInput.controllers.Joysticks.Count == 0)
+                    Scenery.Pad();
+                EngineHost.InputDevice = input == "Pad" ? Rewired.ControllerType.Joystick : Rewired.ControllerType.Keyboard;
+            }
             else if (Enum.TryParse(input, true, out key))
                 EngineHost.PressKey(key);
             else if (axis != "UIHorizontal" && axis != "UIVertical")

@@ -14,10 +14,13 @@ namespace NorviVan.Host
     public static class Scenery
     {
         /// <summary>
-        /// The story's quests and Luna's wish for a clear harbour, done once no debris is left around x 180.
+        /// The story's quests and Luna's wish for a clear harbour, done once no debris is left around x 180;
+        /// the quest and its step have the text keys the journal and the side list read.
         /// </summary>
         public static readonly string Quests = Story.Quests.Replace("</quests>", "<Quest id='Cleanup' defaultState='Started'>"
-            + "<character>Luna</character><steps><ChildSteps><QuestStep stepId='debris'/></ChildSteps></steps></Quest></quests>");
+            + "<character>Luna</character><steps><shortDescription>quest.cleanup</shortDescription><longDescription>quest.cleanup.long</longDescription><ChildSteps>"
+            + "<QuestStep stepId='debris'><shortDescription>quest.cleanup.debris</shortDescription><longDescription>quest.cleanup.debris.long</longDescription></QuestStep>"
+            + "</ChildSteps></steps></Quest></quests>");
         const int DebrisLayer = 8;
 
         /// <summary>
@@ -120,6 +123,16 @@ namespace NorviVan.Host
             touch.leftButton = (RectTransform)Part("Left", touch.transform, typeof(Image)).transform;
             touch.rightButton = (RectTransform)Part("Right", touch.transform, typeof(Image)).transform;
             touch.gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// An Xbox One pad plugged in, its Y and X buttons mapped to the actions of the HUD's prompts.
+        /// </summary>
+        public static void Pad()
+        {
+            var pad = EngineHost.ConnectJoystick(new System.Guid("19002688-7406-4f4a-8340-8d25335406c8"));
+            EngineHost.BindAction("Inventory", pad, 9, "Y");
+            EngineHost.BindAction("Build", pad, 8, "X");
         }
 
         /// <summary>
