@@ -70,18 +70,28 @@ public static partial class Program
         EngineHost.RegisterScene("EventScene", () => NavigationScene.BuildEvent());
     }
 
-    // What the last line holds, let go by LetGo.
+    // What the last line holds, let go by LetGo, and the object the mouse is on.
     static Action held;
+    static GameObject hovered;
 
     /// <summary>
     /// An action pressed for one frame. Horizontal/Vertical ("-" first the negative way) push the
     /// axis, "hold NAME..." holds the named actions down, and "mouse NAME" presses the mouse on the
-    /// active object NAME (its pointer handlers, and OnMouseDown when it has a collider), until LetGo.
+    /// active object NAME (its pointer handlers, and OnMouseDown when it has a collider), until LetGo;
+    /// "mouse NAME N" the N-th such object counted from 0, when several share the name. A key name
+    /// (Escape) presses that key.
     /// </summary>
     public static void Press(string action)
     {
         string axis = action.TrimStart('-');
         var target = action.StartsWith("mouse ") ? GameObject.Find(action.Substring(6)) : null;
+        string[] words = action.Split(' ');
+        int nth;
+        if (target == null && words.Length == 3 && words[0] == "mouse" && int.TryParse(words[2], out nth))
+        {
+            var named = Array.FindAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == words[1]);
+            target = nth < named.Length ? named[nth].gameObject : null;
+        }
         if (axis == "Horizontal" || axis == "Vertical")
         {
             EngineHost.SetAxis(axis, axis == action ? 1f : -1f);
@@ -90,6 +100,12 @@ public static partial class Program
         else if (target != null)
         {
             var pointer = new PointerEventData(EventSystem.current);
+            // Moving onto the object, the mouse leaves the one it was on.
+            if (target != hovered)
+            {
+                ExecuteEvents.Execute(hovered, pointer, ExecuteEvents.pointerExitHandler);
+                ExecuteEvents.Execute(hovered = target, pointer, ExecuteEvents.pointerEnterHandler);
+            }
             ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
             if (target.GetComponent<Collider2D>() != null)
                 target.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
@@ -108,6 +124,8 @@ public static partial class Program
                 EngineHost.Hold(name);
             held = () => { foreach (string name in names) EngineHost.Release(name); };
         }
+        else if (Enum.IsDefined(typeof(KeyCode), action))
+            EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), action));
         else if (action.Length > 0)
             EngineHost.Press(action);
     }
