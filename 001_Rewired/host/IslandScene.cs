@@ -93,7 +93,8 @@ public static partial class IslandScene
         menu.optionPrefab = Prefab<BuildingOptionUI>("Option", typeof(Image), typeof(Button), typeof(MultirowMenuButton)).gameObject;
         menu.optionPrefab.GetComponent<BuildingOptionUI>().possibleIcons = new BuildingOptionUI.IconRecord[0];
         EngineHost.AddPersistentListener(menu.optionPrefab.GetComponent<Button>().onClick, menu.optionPrefab.GetComponent<BuildingOptionUI>().OnClick);
-        menu.blankTextPrefab = EngineHost.NewPrefab("BlankText", typeof(RectTransform), typeof(TextMeshProUGUI));
+        menu.blankTextPrefab = EngineHost.NewPrefab("BlankText", typeof(RectTransform));
+        Node("Text", menu.blankTextPrefab.transform, typeof(TextMeshProUGUI));
         menu.resourceSliderPrefab = Prefab<LimitSliderUI>("LimitSlider", typeof(Slider)).gameObject;
         menu.resourceSliderPrefab.GetComponent<LimitSliderUI>().limitSlider = menu.resourceSliderPrefab.GetComponent<Slider>();
         // Limits of up to ten stacks; the top position means no limit.

@@ -122,7 +122,7 @@ public class BuildingInteractionMenu : MonoBehaviour
 
         if (optionData.blankText)
         {
-            (obj.GetComponentInChildren<TextMeshProUGUI>()).text = optionData.name;
+            (obj.GetComponentInChildren<TextMeshProUGUI>(true)).text = optionData.name;
 
             // Blank rows are not selectable, so they are tracked here to be returned to the pool
             // on the next Refresh.

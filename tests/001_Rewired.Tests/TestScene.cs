@@ -154,7 +154,7 @@ public static class TestScene
     public static System.Collections.Generic.List<string> Captions()
     {
         var menu = BuildingInteractionMenu.activeMenu;
-        return Options().Concat(menu.otherElements.Where(o => o.activeSelf).Select(o => o.GetComponentInChildren<TMPro.TextMeshProUGUI>().text)).ToList();
+        return Options().Concat(menu.otherElements.Where(o => o.activeSelf).Select(o => o.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text)).ToList();
     }
 
     /// <summary>

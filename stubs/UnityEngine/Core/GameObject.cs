@@ -118,11 +118,9 @@ namespace UnityEngine
         }
         public T[] GetComponents<T>() { return Cast<T>(Collect(typeof(T), 0, true)); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        // The object itself is searched even when inactive; its children only when active, unless includeInactive.
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            List<Component> l = Collect(typeof(T), 0, true);
-            if (l.Count == 0) l = Collect(typeof(T), 1, includeInactive);
+            List<Component> l = Collect(typeof(T), 1, includeInactive);
             return l.Count > 0 ? (T)(object)l[0] : default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
