@@ -105,6 +105,7 @@ public static partial class IslandScene
         var nav = Inactive<NavigationMenu>("NavigationMenu", ui, typeof(Image));
         nav.targetParent = Node("List", nav.transform).transform as RectTransform;
         nav.menu = Rows(nav.targetParent.gameObject, null);
+        Closer(nav, nav.Close);
         nav.navigationPrefab = EngineHost.NewPrefab("NavigationEntry", typeof(RectTransform), typeof(Image), typeof(Button), typeof(MultirowMenuButton));
         Node("Label", nav.navigationPrefab.transform, typeof(TextMeshProUGUI));
         var navButton = Node("NavigationButton", ui, typeof(Image), typeof(Button));
@@ -147,6 +148,7 @@ public static partial class IslandScene
     {
         var controls = Inactive<ContainerControls>("Storage", ui, typeof(Image));
         controls.menu = Rows(Node("Slots", controls.transform), null);
+        Closer(controls, controls.Close);
         for (int i = 0; i < 2; i++)
         {
             controls.panels[i] = Node("Panel" + i, controls.menu.transform).transform as RectTransform;
@@ -179,6 +181,7 @@ public static partial class IslandScene
         pause = Inactive<PauseMenu>("PauseMenu", ui, typeof(Image));
         pause.canvas = canvas;
         pause.menu = Rows(Node("PauseButtons", pause.transform), null, pause.Continue, pause.OpenSettings, pause.Quit);
+        Closer(pause, pause.Continue);
         pause.settingsMenu = BuildSettingsMenu(ui);
         var bar = Inactive<BottomActionMenu>("BottomBar", ui);
         bar.bottomMenu = Rows(Node("BottomMenu", bar.transform), null);
@@ -260,6 +263,7 @@ public static partial class IslandScene
     {
         var build = Fill(Inactive<BuildTileMenu>("BuildMenu", ui, typeof(Image)));
         build.buildingMenu = Rows(Node("Grid", build.transform), null);
+        Closer(build, build.Close);
         build.buildingButtonContainer = build.buildingMenu.transform as RectTransform;
         build.exitButton = Node("Exit", build.transform, typeof(Image), typeof(Button), typeof(MultirowMenuButton)).GetComponent<Button>();
         EngineHost.AddPersistentListener(build.exitButton.onClick, build.Close);

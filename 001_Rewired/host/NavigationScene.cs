@@ -37,6 +37,7 @@ public static class NavigationScene
         Fill(week);
         var info = controls.shipInfoMenu = Fill(Inactive<ShipInfoMenu>("ShipInfo", ui, typeof(Image)));
         info.menu = Rows(info.menuContainer.gameObject, null, info.Close);
+        Closer(info, info.Close);
         info.statsDisplay = Fill(Node("Stats", info.menuContainer, typeof(ShipStatsDisplay)).GetComponent<ShipStatsDisplay>());
 
         controls.priceComparer = PriceTable.Build(ui);
@@ -190,9 +191,11 @@ public static class NavigationScene
         var route = window.caravanMenu = Fill(Inactive<CaravanMenu>("CaravanMenu", ui, typeof(Image)));
         route.menu = Rows(Node("RouteButtons", route.transform), null, route.ChooseNextStop, route.NextAction, route.NextDetail,
             route.ToggleRepeat, route.Close);
+        Closer(route, route.Close);
         var nav = window.mapNavMenu = Inactive<MapQuickNavMenu>("QuickNav", ui, typeof(Image));
         nav.targetParent = (RectTransform)Node("List", nav.transform).transform;
         nav.menu = Rows(nav.targetParent.gameObject, null);
+        Closer(nav, nav.Close);
         nav.navigationPrefab = EngineHost.NewPrefab("NavigationEntry", typeof(RectTransform), typeof(Image), typeof(Button), typeof(MultirowMenuButton));
         Text("Label", nav.navigationPrefab.transform);
         window.towButton.gameObject.SetActive(false);
@@ -208,6 +211,7 @@ public static class NavigationScene
     {
         var fleet = Fill(Inactive<ShipFleetMenu>("ShipFleet", ui, typeof(Image)));
         fleet.menu = Rows(fleet.menuContainer.gameObject, null);
+        Closer(fleet, fleet.Close);
         fleet.closeButton = Button(fleet.menuContainer, fleet.Close).gameObject;
         var entry = Fill(EngineHost.NewPrefab("FleetShip", typeof(RectTransform)).AddComponent<ShipFleetMenuButton>());
         entry.plotRouteButton = Button(entry.transform, entry.OnClickSetRoutes);

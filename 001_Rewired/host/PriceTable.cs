@@ -17,6 +17,7 @@ public static class PriceTable
         var table = Node("PriceComparer", ui, typeof(Image));
         table.SetActive(false);
         var comparer = table.AddComponent<PriceComparer>();
+        Closer(comparer, comparer.CloseNoCb);
         comparer.menu = Rows(Node("Table", table.transform), null);
         comparer.cityNamePrefab = Prefab("CityName", typeof(Image), typeof(Button), typeof(EventTrigger));
         Text("Name", comparer.cityNamePrefab.transform);

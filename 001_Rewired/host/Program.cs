@@ -99,7 +99,7 @@ public static partial class Program
         }
         else if (target != null)
         {
-            var pointer = new PointerEventData(EventSystem.current);
+            var pointer = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { gameObject = target } };
             // Moving onto the object, the mouse leaves the one it was on.
             if (target != hovered)
             {
@@ -245,6 +245,7 @@ public static partial class Program
         var credits = Node("Credits", canvas.transform, typeof(Image));
         credits.SetActive(false);
         var creditsMenu = credits.AddComponent<CreditsMenu>();
+        Closer(creditsMenu, creditsMenu.Close);
         creditsMenu.creditMenu = Rows(Node("CreditsList", credits.transform), null, creditsMenu.Close);
         creditsMenu.creditsText = Text("CreditsText", creditsMenu.creditMenu.transform);
 
@@ -304,6 +305,14 @@ public static partial class Program
         foreach (var type in components)
             go.AddComponent(type);
         return go;
+    }
+
+    // A click on the menu's backdrop itself closes it, once the menu has slid in.
+    public static void Closer(Component overlay, UnityAction close)
+    {
+        var closer = overlay.gameObject.AddComponent<MenuMouseCloser>();
+        closer.closeRequest = new UnityEvent();
+        EngineHost.AddPersistentListener(closer.closeRequest, close);
     }
 
     public static T Inactive<T>(string name, Transform parent, params Type[] more) where T : Component

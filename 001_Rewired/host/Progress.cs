@@ -25,6 +25,7 @@ public static class Progress
         skills.SetActive(false);
         var tree = skills.AddComponent<CharacterSkillWindow>();
         tree.characterMenu = Program.Rows(Program.Node("Skills", skills.transform), null, tree.Close);
+        Program.Closer(tree, tree.Close);
         foreach (string id in Skills)
         {
             var button = Program.Node(id, tree.characterMenu.transform, typeof(Button), typeof(MultirowMenuButton));
@@ -40,6 +41,7 @@ public static class Progress
         var info = Program.Node("CharacterInfo", ui, typeof(Image));
         info.SetActive(false);
         var menu = info.AddComponent<CharacterInfoMenu>();
+        Program.Closer(menu, menu.Close);
         menu.characterSkillWindow = tree;
         menu.characterMenu = Program.Rows(Program.Node("Character", info.transform), null, menu.ShowSkillWindow, menu.Close);
         menu.expTextExplanation = Text("Exp", info.transform);

@@ -130,10 +130,9 @@ public class MenuManager : MonoBehaviour {
             activeMenu.SetInteractable(true);
             if (openCallback != null) {
                 openCallback();
-                // The closer is re-enabled only when an open callback was given.
-                if (menuOverlay.GetComponent<MenuMouseCloser>() != null) {
-                    menuOverlay.GetComponent<MenuMouseCloser>().enabled = true;
-                }
+            }
+            if (menuOverlay.GetComponent<MenuMouseCloser>() != null) {
+                menuOverlay.GetComponent<MenuMouseCloser>().enabled = true;
             }
         });
         // Runs before the tween completes, so the menu is blocked for the 0.33 second slide.

@@ -48,6 +48,21 @@ public class WorldMapTests
     }
 
     [Fact]
+    public void AClickOnTheBackdropOfTheOpenShipInfoClosesItButNotWhileItSlidesInOrOnItsContent()
+    {
+        TestScene.Session();
+        var info = TestScene.Navigation().shipInfoMenu;
+        TestScene.Input("R1Special", "mouse ShipInfo");
+        TestScene.Until(() => info.menu.interactable);
+        TestScene.Input("mouse Stats");
+        Assert.True(info.isOpen);
+        TestScene.Input("mouse ShipInfo");
+        Assert.False(info.isOpen);
+        TestScene.Until(() => !info.gameObject.activeSelf);
+        Assert.Null(EngineHost.LastException);
+    }
+
+    [Fact]
     public void AtTheCaravanOfficeSellAShipAndPlotARouteThatBuysAndStoresWhileTheShipSails()
     {
         var session = TestScene.Session();
