@@ -222,10 +222,11 @@ namespace NorviVan.Host
             window.itemContainer = Part("Items", window.transform, typeof(SelectedChildTracker), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
             window.container = window.itemContainer.SelectionTracker;
             window.container.lastSelectedChanged.AddListener(window.OnItemChanged);
-            var row = EngineHost.NewPrefab("Item", typeof(RectTransform), typeof(Image), typeof(SelectionReporter), typeof(InventoryItem)).GetComponent<InventoryItem>();
+            var row = EngineHost.NewPrefab("Item", typeof(RectTransform), typeof(Image), typeof(Selectable), typeof(SelectionReporter), typeof(InventoryItem)).GetComponent<InventoryItem>();
             row.icon = row.GetComponent<Image>();
             row.number = Part("Count", row.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             window.itemContainer.itemPrefab = row.gameObject;
+            window.GetComponent<SimpleMenu>().firstSelected = window.itemContainer.gameObject;
             window.descriptionBlock = Part("Description", window.transform);
             window.description = window.descriptionBlock.AddComponent<TextMeshProUGUI>();
             window.capacityText = Part("Capacity", window.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();

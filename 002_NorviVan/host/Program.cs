@@ -23,12 +23,17 @@ namespace NorviVan.Host
         static int frames = FramesPerLine;
         // The object the pointer is on, after the last click.
         static GameObject hovered;
+        // The object last clicked, when, and the clicks counted on it; a click within this time counts on.
+        static GameObject clicked;
+        static float clickTime;
+        static int clicks;
+        const float DoubleClickTime = 0.3f;
 
         /// <summary>
         /// Argument: the data folder (default: a folder under the user's local app data). Each line
         /// of standard input is a key (KeyCode name) or an action name pressed for one frame, a
         /// movement axis pushed or actions held until the next line, a move of the UI selection, a
-        /// click on a named object, or text typed into the selected input field; an empty line only
+        /// click or double click on a named object, or text typed into the selected input field; an empty line only
         /// lets time run.
         /// </summary>
         public static void Main(string[] args)
@@ -111,18 +116,24 @@ namespace NorviVan.Host
                 if (field != null)
                     field.text += input.Substring(5);
             }
-            else if (input.StartsWith("Click "))
+            else if (input.StartsWith("Click ") || input.StartsWith("DoubleClick "))
             {
                 // Nothing is drawn, so the pointer is aimed at an object by its name (or path); moving
                 // onto it, the pointer leaves the object it was on and enters this one.
-                var target = GameObject.Find(input.Substring(6));
-                var pointer = new PointerEventData(EventSystem.current);
+                var target = GameObject.Find(input.Substring(input.IndexOf(' ') + 1));
+                var pointer = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { gameObject = target } };
                 if (target != hovered)
                 {
                     ExecuteEvents.Execute(hovered, pointer, ExecuteEvents.pointerExitHandler);
                     ExecuteEvents.Execute(hovered = target, pointer, ExecuteEvents.pointerEnterHandler);
                 }
-                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+                for (int i = input[0] == 'D' ? 2 : 1; i > 0; i--)
+                {
+                    pointer.clickCount = clicks = target == clicked && Time.realtimeSinceStartup - clickTime < DoubleClickTime ? clicks + 1 : 1;
+                    clicked = target;
+                    clickTime = Time.realtimeSinceStartup;
+                    ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+                }
             }
             else if (input == "Pad" || input == "Keyboard")
             {

@@ -50,7 +50,14 @@ namespace NorviVan.Host
             keeper.dockInteractable = lighthouse.GetComponent<Interactable>();
             keeper.quest = "Cleanup";
             keeper.step = "debris";
-            var pole = Shore("FlagPole", -110, typeof(TestTree), typeof(InteractableEnabler));
+            // A static building of the level: its flag is saved and restored with it.
+            var pole = Shore("FlagPole", -110, typeof(TestTree), typeof(InteractableEnabler), typeof(SpriteRenderer), typeof(UniqueId), typeof(Building));
+            pole.GetComponent<SpriteRenderer>().sprite = Harbour.Sprite(4, 40);
+            pole.GetComponent<UniqueId>().id = "harbour.flagpole";
+            var mast = pole.GetComponent<Building>().description = ScriptableObject.CreateInstance<BuildingDescription>();
+            mast.id = "flagpole";
+            mast.prefab = pole.GetComponent<Building>();
+            mast.layer = BuildingLayer.Island1;
             pole.GetComponent<TestTree>().flag = Hidden("Flag", pole.transform, typeof(SpriteRenderer));
             pole.GetComponent<InteractableEnabler>().quest = "Fish";
             pole.GetComponent<InteractableEnabler>().step = "fish";
@@ -67,7 +74,7 @@ namespace NorviVan.Host
             dock.rangeSource = BuildingRestriction.Source.Range;
             dock.relativeRange = new RangeFloat(-20, 20);
             // Steering a helper takes the input focus, which nothing in the game hands it; awake, it would
-            // hold the helper still against its scheduler.
+            // steer the helper from the player's stick.
             var steering = Object.FindObjectOfType<HelperStop>().helperPrefab.AddComponent<HelperBoatPlayerInput>();
             steering.enabled = false;
 
@@ -193,8 +200,11 @@ namespace NorviVan.Host
             // The take-off clip ends with its event.
             EngineHost.AddAnimationEvent("Flying", 0.5f, "TakeoffDone");
             Part("Seagulls", null, typeof(SeagullSpawner)).GetComponent<SeagullSpawner>().seagullPrefab = gull;
-            // Sam, a gull perched on the shore's end, follows the player's steering.
-            Part("Sam", null, typeof(SpriteRenderer), typeof(Animator), typeof(Seagull), typeof(SeagullPlayerInput)).transform.position = new Vector3(-190, 0);
+            // Sam, a gull perched on the shore's end, is steered while he holds the input focus, which
+            // nothing in the game hands him.
+            var sam = Part("Sam", null, typeof(SpriteRenderer), typeof(Animator), typeof(Seagull), typeof(SeagullPlayerInput));
+            sam.transform.position = new Vector3(-190, 0);
+            sam.GetComponent<SeagullPlayerInput>().enabled = false;
         }
 
         static SpriteRenderer[] Pair(string name, Transform parent)

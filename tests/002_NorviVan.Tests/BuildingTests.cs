@@ -43,7 +43,7 @@ public class BuildingTests
         Assert.Equal(8f, preview.transform.position.x);
         overlay.Confirm();
         EngineHost.RunFrames(20);
-        var built = Object.FindObjectOfType<Building>();
+        var built = Object.FindObjectsOfType<Building>().Single(b => b.dynamic);
         Assert.Equal(new Vector3(8, -60, 0), built.transform.position);
         Assert.True(built.dynamic);
         Assert.Equal("hut", built.GetState().buildingId);
@@ -88,7 +88,7 @@ public class BuildingTests
         Step(-1);
         overlay.Confirm();
         EngineHost.RunFrames(40);
-        Assert.Equal(2, Object.FindObjectsOfType<Building>().Length);
+        Assert.Equal(2, Object.FindObjectsOfType<Building>().Count(b => b.dynamic));
         Assert.Equal(20, Profile.GetSession().money);
         Assert.True(overlay.gameObject.activeSelf);
         Assert.Null(EngineHost.LastException);

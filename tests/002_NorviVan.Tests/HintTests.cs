@@ -104,8 +104,9 @@ public class HintTests
         var inventory = hud.inventoryButton.gameObject;
         var engine = TooltipEngine.current;
         var pointer = new PointerEventData(EventSystem.current);
-        // An 800×600 screen.
-        ((RectTransform)engine.transform).sizeDelta = new Vector2(800, 600);
+        // An 800×600 screen, the canvas unscaled: the canvas covers it.
+        Screen.SetResolution(800, 600, true);
+        engine.GetComponent<Canvas>().scaleFactor = 1;
         engine.transform.position = new Vector3(400, 300);
         ((RectTransform)inventory.transform).sizeDelta = new Vector2(50, 20);
         inventory.transform.position = new Vector3(100, 100);

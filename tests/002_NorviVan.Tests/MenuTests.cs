@@ -263,7 +263,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void PauseStopsTimeResumeGivesBackControlAndMainMenuSavesTheSession()
+    public void PauseStopsTimeResumeGivesBackControlAndMainMenuSavesTheSessionToContinue()
     {
         TestScene.Launch();
         var profile = TestScene.LoadProfile(true);
@@ -285,6 +285,8 @@ public class MenuTests
         Assert.True(EngineHost.RunUntil(() => !pause.gameObject.activeSelf, 60));
         Assert.True(player.GetComponent<GroundPlayerInput>().enabled);
 
+        // The flag pole's flag, raised, is saved with the level's buildings.
+        GameObject.Find("FlagPole").GetComponent<TestTree>().OnInteract(null);
         EngineHost.Press("Pause");
         EngineHost.RunFrames(3);
         var at = (Vector2)player.transform.position;
@@ -296,6 +298,10 @@ public class MenuTests
         Assert.Equal(1f, Time.timeScale);
         EngineHost.RunFrame();
         Assert.Equal("main_menu.continue", Label(UnityEngine.Object.FindObjectOfType<MainMenu>()));
+        UnityEngine.Object.FindObjectOfType<MainMenu>().StartOrContinue();
+        Assert.True(EngineHost.RunUntil(InGame, 60));
+        EngineHost.RunFrames(3);
+        Assert.True(GameObject.Find("FlagPole").GetComponent<TestTree>().Flag);
         Assert.Null(EngineHost.LastException);
     }
 }

@@ -184,7 +184,7 @@ public class SaveTests
         Assert.Equal(new Vector2(150, -60), s.boatPos);
         Assert.Equal(3, s.boatItems.AmountAvailable("wood"));
         Assert.Equal(GameSession.ActiveControl.Boat, s.activeControl);
-        Assert.Equal("hut", s.buildings.Single().buildingId);
+        Assert.Equal("hut", s.buildings.Single(b => b.dynamic).buildingId);
         Assert.Equal(new[] { "harbour.debris" }, s.removedDebris);
     }
 

@@ -64,11 +64,11 @@ public class TradeTests
         Assert.True(go.activeSelf);
         Assert.Equal(2, window.itemContainer.transform.childCount);
         Assert.Equal("2/20", window.capacityText.text);
-        Assert.False(window.descriptionBlock.activeSelf);
-        var wood = window.itemContainer.transform.GetChild(1);
-        Assert.Equal("wood", wood.GetComponent<InventoryItem>().GetItem().item.id);
-        EventSystem.current.SetSelectedGameObject(wood.gameObject);
+        // The first row is chosen and described; a move down chooses the next.
         Assert.True(window.descriptionBlock.activeSelf);
+        Assert.Equal("perch", window.description.text);
+        Program.Press("-UIVertical");
+        EngineHost.RunFrames(2);
         Assert.Equal("wood", window.description.text);
 
         // The same button closes the window and hands control back to the boat.

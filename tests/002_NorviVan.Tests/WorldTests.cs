@@ -121,7 +121,11 @@ public class WorldTests
     {
         Level();
         var bird = GameObject.Find("Sam").GetComponent<Seagull>();
+        // Sam follows the player's steering only while he holds the input focus.
         EngineHost.SetAxis((int)SamAction.MovementY, 1);
+        EngineHost.RunFrames(2);
+        Assert.Equal(Seagull.State.Ground, bird.DesiredState);
+        SceneControls.current.GetComponent<InputFocusManager>().Push(bird.GetComponent<SeagullPlayerInput>());
         EngineHost.RunFrames(2);
         Assert.Equal(Seagull.State.Flying, bird.DesiredState);
 

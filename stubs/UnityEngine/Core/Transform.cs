@@ -144,7 +144,12 @@ namespace UnityEngine
         public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
         public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
-        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        // A root canvas covers the screen, as the engine drives it: the screen's size over its scale factor.
+        public Vector2 sizeDelta
+        {
+            get { return m_Parent == null && GetComponent<Canvas>() != null ? new Vector2(Screen.width / m_LocalScale.x, Screen.height / m_LocalScale.y) : m_SizeDelta; }
+            set { m_SizeDelta = value; }
+        }
 
         Rect ParentRect { get { RectTransform p = m_Parent as RectTransform; return p != null ? p.rect : new Rect(0f, 0f, 0f, 0f); } }
         Vector2 ReferencePoint
@@ -168,7 +173,8 @@ namespace UnityEngine
             get
             {
                 Rect pr = ParentRect;
-                float w = (m_AnchorMax.x - m_AnchorMin.x) * pr.width + m_SizeDelta.x, h = (m_AnchorMax.y - m_AnchorMin.y) * pr.height + m_SizeDelta.y;
+                Vector2 size = sizeDelta;
+                float w = (m_AnchorMax.x - m_AnchorMin.x) * pr.width + size.x, h = (m_AnchorMax.y - m_AnchorMin.y) * pr.height + size.y;
                 return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
             }
         }
