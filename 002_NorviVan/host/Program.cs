@@ -33,8 +33,8 @@ namespace NorviVan.Host
         /// Argument: the data folder (default: a folder under the user's local app data). Each line
         /// of standard input is a key (KeyCode name) or an action name pressed for one frame, a
         /// movement axis pushed or actions held until the next line, a move of the UI selection, a
-        /// click or double click on a named object, or text typed into the selected input field; an empty line only
-        /// lets time run.
+        /// click or double click on a named object, or text typed into the selected input field; an
+        /// empty line only lets time run.
         /// </summary>
         public static void Main(string[] args)
         {
