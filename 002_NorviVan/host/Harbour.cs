@@ -219,10 +219,12 @@ namespace NorviVan.Host
         static InventoryWindow Inventory(Transform ui)
         {
             var window = Hidden("InventoryWindow", ui, typeof(SimpleMenu), typeof(InventoryWindow)).GetComponent<InventoryWindow>();
-            window.itemContainer = Part("Items", window.transform, typeof(SelectedChildTracker), typeof(DataItemContainer)).GetComponent<DataItemContainer>();
+            window.itemContainer = Part("Items", window.transform, typeof(SelectedChildTracker), typeof(DataItemContainer), typeof(CancelHandler)).GetComponent<DataItemContainer>();
             window.container = window.itemContainer.SelectionTracker;
             window.container.lastSelectedChanged.AddListener(window.OnItemChanged);
-            var row = EngineHost.NewPrefab("Item", typeof(RectTransform), typeof(Image), typeof(Selectable), typeof(SelectionReporter), typeof(InventoryItem)).GetComponent<InventoryItem>();
+            window.itemContainer.GetComponent<CancelHandler>().onCancel = new UnityEngine.Events.UnityEvent();
+            var row = EngineHost.NewPrefab("Item", typeof(RectTransform), typeof(Image), typeof(Selectable), typeof(SelectionReporter), typeof(CancelHandler), typeof(InventoryItem)).GetComponent<InventoryItem>();
+            row.GetComponent<CancelHandler>().onCancel = new UnityEngine.Events.UnityEvent();
             row.icon = row.GetComponent<Image>();
             row.number = Part("Count", row.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             window.itemContainer.itemPrefab = row.gameObject;

@@ -118,9 +118,16 @@ namespace NorviVan.Host
             }
             else if (input.StartsWith("Click ") || input.StartsWith("DoubleClick "))
             {
-                // Nothing is drawn, so the pointer is aimed at an object by its name (or path); moving
-                // onto it, the pointer leaves the object it was on and enters this one.
+                // Nothing is drawn, so the pointer is aimed at an object by its name (or path), or at the N-th
+                // of several so named, counted from 0 ("Click NAME N"); moving onto it, the pointer leaves the
+                // object it was on and enters this one. Each click presses and lets go of the button on it.
+                int nth;
                 var target = GameObject.Find(input.Substring(input.IndexOf(' ') + 1));
+                if (target == null && words.Length == 3 && int.TryParse(words[2], out nth))
+                {
+                    var named = Array.FindAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == words[1]);
+                    target = nth < named.Length ? named[nth].gameObject : null;
+                }
                 var pointer = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { gameObject = target } };
                 if (target != hovered)
                 {
@@ -132,6 +139,8 @@ namespace NorviVan.Host
                     pointer.clickCount = clicks = target == clicked && Time.realtimeSinceStartup - clickTime < DoubleClickTime ? clicks + 1 : 1;
                     clicked = target;
                     clickTime = Time.realtimeSinceStartup;
+                    ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
+                    ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
                     ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
                 }
             }

@@ -130,9 +130,9 @@ public class MenuTests
         Assert.Equal("Empty profile", rows[2].label.text);
         Assert.Same(main.loadMenu, Top);
 
+        // A double click loads the slot it clicks, not the one chosen before.
         EngineHost.RunFrames(2);
-        EventSystem.current.SetSelectedGameObject(rows[0].gameObject);
-        TestScene.Submit();
+        Program.Press("DoubleClick Slot(Clone)");
         Assert.True(EngineHost.RunUntil(InGame, 10));
         Assert.Same(Profile.GetData().sessions[0], Profile.GetSession());
     }

@@ -82,6 +82,10 @@ public class TradeTests
         EngineHost.RunFrames(2);
         Assert.True(go.activeSelf);
         Assert.True(window.GetComponent<SimpleMenu>().InputEnabled);
+        // A cancel on the chosen row closes it as well.
+        TestScene.Cancel();
+        EngineHost.RunFrames(2);
+        Assert.False(go.activeSelf);
         Assert.Null(EngineHost.LastException);
     }
 
