@@ -34,7 +34,9 @@ public class AnimatedLineRenderer : MonoBehaviour
             (pointObjectList[idx].transform as RectTransform).anchoredPosition = new Vector2(x, y);
             (pointObjectList[idx].transform as RectTransform).localScale = Vector3.one * scale;
 
-            RefreshLine(lineObjectList[idx], idx);
+            if (idx < lineObjectList.Count) {
+                RefreshLine(lineObjectList[idx], idx);
+            }
         }
     }
 
