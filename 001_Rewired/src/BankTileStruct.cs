@@ -68,7 +68,7 @@ public class BankTileStruct : IslandTileStruct {
     }
 
     void RefreshRate(float extra=0) {
-        interestRate = UnityEngine.Random.Range(MIN_RATE, MAX_RATE);
+        interestRate = UnityEngine.Random.Range(MIN_RATE, MAX_RATE) + extra;
     }
 
 }
