@@ -56,9 +56,9 @@ public class BottomActionMenu : MonoBehaviour
             {
                 if (mapMode)
                 {
-                    // The three are pause, perks and prices. The journal button is added below but
-                    // is not counted here, so in map mode the width excludes it.
-                    btnCount = 3;
+                    // The four are pause, perks, prices and journal; the journal button is added
+                    // below.
+                    btnCount = 4;
                     if (hasCaravans)
                     {
                         addCaravanButton.gameObject.SetActive(true);
