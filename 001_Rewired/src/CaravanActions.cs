@@ -372,6 +372,10 @@ public static class CaravanActions
 				{
 					totalItemsForSale = maximumWanted - ship.mainShipContainer.CountAmount(item.key);
 				}
+				else if (totalItemsForSale > maximumWanted)
+				{
+					totalItemsForSale = maximumWanted;
+				}
 
 				if (maxItemsPossibleToBuy > totalItemsForSale)
 					maxItemsPossibleToBuy = totalItemsForSale;

@@ -116,6 +116,9 @@ public class WorldMapTests
         Assert.True(EngineHost.RunUntil(() => MenuManager.currentManager.getCurrentMenu() == (MenuManager.Menu)fleet.menu, 120));
 
         // The caravan sails only while the player's ship does: here the clock is fast-forwarded.
+        // It buys the listed amount, however much more the post holds.
+        post.tileItems.Add(good, 40, ResourceLoader.GetMaxStackSize(good));
+        session.resources.ChangeMoneyBy(2000);
         int stock = post.tileItems.CountAmount(good);
         post.refreshDay = -1; // no restock meanwhile
         gold = TestScene.Gold();
@@ -125,6 +128,7 @@ public class WorldMapTests
         TestScene.Navigation().mapWindow.FFEnable();
         Assert.True(EngineHost.RunUntil(() => storage.inventory.CountAmount(good) > 0, 3000));
         int bought = storage.inventory.CountAmount(good);
+        Assert.Equal(((ShipRoute.TradeRoutePoint)points[0]).resourcesInvolved.CountAmount(good), bought);
         Assert.Equal(stock - bought, post.tileItems.CountAmount(good));
         Assert.True(TestScene.Gold() < gold);
         Assert.True(session.caravanFuelConsumed > 0f);
