@@ -161,11 +161,11 @@ public class GameMap : ObserverListener
         }
         Debug.LogWarning("Done reading " + nIsland + " island data");
 
-        // Save writes IndexOf(capitalIsland), which is -1 when no capital is set; the list indexer
-        // throws on -1 or on any index past the island count.
+        // Save writes IndexOf(capitalIsland), which is -1 when no capital is set, and then no
+        // capital is loaded; the list indexer throws on any index past the island count.
         int capiInd = reader.ReadInt32();
         Debug.LogWarning("Assumed capital island index? "+capiInd);
-        this.capitalIsland = this.islands[capiInd];
+        this.capitalIsland = capiInd < 0 ? null : this.islands[capiInd];
 
 
 
