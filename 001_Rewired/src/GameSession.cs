@@ -180,14 +180,14 @@ public class GameSession
     public bool AddQuest(QuestGenerator.Quest quest)
     {
         bool added = false;
-        // There is no break after a slot is filled, so one quest is written into every null slot
-        // in range. The list can end up holding the same quest more than once.
+        // The quest goes into the first null slot in range, and the loop stops there.
         for (int i = 0; i < questList.Count && i < MAX_QUEST_AMOUNT; i++)
         {
             if (questList[i] == null)
             {
                 questList[i] = quest;
                 added = true;
+                break;
             }
         }
         if (!added && questList.Count < MAX_QUEST_AMOUNT)
