@@ -69,10 +69,9 @@ public class InGameTimer {
     public void Advance(float time)
     {
         currentDayTime += time;
-        // The comparison is strictly greater-than, so exactly timeInADay seconds does not yet roll
-        // the day. AdvanceByDay from a fresh day therefore stays on the same day with
-        // currentDayTime equal to timeInADay.
-        while (currentDayTime > timeInADay)
+        // The comparison is greater-than-or-equal, so exactly timeInADay seconds rolls the day.
+        // AdvanceByDay from a fresh day therefore moves to the next day with currentDayTime at 0.
+        while (currentDayTime >= timeInADay)
         {
             currentDayTime -= timeInADay;
             day++;
