@@ -250,6 +250,7 @@ public class IslandRenderer : MonoBehaviour
     for (int i = 0; i < activeIsland.tiles.Count; i++)
     {
       AddTileToChain(activeIsland.tiles[i], false);
+      lastRightX = lastX;
 
       // A bridge goes between tiles only, never after the last; every bridge uses the first tile's
       // biome.
