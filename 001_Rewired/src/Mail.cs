@@ -189,12 +189,13 @@ public class Mail {
         }
         
         //shipwreck and chicken messages
-        ShipWreckChickenTileStruct shipwreckStruct = Profile.getInstance().activeSession.currentMap.getIslandsWithBuilding("ixnenex_shipwreck")[0].tiles[0] as ShipWreckChickenTileStruct;
-        if (!activeSession.HasMail(11) && activeSession.hasFlag("SE") && shipwreckStruct.status == ShipWreckChickenTileStruct.ISLAND_STATUS.WAITING_FOR_CHICKEN && shipwreckStruct.chickenStage < ShipWreckChickenTileStruct.CHICKEN_STAGE.CHICK)
+        List<IslandMapStruct> shipwreckIslands = Profile.getInstance().activeSession.currentMap.getIslandsWithBuilding("ixnenex_shipwreck");
+        ShipWreckChickenTileStruct shipwreckStruct = shipwreckIslands.Count > 0 ? shipwreckIslands[0].tiles[0] as ShipWreckChickenTileStruct : null;
+        if (!activeSession.HasMail(11) && shipwreckStruct != null && activeSession.hasFlag("SE") && shipwreckStruct.status == ShipWreckChickenTileStruct.ISLAND_STATUS.WAITING_FOR_CHICKEN && shipwreckStruct.chickenStage < ShipWreckChickenTileStruct.CHICKEN_STAGE.CHICK)
         {
                 activeSession.ReceiveMail(new Mail(11));
         }
-        if (!activeSession.HasMail(12))
+        if (!activeSession.HasMail(12) && shipwreckStruct != null)
         {
             // Letter 12 fires once the chicken is growing, or once the status has moved on to
             // CHICKEN.
