@@ -110,11 +110,10 @@ public class MainMenuScene : MonoBehaviour {
 			mainMenu.RepositionIndicator();
 			// Checked after the menu is visible so the modal sits on top of it.
 			if (Profile.getInstance().restoreBackup) {
-				// Both answers are wired to RestoreBackup.
+				// Only the yes answer is wired to RestoreBackup.
 				ModalMenu.currentMenu.Show(TranslationHandler.Translate("crash_happened_backup_found"),
 					TranslationHandler.Translate("restore_backup_yes"),
 					TranslationHandler.Translate("restore_backup_no"),
-						  RestoreBackup,
 						  RestoreBackup);
 			}
 		}, MAIN_MENU_POS);

@@ -93,6 +93,16 @@ public class SaveTests
         Assert.True(Profile.getInstance().startedFirstGame);
         Assert.Equal(File.ReadAllBytes(path + ".bkp"), File.ReadAllBytes(path));
         Assert.Null(EngineHost.LastException);
+
+        // Declining the restore leaves the save as it is.
+        File.WriteAllBytes(path, new byte[] { 17, 0, 0, 0, 0 });
+        Assert.True(TestScene.Reload().restoreBackup);
+        TestScene.MainMenu(false);
+        TestScene.Until(() => ModalMenu.currentMenu.menu.interactable);
+        TestScene.Input("-Vertical", "Submit");
+        TestScene.Until(() => MainMenuScene.instance.mainMenu.interactable);
+        Assert.False(Profile.getInstance().startedFirstGame);
+        Assert.Equal(new byte[] { 17, 0, 0, 0, 0 }, File.ReadAllBytes(path));
     }
 
     [Fact]
