@@ -30,10 +30,10 @@ public class MansionTileLoader : SingletonTemplate<MansionTileLoader> {
 	public Dictionary<int, MansionTileImage> groundDecorImages = new Dictionary<int, MansionTileImage>();
 
 	private void TryAdd(MansionTileImage tile, Dictionary<int, MansionTileImage> dict){
-		// A duplicate name is logged but Add still runs, so it throws and the remaining tiles in
-		// Start are not loaded.
+		// A duplicate name is logged and skipped, so the remaining tiles in Start still load.
 		if(dict.ContainsKey(tile.name.GetHashCode())){
 			Debug.LogError("Key exists: "+tile.name);
+			return;
 		}
 		dict.Add(tile.name.GetHashCode(), tile);
 	}
@@ -76,9 +76,8 @@ public class MansionTileLoader : SingletonTemplate<MansionTileLoader> {
 	public void AssignDefaultValues(){
 		foreach(PredefinedTile p in preloadtiles){
 			Debug.Log("Going through preload tile "+p.name+" stage ?"+p.tileStage);
-			// This reads costs.Length before the null check below, so a null costs array throws
-			// here.
-			Debug.Log("Costs ?"+p.costs.Length);
+			// A null costs array is logged as zero and handled by the check below.
+			Debug.Log("Costs ?"+(p.costs == null ? 0 : p.costs.Length));
 			if(p.costs == null || p.costs.Length == 0){
 				p.costs = new ResourceCostHint.ResourceCostRecord[]{ new ResourceCostHint.ResourceCostRecord(1, ResourceCostHint.ResourceCostRecord.resType.item, "res_brick") };
 				Debug.Log("Assigned default value to "+p.name);
@@ -137,8 +136,8 @@ public class MansionTileLoader : SingletonTemplate<MansionTileLoader> {
 	/// Inserts "_alt" sub-definitions after each "stair" definition.
 	/// </summary>
 	public void ExpandTiles(){
-		// The loop bound is read once, so the tail entries shifted in by insertions are never
-		// visited.
+		// The loop bound grows with each insertion, so the tail entries shifted by insertions are
+		// still visited.
 		int tileCount = preloadtiles.Length;
 		for(int i = 0; i < tileCount; i++){
 			if(preloadtiles[i].name.Contains("f_stairs_left_") || preloadtiles[i].name.Contains("f_stairs_right_")){
@@ -146,6 +145,7 @@ public class MansionTileLoader : SingletonTemplate<MansionTileLoader> {
 					// Grows by one, then shifts everything after i right so the new entry lands at
 					// i+1. The next pass sees the "_alt" entry and skips it.
 					System.Array.Resize(ref preloadtiles, preloadtiles.Length + 1);
+					tileCount++;
 					for(int j = preloadtiles.Length-1; j > i+1; j--){
 						preloadtiles[j] = preloadtiles[j-1];
 					}
