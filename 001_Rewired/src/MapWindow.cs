@@ -543,7 +543,7 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 		GameSession session = Profile.getInstance().activeSession;
 		for (int i = 0; i < islands.Count; i++)
 		{
-			if (session.currentMap.islands[i].islandId == id)
+			if (session.currentMap.islands[islands[i].GetComponent<MapIcon>().id].islandId == id)
 				return islands[i];
 		}
 
@@ -1389,13 +1389,17 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 				}
 			}
 		}
+		if (closest == null)
+		{
+			towing = false;
+			return;
+		}
 		Profile.getInstance().activeSession.resources.ChangeMoneyBy(-getTowCost());
 		CheckForLoss();
 
 		DisableIslandInfo();
-		// The island GameObject is looked up by islandId as an index into islands. If no visited
-		// depot island exists, closest stays null here.
-		RectTransform rt = islands[closest.islandId].transform.GetComponent<RectTransform>();
+		// The island GameObject is looked up by islandId.
+		RectTransform rt = getIslandWithid(closest.islandId).transform.GetComponent<RectTransform>();
 		// The ship heads to the island's right edge, one width past its anchor, the same spot a
 		// gamepad island click uses.
 		MoveTowardsWithRouteDrawn(new Vector2(rt.anchoredPosition.x + rt.sizeDelta.x, rt.anchoredPosition.y));
@@ -1637,7 +1641,7 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 				}
 				else
 				{
-					RectTransform rt = islands[idx].transform.GetComponent<RectTransform>();
+					RectTransform rt = getIslandWithid(Profile.getInstance().activeSession.currentMap.islands[idx].islandId).transform.GetComponent<RectTransform>();
 					MoveTowardsWithRouteDrawn(new Vector2(rt.anchoredPosition.x + rt.sizeDelta.x, rt.anchoredPosition.y));
 				}
 			}
