@@ -178,6 +178,10 @@ public class Market : MonoBehaviour
 			}
 			this.timeSinceLastCrewSent += Time.deltaTime;
 		}
+		else
+		{
+			this.CheckDoneTrade();
+		}
 	}
 
 	public void ReturnCrew(GameObject crewMan)
