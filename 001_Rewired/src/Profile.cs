@@ -346,7 +346,7 @@ public class Profile
 
     public static void Quit()
     {
-        Profile.getInstance().Save(false);
+        Profile.getInstance().Save(true);
         
         Application.Quit();
     }
