@@ -181,7 +181,7 @@ public class ResourceContainer
 			return requestedAmount;
 
 		// Partial fit when free slots are short.
-		return requestedAmount - num3 - num * maxStackSize;
+		return requestedAmount - num3 + num2 * maxStackSize;
 	}
 	
 	/// <summary>
