@@ -49,6 +49,11 @@ public class ResourceGatherEvent : MapRandomEvent {
             lastInteract += Time.deltaTime;
             activeBtn.SetProgress(lastInteract / GATHER_TIME);
             if (lastInteract >= GATHER_TIME) {
+                if (res_key != MODULE_REPAIR_RESOUCE && !Profile.getInstance().activeSession.getPlayerShip().mainShipContainer.CanAddItem(res_key, 1, ResourceLoader.GetMaxStackSize(res_key))) {
+                    ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("cant_gather_ship_storage_full"));
+                    interacting = false;
+                    return;
+                }
                 charge--;
                 lastInteract = 0;
                 ShipData ship = Profile.getInstance().activeSession.getPlayerShip();
