@@ -237,7 +237,7 @@ public class TradePostTileStruct : IslandTileStruct
         {
             int maxIndex = POSSIBLE_PRICE_RATIOS.Length - 1;
 
-            if ((index % (POSSIBLE_PRICE_RATIOS.Length * 2)) >= POSSIBLE_PRICE_RATIOS.Length)
+            if ((index % (POSSIBLE_PRICE_RATIOS.Length * 2)) < POSSIBLE_PRICE_RATIOS.Length)
             {
                 index %= POSSIBLE_PRICE_RATIOS.Length;
             }
