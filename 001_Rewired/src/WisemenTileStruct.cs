@@ -116,8 +116,8 @@ public class WisemenTileStruct : IslandTileStruct
 	{
 		ownedItems.Clear();
 		ownedItems.Add("res_medicine", 5, ResourceLoader.GetMaxStackSize("res_medicine"));
-		// The stack size is looked up under "res_gems" while the item is added as "res_gem".
-		ownedItems.Add("res_gem", 5, ResourceLoader.GetMaxStackSize("res_gems"));
+		// The stack size is looked up under the same id the item is added as.
+		ownedItems.Add("res_gem", 5, ResourceLoader.GetMaxStackSize("res_gem"));
 		ownedItems.Add("res_brick", 6, ResourceLoader.GetMaxStackSize("res_brick"));
 		ownedItems.Add("res_lumber", 20, ResourceLoader.GetMaxStackSize("res_lumber"));
 	}
