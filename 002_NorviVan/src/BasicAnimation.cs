@@ -9,6 +9,7 @@ public class BasicAnimation : MonoBehaviour
     public float animTime;
     int index;
     float time;
+    bool stopped;
     public bool scaledTime = false;
     public bool shuffle = false;
     public bool disableGameObjectOnFinish;
@@ -35,6 +36,7 @@ public class BasicAnimation : MonoBehaviour
             this.index = 0;
             this.time = 0;
         }
+        this.stopped = false;
 
         SetSprite(animationParts[this.index]);
     }
@@ -67,6 +69,9 @@ public class BasicAnimation : MonoBehaviour
     
     void Update()
     {
+        if(stopped) {
+            return;
+        }
         // scaledTime defaults to false, so animations keep playing when timeScale is 0.
         this.time += scaledTime ? Time.deltaTime : Time.unscaledDeltaTime;
         if(this.time > animTime) {
@@ -103,15 +108,17 @@ public class BasicAnimation : MonoBehaviour
     }
     public void Restart() {
         this.gameObject.SetActive(true);
+        this.stopped = false;
         this.index = 0;
         this.time = 0;
         SetSprite(animationParts[this.index]);
     }
 
     public void Stop(bool finalize) {
-        // Setting the index past the last frame means Update never moves to the next frame again.
+        // Marking the animation as stopped means Update never moves to the next frame again.
         // Frame 0 is shown as the rest pose.
         index = animationParts.Length;
+        stopped = true;
         SetSprite(animationParts[0]);
         if(finalize) {
             FinalizeAnimation();
