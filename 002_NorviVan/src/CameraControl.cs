@@ -117,8 +117,8 @@ public class CameraControl : MonoBehaviour
                 }            
             }
             
-            // This is last minus current, so the sign is opposite to the direction of travel.
-            var deltaPos = (lastTargetPos - target.transform.position);
+            // This is current minus last, so the sign matches the direction of travel.
+            var deltaPos = (target.transform.position - lastTargetPos);
             // A step longer than jumpSize (30 units) is treated as a teleport and counts as no
             // movement, so it cannot spike the estimate.
             if (deltaPos.sqrMagnitude > jumpSize * jumpSize) 
