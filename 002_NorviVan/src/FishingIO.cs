@@ -288,8 +288,7 @@ public class FishingIO : MonoBehaviour, InputFocusManager.IInputConsumer
     }
 
     /// <summary>
-    /// Picks the UI that matches the simplified-mode setting. This runs after StartFishing has
-    /// already set ui.BarHeight on whichever ui was active before.
+    /// Picks the UI that matches the simplified-mode setting and applies the bar height to it.
     /// </summary>
     void StartFishingAnimation()
     {
@@ -300,6 +299,7 @@ public class FishingIO : MonoBehaviour, InputFocusManager.IInputConsumer
         {
             ui = originalUi;
         }
+        ui.BarHeight = rules.barSize;
 
         targetPosition = fishingSpot.transform.position.x;
         var placementOffset = ui.PlacementOffset;
@@ -376,7 +376,6 @@ public class FishingIO : MonoBehaviour, InputFocusManager.IInputConsumer
         }
 
         fishingProcess.rules = rules;
-        ui.BarHeight = rules.barSize;
 
         fishingProcess.mode = gameMode;
         fishingProcess.fishConfig = currentFish.minigameConf; 
@@ -394,7 +393,7 @@ public class FishingIO : MonoBehaviour, InputFocusManager.IInputConsumer
         boat.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         inputHandler = boat.GetComponent<CommonPlayerInput>().inputHandler;
 
-        SingletonTemplate<ObserverEngine>.instance.SendEvent(this, new Event(Event.Type.Finished));
+        SingletonTemplate<ObserverEngine>.instance.SendEvent(this, new Event(Event.Type.Started));
 
         state = State.MovingBoat;
         StartFishingAnimation();
