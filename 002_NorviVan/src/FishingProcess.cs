@@ -178,7 +178,7 @@ public class FishingProcess
         }
         // lastDirectionalChangeTime, aiDirection and aiSpeed are not reset and carry over between
         // games.
-        fishPosition = 0;
+        fishPosition = (mode == GameMode.Simplified) ? 0.25f : 0;
 
         state = State.Playing;
         steps = 0;
@@ -259,10 +259,9 @@ public class FishingProcess
                         aiDirection = fishPosition < 0.5 ? 1 : -1;
                         aiSpeed = rules.barSpeed;
                     }
+                    // Applied to aiSpeed once each time it is recomputed above.
+                    aiSpeed *= fishConfig.moveSpeedMultiplier;
                 }
-                // Applied to aiSpeed on every frame, so with a multiplier other than 1 the speed
-                // compounds each frame until the next direction change resets it.
-                aiSpeed *= fishConfig.moveSpeedMultiplier;
                 preferredPosition += aiDirection * aiSpeed * timeStep;
             }
             break;
