@@ -22,7 +22,7 @@ public class IxnenexPoolManager : SingletonTemplate<IxnenexPoolManager>
         if (prefab.gameObject != null) 
         {
             var result = Create(prefab.gameObject, position, rotation);
-            return result.GetComponent<T>();          
+            return result != null ? result.GetComponent<T>() : null;          
         } 
 
         return null;
