@@ -243,7 +243,7 @@ public class MusicHandler : MonoBehaviour {
     }
 
     public static void FadeIn(AudioSource audioSource, float startVolume, float endVolume, float fadeTime, bool unpause) {
-        // The final volume is set at once, and the tween then runs from endVolume to endVolume.
+        // The volume starts at startVolume, and the tween then runs from startVolume to endVolume.
         audioSource.volume = 0;
         audioSource.volume = startVolume;
         if(unpause) {
@@ -252,7 +252,6 @@ public class MusicHandler : MonoBehaviour {
             audioSource.Play();
         }
         audioSource.DOFade(endVolume, fadeTime);
-        audioSource.volume = endVolume;
     }
 	
     void Update()
