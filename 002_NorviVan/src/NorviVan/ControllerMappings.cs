@@ -140,14 +140,13 @@ namespace NorviVan
 
             public string GetImage(AxisRange range)
             {
-                // Comparison is against the empty string, so a null direction name (from the
-                // two-argument constructor) is returned as null rather than falling back to
-                // imageName.
-                if (range == AxisRange.Positive && (this.imagePos != ""))
+                // A null or empty direction name (as from the two-argument constructor) falls
+                // back to imageName.
+                if (range == AxisRange.Positive && !string.IsNullOrEmpty(this.imagePos))
                 {
                     return this.imagePos;
                 }
-                if (range == AxisRange.Negative && (this.imageNegative != ""))
+                if (range == AxisRange.Negative && !string.IsNullOrEmpty(this.imageNegative))
                 {
                     return this.imageNegative;
                 }
