@@ -119,7 +119,7 @@ namespace NorviVan
             Inventory inventory = SceneControls.current.boat.GetComponent<Inventory>();
             var item = SceneControls.current.itemDB.GetItem(itemId);
 
-            return item != null && inventory.items.RemainingItemSpace(item) > 0;
+            return itemId == "" || (item != null && inventory.items.RemainingItemSpace(item) > 0);
         }
 
         public void OnStartInteract(InteractionEvent eventData)
