@@ -60,12 +60,12 @@ namespace NorviVan
 
         /// <summary>
         /// Tries up to 20 random buildings that accept HELP. If none is found, the helper waits;
-        /// with an empty list RandomElement decides the outcome.
+        /// with an empty list it waits as well.
         /// </summary>
         bool ChooseTarget(HelperConfig config)
         {
             HarvestableBuilding targetBuilding = null;
-            for (var iterations = 20; targetBuilding == null && iterations > 0; iterations--)
+            for (var iterations = 20; targetBuilding == null && iterations > 0 && buildings.Count > 0; iterations--)
             {
                 targetBuilding = buildings.RandomElement();
                 if((targetBuilding.GetComponent<Interactable>().mask & InteractableConstants.WATER_HELPER) == 0)
