@@ -52,8 +52,7 @@ namespace NorviVan
         {
             if (activeConsumers.Count > 0)
             {
-                // Assumes currentConsumer is the top of the list; SwitchTop replaces the top
-                // without updating it.
+                // Assumes currentConsumer is the top of the list.
                 currentConsumer.InputDisable();
                 activeConsumers.RemoveAt(activeConsumers.Count - 1);
                 if (activeConsumers.Count > 0)
@@ -99,6 +98,7 @@ namespace NorviVan
                     {
                         activeConsumers[i].InputDisable();
                         activeConsumers[i] = newInput;
+                        currentConsumer = newInput;
                         newInput.InputEnable(true);
                     } else { 
                         activeConsumers[i] = newInput;
@@ -142,7 +142,7 @@ namespace NorviVan
         /// <returns></returns>
         public IInputConsumer getCurrentMenu()
         {
-            // Returns the list top, which can differ from currentConsumer after SwitchTop.
+            // Returns the list top.
             if (activeConsumers.Count > 0)
                 return activeConsumers[activeConsumers.Count - 1];
             return null;
