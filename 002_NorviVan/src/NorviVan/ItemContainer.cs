@@ -120,6 +120,10 @@ namespace NorviVan
                         result += (stackSize - item.amount);
                     }
                 }
+                if (maxWeight > 0.0f && itemWeight > 0.0f)
+                {
+                    result = Math.Min(result, Math.Max(0, resultViaWeight));
+                }
                 return result;
             }
             else
