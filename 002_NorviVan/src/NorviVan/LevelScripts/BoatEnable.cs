@@ -13,13 +13,17 @@ namespace NorviVan.LevelScripts
 
         /// <summary>
         /// The dock is only locked while the flag is 0 or below. If the step is already done at
-        /// load time, no listener is added, and the boat keeps its scene position.
+        /// load time, no listener is added, and the boat is placed at this object's X at once.
         /// </summary>
         void Start()
         {
             if (QuestRunner.current.States.GetFlag(quest, step) <= 0) {
                 dockInteractable.enabled = false;
                 SingletonTemplate<ObserverEngine>.instance.AddListener<QuestStepFinished>(OnQuestStepFinished);
+            } else {
+                Vector3 boatPosition = boat.transform.position;
+                boatPosition.x = transform.position.x;
+                boat.transform.position = boatPosition;
             }
         }
 
