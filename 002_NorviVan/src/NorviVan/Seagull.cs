@@ -105,7 +105,7 @@ public class Seagull : MonoBehaviour {
 		// A miss returns -1, so the bird drops to the water level.
 		if (distanceFromGround>0) {
 			state = State.Ground;
-			moveTo.y -= distanceFromGround;
+			moveTo.y -= distanceFromGround - 3;
 		} else {
 			moveTo.y = waterLevel;
 			state = State.Water;
