@@ -90,9 +90,9 @@ public class HintTests
         EngineHost.RunFrame();
         Assert.Equal(0f, disabled.canvasGroup.alpha);
 
-        // The prompt shows when its own object is the selection.
+        // The prompt shows when its target is the selection.
         Assert.Equal(0f, unselected.canvasGroup.alpha);
-        EventSystem.current.SetSelectedGameObject(unselected.gameObject);
+        EventSystem.current.SetSelectedGameObject(hud.buildingButton.gameObject);
         EngineHost.RunFrame();
         Assert.Equal(1f, unselected.canvasGroup.alpha);
     }

@@ -117,9 +117,9 @@ namespace NorviVan.UI
                 return false;
             }
 
-            // This compares the selection with this object, not with selectionTarget;
-            // selectionTarget only has to be set to turn the check on.
-            if (hideUnselected && selectionTarget != null && EventSystem.current.currentSelectedGameObject != gameObject)
+            // This compares the selection with selectionTarget;
+            // selectionTarget has to be set to turn the check on.
+            if (hideUnselected && selectionTarget != null && EventSystem.current.currentSelectedGameObject != selectionTarget)
             {
                 return false;
             }
