@@ -24,10 +24,24 @@ namespace NorviVan.UI
         void Awake()
         {
             ObserverEngine.instance.AddListener<CommonPlayerInput.MainUiEnableEvent>(OnUIEnable);
-            ObserverEngine.instance.AddListener<MoneyChangeEvent>((_o, ev) => moneyIndicator.SetValue((int)ev.newValue));
+            ObserverEngine.instance.AddListener<MoneyChangeEvent>(OnMoneyChange);
             ObserverEngine.instance.AddListener<NoMoneyEvent>(OnNoMoney);
             ObserverEngine.instance.AddListener<UpgradeChanged>(OnUpgradeChanged);
             ObserverEngine.instance.AddListener<InventoryFullEvent>(OnInventoryFull);
+        }
+
+        void OnDestroy()
+        {
+            ObserverEngine.instance?.RemoveListener<CommonPlayerInput.MainUiEnableEvent>(OnUIEnable);
+            ObserverEngine.instance?.RemoveListener<MoneyChangeEvent>(OnMoneyChange);
+            ObserverEngine.instance?.RemoveListener<NoMoneyEvent>(OnNoMoney);
+            ObserverEngine.instance?.RemoveListener<UpgradeChanged>(OnUpgradeChanged);
+            ObserverEngine.instance?.RemoveListener<InventoryFullEvent>(OnInventoryFull);
+        }
+
+        private void OnMoneyChange(object _o, MoneyChangeEvent ev)
+        {
+            moneyIndicator.SetValue((int)ev.newValue);
         }
 
         void Start()
