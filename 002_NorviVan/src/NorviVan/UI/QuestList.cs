@@ -34,12 +34,12 @@ namespace NorviVan.UI
                 {
                     text.text = data.quest.steps.ShortDescription;
                     // The check image is optional in this compact variant, hence the
-                    // null-conditional calls.
-                    check?.gameObject.SetActive(true);
+                    // null checks.
+                    if (check != null) check.gameObject.SetActive(true);
                 } else
                 {
                     text.text = TranslationHandler.Translate("quest.unknown");
-                    check?.gameObject.SetActive(false);
+                    if (check != null) check.gameObject.SetActive(false);
                 }
             }
             else
@@ -47,7 +47,7 @@ namespace NorviVan.UI
                 if (data.progressStyle == QuestProgressDisplayStyle.OnlyCheckMark ||
                             data.progressStyle == QuestProgressDisplayStyle.Count)
                 {
-                    check?.gameObject.SetActive(data.step.IsFinished(data.state));
+                    if (check != null) check.gameObject.SetActive(data.step.IsFinished(data.state));
                 }
                 if (data.progressStyle == QuestProgressDisplayStyle.Count)
                 {
