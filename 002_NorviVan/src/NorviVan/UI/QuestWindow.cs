@@ -59,6 +59,11 @@ namespace NorviVan.UI
                 SetDisplayMode(DisplayMode.None);
             }
 
+            if (characterOrder == null || characterOrder.Length == 0)
+            {
+                return;
+            }
+
             if (inputHandler.GetButtonDown((int) DefinedInputs.TabRight))
             {
                 NextPage();
@@ -248,10 +253,16 @@ namespace NorviVan.UI
 
         /// <summary>
         /// Rebuilds the rows for the current character; needs characterOrder filled and the index
-        /// in range.
+        /// in range. An empty characterOrder shows no rows.
         /// </summary>
         public void Refresh()
         {
+            if (characterOrder.Length == 0)
+            {
+                itemList.SetData(new List<object>());
+                return;
+            }
+
             var charData = characterOrder[currentCharacterIndex];
             portrait.sprite = charData.portrait;
             name.text = TranslationHandler.Translate("character.header." + charData.id);
