@@ -158,7 +158,9 @@ public class Profile {
         try {
             if (hasSaveFile()) {
                 Debug.Log("Has save file, trying to read it");
-                result = ProfileData.LoadLanguageData(new BinaryReader(new FileStream(GetFileSavePath(), FileMode.Open)));
+                using (BinaryReader reader = new BinaryReader(new FileStream(GetFileSavePath(), FileMode.Open))) {
+                    result = ProfileData.LoadLanguageData(reader);
+                }
             }
         } catch (Exception e) {
             Debug.Log("Game language loading error!" + e.Message + "\n" + e.StackTrace);
