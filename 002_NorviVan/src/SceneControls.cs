@@ -96,10 +96,16 @@ public class SceneControls : MonoBehaviour
             CurrentControlTarget = ControlTarget.GroundPlayer;
         }
 
-        // Listeners are added here and removed nowhere in this class.
+        // Listeners are added here and removed in OnDestroy.
         SingletonTemplate<ObserverEngine>.instance.AddListener<WindowRequestEvent>(OnWindowRequest);
         SingletonTemplate<ObserverEngine>.instance.AddListener<NorviVan.BoatSwitcher.BoatSwitchEvent>(OnBoatSwitch);
         SingletonTemplate<ObserverEngine>.instance.AddListener<FishingIO.Event>(OnFishingEvent);    
+    }
+
+    private void OnDestroy() {
+        SingletonTemplate<ObserverEngine>.instance?.RemoveListener<WindowRequestEvent>(OnWindowRequest);
+        SingletonTemplate<ObserverEngine>.instance?.RemoveListener<NorviVan.BoatSwitcher.BoatSwitchEvent>(OnBoatSwitch);
+        SingletonTemplate<ObserverEngine>.instance?.RemoveListener<FishingIO.Event>(OnFishingEvent);
     }
 
     public enum MenuId {
