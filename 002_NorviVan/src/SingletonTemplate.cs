@@ -33,6 +33,10 @@ public class SingletonTemplate<T> : MonoBehaviour where T : MonoBehaviour
     }
     protected virtual void Awake()
     {
+        if (currentInstance == null)
+        {
+            currentInstance = this as T;
+        }
         // A second copy destroys itself so only the first instance remains.
         if (currentInstance != null && this != currentInstance)
         {
