@@ -219,8 +219,6 @@ public class MusicHandler : MonoBehaviour {
 			audioSource.Play();
 
 		audioSource.DOFade(endVolume, fadeTime);
-		// Sets the end volume straight away, so the tween has nothing left to fade.
-		audioSource.volume = endVolume;
 	}
 
 	void Update() {
