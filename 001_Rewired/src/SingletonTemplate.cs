@@ -26,6 +26,9 @@ public class SingletonTemplate<T> : MonoBehaviour where T : MonoBehaviour {
 	}
 
 	protected virtual void Awake() {
+		if (currentInstance == null) {
+			currentInstance = this as T;
+		}
 		if (currentInstance != null && this != currentInstance) {
 			// Destroys the whole duplicate GameObject, not just this component.
 			GameObject tempGo = gameObject;
