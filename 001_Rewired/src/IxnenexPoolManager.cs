@@ -24,7 +24,8 @@ public class IxnenexPoolManager : SingletonTemplate<IxnenexPoolManager>
     {
         if(prefab.gameObject != null)
         {
-            return Create(prefab.gameObject, position, rotation).GetComponent<T>();
+            GameObject result = Create(prefab.gameObject, position, rotation);
+            return result != null ? result.GetComponent<T>() : null;
         }
         return null;
     }
