@@ -49,7 +49,7 @@ public class PauseMenu : MonoBehaviour
         // Session and profile are saved before cleanup and quit so progress is written while scene
         // objects still exist.
         FindObjectOfType<GameSessionLoader>().SaveToActiveSession();
-        Profile.getInstance().Save();
+        Profile.getInstance().Save(true);
         SceneSwitcher.instance.TriggerCleanup();
         Application.Quit();
     }

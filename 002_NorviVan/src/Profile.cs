@@ -220,7 +220,7 @@ public class Profile {
     }
 
     public static void Quit() {
-        getInstance().Save();
+        getInstance().Save(true);
         Application.Quit();
     }
 

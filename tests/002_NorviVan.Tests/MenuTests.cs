@@ -303,5 +303,18 @@ public class MenuTests
         EngineHost.RunFrames(3);
         Assert.True(GameObject.Find("FlagPole").GetComponent<TestTree>().Flag);
         Assert.Null(EngineHost.LastException);
+
+        // Quitting from the pause menu saves the session though the last save was moments ago.
+        player = SceneControls.current.playerOnTheGround;
+        player.transform.position += new Vector3(10, 0);
+        EngineHost.Press("Pause");
+        EngineHost.RunFrames(3);
+        try
+        {
+            SceneControls.current.pauseMenu.Quit();
+            Assert.True(EngineHost.QuitRequested);
+            Assert.Equal((Vector2)player.transform.position, TestScene.LoadProfile().data.sessions[1].playerPos);
+        }
+        finally { Relaunch(); }
     }
 }
