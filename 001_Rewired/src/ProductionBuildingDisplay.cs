@@ -23,22 +23,22 @@ public class ProductionBuildingDisplay : MonoBehaviour
 	public void Init(string _name, ResourceCostHint.ResourceCostRecord[] costs)
 	{
 		header.text = _name;
-		float num = 0f;
+		float subheaderHeight = 0f;
 		if (subheader != null)
 		{
 			subheader.text = TranslationHandler.Translate("goods_produced");
-			num = subheader.rectTransform.sizeDelta.y;
+			subheaderHeight = subheader.rectTransform.sizeDelta.y;
 		}
 		// Entries from an earlier Init go back to the pool before the new ones are created.
 		Util.ReturnAllChildrenOfType<InfoDayDisplay>(base.transform);
-		int num2 = 0;
+		int costCount = 0;
 		if (costs != null)
 		{
-			num2 = costs.Length;
+			costCount = costs.Length;
 		}
 		base.transform.localScale = Vector3.one;
-		(base.transform as RectTransform).sizeDelta = new Vector2((base.transform as RectTransform).sizeDelta.x, 6f + header.rectTransform.sizeDelta.y + num + (float)(num2 / itemsPerLine) * 32f + (float)(num2 % itemsPerLine) * 32f + 12f);
-		int num3 = 0;
+		(base.transform as RectTransform).sizeDelta = new Vector2((base.transform as RectTransform).sizeDelta.x, 6f + header.rectTransform.sizeDelta.y + subheaderHeight + (costCount / itemsPerLine) * 32f + (costCount % itemsPerLine) * 32f + 12f);
+		int entryIndex = 0;
 		if (costs != null)
 		{
 			foreach (ResourceCostHint.ResourceCostRecord resourceCostRecord in costs)
@@ -66,8 +66,8 @@ public class ProductionBuildingDisplay : MonoBehaviour
 					gameObject.GetComponentInChildren<TextMeshProUGUI>().text = string.Format(TranslationHandler.Translate("per_day_counter"), resourceCostRecord.amount);
 				}
 				gameObject.transform.SetParent(base.transform);
-				(gameObject.transform as RectTransform).anchoredPosition = new Vector2(4 + 270 / itemsPerLine * (num3 % itemsPerLine), -(6f + header.rectTransform.sizeDelta.y + num + (gameObject.transform as RectTransform).sizeDelta.y * (float)(num3 / itemsPerLine)));
-				num3++;
+				(gameObject.transform as RectTransform).anchoredPosition = new Vector2(4 + 270 / itemsPerLine * (entryIndex % itemsPerLine), -(6f + header.rectTransform.sizeDelta.y + subheaderHeight + (gameObject.transform as RectTransform).sizeDelta.y * (entryIndex / itemsPerLine)));
+				entryIndex++;
 				gameObject.transform.localScale = Vector3.one;
 				for (int j = 0; j < gameObject.transform.childCount; j++)
 				{

@@ -155,33 +155,33 @@ public class ResourceContainer
 	public int CanAddItemAmount(string resourceName, int requestedAmount, int maxStackSize)
 	{
 		// Adding 0.499 before rounding gives a ceiling. For example, 25/10 = 2.5 needs 3 slots.
-		int num = Mathf.RoundToInt((float)requestedAmount / (float)maxStackSize + 0.499f);
-		int num2 = CountFreeSlots();
-		if(num2 >= num)
+		int slotsNeeded = Mathf.RoundToInt((float)requestedAmount / maxStackSize + 0.499f);
+		int freeSlots = CountFreeSlots();
+		if(freeSlots >= slotsNeeded)
 			return requestedAmount;
 
-		int num3 = requestedAmount;
+		int leftOver = requestedAmount;
 		for (int i = 0; i < currentItems.Count; i++)
 		{
 			if (currentItems[i] != null && currentItems[i].key == resourceName && currentItems[i].amount < maxStackSize)
 			{
-				if (currentItems[i].amount + num3 > maxStackSize)
+				if (currentItems[i].amount + leftOver > maxStackSize)
 				{
-					num3 -= maxStackSize - currentItems[i].amount;
+					leftOver -= maxStackSize - currentItems[i].amount;
 				}
 				else
 				{
-					num3 = 0;
+					leftOver = 0;
 				}
 			}
 		}
 
-		num = Mathf.RoundToInt((float)num3 / (float)maxStackSize + 0.499f);
-		if(num2 >= num)
+		slotsNeeded = Mathf.RoundToInt((float)leftOver / maxStackSize + 0.499f);
+		if(freeSlots >= slotsNeeded)
 			return requestedAmount;
 
 		// Partial fit when free slots are short.
-		return requestedAmount - num3 + num2 * maxStackSize;
+		return requestedAmount - leftOver + freeSlots * maxStackSize;
 	}
 	
 	/// <summary>
@@ -189,16 +189,16 @@ public class ResourceContainer
 	/// </summary>
 	public int CountFreeSlots()
 	{
-		int num = 0;
+		int freeSlots = 0;
 		for (int i = 0; i < this.currentItems.Count; i++)
 		{
 			if (this.currentItems[i] == null || this.currentItems[i].amount == 0)
 			{
-				num++;
+				freeSlots++;
 			}
 		}
-		num += this.storageCapacity - this.currentItems.Count;
-		return num;
+		freeSlots += this.storageCapacity - this.currentItems.Count;
+		return freeSlots;
 	}
 
 
@@ -233,15 +233,15 @@ public class ResourceContainer
 
 	public int ItemAmount()
 	{
-		int num = 0;
+		int total = 0;
 		for (int i = 0; i < this.currentItems.Count; i++)
 		{
 			if (this.currentItems[i] != null)
 			{
-				num += this.currentItems[i].amount;
+				total += this.currentItems[i].amount;
 			}
 		}
-		return num;
+		return total;
 	}
 
 	public bool hasItem(string key)
@@ -263,15 +263,15 @@ public class ResourceContainer
 
 	public int CountAmount(string key)
 	{
-		int num = 0;
+		int total = 0;
 		for (int i = 0; i < this.currentItems.Count; i++)
 		{
 			if (this.currentItems[i] != null && this.currentItems[i].key == key && this.currentItems[i].amount > 0)
 			{
-				num += this.currentItems[i].amount;
+				total += this.currentItems[i].amount;
 			}
 		}
-		return num;
+		return total;
 	}
 
 	/// <summary>
@@ -334,7 +334,7 @@ public class ResourceContainer
 	/// </summary>
 	public int RemoveItem(string key, int amountNeeded, bool strict = false)
 	{
-		int num = 0;
+		int removed = 0;
 		if (strict && !this.hasAmount(key, amountNeeded))
 		{
 			return 0;
@@ -343,12 +343,12 @@ public class ResourceContainer
 		{
 			if (this.currentItems[i] != null && this.currentItems[i].key == key && this.currentItems[i].amount > 0)
 			{
-				num += this.currentItems[i].amount;
-				if (num >= amountNeeded)
+				removed += this.currentItems[i].amount;
+				if (removed >= amountNeeded)
 				{
-					// num is the running total, so this leaves only this slot's surplus.
-					this.currentItems[i].amount = num - amountNeeded;
-					num = amountNeeded;
+					// removed is the running total, so this leaves only this slot's surplus.
+					this.currentItems[i].amount = removed - amountNeeded;
+					removed = amountNeeded;
 					if (this.currentItems[i].amount == 0)
 					{
 						this.currentItems[i] = null;
@@ -362,7 +362,7 @@ public class ResourceContainer
 		{
 			this.onContainerChanged.Invoke();
 		}
-		return num;
+		return removed;
 	}
 
 	public ResourceContainer.StoredItem GetItemAt(int slotNum)
@@ -445,23 +445,23 @@ public class ResourceContainer
 	/// </summary>
 	public ResourceContainer(BinaryReader reader, int saveVer)
 	{
-		int num = reader.ReadInt32();
-		int num2 = reader.ReadInt32();
+		int capacity = reader.ReadInt32();
+		int storedCount = reader.ReadInt32();
 		this.onContainerChanged = new UnityEvent();
 		this.currentItems = new List<ResourceContainer.StoredItem>();
-		this.storageCapacity = num;
+		this.storageCapacity = capacity;
 		for (int i = 0; i < this.storageCapacity; i++)
 		{
 			string key = "";
-			int num3 = 0;
-			if (num2 > i)
+			int amount = 0;
+			if (storedCount > i)
 			{
 				key = reader.ReadString();
-				num3 = reader.ReadInt32();
+				amount = reader.ReadInt32();
 			}
-			if (key != "" && num3 > 0)
+			if (key != "" && amount > 0)
 			{
-				this.currentItems.Add(new ResourceContainer.StoredItem(key, num3));
+				this.currentItems.Add(new ResourceContainer.StoredItem(key, amount));
 			}
 			else
 			{
@@ -523,19 +523,19 @@ public class ResourceContainer
 		{
 			if (this.currentItems[i] != null && !(this.currentItems[i].key == ""))
 			{
-				int num = ResourceLoader.GetMaxStackSize(this.currentItems[i].key);
-				if (this.currentItems[i].amount < num)
+				int maxStackSize = ResourceLoader.GetMaxStackSize(this.currentItems[i].key);
+				if (this.currentItems[i].amount < maxStackSize)
 				{
-					int num2 = num - this.currentItems[i].amount;
-					for (int j = i + 1; j < this.currentItems.Count && num2 > 0; j++)
+					int missing = maxStackSize - this.currentItems[i].amount;
+					for (int j = i + 1; j < this.currentItems.Count && missing > 0; j++)
 					{
 						if (this.currentItems[j] != null && this.currentItems[j].key == this.currentItems[i].key)
 						{
-							ResourceContainer.StoredItem storedItem = this.RemoveAt(j, num2);
-							if (storedItem.amount < num2)
+							ResourceContainer.StoredItem storedItem = this.RemoveAt(j, missing);
+							if (storedItem.amount < missing)
 							{
 								this.currentItems[i].amount += storedItem.amount;
-								num2 -= storedItem.amount;
+								missing -= storedItem.amount;
 								if (this.onContainerChanged != null)
 								{
 									this.onContainerChanged.Invoke();
@@ -543,8 +543,8 @@ public class ResourceContainer
 							}
 							else
 							{
-								this.currentItems[i].amount = num;
-								num2 = 0;
+								this.currentItems[i].amount = maxStackSize;
+								missing = 0;
 								if (this.onContainerChanged != null)
 								{
 									this.onContainerChanged.Invoke();
