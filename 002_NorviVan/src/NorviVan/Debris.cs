@@ -48,14 +48,14 @@ namespace NorviVan
 
                 // A zero return is treated as a full inventory and the debris stays. Otherwise the
                 // returned count is recorded as collected.
-                int remainder = inventory.items.AddAsMuchAsPossible(item, 1);
-                if (remainder == 0)
+                int added = inventory.items.AddAsMuchAsPossible(item, 1);
+                if (added == 0)
                 {
                     ObserverEngine.SendEventG<InventoryFullEvent>(this, null);
                     return;
                 }
 
-                Profile.GetSession().AddItemCollectedHistory(item.id, remainder);
+                Profile.GetSession().AddItemCollectedHistory(item.id, added);
 
                 UIFlyingEffects.instance.ShowItemObtained(interactor.transform.position, item);
 

@@ -132,11 +132,10 @@ namespace NorviVan.UI
                             AddOutput("Item '" + args[1] + "' not recognized");
                         } else {
                             var inventory = SceneControls.current.boat.GetComponent<Inventory>();
-                            var remained = inventory.items.AddAsMuchAsPossible(LevelData.current.items.GetItem(args[1]), value);
-                            // AddAsMuchAsPossible returns how many items remain. The full event
-                            // fires when that count is below the requested count, as the code
-                            // stands.
-                            if (remained < value) {
+                            var added = inventory.items.AddAsMuchAsPossible(LevelData.current.items.GetItem(args[1]), value);
+                            // AddAsMuchAsPossible returns how many items were added. The full
+                            // event fires when that count is below the requested count.
+                            if (added < value) {
                                 ObserverEngine.SendEventG<InventoryFullEvent>(null, null);
                             }
                         }
