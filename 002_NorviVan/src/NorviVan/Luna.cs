@@ -14,8 +14,8 @@ namespace NorviVan
 
             foreach(var i in items.currentItems)
             {
-                // Each stack earns only its base value once, whatever the amount in it.
-                changeSum += SceneControls.current.itemDB.GetItem(i.key).baseValue;
+                // Each stack earns its base value for every item in it.
+                changeSum += SceneControls.current.itemDB.GetItem(i.key).baseValue * i.amount;
             }
 
             var session = Profile.getInstance().activeSession;
