@@ -36,6 +36,7 @@ public class ShipwreckChicken : MonoBehaviour
     public void Refresh()
     {
         ShipWreckChickenTileStruct tileStruct = targetIcon.islandTile as ShipWreckChickenTileStruct;
+        if (walkingChicken != null) IxnenexPoolManager.Return(walkingChicken);
         switch (tileStruct.status)
         {
             case ShipWreckChickenTileStruct.ISLAND_STATUS.NORMAL:
@@ -60,7 +61,7 @@ public class ShipwreckChicken : MonoBehaviour
                         
                         if(chickenGrowthIndex == chickenPrefabVariants.Length - 1) chickenGrowthIndex--;
                         // Each Refresh spawns a new pooled chicken and reparents it; the previous
-                        // walkingChicken is only replaced, not removed.
+                        // walkingChicken went back to the pool above.
                         GameObject chicken = IxnenexPoolManager.Create(chickenPrefabVariants[chickenGrowthIndex], transform.position, Quaternion.identity);
                         chicken.transform.SetParent(transform);
                         chicken.GetComponent<ChickenCharacter>().Init(sr);

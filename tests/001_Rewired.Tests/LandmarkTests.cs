@@ -212,6 +212,9 @@ public class LandmarkTests
         TestScene.Choose("put_an_egg");
         Assert.Equal(ShipWreckChickenTileStruct.CHICKEN_STAGE.CHICK, wreck.chickenStage);
         Assert.NotNull(chicken.walkingChicken);
+        // Refreshed again, as after each stage change, the chick is replaced, not doubled.
+        chicken.Refresh();
+        Assert.Single(Object.FindObjectsOfType<ChickenCharacter>());
 
         // Fifteen days to grow up, ten to lay without wheat, five with it.
         session.currentMap.ConnectToTimeEvents();
